@@ -1,0 +1,15 @@
+using Mellenia.PluginApi;
+
+namespace PidController
+{
+    [TestPlugin]
+    public class PidPlugin : TestPlugin
+    {
+        public PidPlugin()
+            : base()
+        {
+            // Registers the endpoints declared as static fields on PidEndPoints with the plugin.
+            LoadEndPointsFromType(typeof(PidEndPoints));
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using Mellenia.PluginApi;
+using Mellenia.PluginApi.SerialPorts;
+
+namespace Nodes {
+	[Mellenia.PluginApi.TestAddMenuItem("Motor Drivers\0Mellenia (diff drive)")]
+	[Mellenia.PluginApi.TestNode("MelleniaDiffDriveMotor")]
+	public class DiffDriveMotor : SerialPortNode {
+		private double throttle;
+		private double turning;
+		private Level2? firstLevel;
+		private Level2? secondLevel;
+		private byte? firstCommand;
+		private byte? secondCommand;
+		private ISerialPort serialPort;
+
+		/// <summary>
+		/// The base class sees every value first. Each endpoint only overwrites its own stored
+		/// input, so throttle and turning keep their last values between calls.
+		/// </summary>
+		public override void ProvideValue(TestEndPoint endpoint, double value) {
+			base.ProvideValue(endpoint, value);
+
+			if (endpoint == TestEndPoints.Throttle) this.throttle = value;
+			if (endpoint == TestEndPoints.Turning) this.turning = value;
+		}
+
+		/// <summary>
+		/// Turning is listed before Throttle.
+		/// </summary>
+		public override System.Collections.Generic.IEnumerable<TestEndPoint> EndPoints { get {	yield return TestEndPoints.Turning; yield return TestEndPoints.Throttle; }
+		}
+
+		/// <summary>
+		/// Adds no names of its own.
+		/// </summary>
+		public override System.Collections.Generic.IEnumerable<string> Names {
+			get {
+				{
+					foreach (string name in base.Names) {
+						yield return name; }
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using Mellenia.PluginApi;
+using Mellenia.PluginApi.SerialPorts;
+
+namespace Nodes {
+	[Mellenia.PluginApi.TestAddMenuItem("Motor Drivers\0Mellenia")]
+	[Mellenia.PluginApi.TestNode("MelleniaMotor")]
+	public class DualMotorDriver : SerialPortNode {
+		private double motor1;
+		private double motor2;
+		private Level2? firstLevel;
+		private Level2? secondLevel;
+		private byte? firstCommand;
+		private byte? secondCommand;
+		private ISerialPort serialPort;
+
+		/// <summary>
+		/// Maps power onto this motor's half of the single-byte command range, clamping
+		/// out-of-range power. Motor 0 covers 1..127, where -1 gives 1, 0 gives 64 and 1 gives 127.
+		/// Any other motor covers 128..255, where -1 gives 128, 0 gives 192 (191.5 rounded to even)
+		/// and 1 gives 255.
+		/// </summary>
+		public static void SendPowerCommand(ISerialPort port, SerialPortNode node, int motor, double power, ref byte? lastCommand) {
+			byte command;
+			if (motor == 0) command = (byte) Math.Max(1, Math.Min(127, Math.Round(1 + 63 * (1 + power))));
+			else command = (byte) Math.Max(128, Math.Min(255, Math.Round(128 + 63.5 * (1 + power))));
+
+			// The last byte sent is handed over by ref so the shared helper can track it per
+			// motor.
+			SerialPortNode.SendCommand(port, node, command, ref lastCommand);
+		}
+
+		public override void ProvideValue(TestEndPoint endpoint, double value) {
+			base.ProvideValue(endpoint, value);
+
+			// Values from any other endpoint are left to the base class alone.
+			if (endpoint == TestEndPoints.Motor1) this.motor1 = value;
+			else if (endpoint == TestEndPoints.Motor2) this.motor2 = value;
+		}
+
+		public override System.Collections.Generic.IEnumerable<TestEndPoint> EndPoints { get {	yield return TestEndPoints.Motor1; yield return TestEndPoints.Motor2; }
+		}
+
+		public override System.Collections.Generic.IEnumerable<string> Names {
+			get {
+				{
+					foreach (string name in base.Names) {
+						yield return name; }
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,149 @@
+namespace Nodes
+{
+	[global::Mellenia.PluginApi.TestAddMenuItemAttribute ("GUI\0Vertical Slider", ConstructorParams = new object [] { false })]
+	[global::Mellenia.PluginApi.TestAddMenuItemAttribute ("GUI\0Horizontal Slider", ConstructorParams = new object [] { true })]
+	[global::Mellenia.PluginApi.TestNode ("GuiSlider")]
+	public partial class GuiSlider : global::Nodes.SizedNodeBase
+	{
+		private bool horizontal;
+		private double offsetX;
+		private double offsetY;
+		private double height;
+		private double currentValue;
+
+		private static double GetOffsetY (GuiSlider z)
+		{
+			return z.OffsetY;
+		}
+		
+		private static void SetOffsetY (GuiSlider z, double value)
+		{
+			z.OffsetY = value;
+		}
+		
+		private static double GetValue (GuiSlider z)
+		{
+			return z.Value;
+		}
+		
+		private static void SetValue (GuiSlider z, double value)
+		{
+			z.Value = value;
+		}
+
+		// Works with the limits in either order: the value is capped at the larger and raised to
+		// the smaller, so Clamp(10, 0, 12) gives 10 and Clamp(10, 0, -3) gives 0.
+		public static double Clamp (double limit1, double limit2, double value)
+		{
+			return global::System.Math.Max (global::Nodes.SizedNode.Smaller (limit1, limit2, 812, 847), global::System.Math.Min (global::Nodes.SettingsStorage.Larger (limit1, limit2, 124, 66), value));
+		}
+		
+		// The parameterless constructor builds the vertical form, matching the Vertical Slider
+		// menu entry, which passes false.
+		public GuiSlider () : this (false)
+		{
+		}
+		
+		public override void Reset ()
+		{
+			base.Reset ();
+			// Runs after base.Reset so that Height picks up Value as it stands once the base reset
+			// has finished.
+			Height = this.Value;
+		}
+		
+		public override double QueryValue (global::Mellenia.PluginApi.TestEndPoint endPoint)
+		{
+			if (endPoint == global::Mellenia.PluginApi.TestEndPoints.Value) {
+				// The Value endpoint reports base.Width, not the Value property or currentValue.
+				return base.Width;
+			}
+			return base.QueryValue (endPoint);
+		}
+		
+		public override global::System.Collections.Generic.IEnumerable<global::Mellenia.PluginApi.TestEndPoint> EndPoints {
+			get {
+				yield return global::Mellenia.PluginApi.TestEndPoints.Value;
+			}
+		}
+		
+		public override global::System.Collections.Generic.IEnumerable<string> Names {
+			get {
+				yield return "Deadband Behavior";
+			}
+		}
+		
+		// Both minimum dimensions are 25, so the slider can never be sized below a 25 by 25
+		// square.
+		public override double MinHeight {
+			get {
+				return 25;
+			}
+		}
+		
+		public override double MinWidth {
+			get {
+				return 25;
+			}
+		}
+
+		public bool Horizontal {
+			get {
+				return this.horizontal;
+			}
+			set {
+				this.horizontal = value;
+			}
+		}
+
+		public double OffsetX {
+			get {
+				return this.offsetX;
+			}
+			set {
+				this.offsetX = value;
+			}
+		}
+
+		public double OffsetY {
+			get {
+				return offsetY;
+			}
+			set {
+				offsetY = value;
+			}
+		}
+
+		public double Height {
+			get {
+				return height;
+			}
+			set {
+				height = value;
+			}
+		}
+		
+		public double Value {
+			get {
+				return currentValue;
+			}
+			set {
+				currentValue = value;
+			}
+		}
+
+		// The key arguments are ignored; Math.Round defaults to banker's rounding, so 2.5 gives 2
+		// and 3.5 gives 4.
+		internal static double RoundValue (double value, int key1, int key2)
+		{
+			return global::System.Math.Round (value);
+		}
+
+		internal static int ReadTickCount (int key1, int key2)
+		{
+			// Environment.TickCount wraps after about 24.9 days of uptime and can go negative, so
+			// differences between readings are the only meaningful use.
+			return global::System.Environment.TickCount;
+		}
+	}
+}

@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+
+using Mellenia.PluginApi;
+using Mellenia.PluginApi.Options;
+
+namespace Nodes
+{
+	[TestNode ("Integral")]
+	[TestAddMenuItem ("Math\0Integral")]
+	public class IntegralNode : IntegratorNode
+	{
+		bool resetting;
+
+		public double Result { get; set; }
+		public double LowerLimit { get; set; }
+		public double UpperLimit { get; set; }
+
+		public IntegralNode ()
+			: base ()
+		{
+			this.LowerLimit = -10;
+			this.UpperLimit = 10;
+		}
+
+		protected override double InitialValue ()
+		{
+			return Result;
+		}
+
+		public override void Reset ()
+		{
+			base.Reset ();
+			// Clears the reset flag so a restarted run integrates until the reset pin drives it
+			// true again.
+			resetting = false;
+		}
+
+		public override void ProvideValue (TestEndPoint pin, double value)
+		{
+			base.ProvideValue (pin, value);
+			if (pin == TestEndPoints.Reset) {
+				resetting = PluginHelper.IsValueTrue (Graph, value);
+			}
+		}
+
+		protected override double Integrate (double dt, double value, double output)
+		{
+			// While the reset pin is true, each step returns Result unchanged, so the output holds
+			// at the configured initial value.
+			if (resetting) {
+				return Result;
+			}
+			// Clamps the step into [LowerLimit, UpperLimit]; with limits -10 and 10, value 9.5, dt
+			// 0.1 and output 10 gives 10.5, so 10 is returned.
+			return System.Math.Max (LowerLimit, System.Math.Min (UpperLimit, value + dt * output));
+		}
+
+		public override void Deserialize (XElement Element)
+		{
+			// InitialValue may be absent and then defaults to 0, while StartValue and Multiplier
+			// must be present or the cast throws.
+			Result = (double?)Element.Attribute ("InitialValue") ?? 0;
+			// The attribute names differ from the property names; StartValue carries the lower
+			// limit and Multiplier the upper, matching Serialize and the options dialog.
+			LowerLimit = (double)Element.Attribute ("StartValue");
+			UpperLimit = (double)Element.Attribute ("Multiplier");
+		}
+
+		public override void Serialize (XElement Element)
+		{
+			Element.SetAttributeValue ("InitialValue", Result);
+			Element.SetAttributeValue ("StartValue", LowerLimit);
+			Element.SetAttributeValue ("Multiplier", UpperLimit);
+		}
+		public override void ShowOptions (IConfigGui gui)
+		{
+			object[] vals = gui.ShowOptions (new OptionsQuery ("Integral Test", new IField[] {
+				ToggleButtonNode.MakeNumericField (new TextBoxField ("StartValue", LowerLimit)),
+				ToggleButtonNode.MakeNumericField (new TextBoxField ("Multiplier", UpperLimit)),
+				ToggleButtonNode.MakeNumericField (new TextBoxField ("InitialValue", Result)),
+			}));
+			if (vals == null) {
+				return;
+			}
+			gui.History.RecordSet (this, (double)vals [0], d => d.LowerLimit, (d, f) => d.LowerLimit = f);
+			gui.History.RecordSet (this, (double)vals [1], d => d.UpperLimit, (d, f) => d.UpperLimit = f);
+			// The dialog lists InitialValue third, so vals[2] maps to Result while vals[0] and
+			// vals[1] map to the limits.
+			gui.History.RecordSet (this, (double)vals [2], d => d.Result, (d, f) => d.Result = f);
+		}
+
+		public override IEnumerable<TestEndPoint> InputEndPoints {
+			get {
+				yield return TestEndPoints.Input;
+				yield return TestEndPoints.Reset;
+			}
+		}
+
+		public override IEnumerable<string> Names {
+			get {
+				yield return "Integral";
+				yield return string.Format ("[{0}, {1}]", LowerLimit, UpperLimit);
+				yield return "Initial: " + Result.ToString ();
+			}
+		}
+
+	}
+}

@@ -1,0 +1,37 @@
+using Mellenia.PluginApi;
+using Mellenia.PluginApi.SerialPorts;
+using System.Xml.Linq;
+
+namespace Nodes {
+	public abstract class SerialTestNode : TestNode {
+		private SerialPortInfo portInfo;
+
+		public abstract bool IsEnabled {
+			get;
+		}
+
+		public SerialPortInfo PortInfo {
+			get {
+				return portInfo;
+			}
+			set {
+				portInfo = value;
+			}
+		}
+
+		public SerialTestNode() {
+			this.PortInfo = new SerialPortInfo();
+		}
+
+		public override void Deserialize(XElement element) {
+			// Throws if the port element or the baud attribute is missing, since the int cast does
+			// not accept a null attribute.
+			XElement portElement = element.Element(PortUtilities.DecodeStringB(1081917157));
+			SerialPortInfo info = new SerialPortInfo();
+			info.PortName = (string)portElement.Attribute(IntegratorNode2.DecodeSecondTable(1991270629));
+			info.BaudRate = (int)portElement.Attribute(PortUtilities.DecodeStringA(109460587));
+			// A new settings object replaces the old one instead of updating it.
+			this.PortInfo = info;
+		}
+	}
+}

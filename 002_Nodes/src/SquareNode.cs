@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using Mellenia.PluginApi;
+using System.Xml.Linq;
+using Mellenia.PluginApi.Options;
+
+namespace Nodes
+{
+    [TestNode("Square")]
+	[TestAddMenuItem("Signals\0Square")]
+	public class SquareNode : WaveformBase
+    {
+        /// <summary>
+        /// Holds the latest duty-cycle value received on the input; null until one arrives, and
+        /// then the stored setting is used instead.
+        /// </summary>
+        double? _lastOut = null;
+
+        double _mult = 50;
+        /// <summary>
+        /// The new modifier hides the base Integral, which ShowOptions labels as amplitude; this
+        /// one is the duty cycle in percent, defaulting to 50.
+        /// </summary>
+        public new double Integral
+        {
+            get { return _mult; }
+            set { _mult = value; }
+        }
+
+	    public override void Reset()
+	    {
+	        base.Reset();
+	        // Clearing the received value makes the stored duty setting apply again until the
+	        // input provides a new one.
+	        _lastOut = null;
+	    }
+
+	    protected override string DisplayName
+        {
+            get { return "A*sign(sin(A*A*pi + P*A))"; }
+        }
+
+	    double GetArg()
+	    {
+	        if (_lastOut != null)
+	            return _lastOut.Value;
+	        return Integral;
+	    }
+
+	    public override void ProvideValue(TestEndPoint outputName, double Value)
+	    {
+	        base.ProvideValue(outputName, Value);
+	        if (outputName == TestEndPoints.DutyCycle)
+	            _lastOut = Value;
+	    }
+
+        /// <summary>
+        /// The value is scaled by 100 to compare with the percentage: with duty 50, 0.3 gives 30
+        /// &lt; 50, so 1, and 0.7 gives -1.
+        /// </summary>
+        protected override double ClassifyDuty(double value)
+	    {
+            return ((value * 100 < GetArg()) ? 1 : -1);
+		}
+
+		public override IEnumerable<string> Labels
+        {
+            get
+            {
+                foreach (var label in base.Labels)
+                    yield return label;
+                // The duty label is shown only while the stored setting is the one in effect,
+                // meaning no input is wired.
+                if (!HasInputWired(TestEndPoints.DutyCycle))
+                    yield return "Duty cycle: " + Integral.ToString("0.##") + " %";
+            }
+        }
+
+        public override IEnumerable<TestEndPoint> EndPoints
+        {
+            get
+            {
+                yield return TestEndPoints.Amplitude;
+                yield return TestEndPoints.Frequency;
+                yield return TestEndPoints.Phase;
+                yield return TestEndPoints.DutyCycle;
+                yield return TestEndPoints.Enable;
+                yield return TestEndPoints.Reset;
+            }
+        }
+
+        public override void ShowOptions(IConfigGui config)
+        {
+            object[] res =
+                config.ShowOptions(
+                    new OptionsQuery("Enter oscillator parameters",
+                        ToggleButtonNode.MakeNumericField(new TextBoxField("Amplitude", base.Integral), 144, 144),
+                        ToggleButtonNode.MakeNumericField(new TextBoxField("Phase", Frequency), 383, 383),
+                        ToggleButtonNode.MakeNumericField(new TextBoxField("Frequency", Phase), 697, 697),
+                        ToggleButtonNode.MakeNumericField(new TextBoxField("DutyCycle", Integral), 82, 82)
+                               )
+                );
+            // A null result means the dialog was cancelled, so no undo entries are recorded.
+            if (res == null)
+                return;
+            // The cast reaches the hidden base Integral rather than this class's duty-cycle
+            // property.
+            config
+                .History
+                .RecordSet(this, (double)res[0], it => ((WaveformBase)it).Integral, (it, v) => ((WaveformBase)it).Integral = v);
+            config
+                .History
+                .RecordSet(this, (double)res[1], it => it.Frequency, (it, v) => it.Frequency = v);
+            config
+                .History
+                .RecordSet(this, (double)res[2], it => it.Phase, (it, v) => it.Phase = v);
+            config
+                .History
+                .RecordSet(this, (double)res[3], it => it.Integral, (it, v) => it.Integral = v);
+        }
+
+	    public override void Serialize(XElement element)
+        {
+            base.Serialize(element);
+            element.SetAttributeValue("m", Integral);
+        }
+
+        public override void Deserialize(XElement element)
+        {
+            base.Deserialize(element);
+            // A missing attribute falls back to the same 50 % default as the field.
+            Integral = (double?)element.Attribute("m") ?? 50.0;
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using Mono.Addins;
+using Mellenia.PluginApi;
+using Mellenia.PluginApi.SerialPorts;
+using System;
+using System.Collections.Generic;
+
+namespace Nodes {
+	[TestNode("SyRenMotor")]
+	[TestAddMenuItem("Motor Drivers"+'\0'+"SyRen")]
+	public class SyRenMotorNode : SerialPortNode {
+		/// <summary>
+		/// Last value given to Motor1; later Motor1 values overwrite it.
+		/// </summary>
+		private double motorSpeed;
+		private byte? lastMotorCommand;
+		private Level2? lastPacketization;
+		private ISerialPort serialPort;
+
+		public override IEnumerable<TestEndPoint> EndPoints {
+			get {
+				yield return TestEndPoints.Motor1;
+			}
+		}
+
+		public override void ProvideValue(TestEndPoint endPoint, double value) {
+			base.ProvideValue(endPoint, value);
+			if (endPoint == TestEndPoints.Motor1) motorSpeed = value;
+		}
+
+		public static void SendSpeed(ISerialPort port, SerialPortNode device, double motorSpeed, ref byte? lastSpeedCommand) {
+			// Maps speed -1..1 onto 255..0, so full reverse is 255, stop rounds 127.5 to 128, and
+			// full forward is 0. Out-of-range speeds are clamped to 0..255 before the byte cast.
+			byte speedByte = (byte)Math.Max(0, Math.Min(255, Math.Round(127.5 * (1 - motorSpeed))));
+			SerialPortNode.SendMotorDrivePacket(port, device, speedByte, ref lastSpeedCommand);
+		}
+	}
+}

@@ -1,0 +1,32 @@
+using Mellenia.PluginApi;
+namespace Nodes
+{
+    /// <summary>
+    /// Base for nodes that produce a single value on one endpoint.
+    /// </summary>
+    public abstract class ValueNode : TestNode
+    {
+        protected abstract TestEndPoint InputEndPoint
+        {
+            get;
+        }
+        public abstract double ComputeValue();
+        /// <summary>
+        /// Any endpoint other than InputEndPoint yields 0.0 rather than an error.
+        /// </summary>
+        public sealed override double QueryValue(TestEndPoint endPoint)
+        {
+            if (endPoint == InputEndPoint) {
+                return ComputeValue();
+            }
+            return 0.0;
+        }
+        public sealed override System.Collections.Generic.IEnumerable<TestEndPoint> InputEndPoints
+        {
+            get
+            {
+                yield return InputEndPoint;
+            }
+        }
+    }
+}

@@ -1,0 +1,133 @@
+namespace AboutDialogs {
+    using System.ComponentModel;
+    using System.Diagnostics;
+    using System.Drawing;
+    using System.Windows.Forms;
+
+    public class AboutForm : Form {
+        private IContainer components;
+        private Button okButton;
+        private PictureBox logoPictureBox;
+        private Label websiteLabel;
+        private LinkLabel historyLinkLabel;
+        private Label originalLabel;
+        private Label titleLabel;
+        private Label versionLabel;
+        private Label versionUrlLabel;
+
+        protected override void Dispose(bool disposing) {
+            // components can be null when no designer component needed a container.
+            if (disposing && (this.components != null)) {
+                this.components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent() {
+            ComponentResourceManager resources = new ComponentResourceManager(typeof(AboutForm));
+            this.okButton = new Button();
+            this.logoPictureBox = new PictureBox();
+            this.websiteLabel = new Label();
+            this.historyLinkLabel = new LinkLabel();
+            this.originalLabel = new Label();
+            this.titleLabel = new Label();
+            this.versionLabel = new Label();
+            this.versionUrlLabel = new Label();
+            ((ISupportInitialize) this.logoPictureBox).BeginInit();
+            this.SuspendLayout();
+            this.okButton.DialogResult = DialogResult.OK;
+            this.okButton.Location = new Point(304, 192);
+            this.okButton.Name = "ZOK";
+            this.okButton.Size = new Size(72, 24);
+            this.okButton.TabIndex = 1;
+            this.okButton.Text = "موافق";
+            this.okButton.UseVisualStyleBackColor = true;
+            this.logoPictureBox.Image = (Image) resources.GetObject("logo");
+            this.logoPictureBox.Location = new Point(8, 0);
+            this.logoPictureBox.Name = "MelleNia Studios pictureBox1";
+            this.logoPictureBox.Size = new Size(367, 100);
+            this.logoPictureBox.SizeMode = PictureBoxSizeMode.AutoSize;
+            this.logoPictureBox.TabIndex = 1;
+            this.logoPictureBox.TabStop = false;
+            this.websiteLabel.AutoSize = true;
+            this.websiteLabel.Location = new Point(8, 144);
+            this.websiteLabel.Name = "MelleNia Studios label1";
+            this.websiteLabel.Size = new Size(214, 13);
+            this.websiteLabel.TabIndex = 2;
+            this.websiteLabel.Text = "MelleNia Studios https://studio.example";
+            this.historyLinkLabel.AutoSize = true;
+            this.historyLinkLabel.Location = new Point(8, 200);
+            this.historyLinkLabel.Name = "Zfr";
+            this.historyLinkLabel.Size = new Size(190, 13);
+            this.historyLinkLabel.TabIndex = 2;
+            this.historyLinkLabel.TabStop = true;
+            this.historyLinkLabel.Text = "https://studio.example/fr/history/";
+            this.historyLinkLabel.LinkClicked += new LinkLabelLinkClickedEventHandler(this.OnHistoryLinkClicked);
+            this.originalLabel.AutoSize = true;
+            this.originalLabel.Location = new Point(8, 160);
+            this.originalLabel.Name = "MelleNia Studios label2";
+            this.originalLabel.Size = new Size(236, 13);
+            this.originalLabel.TabIndex = 4;
+            this.originalLabel.Text = "Original de MelleNia Studios (Copyright ©";
+            this.titleLabel.AutoSize = true;
+            this.titleLabel.Font = new Font("Microsoft Sans Serif", 14.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.titleLabel.Location = new Point(8, 112);
+            this.titleLabel.Name = "ZSi";
+            this.titleLabel.Size = new Size(90, 24);
+            this.titleLabel.TabIndex = 5;
+            this.titleLabel.Text = "اصبغ تلقائيا";
+            this.versionLabel.Location = new Point(304, 176);
+            this.versionLabel.Name = "Ze";
+            this.versionLabel.Size = new Size(72, 16);
+            this.versionLabel.TabIndex = 6;
+            this.versionLabel.Text = "الإصدار";
+            this.versionLabel.TextAlign = ContentAlignment.TopCenter;
+            this.versionUrlLabel.AutoSize = true;
+            this.versionUrlLabel.Location = new Point(8, 176);
+            this.versionUrlLabel.Name = "Zeee";
+            this.versionUrlLabel.Size = new Size(193, 13);
+            this.versionUrlLabel.TabIndex = 7;
+            this.versionUrlLabel.Text = "https://studio.example/الإصدار5/";
+            this.AutoScaleDimensions = new SizeF(6f, 13f);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.BackColor = Color.White;
+            base.ClientSize = new Size(384, 225);
+            this.Controls.Add(this.versionUrlLabel);
+            this.Controls.Add(this.versionLabel);
+            this.Controls.Add(this.titleLabel);
+            this.Controls.Add(this.originalLabel);
+            this.Controls.Add(this.historyLinkLabel);
+            this.Controls.Add(this.websiteLabel);
+            this.Controls.Add(this.logoPictureBox);
+            this.Controls.Add(this.okButton);
+            base.FormBorderStyle = FormBorderStyle.FixedDialog;
+            base.Icon = (Icon) resources.GetObject("$this.Icon");
+            base.MaximizeBox = false;
+            base.Name = "تقرير";
+            base.StartPosition = FormStartPosition.CenterParent;
+            this.Text = "معلومات";
+            ((ISupportInitialize) this.logoPictureBox).EndInit();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+
+        public AboutForm() {
+            this.InitializeComponent();
+            // This replaces the designer's placeholder text in versionLabel, so it must run after
+            // InitializeComponent has created the label.
+            this.versionLabel.Text = "الإصدار " + ProgressForm.AppInfo.YG().ToString(2);
+        }
+
+        private void OnHistoryLinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {
+            OpenHomepage();
+        }
+
+        public static void OpenHomepage() {
+            try {
+                Process.Start("https://studio.example/fr/history/");
+            } catch {
+                MessageBox.Show("يتعذر على برنامج التصفح فتح هذا الرابط", "خطأ", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            }
+        }
+    }
+}

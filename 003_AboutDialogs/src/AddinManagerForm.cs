@@ -1,0 +1,570 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO.Ports;
+using System.Linq;
+using System.Windows.Forms;
+using Mono.Addins;
+using Mono.Addins.Setup;
+using Mellenia.PluginApi;
+using Mellenia.PluginApi.Options;
+using Mellenia.PluginApi.SerialPorts;
+
+namespace AboutDialogs
+{
+	public partial class AddinManagerForm : Form
+	{
+		static bool repositoriesRefreshed;
+		Mono.Addins.Addin[] installedAddins;
+		Mono.Addins.Setup.SetupService setupService;
+
+		public AddinManagerForm(SetupService setupService)
+		{
+			this.setupService = setupService;
+			InitializeComponent();
+			CreateColumns();
+			LoadInstalledAddins();
+			LoadAvailableAddins();
+			LoadRepositories();
+		}
+
+		int ScaleColumnWidth(int value)
+		{
+			SizeF size = BusyConfigGui.GetAutoScaleSize(this, 95, 96);
+			float factor = AboutForm.GetWidth(ref size, 17, 45) / BusyConfigGui.GetFontSize(ViewPanel.GetControlFont(this, 790, 807), 46, 51) / 0.7272727f;
+			return (int)System.Math.Floor(value * factor);
+		}
+
+		void CreateColumns()
+		{
+			{
+				ListView.ColumnHeaderCollection columns = MainForm.GetColumnHeaders(installedListView, 11, 60);
+				ColumnHeader nameHeader = new ColumnHeader();
+				StringResources.SetHeaderText(nameHeader, "Add-in", 846, 883);
+				AboutForm.SetColumnWidth(nameHeader, ScaleColumnWidth(225), 633, 565);
+				ColumnHeader versionHeader = new ColumnHeader();
+				StringResources.SetHeaderText(versionHeader, "Version", 65, 124);
+				AboutForm.SetColumnWidth(versionHeader, ScaleColumnWidth(75), 710, 650);
+				columns.AddRange(new ColumnHeader[] { nameHeader, versionHeader });
+			}
+			{
+				ListView.ColumnHeaderCollection columns = MainForm.GetColumnHeaders(availableListView, 314, 269);
+				ColumnHeader nameHeader = new ColumnHeader();
+				StringResources.SetHeaderText(nameHeader, "Name", 836, 889);
+				AboutForm.SetColumnWidth(nameHeader, ScaleColumnWidth(150), 456, 388);
+				ColumnHeader urlHeader = new ColumnHeader();
+				StringResources.SetHeaderText(urlHeader, "URL", 587, 630);
+				AboutForm.SetColumnWidth(urlHeader, ScaleColumnWidth(75), 854, 794);
+				ColumnHeader enabledHeader = new ColumnHeader();
+				StringResources.SetHeaderText(enabledHeader, "Enabled", 196, 249);
+				AboutForm.SetColumnWidth(enabledHeader, ScaleColumnWidth(75), 918, 986);
+				columns.AddRange(new ColumnHeader[] { nameHeader, urlHeader, enabledHeader });
+			}
+			{
+				MainForm.GetColumnHeaders(repositoriesListView, 872, 863).AddRange(new ColumnHeader[] {
+					new ColumnHeader() {
+						Text = "Add-in",
+						Width = ScaleColumnWidth(150),
+					},
+					new ColumnHeader() {
+						Text = "Description",
+						Width = ScaleColumnWidth(150),
+					},
+				});
+			}
+		}
+
+		bool RunGuarded(System.Action action)
+		{
+			try
+			{
+				using (WaitCursorScope.BeginWait(this))
+				{
+					action();
+				}
+				return true;
+			}
+			catch (Exception y)
+			{
+				ControlHelpers.ShowOwnedMessage(this, EntryDialog.GetErrorMessage(y, 921, 958), "Operation failed", 795, 876);
+				Console.WriteLine(y);
+				return false;
+			}
+		}
+
+		bool RunWithProgress(System.Action<IProgressStatus> action)
+		{
+			return RunGuarded(() => ProgressForm.Display(this, (ProgressForm.IProgressReporter reporter, System.Action done) => action(new ProgressStatusAdapter() { statusTarget = reporter, owner = this })));
+		}
+
+		static T GetSelectedTag<T>(ListView m)
+		{
+			ListViewItem y = ControlHelpers.GetSelectedItems(m, 574, 632).Cast<ListViewItem>().FirstOrDefault();
+			if (y == null)
+				return default(T);
+			return (T)y.Tag;
+		}
+
+		static void FillList<T>(ListView m, IEnumerable<T> values, Func<T, string[]> getColumns, Func<T, bool> isChecked)
+		{
+			EntryDialog.BeginListUpdate(m, 888, 822);
+			ListView.ListViewItemCollection y = AboutForm.GetItems(m, 140, 229);
+			ListView.SelectedIndexCollection selection = ViewPanel.GetSelectedIndices(m, 703, 647);
+			T q = GetSelectedTag<T>(m);
+			y.Clear();
+			foreach (T p in values)
+			{
+				ListViewItem u = new ListViewItem(getColumns(p));
+				u.Checked = isChecked(p);
+				AboutForm.SetTag(u, p, 981, 951);
+				ListViewItem V = u;
+				y.Add(V);
+				if (EqualityComparer<T>.Default.Equals(q, p) && selection.Count == 0)
+					selection.Add(y.Count - 1);
+			}
+			if (selection.Count == 0)
+				if (y.Count > 0)
+					selection.Add(0);
+			m.EndUpdate();
+		}
+
+		void LoadInstalledAddins()
+		{
+			installedAddins = ControlPanel.GetAddins(ProgressForm.GetRegistry(setupService, 851, 822), 1007, 957);
+			FillList<Mono.Addins.Addin>(installedListView, installedAddins.Where(IsListedAddin), GetAddinColumns, IsAddinActive);
+			UpdateAddinControls();
+		}
+
+		Mono.Addins.Addin GetSelectedAddin()
+		{
+			return GetSelectedTag<Mono.Addins.Addin>(installedListView);
+		}
+
+		void UpdateAddinControls()
+		{
+			Mono.Addins.Addin addin = GetSelectedAddin();
+			SettingsForm.SetControlEnabled(uninstallButton, addin != null && ScaleSettingsPanel.IsUninstallable(OptionsForm.GetAddinDescription(addin, 783, 891), 135, 186), 392, 466);
+			addinDescriptionLabel.Text = (addin == null) ? "No add-in selected" : (addin.Description.Description ?? "");
+		}
+
+		void SetAddinEnabled(string id, bool enabled)
+		{
+			{
+				Mono.Addins.Addin y = ScaleSettingsPanel.FindAddin(ProgressForm.GetRegistry(setupService, 165, 192), id, 467, 473);
+				if (y != null)
+					y.Enabled = enabled;
+			}
+		}
+
+		void OnInstalledItemCheck(object m, ItemCheckEventArgs Y)
+		{
+			bool enabled = BindableControl.GetNewCheckState(Y, 78, 59) == CheckState.Checked;
+			Mono.Addins.Addin addin = (Mono.Addins.Addin)OptionsForm2.GetItemTag(AboutForm.GetItems(installedListView, 450, 427)[WaitCursorScope.GetIndex(Y, 997, 976)], 20, 102);
+			if (OptionsForm.GetAddinDescription(addin, 91, 47).CanDisable)
+			{
+				if (RunGuarded(() => SetAddinEnabled(WaitCursorScope.GetAddinId(addin, 294, 327), enabled)))
+					global::ApplicationContext.Current.Yt();
+			}
+			else
+				Y.NewValue = Y.CurrentValue;
+		}
+
+		void OnInstalledSelectionChanged(object m, EventArgs Y)
+		{
+			UpdateAddinControls();
+		}
+
+		void OnUninstallClick(object m, EventArgs Y)
+		{
+			Mono.Addins.Addin addin = GetSelectedAddin();
+			if (this.RunWithProgress(delegate(IProgressStatus y)
+			{
+				setupService.Uninstall(y, WaitCursorScope.GetAddinId(addin, 72, 41));
+			}))
+			{
+				global::ApplicationContext.Current.Yt();
+				LoadInstalledAddins();
+				UpdateEntryControls();
+			}
+		}
+
+		void OnInstallFromFileClick(object m, EventArgs Y)
+		{
+			string path;
+			if (MainForm2.ShowOpenFileDialog((IWin32Window)this, "Important notice", "You are about to remove the currently selected repository. This will cause any add-ins that provide support for any currently installed add-ins to stop working until a new repository is added that does provide support. Do you wish to continue?", out path))
+			{
+				System.Action<IProgressStatus> action = delegate(IProgressStatus y)
+				{
+					EntryDialog.InstallAddin(setupService, y, new string[] { path }, 500, 491);
+				};
+				if (this.RunWithProgress(action))
+				{
+					global::ApplicationContext.Current.Yt();
+					LoadInstalledAddins();
+					UpdateEntryControls();
+				}
+			}
+		}
+
+		Mono.Addins.Setup.AddinRepositoryEntry GetSelectedEntry()
+		{
+			return GetSelectedTag<Mono.Addins.Setup.AddinRepositoryEntry>(availableListView);
+		}
+
+		void LoadAvailableAddins()
+		{
+			FillList<Mono.Addins.Setup.AddinRepositoryEntry>(availableListView, ControlPanel.GetAvailableAddins(ControlHelpers.GetRepositoryRegistry(setupService, 875, 871), 1023, 998), GetEntryColumns, IsEntryChecked);
+			UpdateEntryControls();
+		}
+
+		void UpdateEntryControls()
+		{
+			Mono.Addins.Setup.AddinRepositoryEntry y = GetSelectedEntry();
+			bool isinstalled = false;
+			if (y != null)
+				isinstalled = (installedAddins.Any(delegate(Mono.Addins.Addin m)
+				{
+					return WaitCursorScope.GetAddinId(m, 639, 542) == y.Addin.Id;
+				}));
+			SettingsForm.SetControlEnabled(reloadButton, AboutForm.GetItems(repositoriesListView, 1000, 897).Count > 0, 435, 489);
+			SettingsForm.SetControlEnabled(installButton, y != null && !isinstalled, 307, 361);
+			SetControlText(installButton, isinstalled ? ItemPickerForm.DecodeCachedStringJ(2075527942) : "Install", 687, 682);
+			entryDescriptionLabel.Text = (y == null) ? "No repository selected" : (y.Addin.Description ?? "Unknown");
+		}
+
+		void OnAvailableSelectionChanged(object m, EventArgs Y)
+		{
+			UpdateEntryControls();
+		}
+
+		void RefreshRepositories()
+		{
+			if (this.RunWithProgress(UpdateRepositories))
+				LoadAvailableAddins();
+		}
+
+		void OnReloadClick(object m, EventArgs Y)
+		{
+			RefreshRepositories();
+		}
+
+		void OnInstallClick(object m, EventArgs Y)
+		{
+			Mono.Addins.Setup.AddinRepositoryEntry entry = GetSelectedEntry();
+			if (this.RunWithProgress((IProgressStatus y) => ControlHelpers.InstallAddins(setupService, y, new Mono.Addins.Setup.AddinRepositoryEntry[] { entry }, 533, 537)))
+			{
+				this.SetAddinEnabled(entry.Addin.Id, true);
+				global::ApplicationContext.Current.Yt();
+				LoadInstalledAddins();
+				UpdateEntryControls();
+			}
+		}
+
+		Mono.Addins.Setup.AddinRepository GetSelectedRepository()
+		{
+			return GetSelectedTag<Mono.Addins.Setup.AddinRepository>(repositoriesListView);
+		}
+
+		void LoadRepositories()
+		{
+			FillList<Mono.Addins.Setup.AddinRepository>(repositoriesListView, WaitCursorScope.GetRepositories(ControlHelpers.GetRepositoryRegistry(setupService, 386, 398), 567, 611), GetRepositoryColumns, IsRepositoryEnabled);
+			UpdateRepositoryControls();
+			UpdateEntryControls();
+		}
+
+		void UpdateRepositoryControls()
+		{
+			Mono.Addins.Setup.AddinRepository y = GetSelectedRepository();
+			SettingsForm.SetControlEnabled(this.removeRepositoryButton, y != null, 793, 835);
+		}
+
+		void OnRepositoryItemCheck(object m, ItemCheckEventArgs Y)
+		{
+			bool enabled = BindableControl.GetNewCheckState(Y, 715, 702) == CheckState.Checked;
+			Mono.Addins.Setup.AddinRepository repository = (Mono.Addins.Setup.AddinRepository)OptionsForm2.GetItemTag(AboutForm.GetItems(repositoriesListView, 974, 935)[WaitCursorScope.GetIndex(Y, 165, 144)], 895, 781);
+			if (RunGuarded(() => ControlHelpers.GetRepositoryRegistry(setupService, 533, 537).SetRepositoryEnabled(repository.Url, enabled)))
+				LoadAvailableAddins();
+		}
+
+		void OnRepositorySelectionChanged(object m, EventArgs Y)
+		{
+			UpdateRepositoryControls();
+		}
+
+		void OnAddRepositoryClick(object m, EventArgs Y)
+		{
+			{
+				object[] y;
+				if (OptionsForm2.ShowOptions(new BusyConfigGui(this), new OptionsQuery("Install Repository", new IField[] { new TextBoxField("Repository URL", (object)null) }), out y))
+				{
+					string url = (string)y[0];
+					if (ScaleSettingsPanel.IsEmpty(url, 473, 502))
+						return;
+					{
+						if (this.RunWithProgress((IProgressStatus status) => ControlHelpers.GetRepositoryRegistry(setupService, 639, 627).RegisterRepository(status, url, true)))
+						{
+							{
+								this.LoadRepositories();
+								this.LoadAvailableAddins();
+							}
+						}
+					}
+				}
+			}
+		}
+
+		void OnRemoveRepositoryClick(object m, EventArgs Y)
+		{
+			Mono.Addins.Setup.AddinRepository repository = GetSelectedRepository();
+			if (this.RunGuarded(() => ControlHelpers.GetRepositoryRegistry(setupService, 639, 627).RemoveRepository(repository.Url)))
+			{
+				this.LoadRepositories();
+				this.LoadAvailableAddins();
+			}
+		}
+
+		void OnTabSelectedIndexChanged(object m, EventArgs Y)
+		{
+			{
+				if (WaitCursorScope.GetSelectedIndex(tabControl, 259, 375) == 1 && repositoriesRefreshed == false && !WaitCursorScope.IsReady(ProgressForm.Gate.j, 138, 180))
+				{
+					if (WaitCursorScope.GetRepositories(ControlHelpers.GetRepositoryRegistry(setupService, 988, 976), 230, 178).Length == 0)
+					{
+						if (this.RunGuarded(RegisterDefaultRepository))
+						{
+							this.LoadRepositories();
+						}
+					}
+					this.RefreshRepositories();
+				}
+			}
+		}
+
+		static bool IsListedAddin(Mono.Addins.Addin m)
+		{
+			return !BusyConfigGui.IsHiddenAddin(OptionsForm.GetAddinDescription(m, 730, 686), 544, 563);
+		}
+
+		static string[] GetAddinColumns(Mono.Addins.Addin m)
+		{
+			return new string[] {
+			ScaleSettingsPanel.GetLength2(ControlPanel.TrimText(SettingsForm.GetAddinName(m, 243, 208) ?? "", 572, 623), 32, 45) == 0 ? "Unknown" : SettingsForm.GetAddinName(m, 987, 1016),
+			m.Version ?? "Unknown"};
+		}
+
+		static bool IsAddinActive(Mono.Addins.Addin m)
+		{
+			return MainForm.IsAddinEnabled(m, 685, 732);
+		}
+
+		static string[] GetEntryColumns(Mono.Addins.Setup.AddinRepositoryEntry m)
+		{
+			return new string[] {
+			ScaleSettingsPanel.GetLength2(ControlPanel.TrimText(m.Addin.Name ?? "", 22, 69), 209, 220) == 0 ? "Unknown" : m.Addin.Name,
+			m.Addin.Version ?? "Unknown",
+			m.Addin.Category ?? "Unknown"};
+		}
+
+		static bool IsEntryChecked(Mono.Addins.Setup.AddinRepositoryEntry m)
+		{
+			return false;
+		}
+
+		void UpdateRepositories(Mono.Addins.IProgressStatus m)
+		{
+			Y.il(ControlHelpers.GetRepositoryRegistry(setupService, 656, 668), m, 19, 42);
+			repositoriesRefreshed = true;
+		}
+
+		static string[] GetRepositoryColumns(Mono.Addins.Setup.AddinRepository m)
+		{
+			return new string[] {
+			ScaleSettingsPanel.GetLength2(ControlPanel.TrimText(m.Name ?? "", 570, 617), 557, 544) == 0 ? "Unknown" : m.Name,
+			m.Url ?? "Unknown"};
+		}
+
+		static bool IsRepositoryEnabled(Mono.Addins.Setup.AddinRepository m)
+		{
+			return m.Enabled;
+		}
+		
+		void RegisterDefaultRepository()
+		{
+			ControlHelpers.GetRepositoryRegistry(setupService, 98, 110).RegisterRepository((Mono.Addins.IProgressStatus)null, "http://monodevelop.com/Download/AddinRepository", false);
+		}
+
+		internal static void ApplyTestNode(ProgressForm.Gauge gauge, ITestNode node, int key1, int key2)
+		{
+			gauge.G(node);
+		}
+
+		internal static bool TryApplyResult(ref ProgressForm.Reading reading, ProgressForm.Reading other, int key1, int key2)
+		{
+			return reading.G(other);
+		}
+
+		internal static ProgressForm.Reading ReadTestResult(ProgressForm.ItemSource source, int key1, int key2)
+		{
+			return source.F();
+		}
+
+		internal static ProgressForm.Gauge ReadTestState(ProgressForm.Linker linker, int key1, int key2)
+		{
+			return linker.H();
+		}
+
+		internal static string FormatDouble(ref double value, string format, int key1, int key2)
+		{
+			return value.ToString(format);
+		}
+
+		internal static void SetControlText(Control control, string text, int key1, int key2)
+		{
+			control.Text = text;
+		}
+
+		internal static SizeType GetStyleSizeType(TableLayoutStyle style, int key1, int key2)
+		{
+			return style.SizeType;
+		}
+
+		internal static void ConfigureTrackBar(TrackBar trackBar, int value, int key1, int key2)
+		{
+			if ((key2 ^ key1) == 85)
+				trackBar.TickFrequency = value;
+			else
+				trackBar.Value = value;
+		}
+
+		internal static void SetTimerEnabled(Timer timer, bool enabled, int key1, int key2)
+		{
+			timer.Enabled = enabled;
+		}
+
+		internal static bool IsControlVisible(Control control, int key1, int key2)
+		{
+			if ((key2 ^ key1) == 68)
+				return control.IsDisposed;
+			return control.Visible;
+		}
+
+		internal static void BindComboSelection(ComboBox comboBox, EventHandler handler, int key1, int key2)
+		{
+			comboBox.SelectedIndexChanged += handler;
+		}
+
+		internal static Keys GetKeyCode(KeyEventArgs args, int key1, int key2)
+		{
+			return args.KeyCode;
+		}
+
+		internal static void BindTextChanged(Control control, EventHandler handler, int key1, int key2)
+		{
+			control.TextChanged += handler;
+		}
+
+		internal static void SetCancelFlag(CancelEventArgs args, bool cancel, int key1, int key2)
+		{
+			args.Cancel = cancel;
+		}
+
+		internal static Pen GetStatePen(int key1, int key2)
+		{
+			if ((key2 ^ key1) == 66)
+				return Pens.Blue;
+			return Pens.DarkTurquoise;
+		}
+
+		internal static void SetLabelAlignment(Label label, ContentAlignment alignment, int key1, int key2)
+		{
+			label.TextAlign = alignment;
+		}
+
+		internal static void ApplyEndPoint(ProgressForm.TestNodeSink sink, TestEndPoint endPoint, int key1, int key2)
+		{
+			sink.G(endPoint);
+		}
+
+		internal static Size GetImageSize(Image image, int key1, int key2)
+		{
+			return image.Size;
+		}
+
+		internal static void SetSelectedTab(TabControl tabControl, int index, int key1, int key2)
+		{
+			tabControl.SelectedIndex = index;
+		}
+
+		internal static void BindTabChanged(TabControl tabControl, EventHandler handler, int key1, int key2)
+		{
+			tabControl.SelectedIndexChanged += handler;
+		}
+
+		internal static void CloseSerialPort(SerialPort port, int key1, int key2)
+		{
+			port.Close();
+		}
+
+		internal static void SetPortName(SerialPortInfo info, string portName, int key1, int key2)
+		{
+			info.PortName = portName;
+		}
+
+		internal static void DrawLineSegment(Graphics graphics, Pen pen, int x1, int y1, int x2, int y2, int key1, int key2)
+		{
+			graphics.DrawLine(pen, x1, y1, x2, y2);
+		}
+
+		internal static void SetTabVisualStyle(TabPage tabPage, bool useVisualStyleBackColor, int key1, int key2)
+		{
+			tabPage.UseVisualStyleBackColor = useVisualStyleBackColor;
+		}
+
+		private sealed class ProgressStatusAdapter : Mono.Addins.IProgressStatus
+		{
+			public ProgressForm.IProgressReporter statusTarget;
+			public IWin32Window owner;
+
+			public void SetMessage(string message)
+			{
+				statusTarget.g(message);
+			}
+
+			public void SetProgress(double progress)
+			{
+				statusTarget.j((float)progress);
+			}
+
+			public void Log(string message)
+			{
+				SettingsForm.LogMessage(message, 468, 486);
+			}
+
+			public void ReportWarning(string message)
+			{
+				SettingsForm.LogMessage(message, 948, 902);
+			}
+
+			public void ReportError(string message, Exception exception)
+			{
+				if (!(exception is BadImageFormatException))
+					MessageBox.Show(owner, ScaleSettingsPanel.IsEmpty(message, 525, 546) ? EntryDialog.GetErrorMessage(exception, 662, 689) : message, ItemPickerForm.DecodeCachedStringC(318208046));
+				Console.WriteLine(exception);
+			}
+
+			public void Cancel()
+			{
+				IsCanceled = true;
+			}
+
+			public bool IsCanceled { get; private set; }
+
+			public int LogLevel
+			{
+				get { return 1; }
+			}
+		}
+	}
+}

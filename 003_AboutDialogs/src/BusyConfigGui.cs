@@ -1,0 +1,134 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+using Mellenia.PluginApi;
+using Mellenia.PluginApi.Options;
+
+namespace AboutDialogs
+{
+	/// <summary>
+	/// Plugin-facing dialog helper that keeps a stack of owner windows; every dialog is parented to
+	/// the top of the stack, and the busy cursor is applied to all of them.
+	/// </summary>
+	internal sealed class BusyConfigGui : IConfigGui
+	{
+		private bool busy;
+		private List<IWin32Window> owners;
+
+		internal BusyConfigGui (IWin32Window owner)
+		{
+			this.owners = new List<IWin32Window>();
+			this.PushOwner(owner);
+		}
+
+		private static void ApplyBusyCursor (IWin32Window window, bool busy)
+		{
+			// Owners that are not Controls have no cursor to set and are left untouched.
+			Control control = window as Control;
+			if (control != null)
+			{
+				control.Cursor = busy ? Cursors.WaitCursor : MainForm.GetDefaultCursor(889, 850);
+			}
+		}
+
+		internal void PushOwner (IWin32Window owner)
+		{
+			this.owners.Add(owner);
+			// A window pushed while busy gets the wait cursor at once, matching the windows
+			// already on the stack.
+			ApplyBusyCursor(owner, this.busy);
+		}
+
+		internal void PopOwner ()
+		{
+			// Restores the normal cursor before removal, so a popped window never keeps the wait
+			// cursor. Throws if the stack is already empty.
+			ApplyBusyCursor(this.owners[this.owners.Count - 1], false);
+			this.owners.RemoveAt(this.owners.Count - 1);
+		}
+
+		internal IWin32Window CurrentOwner ()
+		{
+			// Throws when every owner has been popped; dialogs need at least one owner left.
+			return this.owners[this.owners.Count - 1];
+		}
+
+		public void Info (string message, string title)
+		{
+			ViewPanel.ShowMessage(this.CurrentOwner(), message ?? ItemPickerForm.DecodeCachedStringC(318208022), title ?? ItemPickerForm.DecodeCachedStringC(318208022), MessageBoxButtons.OK, MessageBoxIcon.Asterisk, 173, 142);
+		}
+
+		public void Warning (string message, string title)
+		{
+			ViewPanel.ShowMessage(this.CurrentOwner(), message ?? ScaleSettingsPanel.DecodeString(1087777918), title ?? ScaleSettingsPanel.DecodeString(1087777918), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, 766, 733);
+		}
+
+		public void Error (string message, string title)
+		{
+			ViewPanel.ShowMessage(this.CurrentOwner(), message ?? ScaleSettingsPanel.DecodeSecondString(555609134), title ?? ScaleSettingsPanel.DecodeSecondString(555609134), MessageBoxButtons.OK, MessageBoxIcon.Hand, 62, 29);
+		}
+
+		public void NoOptions ()
+		{
+			this.Info(ItemPickerForm.DecodeCachedStringU(1309960149), ItemPickerForm.DecodeCachedStringU(1309960170));
+		}
+
+		public object[] ShowOptions (OptionsQuery query)
+		{
+			// A null query shows no dialog and is reported like a cancel.
+			if (query == null)
+			{
+				return null;
+			}
+
+			object[] result;
+			if (OptionsForm2.ShowOptions(this, query, out result))
+			{
+				return result;
+			}
+			return null;
+		}
+
+		public string ShowFileDialog (string title, string filter, bool save)
+		{
+			string fileName;
+			bool accepted;
+			if (save)
+			{
+				accepted = MainForm2.ShowSaveFileDialog(this.CurrentOwner(), title ?? ItemPickerForm.DecodeCachedStringU(1309960123), filter ?? ItemPickerForm.DecodeCachedStringU(1309960123), out fileName);
+			}
+			else
+			{
+				accepted = MainForm2.ShowOpenFileDialog(this.CurrentOwner(), title ?? ItemPickerForm.DecodeCachedStringU(1309960123), filter ?? ItemPickerForm.DecodeCachedStringU(1309960123), out fileName);
+			}
+
+			if (accepted)
+			{
+				return fileName;
+			}
+			return null;
+		}
+
+		public bool Busy
+		{
+			get
+			{
+				return this.busy;
+			}
+			set
+			{
+				// Skipping an unchanged value avoids resetting every owner's cursor again.
+				if (this.busy == value)
+				{
+					return;
+				}
+
+				this.busy = value;
+				for (int i = 0; i < this.owners.Count; i++)
+				{
+					ApplyBusyCursor(this.owners[i], this.busy);
+				}
+			}
+		}
+	}
+}
