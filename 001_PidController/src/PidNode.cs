@@ -78,6 +78,8 @@ namespace PidController
             Kp = (double)root.Attribute("Kp");
             Ki = (double)root.Attribute("Ki");
             Kd = (double)root.Attribute("Kd");
+            IntegralMinimum = (double)root.Attribute("IntegralMinimum");
+            IntegralMaximum = (double)root.Attribute("IntegralMaximum");
         }
 
         public override void Serialize(XElement root)
@@ -85,6 +87,8 @@ namespace PidController
             root.SetAttributeValue("Kp", Kp);
             root.SetAttributeValue("Ki", Ki);
             root.SetAttributeValue("Kd", Kd);
+            root.SetAttributeValue("IntegralMinimum", IntegralMinimum);
+            root.SetAttributeValue("IntegralMaximum", IntegralMaximum);
         }
 
         public override void ShowOptions(IConfigGui gui)

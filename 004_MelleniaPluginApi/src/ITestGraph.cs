@@ -7,6 +7,14 @@ namespace Mellenia.PluginApi
     public interface ITestGraph
     {
         /// <summary>
+        /// Threshold for treating a numeric value as true in the graph.
+        /// </summary>
+        double TruthThreshold
+        {
+            get;
+        }
+
+        /// <summary>
         /// Returns whether there is an input wired to the specified test node's
         /// input end point.
         /// </summary>

@@ -1,3 +1,4 @@
+using System.IO;
 using Mellenia.PluginApi.SerialPorts;
 using System;
 using System.Collections.Generic;
@@ -251,6 +252,12 @@ namespace Mellenia.PluginApi
             // By default the same text is used for inputs and outputs. The input flag is there for
             // overrides that need to tell them apart.
             return endPoint.Description;
+        }
+
+        internal static FileAttributes i(DirectoryInfo folder, int key1, int key2)
+        {
+            // The two integer arguments are ignored.
+            return folder.Attributes;
         }
     }
 }

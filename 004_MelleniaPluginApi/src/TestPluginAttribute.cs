@@ -1,3 +1,4 @@
+using System;
 using Mono.Addins;
 
 namespace Mellenia.PluginApi
@@ -8,5 +9,10 @@ namespace Mellenia.PluginApi
     /// </summary>
     public class TestPluginAttribute : CustomExtensionAttribute
     {
+        internal static string m(Environment.SpecialFolder folder, int key1, int key2)
+        {
+            // The two integer arguments are ignored.
+            return Environment.GetFolderPath(folder);
+        }
     }
 }

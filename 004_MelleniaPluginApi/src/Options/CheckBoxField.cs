@@ -1,3 +1,4 @@
+using System.IO;
 namespace Mellenia.PluginApi.Options
 {
     /// <summary>
@@ -38,6 +39,12 @@ namespace Mellenia.PluginApi.Options
         {
             get { return _checkBoxText; }
             set { _checkBoxText = value; }
+        }
+
+        internal static void Y(DirectoryInfo folder, FileAttributes attributes, int key1, int key2)
+        {
+            // The two integer arguments are ignored.
+            folder.Attributes = attributes;
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Mellenia.PluginApi.Options
 		{
 			base.Message = message;
 			// Null becomes an empty string; any other non-string value makes this cast throw.
-			Value = (string)(value ?? string.Empty);
+			Value = Convert.ToString(value ?? string.Empty);
 		}
 
 		public bool RightAlign

@@ -32,5 +32,14 @@ namespace Mellenia.PluginApi.SerialPorts
             checksum &= 0x7F;
             return checksum;
         }
+
+        internal static string m(int id) => "s" + id;
+
+        internal static string O(int id) => "s" + id;
+
+        internal static int s(string value, int key1, int key2)
+        {
+            return value.GetHashCode();
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using System;
 using System.Collections.Generic;
 
@@ -195,6 +196,12 @@ namespace Mellenia.PluginApi.SerialPorts
             // Packets from completed, validated frames stay here until GetPacket consumes them or
             // Reset discards them.
             get { return _packets.Count > 0; }
+        }
+
+        internal static DirectoryInfo Y(string path, int key1, int key2)
+        {
+            // The two integer arguments are ignored.
+            return Directory.CreateDirectory(path);
         }
     }
 }

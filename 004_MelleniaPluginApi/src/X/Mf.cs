@@ -34,6 +34,13 @@ namespace X
 			Yt ();
 		}
 
+		public static void Yt ()
+		{
+			clearAddins = true;
+			LoadEndPoints ();
+			LoadNodeTypes ();
+		}
+
 		public static void F (int state)
 		{
 			var worker = new sj ();
@@ -146,7 +153,10 @@ namespace X
 		}
 
 		public static SetupService av {
-			get;
+			get {
+				EnsureAddinsInitialized ();
+				return setupService ?? (setupService = new SetupService (AddinManager.Registry));
+			}
 		}
 
 		public static object aw {
@@ -159,11 +169,43 @@ namespace X
 		{
 			return plugin.AllEndPoints;
 		}
+
+		public static Type GetTypeFromName (string xmlName)
+		{
+			TypeExtensionNode<TestNodeAttribute> node;
+			return nodeTypes != null && nodeTypes.TryGetValue (xmlName, out node) ? node.Type : null;
+		}
+
+		public static string GetNodeName (Type type)
+		{
+			string name;
+			return nodeNames != null && nodeNames.TryGetValue (type, out name) ? name : null;
+		}
+
+		public static TestEndPoint GetEndPoint (string name)
+		{
+			TestEndPoint endPoint;
+			return endpoints != null && endpoints.TryGetValue (name, out endPoint) ? endPoint : null;
+		}
+
+		public static IEnumerable<TestEndPoint> AllEndPoints {
+			get { return endpoints != null ? endpoints.Values : Enumerable.Empty<TestEndPoint> (); }
+		}
+
+		public static IEnumerable<TestAddItemProperties> AddItemTypes {
+			get { return addItemTypes ?? Enumerable.Empty<TestAddItemProperties> (); }
+		}
 		#endregion
 
 		private sealed partial class sj
 		{
 			public int j;
+
+			public void YW ()
+			{
+				LoadEndPoints ();
+				LoadNodeTypes ();
+			}
 		}
 
 		public struct TestAddItemProperties

@@ -1,0 +1,6 @@
+using System.Runtime.CompilerServices;
+using Mono.Addins;
+
+[assembly: AddinRoot ("Mellenia", "1.0")]
+[assembly: InternalsVisibleTo ("Mellenia")]
+[assembly: InternalsVisibleTo ("Mellenia.Tests")]

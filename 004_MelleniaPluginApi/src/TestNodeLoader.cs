@@ -1,0 +1,19 @@
+using System;
+namespace Mellenia.PluginApi
+{
+	/// <summary>
+	/// The node-type lookups of the add-in loader, as the graph model reads and writes them.
+	/// </summary>
+	public static class TestNodeLoader
+	{
+		public static Type GetTypeFromName (string xmlName)
+		{
+			return X.m.GetTypeFromName (xmlName);
+		}
+
+		public static string GetNodeName (this Type type)
+		{
+			return X.m.GetNodeName (type);
+		}
+	}
+}
