@@ -15,5 +15,10 @@ namespace Mellenia.PluginApi
 		{
 			return X.m.GetNodeName (type);
 		}
+
+		public static TestEndPoint GetEndPoint (string name)
+		{
+			return X.m.GetEndPoint (name);
+		}
 	}
 }
