@@ -17,7 +17,7 @@ namespace Nodes
             return Math.Min(lhs, rhs);
         }
 
-        public override System.Collections.Generic.IEnumerable<string> InputNames
+        public override System.Collections.Generic.IEnumerable<string> Description
         {
             get
             {

@@ -13,7 +13,7 @@ namespace Nodes
             return 1 - value;
         }
         
-        public override IEnumerable<string> Names
+        public override IEnumerable<string> Description
         {
             get { yield return PortUtilities.DecodeStringB (1081917169); }
         }

@@ -38,7 +38,7 @@ namespace Nodes
         {
             return Combine(this.left, right);
         }
-        public override System.Collections.Generic.IEnumerable<TestEndPoint> OperandEndPoints
+        public override System.Collections.Generic.IEnumerable<TestEndPoint> AvailableInput
         {
             get
             {

@@ -68,18 +68,25 @@ namespace Nodes {
 			return base.QueryValue(endPoint);
 		}
 
-		public override IEnumerable<TestEndPoint> EndPoints {
+		public override IEnumerable<TestEndPoint> AvailableOutput {
 			get {
 				yield return TestEndPoints.Set;
 			}
 		}
 
-		public override IEnumerable<string> Labels {
+		public override IEnumerable<string> Description {
 			get {
 				ButtonTestNode.LabelIterator iterator = new ButtonTestNode.LabelIterator(-2);
 				iterator.owner = this;
 				return iterator;
 			}
+		}
+
+		/// <summary>
+		/// The base header lines, which LabelIterator passes on.
+		/// </summary>
+		private IEnumerable<string> BaseDescription() {
+			return base.Description;
 		}
 
 		internal static bool TextEquals(string left, string right, StringComparison comparison, int key1, int key2) {
@@ -147,6 +154,25 @@ namespace Nodes {
 			public LabelIterator(int initialState) {
 				state = initialState;
 				this.initialThreadId = DualMotorDriver.GetCurrentThread(502, 431).ManagedThreadId;
+			}
+
+			bool System.Collections.IEnumerator.MoveNext() {
+				switch (state) {
+				case 0:
+					state = -1;
+					inner = owner.BaseDescription().GetEnumerator();
+					state = 2;
+					goto case 2;
+				case 2:
+					if (inner.MoveNext()) {
+						tag = inner.Current;
+						current = tag;
+						return true;
+					}
+					this.DisposeInner();
+					return false;
+				}
+				return false;
 			}
 
 			private void DisposeInner() {

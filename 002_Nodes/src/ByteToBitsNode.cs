@@ -72,7 +72,7 @@ namespace Nodes
 			else
 				return base.QueryValue (endp);
         }
-        public override System.Collections.Generic.IEnumerable<TestEndPoint> EndPoints
+        public override System.Collections.Generic.IEnumerable<TestEndPoint> AvailableInput
         {
             get
             {
@@ -83,7 +83,7 @@ namespace Nodes
         /// <summary>
         /// Listed from most to least significant bit.
         /// </summary>
-        public override System.Collections.Generic.IEnumerable<TestEndPoint> ReadonlyEndPoints
+        public override System.Collections.Generic.IEnumerable<TestEndPoint> AvailableOutput
         {
             get
             {
@@ -98,7 +98,7 @@ namespace Nodes
             }
         }
 
-        public override IEnumerable<string> Categories
+        public override IEnumerable<string> Description
         {
             get
             {

@@ -416,7 +416,7 @@ namespace Nodes {
                             line.Intercept = yMean - line.Slope * xMean;
 
                             double lineFit;
-                            if (TryComputeRSquared(values, yMean, line.Evaluate, position, index, out lineFit)) {
+                            if (TryComputeRSquared(values, yMean, line.Evaluate, position, count, out lineFit)) {
                                 if (lineFit >= threshold) {
                                     linearFit = lineFit;
                                     linearLength = count;
@@ -463,7 +463,7 @@ namespace Nodes {
                     cubic.Coefficient3 = a03 * momentSums[0] + a13 * momentSums[1] + a23 * momentSums[2] + a33 * momentSums[3];
 
                     double curveFit;
-                    if (TryComputeRSquared(values, yMean, cubic.Evaluate, position, index, out curveFit)) {
+                    if (TryComputeRSquared(values, yMean, cubic.Evaluate, position, count, out curveFit)) {
                         if (curveFit >= threshold) {
                             cubicFit = curveFit;
                             cubicLength = count;

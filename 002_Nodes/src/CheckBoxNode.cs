@@ -5,13 +5,19 @@ namespace Nodes
     public class CheckBoxNode : BoolOptionNode
     {
         /// <summary>
-        /// Sets the horizontal offset after the base constructor runs, so the base setup cannot
-        /// overwrite it.
+        /// Sets the caption after the base constructor runs, so the base setup cannot overwrite
+        /// it.
         /// </summary>
         public CheckBoxNode()
             : base()
         {
-            this.OffsetX = IntegratorNode2.DecodeSixthTable(1796000963);
+            ((TextNodeBase)this).OffsetX = IntegratorNode2.DecodeSixthTable(1796000963);
+        }
+
+        internal static double RoundDown(double value, int key1, int key2)
+        {
+            // The two integer arguments are ignored.
+            return System.Math.Floor(value);
         }
     }
 }

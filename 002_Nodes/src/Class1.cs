@@ -64,7 +64,7 @@ namespace Nodes
             foreach (KeyValuePair<Slot, object> entry in map)
             {
                 var node = new XElement("node");
-                node.SetAttributeValue("path", entry.Key.Address.Path);
+                node.SetAttributeValue("path", entry.Key.Address.Name);
                 node.SetAttributeValue("deviceType", entry.Key.Index);
 
                 node.Value = FormatValue(entry.Key.Address, entry.Value);
@@ -102,6 +102,33 @@ namespace Nodes
             }
             else
                 throw new IOException("Unknown value type found in node while parsing.");
+        }
+        /// <summary>
+        /// The inverse of FormatValue: the node's type picks the parser.
+        /// </summary>
+        static object ParseNodeState(TypedValue node, string text)
+        {
+            if (node.Type == typeof(double))
+                return double.Parse(text, CultureInfo.InvariantCulture);
+            else if (node.Type == typeof(CalibrationTable))
+                return CalibrationTable.FromString(text);
+            else
+                throw new IOException("Unknown value type found in node while parsing.");
+        }
+        internal static double Larger(double first, double second, int key1, int key2)
+        {
+            // The two integer arguments are ignored.
+            return Math.Max(first, second);
+        }
+        internal static double? AttributeAsDouble(XAttribute attribute, int key1, int key2)
+        {
+            // The two integer arguments are ignored.
+            return (double?)attribute;
+        }
+        internal static bool HandlesEqual(IntPtr first, IntPtr second, int key1, int key2)
+        {
+            // The two integer arguments are ignored.
+            return first == second;
         }
     }
     public static class ConverterRegistry
@@ -146,7 +173,7 @@ namespace Nodes
             // Any endpoint other than X or Y is handled by the base node.
             return base.QueryValue(endPoint);
         }
-        public override IEnumerable<TestEndPoint> EndPoints
+        public override IEnumerable<TestEndPoint> AvailableOutput
         {
             get
             {
@@ -154,7 +181,7 @@ namespace Nodes
                 yield return TestEndPoints.Y;
             }
         }
-        public override IEnumerable<String> Names
+        public override IEnumerable<String> Description
         {
             get
             {
@@ -199,5 +226,10 @@ namespace Nodes
             get { return 15; }
         }
         public double Height { get; set; }
+        internal static double Smaller(double first, double second, int key1, int key2)
+        {
+            // The two integer arguments are ignored.
+            return Math.Min(first, second);
+        }
     }
 }

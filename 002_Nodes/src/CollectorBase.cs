@@ -22,7 +22,7 @@ namespace Nodes
 
         private static object Settings(object serializedinfo, IConfigGui gui)
         {
-            return gui.ShowSerialPortDialog((SerialPortInfo)serializedinfo, SerialPortDialogOptions.ShowBaudRate);
+            return gui.ShowSerialPortDialog((SerialPortInfo)serializedinfo, SerialPortDialogOptions.SimplifiedSerial);
         }
 
         private static void SetPortInfo(CollectorBase node, SerialPortInfo info)

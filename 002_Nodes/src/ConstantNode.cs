@@ -34,7 +34,7 @@ namespace Nodes
 		public override void ShowOptions (IConfigGui gui)
 		{
 			object[] vals = gui.ShowOptions (new OptionsQuery ("Constant", new IField[] {
-				ToggleButtonNode.MakeNumericField (new TextBoxField ("Value", Value))
+				ToggleButtonNode.MakeNumericField (new TextBoxField ("Value", Value), 37, 37)
 			}));
 			if (vals == null) {
 				return;
@@ -52,7 +52,19 @@ namespace Nodes
 
 		public double Value { get; set; }
 
-		public override IEnumerable<string> Labels {
+		internal static bool IsGraphValueTrue (ITestGraph graph, double value, int key1, int key2)
+		{
+			// The two integer arguments are ignored.
+			return graph.IsValueTrue (value);
+		}
+
+		internal static bool WaitOnLock (object obj, int key1, int key2)
+		{
+			// The two integer arguments are ignored.
+			return System.Threading.Monitor.Wait (obj);
+		}
+
+		public override IEnumerable<string> Description {
 			get {
 				yield return "Value";
 				yield return Value.ToString ();

@@ -77,7 +77,7 @@ namespace Nodes
             return base.QueryValue(endPoint);
         }
 
-        public override IEnumerable<TestEndPoint> EnableResetEndPoints
+        public override IEnumerable<TestEndPoint> AvailableInput
         {
             get
             {
@@ -86,7 +86,7 @@ namespace Nodes
             }
         }
 
-        public override IEnumerable<TestEndPoint> ValueEndPoints
+        public override IEnumerable<TestEndPoint> AvailableOutput
         {
             get
             {
@@ -94,7 +94,7 @@ namespace Nodes
             }
         }
 
-        public override IEnumerable<string> Labels
+        public override IEnumerable<string> Description
         {
             get
             {

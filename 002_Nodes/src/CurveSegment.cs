@@ -224,7 +224,7 @@ namespace Nodes
 			segment.ControlPoints = Enumerable.ToArray <double> (Enumerable.Select <string, double> (LimitNode.SplitText (parts [2], new char [1]
 			{
 				','
-			}, 293, 297), value => Sampler.ParseNumber (value, 823, 884)));
+			}, 293, 297), value => double.Parse (value, GuiLabelNode.GetInvariantCulture (823, 884))));
 			return segment;
 		}
 

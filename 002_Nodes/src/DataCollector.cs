@@ -30,7 +30,7 @@ namespace Nodes
         /// The order here sets the order endpoints are offered in; every entry is served either
         /// here or by the base class.
         /// </summary>
-        public override IEnumerable<TestEndPoint> EndPoints
+        public override IEnumerable<TestEndPoint> AvailableOutput
         {
             get
             {
@@ -49,7 +49,7 @@ namespace Nodes
             }
         }
 
-        public override IEnumerable<string> ChannelLabels
+        public override IEnumerable<string> Description
         {
             get
             {
@@ -68,5 +68,15 @@ namespace Nodes
         /// list.
         /// </summary>
         protected override int ChannelCount { get { return 5; } }
+
+        /// <summary>
+        /// The level of logging asked of the device; None unless set.
+        /// </summary>
+        public TestLog LogLevel { get; set; }
+
+        private bool LogInfo(TestLog level)
+        {
+            return LogLevel >= level;
+        }
     }
 }

@@ -96,6 +96,11 @@ namespace Nodes
 			}
 		}
 
+		/// <summary>
+		/// Gets or sets whether logging is on
+		/// </summary>
+		public bool Enabled { get; set; }
+
 		public double FlushInterval
 		{
 			get
@@ -198,7 +203,7 @@ namespace Nodes
 		/// <summary>
 		/// Enumerate the end points
 		/// </summary>
-		public override IEnumerable<TestEndPoint> EndPoints
+		public override IEnumerable<TestEndPoint> AvailableInput
 		{
 			get
 			{
@@ -217,7 +222,7 @@ namespace Nodes
 			return ((string) v).Trim ().Length == 0;
 		}
 
-		public override IEnumerable<string> LogLines
+		public override IEnumerable<string> Description
 		{
 			get
 			{

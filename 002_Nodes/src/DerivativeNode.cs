@@ -42,7 +42,7 @@ namespace Nodes
         #endregion
 
         #region Node Members
-        public override IEnumerable<string> Labels
+        public override IEnumerable<string> Description
         {
             get
             {

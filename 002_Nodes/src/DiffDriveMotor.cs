@@ -25,19 +25,24 @@ namespace Nodes {
 			if (endpoint == TestEndPoints.Turning) this.turning = value;
 		}
 
+		internal static void SetReadTimeout(System.IO.Ports.SerialPort port, int milliseconds, int key1, int key2) {
+			// The two integer arguments are ignored.
+			port.ReadTimeout = milliseconds;
+		}
+
 		/// <summary>
 		/// Turning is listed before Throttle.
 		/// </summary>
-		public override System.Collections.Generic.IEnumerable<TestEndPoint> EndPoints { get {	yield return TestEndPoints.Turning; yield return TestEndPoints.Throttle; }
+		public override System.Collections.Generic.IEnumerable<TestEndPoint> AvailableInput { get {	yield return TestEndPoints.Turning; yield return TestEndPoints.Throttle; }
 		}
 
 		/// <summary>
 		/// Adds no names of its own.
 		/// </summary>
-		public override System.Collections.Generic.IEnumerable<string> Names {
+		public override System.Collections.Generic.IEnumerable<string> Description {
 			get {
 				{
-					foreach (string name in base.Names) {
+					foreach (string name in base.Description) {
 						yield return name; }
 				}
 			}

@@ -31,6 +31,21 @@ namespace Nodes {
 			SerialPortNode.SendCommand(port, node, command, ref lastCommand);
 		}
 
+		internal static System.Threading.Thread GetCurrentThread(int key1, int key2) {
+			// The two integer arguments are ignored.
+			return System.Threading.Thread.CurrentThread;
+		}
+
+		internal static int IndexOfChar(string text, char value, int key1, int key2) {
+			// The two integer arguments are ignored.
+			return text.IndexOf(value);
+		}
+
+		internal static void Delay(int milliseconds, int key1, int key2) {
+			// The two integer arguments are ignored.
+			System.Threading.Thread.Sleep(milliseconds);
+		}
+
 		public override void ProvideValue(TestEndPoint endpoint, double value) {
 			base.ProvideValue(endpoint, value);
 
@@ -39,13 +54,13 @@ namespace Nodes {
 			else if (endpoint == TestEndPoints.Motor2) this.motor2 = value;
 		}
 
-		public override System.Collections.Generic.IEnumerable<TestEndPoint> EndPoints { get {	yield return TestEndPoints.Motor1; yield return TestEndPoints.Motor2; }
+		public override System.Collections.Generic.IEnumerable<TestEndPoint> AvailableInput { get {	yield return TestEndPoints.Motor1; yield return TestEndPoints.Motor2; }
 		}
 
-		public override System.Collections.Generic.IEnumerable<string> Names {
+		public override System.Collections.Generic.IEnumerable<string> Description {
 			get {
 				{
-					foreach (string name in base.Names) {
+					foreach (string name in base.Description) {
 						yield return name; }
 				}
 			}

@@ -55,7 +55,13 @@ namespace Nodes
 			history.RecordSet (target, newValue, o => o.Base, (o, v) => o.Base = v);
 		}
 		
-        public override IEnumerable<string> Names
+		internal static int ComputeHash (object value, int key1, int key2)
+		{
+			// The two integer arguments are ignored.
+			return value.GetHashCode ();
+		}
+
+        public override IEnumerable<string> Description
         {
             get {
 				yield return IntegratorNode2.DecodeSixthTable (1796000969);

@@ -43,7 +43,7 @@ namespace Nodes
 			return 0.0;
 		}
 
-		public override IEnumerable<TestEndPoint> Endpoints
+		public override IEnumerable<TestEndPoint> AvailableInput
 		{
 			get
 			{
@@ -51,7 +51,7 @@ namespace Nodes
 			}
 		}
 
-		public sealed override IEnumerable<TestEndPoint> TypedEndpoints
+		public sealed override IEnumerable<TestEndPoint> AvailableOutput
 		{
 			get
 			{
@@ -60,7 +60,7 @@ namespace Nodes
 			}
 		}
 
-		public override IEnumerable<string> Names
+		public override IEnumerable<string> Description
 		{
 			get
 			{

@@ -28,7 +28,7 @@ namespace Nodes
 		#region Caption Properties
 
 		/// <inheritdoc />
-		public override IEnumerable<String> Captions
+		public override IEnumerable<String> Description
 		{
 			get
 			{
@@ -38,6 +38,18 @@ namespace Nodes
 		}
 
 		#endregion
+
+		internal static System.Globalization.CultureInfo GetInvariantCulture(int key1, int key2)
+		{
+			// The two integer arguments are ignored.
+			return System.Globalization.CultureInfo.InvariantCulture;
+		}
+
+		internal static System.Xml.Linq.XAttribute GetAttribute(System.Xml.Linq.XElement element, System.Xml.Linq.XName name, int key1, int key2)
+		{
+			// The two integer arguments are ignored.
+			return element.Attribute(name);
+		}
 
 	}
 }

@@ -43,6 +43,12 @@ namespace Nodes
 		public GuiSlider () : this (false)
 		{
 		}
+
+		public GuiSlider (bool horizontal)
+		{
+			this.Horizontal = horizontal;
+			this.OffsetY = 1;
+		}
 		
 		public override void Reset ()
 		{
@@ -52,22 +58,36 @@ namespace Nodes
 			Height = this.Value;
 		}
 		
+		// The orientation comes from the menu entry's constructor argument, so it is saved with the
+		// node; reloading goes through the parameterless constructor.
+		public override void Serialize (global::System.Xml.Linq.XElement element)
+		{
+			base.Serialize (element);
+			element.SetAttributeValue ("Horizontal", this.Horizontal);
+		}
+
+		public override void Deserialize (global::System.Xml.Linq.XElement element)
+		{
+			base.Deserialize (element);
+			this.Horizontal = (bool?)element.Attribute ("Horizontal") ?? false;
+		}
+
 		public override double QueryValue (global::Mellenia.PluginApi.TestEndPoint endPoint)
 		{
 			if (endPoint == global::Mellenia.PluginApi.TestEndPoints.Value) {
-				// The Value endpoint reports base.Width, not the Value property or currentValue.
-				return base.Width;
+				// The Value endpoint reports the live position, which Reset starts at Value.
+				return this.Height;
 			}
 			return base.QueryValue (endPoint);
 		}
 		
-		public override global::System.Collections.Generic.IEnumerable<global::Mellenia.PluginApi.TestEndPoint> EndPoints {
+		public override global::System.Collections.Generic.IEnumerable<global::Mellenia.PluginApi.TestEndPoint> AvailableOutput {
 			get {
 				yield return global::Mellenia.PluginApi.TestEndPoints.Value;
 			}
 		}
 		
-		public override global::System.Collections.Generic.IEnumerable<string> Names {
+		public override global::System.Collections.Generic.IEnumerable<string> Description {
 			get {
 				yield return "Deadband Behavior";
 			}

@@ -31,7 +31,7 @@ namespace Nodes
             return res;
         }
 
-        public override IEnumerable<string> InputNames
+        public override IEnumerable<string> Description
         {
             get
             {

@@ -19,5 +19,10 @@ namespace Nodes
 		protected IndexedNode()
 		{
 		}
+		internal static void CopyStrings(System.Collections.Specialized.StringCollection collection, string[] values, int key1, int key2)
+		{
+			// The two integer arguments are ignored.
+			collection.AddRange(values);
+		}
 	}    
 }

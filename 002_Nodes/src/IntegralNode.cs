@@ -78,9 +78,9 @@ namespace Nodes
 		public override void ShowOptions (IConfigGui gui)
 		{
 			object[] vals = gui.ShowOptions (new OptionsQuery ("Integral Test", new IField[] {
-				ToggleButtonNode.MakeNumericField (new TextBoxField ("StartValue", LowerLimit)),
-				ToggleButtonNode.MakeNumericField (new TextBoxField ("Multiplier", UpperLimit)),
-				ToggleButtonNode.MakeNumericField (new TextBoxField ("InitialValue", Result)),
+				ToggleButtonNode.MakeNumericField (new TextBoxField ("StartValue", LowerLimit), 81, 81),
+				ToggleButtonNode.MakeNumericField (new TextBoxField ("Multiplier", UpperLimit), 81, 81),
+				ToggleButtonNode.MakeNumericField (new TextBoxField ("InitialValue", Result), 81, 81),
 			}));
 			if (vals == null) {
 				return;
@@ -92,14 +92,20 @@ namespace Nodes
 			gui.History.RecordSet (this, (double)vals [2], d => d.Result, (d, f) => d.Result = f);
 		}
 
-		public override IEnumerable<TestEndPoint> InputEndPoints {
+		internal static int GetThreadId (System.Threading.Thread thread, int key1, int key2)
+		{
+			// The two integer arguments are ignored.
+			return thread.ManagedThreadId;
+		}
+
+		public override IEnumerable<TestEndPoint> AvailableInput {
 			get {
 				yield return TestEndPoints.Input;
 				yield return TestEndPoints.Reset;
 			}
 		}
 
-		public override IEnumerable<string> Names {
+		public override IEnumerable<string> Description {
 			get {
 				yield return "Integral";
 				yield return string.Format ("[{0}, {1}]", LowerLimit, UpperLimit);

@@ -107,7 +107,7 @@ namespace Nodes
 		}
 
 		/// <inheritdoc />
-		public override IEnumerable<TestEndPoint> InputEndPoints
+		public override IEnumerable<TestEndPoint> AvailableInput
 		{
 			get
 			{
@@ -116,7 +116,7 @@ namespace Nodes
 		}
 		
 		/// <inheritdoc />
-		public override IEnumerable<TestEndPoint> OutputEndPoints
+		public override IEnumerable<TestEndPoint> AvailableOutput
 		{
 			get
 			{

@@ -66,4 +66,25 @@ public abstract class IntegratorNode2 : TestNode
 			resetHeld = PluginHelper.IsValueTrue(base.Graph, value);
 		}
 	}
+
+	internal static object ReadRegistryValue(Microsoft.Win32.RegistryKey key, string name, object defaultValue, int key1, int key2)
+	{
+		// The two integer arguments are ignored.
+		return key.GetValue(name, defaultValue);
+	}
+
+	// The decoders of the seven string tables: each gives a token made from its id alone.
+	internal static string DecodeFirstTable(int id) => "s" + id;
+
+	internal static string DecodeSecondTable(int id) => "s" + id;
+
+	internal static string DecodeThirdTable(int id) => "s" + id;
+
+	internal static string DecodeFourthTable(int id) => "s" + id;
+
+	internal static string DecodeFifthTable(int id) => "s" + id;
+
+	internal static string DecodeSixthTable(int id) => "s" + id;
+
+	internal static string DecodeSeventhTable(int id) => "s" + id;
 }

@@ -106,7 +106,7 @@ namespace Nodes
 		/// This order sets the listing order of end points. Keep it in step with QueryValue so
 		/// every listed point returns its own value.
 		/// </summary>
-		public override IEnumerable<TestEndPoint> EndPoints
+		public override IEnumerable<TestEndPoint> AvailableOutput
 		{
 			get
 			{
@@ -133,7 +133,7 @@ namespace Nodes
 			}
 		}
 
-		public override IEnumerable<string> Names
+		public override IEnumerable<string> Description
 		{
 			get
 			{
@@ -253,6 +253,20 @@ namespace Nodes
 				{
 					return this.current;
 				}
+			}
+
+			/// <summary>
+			/// Yields the name of the joystick at the owner's Position, when one is present.
+			/// </summary>
+			bool IEnumerator.MoveNext ()
+			{
+				if (state != 0)
+				{
+					return false;
+				}
+				state = -1;
+				this.current = PageTable.GetName (Owner.Position);
+				return this.current != null;
 			}
 
 			public NameEnumerator (int initialState)

@@ -40,7 +40,7 @@ namespace Nodes
 			// Both attributes are required; the explicit double conversion throws when either is
 			// absent.
 			lowerLimit = (double) parent.Attribute (IntegratorNode2.DecodeSeventhTable (1833298754));
-			upperLimit = (double) parent.Attribute (IntegratorNode2.DecodeFirstTable (711273347));
+			upperLimit = (double) parent.Attribute (IntegratorNode2.DecodeFifthTable (1024955016));
 		}
 
 		/// <summary>
@@ -76,7 +76,7 @@ namespace Nodes
 									 (n, v) => n.upperLimit = v);
 		}
 
-		public override System.Collections.Generic.IEnumerable<string> Summary
+		public override System.Collections.Generic.IEnumerable<string> Description
 		{
 			get
 			{
@@ -86,6 +86,12 @@ namespace Nodes
 					MelleniaNative.LookupText (1613392234) + upperLimit.ToString () +
 					MelleniaNative.LookupText (1613392233);
 			}
+		}
+
+		internal static string[] SplitText (string text, char[] separators, int key1, int key2)
+		{
+			// The two integer arguments are ignored.
+			return text.Split (separators);
 		}
 
 		/// <summary>

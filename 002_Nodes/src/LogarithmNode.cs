@@ -64,7 +64,7 @@ namespace Nodes
 			history.RecordSet (target, newValue, o => o.LogBase, (o, v) => o.LogBase = v);
 		}
 		
-        public override IEnumerable<string> Names
+        public override IEnumerable<string> Description
         {
             get {
 				yield return IntegratorNode2.DecodeSixthTable (1796000970);

@@ -48,6 +48,13 @@ namespace Nodes
         /// <summary>
         /// Creates a value with a null description.
         /// </summary>
+        private TypedValue(string name, Type type, string description)
+        {
+            Name = name;
+            Type = type;
+            Description = description;
+        }
+
         public static TypedValue Create(string name, Type type)
         {
             return Create(name, type, null);
@@ -92,6 +99,24 @@ namespace Nodes
         {
             get { return secondUsed; }
             set { secondUsed = value; }
+        }
+
+        /// <summary>
+        /// Names the input end (node and end point) the wire feeds, so a graph keeps one wire per
+        /// input.
+        /// </summary>
+        public string Name
+        {
+            get { return NodeKey(second) + "." + (secondUsed == null ? "" : secondUsed.Name); }
+        }
+
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<ITestNode, object> nodeKeys =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<ITestNode, object>();
+        static int lastNodeKey;
+
+        static string NodeKey(ITestNode node)
+        {
+            return node == null ? "" : nodeKeys.GetValue(node, n => System.Threading.Interlocked.Increment(ref lastNodeKey)).ToString();
         }
     }
 }

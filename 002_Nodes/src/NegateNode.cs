@@ -12,7 +12,7 @@ namespace Nodes {
   /// </summary>
   protected override double Transform(double value)
   {return -value;}
-  public override IEnumerable<string> Names {get {
+  public override IEnumerable<string> Description {get {
    yield return PortUtilities.DecodeStringB(1081917145);
   }}
   internal static string ReadValue(XAttribute attribute, int key1, int key2)

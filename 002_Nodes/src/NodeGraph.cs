@@ -15,6 +15,20 @@ namespace Nodes
 
 		List<EndPointBinding> inputs;
 
+		readonly SerialTestEnvironment environment;
+
+		/// <summary>
+		/// An empty graph whose nodes run under <paramref name="environment"/>. A value of 0.5 or
+		/// more counts as true.
+		/// </summary>
+		public NodeGraph (SerialTestEnvironment environment)
+		{
+			nodes = new List<ITestNode> ();
+			inputs = new List<EndPointBinding> ();
+			this.environment = environment;
+			Threshold = 0.5;
+		}
+
 		public IEnumerable<ITestNode> TestNodes  {
 			get {
 				return nodes;
@@ -24,6 +38,8 @@ namespace Nodes
 		public void AddNode (ITestNode t)
 		{
 			nodes.Add (t);
+			t.Graph = this;
+			t.Environment = environment;
 		}
 
 		public IEnumerable<EndPointBinding> Inputs  {
@@ -58,6 +74,15 @@ namespace Nodes
 		public double Bias { get; set; }
 		public double Limit { get; set; }
 
+		public double TruthThreshold {
+			get { return Threshold; }
+		}
+
+		public bool NodeHasInputWired (ITestNode node, TestEndPoint endPoint)
+		{
+			return inputs.Any (c => c.Second == node && c.SecondUsed == endPoint);
+		}
+
 		private static string GetType (Type t)
 		{
 			string nodeName = t.GetNodeName ();
@@ -91,6 +116,65 @@ namespace Nodes
 		public void Export (string file)
 		{
 			ToXDocument ().Save (file);
+		}
+
+		/// <summary>
+		/// Reads a graph written by <see cref="ToXDocument"/>: each node by its XML name, placed at
+		/// X, Y and given its own settings, then each wire between two nodes by index and end point
+		/// name.
+		/// </summary>
+		public static NodeGraph Read (SerialTestEnvironment environment, XDocument document)
+		{
+			var graph = new NodeGraph (environment);
+			foreach (XElement element in document.Root.Elements ("Node")) {
+				var node = (ITestNode)Activator.CreateInstance (GetType ((string)element.Attribute ("Type") ?? ""));
+				node.X = (double)element.Attribute ("X");
+				node.Y = (double)element.Attribute ("Y");
+				graph.AddNode (node);
+				node.Deserialize (element);
+			}
+			foreach (XElement element in document.Root.Elements ("Wire")) {
+				graph.AddIfAbsent (new EndPointBinding {
+					First = graph.nodes [(int)element.Attribute ("From")],
+					FirstUsed = GetEndPoint ((string)element.Attribute ("Output")),
+					Second = graph.nodes [(int)element.Attribute ("To")],
+					SecondUsed = GetEndPoint ((string)element.Attribute ("Input"))
+				});
+			}
+			return graph;
+		}
+
+		public XDocument ToXDocument ()
+		{
+			var root = new XElement ("Graph");
+			foreach (ITestNode node in nodes) {
+				var element = new XElement ("Node", new XAttribute ("Type", GetType (node.GetType ())),
+					new XAttribute ("X", node.X), new XAttribute ("Y", node.Y));
+				node.Serialize (element);
+				root.Add (element);
+			}
+			foreach (EndPointBinding input in inputs) {
+				root.Add (new XElement ("Wire",
+					new XAttribute ("From", nodes.IndexOf (input.First)), new XAttribute ("Output", input.FirstUsed.Name),
+					new XAttribute ("To", nodes.IndexOf (input.Second)), new XAttribute ("Input", input.SecondUsed.Name)));
+			}
+			return new XDocument (root);
+		}
+
+		private static TestEndPoint GetEndPoint (string name)
+		{
+			TestEndPoint endPoint = name == null ? null : TestNodeLoader.GetEndPoint (name);
+			if (endPoint == null) {
+				// A wire naming an end point no plug-in provides cannot be restored.
+				throw new IOException ();
+			}
+			return endPoint;
+		}
+
+		internal static void WriteMessage (string format, object argument, int key1, int key2)
+		{
+			// The two integer arguments are ignored.
+			Console.WriteLine (format, argument);
 		}
 	}
 }

@@ -28,7 +28,7 @@ namespace Nodes
 		{
 			base.Reset();
 
-			// Clears the received number so Width returns null and the base text shows until a new
+			// Clears the received number so ShownText returns null and the base text shows until a new
 			// value arrives.
 			OffsetX = null;
 		}
@@ -48,7 +48,7 @@ namespace Nodes
 		#region End Point Properties
 
 		/// <inheritdoc />
-		public override IEnumerable<TestEndPoint> MinHeight
+		public override IEnumerable<TestEndPoint> AvailableInput
 		{
 			get
 			{
@@ -61,7 +61,7 @@ namespace Nodes
 		#region Text Properties
 
 		/// <inheritdoc />
-		public override String Width
+		public override String ShownText
 		{
 			// Hides the base text while a value is present, e.g. 2.5 shows as "2.500".
 			get	{ return OffsetX == null ? null : OffsetX.Value.ToString("0.000"); }

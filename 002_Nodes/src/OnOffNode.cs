@@ -94,7 +94,7 @@ namespace Nodes
             foo.History.RecordSet<OnOffNode, double>(this, (double)res[1], m => m.OffThreshold, (m, n) => m.OffThreshold = n);
         }
 
-        public override IEnumerable<TestEndPoint> Inputs
+        public override IEnumerable<TestEndPoint> AvailableInput
         {
             get
             {
@@ -103,7 +103,7 @@ namespace Nodes
             }
         }
 
-        public override IEnumerable<TestEndPoint> Outputs
+        public override IEnumerable<TestEndPoint> AvailableOutput
         {
             get
             {
@@ -111,7 +111,7 @@ namespace Nodes
             }
         }
 
-        public override IEnumerable<string> Parameters
+        public override IEnumerable<string> Description
         {
             get
             {

@@ -14,7 +14,7 @@ namespace Nodes
 			entries = new PageEntry[0];
 			// When SDL reports no initialization, Reload and Refresh return at once and the table
 			// stays empty.
-			initialized = SdlNative.IsInitialized();
+			initialized = SdlNative.IsInitialized;
 			// The reload runs three times with a delay before each pass so devices that enumerate
 			// late still get picked up.
 			for (int i = 0; i < 3; i++)
@@ -28,8 +28,8 @@ namespace Nodes
 		{
 			// Negative axis values are divided by 32768 and positive ones by 32767, so the full
 			// raw range maps to exactly -1..1.
-			const double float32MaxValue = 32768d;
-			const double float32MinValue = 32767d;
+			const double float32MaxValue = 32767d;
+			const double float32MinValue = 32768d;
 			if (element < GetWidth(index))
 			{
 				var d = SdlNative.JoystickGetAxis(entries[index].Handle, element);

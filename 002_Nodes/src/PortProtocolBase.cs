@@ -8,9 +8,9 @@ namespace Nodes
 		protected PortProtocolBase()
 		{
 			AddParameter(ParameterCatalog.Minimum, 0);
-			AddTransceiver(ParameterCatalog.Maximum,
+			AddParameter(ParameterCatalog.Maximum,
 				0, 286, 1, null, 0.0);
-			AddTransceiver(ParameterCatalog.Tolerance,
+			AddParameter(ParameterCatalog.Tolerance,
 				0, 289, 1, null, 0.0, 2);
 		}
 		
@@ -28,7 +28,7 @@ namespace Nodes
 			}
 		}
 		
-		public override byte    CommandType				{ get { return 2; } }
+		public override byte    DeviceType				{ get { return 2; } }
 		
 		protected override int ValueCount			{ get { return 1; } }
 	}

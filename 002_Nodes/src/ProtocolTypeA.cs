@@ -6,7 +6,7 @@ namespace Nodes
 		{
 			// Linear scale between 0..34 and 0..696; for example 17 corresponds to 348.
 			LinearMapper mapper = new LinearMapper(0.0, 34.0, 0.0, 696.0);
-			AddTransceiver(ParameterCatalog.Limit,
+			AddParameter(ParameterCatalog.Limit,
 				0, 259, 2, mapper, 34.0);
 		}
 		

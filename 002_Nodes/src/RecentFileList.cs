@@ -8,13 +8,13 @@ namespace Nodes
     {
         public LayoutDefaults()
         {
-            DefineParameter(ParameterCatalog.Gain, 0, 256, 1, new LinearMapper(0.0, 4.0), 1.0);
+            AddParameter(ParameterCatalog.Gain, 0, 256, 1, new LinearMapper(0.0, 4.0), 1.0);
             LinearMapper wordMapper = new LinearMapper(0.0, 43690.0, 0.0, 65535.0);
             // Two values per entry, padded to the value count by ResizeToValueCount.
-            DefineParameter(ParameterCatalog.Ratio, 261, 2, wordMapper, ResizeToValueCount(new double[] { 1000.0, 1000.0 }));
-            DefineParameter(ParameterCatalog.Threshold, 265, 2, wordMapper, ResizeToValueCount(new double[] { 2000.0, 2000.0 }));
-            DefineParameter(ParameterCatalog.Timeout, 269, 2, wordMapper, ResizeToValueCount(new double[] { 1500.0, 1500.0 }));
-            DefineParameter(ParameterCatalog.Limit, 0, 259, 2, new LinearMapper(0.0, 34.0, 0.0, 696.0), 34.0);
+            AddParameter(ParameterCatalog.Ratio, 261, 2, wordMapper, ResizeToValueCount(new double[] { 1000.0, 1000.0 }));
+            AddParameter(ParameterCatalog.Threshold, 265, 2, wordMapper, ResizeToValueCount(new double[] { 2000.0, 2000.0 }));
+            AddParameter(ParameterCatalog.Timeout, 269, 2, wordMapper, ResizeToValueCount(new double[] { 1500.0, 1500.0 }));
+            AddParameter(ParameterCatalog.Limit, 0, 259, 2, new LinearMapper(0.0, 34.0, 0.0, 696.0), 34.0);
         }
 
         public override byte FormatVersion
@@ -31,6 +31,12 @@ namespace Nodes
             {
                 return IntegratorNode2.DecodeFirstTable(711273363);
             }
+        }
+
+        internal static string Join(string first, string second, int key1, int key2)
+        {
+            // The two integer arguments are ignored.
+            return string.Concat(first, second);
         }
     }
 
@@ -138,9 +144,8 @@ namespace Nodes
                 // a change.
                 if (files[index] != path)
                 {
-                    // The new path is inserted before the old entry, which stays in the list, and
-                    // no trim follows, so the count can grow past nine here.
-                    files.Insert(index, path);
+                    // The new path replaces the old entry in its place.
+                    files[index] = path;
                     OnChanged();
                 }
                 return;

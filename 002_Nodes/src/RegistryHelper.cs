@@ -11,7 +11,7 @@ namespace Nodes
 			// A null check on a generic parameter is always false for non-nullable value types, so
 			// only reference and nullable arguments can throw.
 			if (value == null)
-				throw new ArgumentNullException (IntegratorNode2.DecodeSecondTable (1991270631));
+				throw new ArgumentNullException (name);
 		}
 		
 		public static void SaveStringValue (string parentKey, string value)
@@ -48,6 +48,12 @@ namespace Nodes
 			SaveRegistryEntry (parentKey, value, String.Format (IntegratorNode2.DecodeFourthTable (1205728963), QuotePath (path)));
 		}
 		
+		internal static void OpenPort (System.IO.Ports.SerialPort port, int key1, int key2)
+		{
+			// The two integer arguments are ignored.
+			port.Open ();
+		}
+
 		public static string QuotePath (string path)
 		{
 			ThrowIfNull (PortUtilities.DecodeStringA (109460582), path);

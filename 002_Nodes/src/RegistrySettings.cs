@@ -96,7 +96,7 @@ namespace Nodes
 			
 			recentFiles = new RecentFileList(values);
 			// Each change to the list rewrites the whole list as a multi-string value.
-			recentFiles.Changed += (_, __) => this.SetStringArray(IntegratorNode2.DecodeSixthTable(1796001020), System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<String>(values)));
+			recentFiles.Changed += (_, __) => this.SetStringArray(IntegratorNode2.DecodeFirstTable(711273384), System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<String>(values)));
 			enabled = this.GetBool(PortUtilities.DecodeStringA(109460595), false);
 		}
 		
@@ -121,7 +121,7 @@ namespace Nodes
 			{
 				enabled = value;
 				// The in-memory value is updated even when the registry write fails.
-				this.PointerUtility(IntegratorNode2.DecodeFifthTable(1024955046), value);
+				this.PointerUtility(PortUtilities.DecodeStringA(109460595), value);
 			}
 		}
 		

@@ -26,6 +26,19 @@ namespace Nodes {
    // samples.
    for(int index= 0; index<256/step; index++)
     buffer.SetByte(address+index, (byte)bytes[index*step]);}
+  /// <summary>
+  /// Inverse of WriteSamples: each of the 256/step bytes stands for step samples, and the curve
+  /// is fitted to them at the table's own 0.9995 threshold.
+  /// </summary>
+  protected object ReadSamples(ByteBuffer buffer, int address, int step)
+  {double[] samples= new double[256];
+   for(int index= 0; index<256; index++)
+    samples[index]= FromSampleByte(buffer.GetByte(address+index/step));
+   CalibrationTable table= new CalibrationTable();
+   table.Segments.Clear();
+   foreach(CurveSegment segment in CalibrationTable.BuildCurve(samples, 0.9995))
+    table.Segments.Add(segment);
+   return table;}
   public new int Source {get {return source;} set {source= value;}}
   /// <summary>
   /// Inverse of FromSampleByte, clamped to 0..255: -1 gives 0 and 1 gives 255.

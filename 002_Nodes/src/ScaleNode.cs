@@ -68,7 +68,7 @@ namespace Nodes
 									 (n, v) => n.scale = v);
 		}
 
-		public override System.Collections.Generic.IEnumerable<string> Summary
+		public override System.Collections.Generic.IEnumerable<string> Description
 		{
 			get
 			{

@@ -13,16 +13,45 @@ namespace Nodes
         private SerialPortInfo portInfo;
 
         /// <summary>
-        /// Defaults apply until Deserialize replaces PortInfo: 9600 baud, 128 read timeout, packet
+        /// Defaults apply until Deserialize replaces PortInfo: 9600 baud, address 128, packet
         /// serial on.
         /// </summary>
         public SerialPortNode()
         {
             SerialPortInfo serialPortInfo = new SerialPortInfo();
             serialPortInfo.BaudRate = 9600;
-            serialPortInfo.ReadTimeout = 128;
+            serialPortInfo.Address = 128;
             serialPortInfo.PacketSerial = true;
             this.PortInfo = serialPortInfo;
+        }
+
+        /// <summary>
+        /// Writes the PortInfo element Deserialize reads.
+        /// </summary>
+        public override void Serialize(XElement element)
+        {
+            element.Add(new XElement("PortInfo",
+                new XAttribute("PortName", PortInfo.PortName ?? ""),
+                new XAttribute("BaudRate", PortInfo.BaudRate),
+                new XAttribute("PacketSerial", PortInfo.PacketSerial),
+                new XAttribute("DisableEmergencyStop", PortInfo.DisableEmergencyStop)));
+        }
+
+        /// <summary>
+        /// Sends one command byte when it differs from the last one sent, and remembers it.
+        /// </summary>
+        public static void SendCommand(ISerialPort port, SerialPortNode node, byte command, ref byte? lastCommand)
+        {
+            if (lastCommand == command)
+                return;
+            port.SendData(new byte[] { command }, 0, 1);
+            lastCommand = command;
+        }
+
+        internal static object CloneArray(Array array, int key1, int key2)
+        {
+            // The two integer arguments are ignored.
+            return array.Clone();
         }
 
         public override void Reset()
@@ -46,9 +75,8 @@ namespace Nodes
             serialPortInfo2.BaudRate = ((num != null) ? num.GetValueOrDefault() : 0);
             SerialPortInfo serialPortInfo3 = serialPortInfo;
             bool? flag = (bool?)xelement.Attribute("PacketSerial");
-            // The stored PacketSerial is the negation of the attribute, so a missing or false
-            // attribute gives true and only true gives false.
-            serialPortInfo3.PacketSerial = !((flag != null) && flag.GetValueOrDefault());
+            // A missing attribute keeps the packet serial default (true).
+            serialPortInfo3.PacketSerial = !((flag != null) && !flag.GetValueOrDefault());
             SerialPortInfo serialPortInfo4 = serialPortInfo;
             bool? flag2 = (bool?)xelement.Attribute("DisableEmergencyStop");
             // A missing DisableEmergencyStop attribute gives false.
@@ -56,11 +84,11 @@ namespace Nodes
             this.PortInfo = serialPortInfo;
         }
 
-        protected IEnumerable<string> Messages
+        public override IEnumerable<string> Description
         {
             get
             {
-                yield return string.Format("Not supported on this platform\n(PlatformID={0})", Environment.OSVersion.Platform);
+                yield return string.Format("Not supported on this platform\n(PlatformID={0})", System.Environment.OSVersion.Platform);
                 yield break;
             }
         }

@@ -2,7 +2,9 @@ using Mellenia.PluginApi;
 using Mellenia.PluginApi.SerialPorts;
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO.Ports;
+using System.Linq;
 using System.Threading;
 
 namespace Nodes {
@@ -113,15 +115,27 @@ namespace Nodes {
 			private set;
 		}
 
+		/// <summary>
+		/// Seconds between the start of the previous pass and the start of this one (0 in a run's
+		/// first pass).
+		/// </summary>
+		public double DeltaT {
+			get;
+			private set;
+		}
+
 		public SerialTestEnvironment() {
 			portTable = new Dictionary<string, PortEntry>();
-			this.Port = new NodeGraph();
-			Mode = TestMode.NoTest;
+			this.Port = new NodeGraph(this);
+			Mode = TestMode.Editing;
 		}
 		private void RunTestingThread(object realTime) {
 			KeyValuePair<ITestNode, EndPointBinding[]>[] testNodeList;
 
-			Mode = (bool)realTime ? TestMode.Real : TestMode.RealFast;
+			Mode = (bool)realTime ? TestMode.Testing : TestMode.Simulating;
+			lastTimestamp = null;
+			elapsed = 0;
+			foreach (ITestNode node in graph.TestNodes) node.Reset();
 
 			PageTable.Reload();
 			testNodeList = GetRawInstructions();
@@ -131,6 +145,8 @@ namespace Nodes {
 				ProcessInstructions(testNodeList);
 			}
 			PageTable.Reload();
+			// No port is in use once the run ends, so StopRun's CleanUp closes them all.
+			foreach (PortEntry entry in portTable.Values) entry.IsActive = false;
 			abortFlag = false;
 		}
 
@@ -159,7 +175,7 @@ namespace Nodes {
 				testingThread = null;
 			}
 			CleanUp();
-			Mode = TestMode.NoTest;
+			Mode = TestMode.Editing;
 		}
 
 		public static string FormatValue(object value) {
@@ -169,6 +185,83 @@ namespace Nodes {
 				return number.ToString(IntegratorNode2.DecodeSeventhTable(1833298783));
 			}
 			return value.ToString();
+		}
+
+		/// <summary>
+		/// Orders the graph's nodes so that each comes after the nodes wired into it (in a loop,
+		/// the first remaining node of the graph goes next), each with the wires into it.
+		/// </summary>
+		private KeyValuePair<ITestNode, EndPointBinding[]>[] GetRawInstructions() {
+			var remaining = graph.TestNodes.ToList();
+			var instructions = new List<KeyValuePair<ITestNode, EndPointBinding[]>>();
+			while (remaining.Count > 0) {
+				ITestNode next = remaining.FirstOrDefault(node => graph.Inputs.All(input => input.Second != node || input.First == node || !remaining.Contains(input.First))) ?? remaining[0];
+				remaining.Remove(next);
+				instructions.Add(new KeyValuePair<ITestNode, EndPointBinding[]>(next, graph.Inputs.Where(input => input.Second == next).ToArray()));
+			}
+			return instructions.ToArray();
+		}
+
+		/// <summary>
+		/// One pass: ports not used in the previous pass are closed, every node prepares, then in
+		/// order each node receives the values of the outputs wired into it and computes, then
+		/// every node outputs.
+		/// </summary>
+		private void ProcessInstructions(KeyValuePair<ITestNode, EndPointBinding[]>[] instructions) {
+			long now = Stopwatch.GetTimestamp();
+			DeltaT = lastTimestamp == null ? 0 : (double)(now - lastTimestamp.Value) / Stopwatch.Frequency;
+			lastTimestamp = now;
+			elapsed += DeltaT;
+
+			CleanUp();
+			foreach (PortEntry entry in portTable.Values) entry.IsActive = false;
+			foreach (var instruction in instructions) instruction.Key.Prepare();
+			foreach (var instruction in instructions) {
+				foreach (EndPointBinding input in instruction.Value)
+					instruction.Key.ProvideValue(input.SecondUsed, input.First.QueryValue(input.FirstUsed));
+				instruction.Key.Compute();
+			}
+			foreach (var instruction in instructions) instruction.Key.Output();
+		}
+
+		/// <summary>
+		/// Shares one open port per name among the nodes of a run: a second user must ask for the
+		/// same protocol and baud rate. The first user in a pass also reads the bytes that arrived.
+		/// </summary>
+		public OpenSerialPortResult OpenSerialPort(string portName, int baudRate, SerialProtocol protocol, out ISerialPort port) {
+			port = null;
+			if (string.IsNullOrEmpty(portName)) return OpenSerialPortResult.NotConfigured;
+			PortEntry entry;
+			if (portTable.TryGetValue(portName, out entry)) {
+				if (entry.Protocol != protocol) return OpenSerialPortResult.ProtocolConflict;
+				if (entry.Port.Port.BaudRate != baudRate) return OpenSerialPortResult.BaudRateConflict;
+			} else {
+				var serialPort = new SerialPort(portName, baudRate);
+				try {
+					serialPort.Open();
+				}
+				catch {
+					return OpenSerialPortResult.Failed;
+				}
+				entry = new PortEntry { Port = new SerialPortBuffer { Port = serialPort }, PortIndex = portTable.Count, Protocol = protocol };
+				portTable.Add(portName, entry);
+			}
+			if (!entry.IsActive) {
+				entry.IsActive = true;
+				entry.Port.GetNewData();
+			}
+			port = entry.Port;
+			return OpenSerialPortResult.OK;
+		}
+
+		/// <summary>
+		/// Closes and forgets the ports that are inactive or broken.
+		/// </summary>
+		private void CleanUp() {
+			foreach (var pair in portTable.Where(ProcessPredicate).ToList()) {
+				pair.Value.Port.Port.Close();
+				portTable.Remove(pair.Key);
+			}
 		}
 
 		private static bool ProcessPredicate(KeyValuePair<string, PortEntry> acceptPortPair) {

@@ -33,5 +33,22 @@ namespace Nodes {
 			// A new settings object replaces the old one instead of updating it.
 			this.PortInfo = info;
 		}
+
+		/// <summary>
+		/// Writes the port element Deserialize reads.
+		/// </summary>
+		public override void Serialize(XElement element) {
+			element.Add(new XElement(PortUtilities.DecodeStringB(1081917157),
+				new XAttribute(IntegratorNode2.DecodeSecondTable(1991270629), PortInfo.PortName ?? ""),
+				new XAttribute(PortUtilities.DecodeStringA(109460587), PortInfo.BaudRate)));
+		}
+
+		/// <summary>
+		/// Opens this node's configured port through the environment; false (with Error set) when
+		/// it cannot be had.
+		/// </summary>
+		protected bool TryOpenPort(SerialProtocol protocol, out ISerialPort port) {
+			return OpenSerialPort(PortInfo.PortName, PortInfo.BaudRate, protocol, out port);
+		}
 	}
 }

@@ -6,7 +6,7 @@ using Mellenia.PluginApi.Options;
 using System.Xml.Linq;
 namespace Nodes
 {
-	[TestAddMenuItem("Math" + '\0' + "Set Range")]
+	[TestAddMenuItem("Math\0Set Range")]
 	[TestNode("SetRangeOp")]
 	public class SetRangeNode : WaveformNode
 	{
@@ -55,10 +55,10 @@ namespace Nodes
 
 			v = gui.ShowOptions(
 				new OptionsQuery("Scale and Offset",
-					TestField(new TextBoxField("Signal Minimum", InputMin)),
-					TestField(new TextBoxField("Signal Maximum", InputMax)),
-					TestField(new TextBoxField("Specified Minimum", InputEndPoint)),
-					TestField(new TextBoxField("Specified Maximum", OutputMax))
+					ToggleButtonNode.MakeNumericField(new TextBoxField("Signal Minimum", InputMin), 419, 419),
+					ToggleButtonNode.MakeNumericField(new TextBoxField("Signal Maximum", InputMax), 743, 743),
+					ToggleButtonNode.MakeNumericField(new TextBoxField("Specified Minimum", InputEndPoint), 262, 262),
+					ToggleButtonNode.MakeNumericField(new TextBoxField("Specified Maximum", OutputMax), 588, 588)
 				));
 
 			if (v != null)
@@ -71,7 +71,7 @@ namespace Nodes
 				gui.History.RecordSet(this, (double)v[3], node => node.OutputMax, (node, value) => node.OutputMax = value);
 			}
 		}
-		public override IEnumerable<string> Details
+		public override IEnumerable<string> Description
 		{
 			get
 			{

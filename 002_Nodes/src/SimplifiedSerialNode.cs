@@ -47,7 +47,7 @@ namespace Nodes
 			// Capture any incoming data.
 			ISerialPort Port;
 			// With no raw port there is no input, so the last set values are kept.
-			if (!this.PortmanGetPort(SerialProtocol.Raw, out Port))
+			if (!this.TryOpenPort(SerialProtocol.Raw, out Port))
 				return;
 			
 			foreach (byte Byte in Port.Bytes)
@@ -85,12 +85,20 @@ namespace Nodes
 				return base.QueryValue(target);
 		}
 
-		public override IEnumerable<TestEndPoint> EndPoints
+		public override IEnumerable<TestEndPoint> AvailableOutput
 		{
 			get
 			{
 				yield return TestEndPoints.Motor1;
 				yield return TestEndPoints.Motor2;
+			}
+		}
+
+		public override IEnumerable<string> Description
+		{
+			get
+			{
+				yield return "Mellenia Simplified Serial";
 			}
 		}
 

@@ -58,16 +58,16 @@ namespace Nodes
         /// The value is scaled by 100 to compare with the percentage: with duty 50, 0.3 gives 30
         /// &lt; 50, so 1, and 0.7 gives -1.
         /// </summary>
-        protected override double ClassifyDuty(double value)
+        protected override double Triangle(double value)
 	    {
             return ((value * 100 < GetArg()) ? 1 : -1);
 		}
 
-		public override IEnumerable<string> Labels
+		public override IEnumerable<string> Description
         {
             get
             {
-                foreach (var label in base.Labels)
+                foreach (var label in base.Description)
                     yield return label;
                 // The duty label is shown only while the stored setting is the one in effect,
                 // meaning no input is wired.
@@ -76,7 +76,7 @@ namespace Nodes
             }
         }
 
-        public override IEnumerable<TestEndPoint> EndPoints
+        public override IEnumerable<TestEndPoint> AvailableInput
         {
             get
             {
@@ -95,8 +95,8 @@ namespace Nodes
                 config.ShowOptions(
                     new OptionsQuery("Enter oscillator parameters",
                         ToggleButtonNode.MakeNumericField(new TextBoxField("Amplitude", base.Integral), 144, 144),
-                        ToggleButtonNode.MakeNumericField(new TextBoxField("Phase", Frequency), 383, 383),
-                        ToggleButtonNode.MakeNumericField(new TextBoxField("Frequency", Phase), 697, 697),
+                        ToggleButtonNode.MakeNumericField(new TextBoxField("Frequency", Frequency), 383, 383),
+                        ToggleButtonNode.MakeNumericField(new TextBoxField("Phase", Phase), 697, 697),
                         ToggleButtonNode.MakeNumericField(new TextBoxField("DutyCycle", Integral), 82, 82)
                                )
                 );

@@ -84,8 +84,8 @@ namespace Nodes
 		{
 			object[] options = gui.ShowOptions(new OptionsQuery(
 				"Switch",
-				new TextBoxField("Min", Threshold),
-				new TextBoxField("Max", ResetLevel)
+				ToggleButtonNode.MakeNumericField(new TextBoxField("Min", Threshold), 612, 612),
+				ToggleButtonNode.MakeNumericField(new TextBoxField("Max", ResetLevel), 431, 431)
 				));
 
 			// A null result means the dialog was cancelled, and nothing is recorded.
@@ -104,19 +104,19 @@ namespace Nodes
 
 		#region Endpoints
 
-		public override IEnumerable<TestEndPoint> OperandEndPoints
+		public override IEnumerable<TestEndPoint> AvailableInput
 		{
 			get
 			{
 				// Control comes before the inherited operand endpoints.
 				yield return TestEndPoints.Control;
 
-				foreach (var ep in base.OperandEndPoints)
+				foreach (var ep in base.AvailableInput)
 					yield return ep;
 			}
 		}
 
-		public override IEnumerable<string> Names
+		public override IEnumerable<string> Description
 		{
 			get
 			{
@@ -145,5 +145,11 @@ namespace Nodes
 
 		public double Threshold { get; set; }
 		public double ResetLevel { get; set; }
+
+		internal static void SetError(TestNode node, string message, int key1, int key2)
+		{
+			// The two integer arguments are ignored.
+			node.Error = message;
+		}
 	}
 }

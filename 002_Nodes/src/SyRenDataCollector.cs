@@ -21,7 +21,7 @@ namespace Nodes
 		/// <summary>
 		/// The order here is the order callers see; only Motor1 is answered in this class.
 		/// </summary>
-		public override global::System.Collections.Generic.IEnumerable<global::Mellenia.PluginApi.TestEndPoint> EndPoints {
+		public override global::System.Collections.Generic.IEnumerable<global::Mellenia.PluginApi.TestEndPoint> AvailableOutput {
 			get {
 				yield return global::Mellenia.PluginApi.TestEndPoints.Motor1;
 				yield return global::Mellenia.PluginApi.TestEndPoints.Temperature1;
@@ -36,18 +36,19 @@ namespace Nodes
 			}
 		}
 		
-		public override global::System.Collections.Generic.IEnumerable<string> Names {
+		public override global::System.Collections.Generic.IEnumerable<string> Description {
 			get {
 				yield return "Device Address";
 			}
 		}
 
 		/// <summary>
-		/// The base class sizes its channel handling from this count, which is fixed at 4.
+		/// The base class sizes its channel handling from this count: registers 0 to 4, the last
+		/// being Motor1's.
 		/// </summary>
 		protected override int ChannelCount {
 			get {
-				return 4;
+				return 5;
 			}
 		}
 

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace Nodes {
 	[TestNode("SyRenMotor")]
-	[TestAddMenuItem("Motor Drivers"+'\0'+"SyRen")]
+	[TestAddMenuItem("Motor Drivers\0SyRen")]
 	public class SyRenMotorNode : SerialPortNode {
 		/// <summary>
 		/// Last value given to Motor1; later Motor1 values overwrite it.
@@ -16,7 +16,7 @@ namespace Nodes {
 		private Level2? lastPacketization;
 		private ISerialPort serialPort;
 
-		public override IEnumerable<TestEndPoint> EndPoints {
+		public override IEnumerable<TestEndPoint> AvailableInput {
 			get {
 				yield return TestEndPoints.Motor1;
 			}
@@ -28,10 +28,10 @@ namespace Nodes {
 		}
 
 		public static void SendSpeed(ISerialPort port, SerialPortNode device, double motorSpeed, ref byte? lastSpeedCommand) {
-			// Maps speed -1..1 onto 255..0, so full reverse is 255, stop rounds 127.5 to 128, and
-			// full forward is 0. Out-of-range speeds are clamped to 0..255 before the byte cast.
-			byte speedByte = (byte)Math.Max(0, Math.Min(255, Math.Round(127.5 * (1 - motorSpeed))));
-			SerialPortNode.SendMotorDrivePacket(port, device, speedByte, ref lastSpeedCommand);
+			// Maps speed -1..1 onto 0..255, so full reverse is 0, stop rounds 127.5 to 128, and
+			// full forward is 255. Out-of-range speeds are clamped to 0..255 before the byte cast.
+			byte speedByte = (byte)Math.Max(0, Math.Min(255, Math.Round(127.5 * (1 + motorSpeed))));
+			SerialPortNode.SendCommand(port, device, speedByte, ref lastSpeedCommand);
 		}
 	}
 }

@@ -54,17 +54,16 @@ namespace Nodes
             OffsetX = this.OffsetY;
         }
 
-        public override void Deserialize(System.Xml.Linq.XElement element)
-        {
-            base.Deserialize(element);
-            // This method writes the invert flag into the element as an "Invert" attribute rather
-            // than reading from it.
-            element.SetAttributeValue("Invert", OffsetY);
-        }
-
         public override void Serialize(System.Xml.Linq.XElement element)
         {
             base.Serialize(element);
+            // Writes the invert flag as an "Invert" attribute.
+            element.SetAttributeValue("Invert", OffsetY);
+        }
+
+        public override void Deserialize(System.Xml.Linq.XElement element)
+        {
+            base.Deserialize(element);
             // This reads the "Invert" attribute back; a missing attribute gives null, which
             // becomes false on the next line.
             bool? invertValue = (bool?)GuiLabelNode.GetAttribute(element, "Invert", 502, 469);
@@ -102,7 +101,7 @@ namespace Nodes
                 (node, value) => node.OffsetY = value);
         }
 
-        public override IEnumerable<TestEndPoint> EndPoints
+        public override IEnumerable<TestEndPoint> AvailableOutput
         {
             get
             {
@@ -155,11 +154,11 @@ namespace Nodes
             ((SizedNode)this).Height = 25;
         }
 
-        public override IEnumerable<string> ItemNames
+        public override IEnumerable<string> Description
         {
             get
             {
-                foreach (var value in base.ItemNames)
+                foreach (var value in base.Description)
                 {
                     yield return value;
                 }

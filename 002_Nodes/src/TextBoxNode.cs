@@ -17,7 +17,7 @@ namespace Nodes
 		public override void Reset ()
 		{
 			base.Reset ();
-			// Clearing the text on reset means Width returns null until SetText is called again.
+			// Clearing the text on reset means ShownText returns null until SetText is called again.
 			text = null;
 		}
 		
@@ -32,15 +32,22 @@ namespace Nodes
 			this.text = txt;
 		}
 
-		public override IEnumerable<TestEndPoint> EndPoints {
+		public override IEnumerable<TestEndPoint> AvailableOutput {
 			get {
 				yield return TestEndPoints.Value;
 			}
 		}
 
-		public override string Width
+		public override double QueryValue (TestEndPoint endPoint)
 		{
-			// Width returns the stored text itself, so it is null when no text has been set.
+			if (endPoint == TestEndPoints.Value)
+				return ParsedValue;
+			return base.QueryValue (endPoint);
+		}
+
+		public override string ShownText
+		{
+			// ShownText returns the stored text itself, so it is null when no text has been set.
 			get { return text; }
 		}
 	}

@@ -26,9 +26,17 @@ namespace Nodes
 		/// </summary>
 		public String OffsetY
 		{
-			// Width is checked first, so a subclass that overrides it takes precedence over the
+			// ShownText is checked first, so a subclass that overrides it takes precedence over the
 			// stored text; the result is never null.
-			get { return Width ?? OffsetX ?? String.Empty; }
+			get { return ShownText ?? OffsetX ?? String.Empty; }
+		}
+
+		/// <summary>
+		/// Gets a text that replaces the stored text while it is not null.
+		/// </summary>
+		public virtual String ShownText
+		{
+			get { return null; }
 		}
 
 		#endregion
@@ -38,7 +46,7 @@ namespace Nodes
 		/// <summary>
 		/// Gets the stored text, unless it is empty.
 		/// </summary>
-		protected IEnumerable<String> PropValues
+		public override IEnumerable<String> Description
 		{
 			get
 			{
@@ -62,7 +70,7 @@ namespace Nodes
 			get
 			{
 				double r;
-				// Parses the displayed text, not the stored one, so an overriding Width feeds this
+				// Parses the displayed text, not the stored one, so an overriding ShownText feeds this
 				// value; unparsable text gives 0.
 				return Double.TryParse(OffsetY, out r) ? r : 0;
 			}

@@ -65,9 +65,9 @@ namespace Nodes {
 	public override void ProvideValue (TestEndPoint ep, double value) {
       base.ProvideValue (ep, value);
       if (ep == TestEndPoints.Enable)
-          enabled = Graph.ValueAsBool(value);
+          enabled = Graph.IsValueTrue(value);
       else if (ep == TestEndPoints.Reset) 
-          outFlag = Graph.ValueAsBool(value); 
+          outFlag = Graph.IsValueTrue(value); 
       else if (ep == TestEndPoints.Period) 
           period = value;
 	}
@@ -105,7 +105,7 @@ namespace Nodes {
       if (values != null)
         gui.History.RecordSet(this, (double) values[0], _ => _.duration, (t,v) => t.duration = v);
     }
-    public override System.Collections.Generic.IEnumerable<TestEndPoint> OutputEndPoints { 
+    public override System.Collections.Generic.IEnumerable<TestEndPoint> AvailableOutput { 
       get { 
         yield return TestEndPoints.Edge;
         yield return TestEndPoints.Level;
@@ -114,14 +114,14 @@ namespace Nodes {
       } 
     }
 
-    public override System.Collections.Generic.IEnumerable<TestEndPoint> ControlEndPoints { get {
+    public override System.Collections.Generic.IEnumerable<TestEndPoint> AvailableInput { get {
             yield return TestEndPoints.Enable;
             yield return TestEndPoints.Reset;
             yield return TestEndPoints.Period;
       }
     }
     
-    public override System.Collections.Generic.IEnumerable<string> EndPointNames {
+    public override System.Collections.Generic.IEnumerable<string> Description {
       get {
         yield return Properties.Resources.Generator_Status_Description;
         // The configured duration is listed only while no period input is wired, because a wired

@@ -36,5 +36,11 @@ namespace Nodes
         }
 
         protected override string DisplayName { get { return "triangle.svg"; } }
+
+        internal static int ParseInt(string text, int key1, int key2)
+        {
+            // The two integer arguments are ignored.
+            return int.Parse(text);
+        }
     }
 }

@@ -12,5 +12,10 @@ namespace Nodes {
   public abstract void Write(BytePair pair, ByteBuffer buffer, object value, PropertyBag bag);
   public object Source {get {return source;} set {source= value;}}
   public byte? Command {get {return command;} set {command= value;}}
+  /// <summary>
+  /// A binding without a Command applies to every device; one with a Command only to that type.
+  /// </summary>
+  public bool AppliesTo(byte high)
+  {return Command==null || Command==high;}
  }
 }

@@ -21,7 +21,7 @@ namespace Nodes
             }
             return 0.0;
         }
-        public sealed override System.Collections.Generic.IEnumerable<TestEndPoint> InputEndPoints
+        public sealed override System.Collections.Generic.IEnumerable<TestEndPoint> AvailableOutput
         {
             get
             {

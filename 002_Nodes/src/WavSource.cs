@@ -241,14 +241,14 @@ namespace Nodes
 			return Math.Max (0.0, Math.Min (1.0, value));
 		}
 
-		public override IEnumerable<TestEndPoint> ControlEndPoints {
+		public override IEnumerable<TestEndPoint> AvailableInput {
 			get {
 				yield return TestEndPoints.Enable;
 				yield return TestEndPoints.Reset;
 			}
 		}
 
-		public override IEnumerable<TestEndPoint> SignalEndPoints {
+		public override IEnumerable<TestEndPoint> AvailableOutput {
 			get {
 				yield return TestEndPoints.L;
 				yield return TestEndPoints.R;
@@ -256,7 +256,7 @@ namespace Nodes
 			}
 		}
 
-		public override IEnumerable<string> Names {
+		public override IEnumerable<string> Description {
 			get { yield break; }
 		}
 
@@ -264,6 +264,23 @@ namespace Nodes
 
 		public float [] SamplesL { get; set; }
 		public float [] Waveform { get; set; }
+
+		public int SampleRate { get; set; }
+
+		/// <summary>
+		/// The number of samples in the loaded file.
+		/// </summary>
+		public int Period {
+			get { return SamplesL == null ? 0 : SamplesL.Length; }
+		}
+
+		/// <summary>
+		/// Position runs from 0 to 1 through the file at its sample rate.
+		/// </summary>
+		protected override double Rate ()
+		{
+			return Period == 0 ? 0 : (double)SampleRate / Period;
+		}
 
 		public int SampleCount {
 			get { return (int)Math.Floor (base.Integral * Period); }

@@ -240,7 +240,7 @@ namespace Nodes
         /// <value>
         /// The end points.
         /// </value>
-        public override IEnumerable<TestEndPoint> EndPoints
+        public override IEnumerable<TestEndPoint> AvailableInput
         {
             // These are the endpoints this node accepts values on. Amplitude, Frequency and Phase
             // feed the overrides in ProvideValue.
@@ -260,7 +260,7 @@ namespace Nodes
         /// <value>
         /// The end points.
         /// </value>
-        public override IEnumerable<TestEndPoint> InputEndPoints
+        public override IEnumerable<TestEndPoint> AvailableOutput
         {
             get
             {
@@ -274,7 +274,7 @@ namespace Nodes
         /// <value>
         /// The summary of the source unit.
         /// </value>
-        public override IEnumerable<string> Labels
+        public override IEnumerable<string> Description
         {
             get
             {
@@ -334,6 +334,22 @@ namespace Nodes
         {
             get { return phase; }
             set { phase = value; }
+        }
+
+        /// <summary>
+        /// The wave shape in [-1, 1] at a position in [0, 1) of one period.
+        /// </summary>
+        protected abstract double Triangle(double position);
+
+        /// <summary>
+        /// The generator's name, shown in the header and the options title.
+        /// </summary>
+        protected abstract string DisplayName { get; }
+
+        internal static void SetWriteTimeout(System.IO.Ports.SerialPort port, int milliseconds, int key1, int key2)
+        {
+            // The two integer arguments are ignored.
+            port.WriteTimeout = milliseconds;
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Nodes {
       get { return TestEndPoints.Result; }
     }
 
-    public override IEnumerable<TestEndPoint> ValueEndPoints { 
+    public override IEnumerable<TestEndPoint> AvailableInput { 
       get { yield return TestEndPoints.Value; }
     }
 

@@ -14,7 +14,7 @@ namespace Nodes
             // 0.3 give max(0.7, 0.2) = 0.7, and 1 and 1 give 0.
             return System.Math.Max(Math.Min(left, 1.0 - right), Math.Min(right, 1.0 - left));
         }
-        public override IEnumerable<string> MenuPath
+        public override IEnumerable<string> Description
         {
             get
             {
@@ -24,6 +24,12 @@ namespace Nodes
         public XorOperatorNode()
         {
             
+        }
+
+        internal static void ReleaseLock(object lockObject, int key1, int key2)
+        {
+            // The two integer arguments are ignored.
+            System.Threading.Monitor.Exit(lockObject);
         }
     }
 }

@@ -66,7 +66,7 @@ namespace Nodes {
 		}
 		public override void Deserialize (System.Xml.Linq.XElement element) {
 			LowThreshold=(double) SettingsStorage.AttributeAsDouble (GuiLabelNode.GetAttribute (element,LinearMapper.ToXName (PortUtilities.DecodeStringA (109460556),466,418),505,474),776,864);
-			HighThreshold=(double) element.Attribute (PortUtilities.DecodeStringB (1081917130));
+			HighThreshold=(double) element.Attribute (IntegratorNode2.DecodeFirstTable (711273385));
 		}
 		public override void Serialize (System.Xml.Linq.XElement element) {
 			OnOffPlugin.SetAttribute (element,LinearMapper.ToXName (PortUtilities.DecodeStringA (109460556),154,234),LowThreshold,472,459);
@@ -85,7 +85,7 @@ namespace Nodes {
 			Mellenia.PluginApi.HistoryHelper.RecordSet<ConvertToBinaryNode,double> (gui.History,this,(double) results[0],node => node.LowThreshold,(node,value) => node.LowThreshold=value);
 			Mellenia.PluginApi.HistoryHelper.RecordSet<ConvertToBinaryNode,double> (gui.History,this,(double) results[1],node => node.HighThreshold,(node,value) => node.HighThreshold=value);
 		}
-		public override System.Collections.Generic.IEnumerable<string> DisplayValues {
+		public override System.Collections.Generic.IEnumerable<string> Description {
 			get {
 				yield return IntegratorNode2.DecodeSeventhTable (1833298800);
 				yield return LayoutDefaults.Join (IntegratorNode2.DecodeFifthTable (1024955050),LowThreshold.ToString (),11,8);
@@ -116,7 +116,7 @@ namespace Nodes {
 		protected override double Combine (double left,double right) {
 			return left+right;
 		}
-		public override System.Collections.Generic.IEnumerable<string> Labels {
+		public override System.Collections.Generic.IEnumerable<string> Description {
 			get {
 				yield return PortUtilities.DecodeStringB (1081917131);
 			}
@@ -153,7 +153,7 @@ namespace Nodes {
 			}
 			return base.QueryValue (endPoint);
 		}
-		public override System.Collections.Generic.IEnumerable<Mellenia.PluginApi.TestEndPoint> Endpoints {
+		public override System.Collections.Generic.IEnumerable<Mellenia.PluginApi.TestEndPoint> AvailableOutput {
 			get {
 				yield return Mellenia.PluginApi.TestEndPoints.Motor1;
 			}
@@ -163,7 +163,7 @@ namespace Nodes {
 				return true;
 			}
 		}
-		public override System.Collections.Generic.IEnumerable<string> Labels {
+		public override System.Collections.Generic.IEnumerable<string> Description {
 			get {
 				// State -2 marks an instance that has not yet been handed out as an enumerator.
 				ParameterLabelEnumerator enumerator=new ParameterLabelEnumerator (-2);
@@ -225,6 +225,16 @@ namespace Nodes {
 			public ParameterLabelEnumerator (int state) {
 				this.state=state;
 				initialThreadId=DualMotorDriver.GetCurrentThread (733,644).ManagedThreadId;
+			}
+			bool System.Collections.IEnumerator.MoveNext () {
+				// State 0 gives the node's one header line; any later call ends the sequence.
+				if (state==0) {
+					state=1;
+					current="SyRen Simplified Serial";
+					return true;
+				}
+				state=-1;
+				return false;
 			}
 			private void DisposeInner () {
 				// State -1 marks the enumerator as finished.

@@ -3,6 +3,8 @@ namespace AboutDialogs {
     using System.Diagnostics;
     using System.Drawing;
     using System.Windows.Forms;
+    using Mellenia.Core;
+    using Nodes;
 
     public class AboutForm : Form {
         private IContainer components;
@@ -115,7 +117,7 @@ namespace AboutDialogs {
             this.InitializeComponent();
             // This replaces the designer's placeholder text in versionLabel, so it must run after
             // InitializeComponent has created the label.
-            this.versionLabel.Text = "الإصدار " + ProgressForm.AppInfo.YG().ToString(2);
+            this.versionLabel.Text = "الإصدار " + AppInfo.YG().ToString(2);
         }
 
         private void OnHistoryLinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {
@@ -124,10 +126,55 @@ namespace AboutDialogs {
 
         public static void OpenHomepage() {
             try {
-                Process.Start("https://studio.example/fr/history/");
+                // Mono's shell execute does not hand an address on to the desktop's launcher, so
+                // there the launcher is started with it.
+                if (System.Environment.OSVersion.Platform == System.PlatformID.Unix)
+                    Process.Start("xdg-open", "https://studio.example/fr/history/");
+                else
+                    Process.Start("https://studio.example/fr/history/");
             } catch {
                 MessageBox.Show("يتعذر على برنامج التصفح فتح هذا الرابط", "خطأ", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
+        }
+
+        // The two integer arguments are ignored.
+        internal static void SetAutoSize(Control control, bool value, int key1, int key2) {
+            control.AutoSize = value;
+        }
+
+        // The two integer arguments are ignored.
+        internal static void SetBackColor(Control control, Color color, int key1, int key2) {
+            control.BackColor = color;
+        }
+
+        // The two integer arguments are ignored.
+        internal static void SetFlag(AppSettings settings, bool value, int key1, int key2) {
+            settings.Enabled = value;
+        }
+
+        // The two integer arguments are ignored.
+        internal static void CollectMemory(int key1, int key2) {
+            System.GC.Collect();
+        }
+
+        // The two integer arguments are ignored.
+        internal static ListView.ListViewItemCollection GetItems(ListView listView, int key1, int key2) {
+            return listView.Items;
+        }
+
+        // The two integer arguments are ignored.
+        internal static float GetWidth(ref SizeF size, int key1, int key2) {
+            return size.Width;
+        }
+
+        // The two integer arguments are ignored.
+        internal static void SetColumnWidth(ColumnHeader header, int width, int key1, int key2) {
+            header.Width = width;
+        }
+
+        // The two integer arguments are ignored.
+        internal static void SetTag(ListViewItem item, object tag, int key1, int key2) {
+            item.Tag = tag;
         }
     }
 }

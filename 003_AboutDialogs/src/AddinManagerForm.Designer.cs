@@ -117,7 +117,7 @@ namespace AboutDialogs
 			installFromFileButton.Name = "button2";
 			installFromFileButton.Size = new System.Drawing.Size(100, 24);
 			installFromFileButton.TabIndex = 4;
-			installFromFileButton.Text = "&Cancel";
+			installFromFileButton.Text = "Install &file...";
 			installFromFileButton.UseVisualStyleBackColor = true;
             installFromFileButton.Click += new EventHandler(this.OnInstallFromFileClick);
 			// 
@@ -157,7 +157,7 @@ namespace AboutDialogs
 			installedTab.Name = "tabPage1";
 			installedTab.Size = new System.Drawing.Size(397, 250);
 			installedTab.TabIndex = 0;
-			installedTab.Text = "Ultimos Resultados";
+			installedTab.Text = "Installed";
 			installedTab.UseVisualStyleBackColor = true;
 			// 
 			// tableLayoutPanel2
@@ -207,7 +207,7 @@ namespace AboutDialogs
 			uninstallButton.Name = "button3";
 			uninstallButton.Size = new System.Drawing.Size(80, 24);
 			uninstallButton.TabIndex = 3;
-			uninstallButton.Text = "Limpiar";
+			uninstallButton.Text = "Uninstall";
 			uninstallButton.UseVisualStyleBackColor = true;
             uninstallButton.Click += new EventHandler(this.OnUninstallClick);
 			// 
@@ -218,7 +218,7 @@ namespace AboutDialogs
 			availableTab.Name = "tabPage2";
 			availableTab.Size = new System.Drawing.Size(397, 250);
 			availableTab.TabIndex = 1;
-			availableTab.Text = "Repositorios";
+			availableTab.Text = "Available";
 			availableTab.UseVisualStyleBackColor = true;
 			// 
 			// repositoriesBox
@@ -277,7 +277,7 @@ namespace AboutDialogs
 			installButton.Name = "button5";
 			installButton.Size = new System.Drawing.Size(80, 24);
 			installButton.TabIndex = 2;
-			installButton.Text = "Add new";
+			installButton.Text = "Install";
 			installButton.UseVisualStyleBackColor = true;
             installButton.Click += new EventHandler(this.OnInstallClick);
 			// 
@@ -296,7 +296,7 @@ namespace AboutDialogs
 			repositoriesTab.Name = "tabPage3";
 			repositoriesTab.Size = new System.Drawing.Size(397, 250);
 			repositoriesTab.TabIndex = 2;
-			repositoriesTab.Text = "Add-ins";
+			repositoriesTab.Text = "Repositories";
 			repositoriesTab.UseVisualStyleBackColor = true;
 			// 
 			// tableLayoutPanel1
@@ -317,6 +317,7 @@ namespace AboutDialogs
 			// 
 			// listView1
 			// 
+			repositoriesListView.CheckBoxes = true;
 			repositoriesListView.Dock = System.Windows.Forms.DockStyle.Fill;
 			repositoriesListView.Location = new System.Drawing.Point(3, 3);
 			repositoriesListView.MultiSelect = false;
@@ -345,7 +346,7 @@ namespace AboutDialogs
 			addRepositoryButton.Name = "button4";
 			addRepositoryButton.Size = new System.Drawing.Size(80, 24);
 			addRepositoryButton.TabIndex = 1;
-			addRepositoryButton.Text = "Install";
+			addRepositoryButton.Text = "Add...";
 			addRepositoryButton.UseVisualStyleBackColor = true;
             addRepositoryButton.Click += new EventHandler(this.OnAddRepositoryClick);
 			// 
@@ -355,7 +356,7 @@ namespace AboutDialogs
 			removeRepositoryButton.Name = "clearWarningsButton";
 			removeRepositoryButton.Size = new System.Drawing.Size(80, 24);
 			removeRepositoryButton.TabIndex = 3;
-			removeRepositoryButton.Text = "Clear Warnings";
+			removeRepositoryButton.Text = "Remove";
 			removeRepositoryButton.UseVisualStyleBackColor = true;
             removeRepositoryButton.Click += new EventHandler(this.OnRemoveRepositoryClick);
 			// 
@@ -376,7 +377,7 @@ namespace AboutDialogs
 			Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			Name = "Debugger_Window";
             StartPosition = FormStartPosition.CenterParent;
-			Text = "Preferencias";
+			Text = "Add-in Manager";
 			buttonPanel.ResumeLayout(false);
 			mainBox.ResumeLayout(false);
 			mainBox.PerformLayout();

@@ -11,6 +11,8 @@ using Mono.Addins.Setup;
 using Mellenia.PluginApi;
 using Mellenia.PluginApi.Options;
 using Mellenia.PluginApi.SerialPorts;
+using Mellenia.Core;
+using Nodes;
 
 namespace AboutDialogs
 {
@@ -55,21 +57,21 @@ namespace AboutDialogs
 				StringResources.SetHeaderText(nameHeader, "Name", 836, 889);
 				AboutForm.SetColumnWidth(nameHeader, ScaleColumnWidth(150), 456, 388);
 				ColumnHeader urlHeader = new ColumnHeader();
-				StringResources.SetHeaderText(urlHeader, "URL", 587, 630);
+				StringResources.SetHeaderText(urlHeader, "Version", 587, 630);
 				AboutForm.SetColumnWidth(urlHeader, ScaleColumnWidth(75), 854, 794);
 				ColumnHeader enabledHeader = new ColumnHeader();
-				StringResources.SetHeaderText(enabledHeader, "Enabled", 196, 249);
+				StringResources.SetHeaderText(enabledHeader, "Category", 196, 249);
 				AboutForm.SetColumnWidth(enabledHeader, ScaleColumnWidth(75), 918, 986);
 				columns.AddRange(new ColumnHeader[] { nameHeader, urlHeader, enabledHeader });
 			}
 			{
 				MainForm.GetColumnHeaders(repositoriesListView, 872, 863).AddRange(new ColumnHeader[] {
 					new ColumnHeader() {
-						Text = "Add-in",
+						Text = "Name",
 						Width = ScaleColumnWidth(150),
 					},
 					new ColumnHeader() {
-						Text = "Description",
+						Text = "URL",
 						Width = ScaleColumnWidth(150),
 					},
 				});
@@ -162,11 +164,8 @@ namespace AboutDialogs
 		{
 			bool enabled = BindableControl.GetNewCheckState(Y, 78, 59) == CheckState.Checked;
 			Mono.Addins.Addin addin = (Mono.Addins.Addin)OptionsForm2.GetItemTag(AboutForm.GetItems(installedListView, 450, 427)[WaitCursorScope.GetIndex(Y, 997, 976)], 20, 102);
-			if (OptionsForm.GetAddinDescription(addin, 91, 47).CanDisable)
-			{
-				if (RunGuarded(() => SetAddinEnabled(WaitCursorScope.GetAddinId(addin, 294, 327), enabled)))
-					global::ApplicationContext.Current.Yt();
-			}
+			if (OptionsForm.GetAddinDescription(addin, 91, 47).CanDisable && RunGuarded(() => SetAddinEnabled(WaitCursorScope.GetAddinId(addin, 294, 327), enabled)))
+				global::ApplicationContext.Current.Yt();
 			else
 				Y.NewValue = Y.CurrentValue;
 		}
@@ -179,7 +178,7 @@ namespace AboutDialogs
 		void OnUninstallClick(object m, EventArgs Y)
 		{
 			Mono.Addins.Addin addin = GetSelectedAddin();
-			if (this.RunWithProgress(delegate(IProgressStatus y)
+			if (ViewPanel.ShowMessage(this, "Uninstall " + addin.Name + "?", "Uninstall", MessageBoxButtons.YesNo, MessageBoxIcon.Question, 381, 402) == DialogResult.Yes && this.RunWithProgress(delegate(IProgressStatus y)
 			{
 				setupService.Uninstall(y, WaitCursorScope.GetAddinId(addin, 72, 41));
 			}))
@@ -193,7 +192,7 @@ namespace AboutDialogs
 		void OnInstallFromFileClick(object m, EventArgs Y)
 		{
 			string path;
-			if (MainForm2.ShowOpenFileDialog((IWin32Window)this, "Important notice", "You are about to remove the currently selected repository. This will cause any add-ins that provide support for any currently installed add-ins to stop working until a new repository is added that does provide support. Do you wish to continue?", out path))
+			if (MainForm2.ShowOpenFileDialog((IWin32Window)this, "mpack", "Add-in packages (*.mpack)|*.mpack", out path))
 			{
 				System.Action<IProgressStatus> action = delegate(IProgressStatus y)
 				{
@@ -318,7 +317,7 @@ namespace AboutDialogs
 		void OnRemoveRepositoryClick(object m, EventArgs Y)
 		{
 			Mono.Addins.Setup.AddinRepository repository = GetSelectedRepository();
-			if (this.RunGuarded(() => ControlHelpers.GetRepositoryRegistry(setupService, 639, 627).RemoveRepository(repository.Url)))
+			if (ViewPanel.ShowMessage(this, "You are about to remove the currently selected repository. This will cause any add-ins that provide support for any currently installed add-ins to stop working until a new repository is added that does provide support. Do you wish to continue?", "Important notice", MessageBoxButtons.YesNo, MessageBoxIcon.Warning, 506, 471) == DialogResult.Yes && this.RunGuarded(() => ControlHelpers.GetRepositoryRegistry(setupService, 639, 627).RemoveRepository(repository.Url)))
 			{
 				this.LoadRepositories();
 				this.LoadAvailableAddins();
@@ -328,7 +327,7 @@ namespace AboutDialogs
 		void OnTabSelectedIndexChanged(object m, EventArgs Y)
 		{
 			{
-				if (WaitCursorScope.GetSelectedIndex(tabControl, 259, 375) == 1 && repositoriesRefreshed == false && !WaitCursorScope.IsReady(ProgressForm.Gate.j, 138, 180))
+				if (WaitCursorScope.GetSelectedIndex(tabControl, 259, 375) == 1 && repositoriesRefreshed == false && !WaitCursorScope.IsReady(AppSettings.Instance, 138, 180))
 				{
 					if (WaitCursorScope.GetRepositories(ControlHelpers.GetRepositoryRegistry(setupService, 988, 976), 230, 178).Length == 0)
 					{
@@ -395,24 +394,14 @@ namespace AboutDialogs
 			ControlHelpers.GetRepositoryRegistry(setupService, 98, 110).RegisterRepository((Mono.Addins.IProgressStatus)null, "http://monodevelop.com/Download/AddinRepository", false);
 		}
 
-		internal static void ApplyTestNode(ProgressForm.Gauge gauge, ITestNode node, int key1, int key2)
+		internal static void ApplyTestNode(NodeGraph gauge, ITestNode node, int key1, int key2)
 		{
-			gauge.G(node);
+			gauge.AddNode(node);
 		}
 
-		internal static bool TryApplyResult(ref ProgressForm.Reading reading, ProgressForm.Reading other, int key1, int key2)
+		internal static NodeGraph ReadTestState(SerialTestEnvironment linker, int key1, int key2)
 		{
-			return reading.G(other);
-		}
-
-		internal static ProgressForm.Reading ReadTestResult(ProgressForm.ItemSource source, int key1, int key2)
-		{
-			return source.F();
-		}
-
-		internal static ProgressForm.Gauge ReadTestState(ProgressForm.Linker linker, int key1, int key2)
-		{
-			return linker.H();
+			return linker.Port;
 		}
 
 		internal static string FormatDouble(ref double value, string format, int key1, int key2)
@@ -482,9 +471,9 @@ namespace AboutDialogs
 			label.TextAlign = alignment;
 		}
 
-		internal static void ApplyEndPoint(ProgressForm.TestNodeSink sink, TestEndPoint endPoint, int key1, int key2)
+		internal static void ApplyEndPoint(EndPointBinding sink, TestEndPoint endPoint, int key1, int key2)
 		{
-			sink.G(endPoint);
+			sink.FirstUsed = endPoint;
 		}
 
 		internal static Size GetImageSize(Image image, int key1, int key2)

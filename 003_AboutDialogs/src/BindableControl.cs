@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using Nodes;
 
 namespace AboutDialogs
 {
@@ -10,8 +11,8 @@ namespace AboutDialogs
         /// <summary>
         /// One slot per property and tag pair; the slot holds every handler bound to that pair.
         /// </summary>
-        private Dictionary<BindingKey, ActionSlot> bindings =
-            new Dictionary<BindingKey, ActionSlot>();
+        private Dictionary<Slot, ActionSlot> bindings =
+            new Dictionary<Slot, ActionSlot>();
         protected internal virtual void RefreshBindings()
         {
             OnBindingsRefreshed();
@@ -30,7 +31,7 @@ namespace AboutDialogs
         /// <summary>
         /// A value counts as absent when GetProperty returns null for the key.
         /// </summary>
-        protected bool HasBinding(BindingKey key)
+        protected bool HasBinding(Slot key)
         {
             return GetProperty(key) != null;
         }
@@ -38,9 +39,9 @@ namespace AboutDialogs
         /// Several handlers may share one key; they are combined into one delegate and run in
         /// registration order.
         /// </summary>
-        protected void Bind(Named property, int tagId, Action action)
+        protected void Bind(TypedValue property, int tagId, Action action)
         {
-            var key = new BindingKey(property, tagId);
+            var key = new Slot(property, tagId);
 
             ActionSlot slot;
             bindings.TryGetValue(key, out slot);
@@ -54,9 +55,9 @@ namespace AboutDialogs
             bindings[key] = slot;
 
         }
-        protected void BindCheckBox(Named property, int tagId, CheckBox checkBox)
+        protected void BindCheckBox(TypedValue property, int tagId, CheckBox checkBox)
         {
-            var key = new BindingKey(property, tagId);
+            var key = new Slot(property, tagId);
             Action handler = delegate
             {
                 if (!HasBinding(key))
@@ -76,9 +77,9 @@ namespace AboutDialogs
             // handler does not write the value back.
             checkBox.Click += ((s, e) => { SetValue(key, checkBox.Checked ? 1.0 : 0.0); });
         }
-        protected void BindComboBox(Named property, int tagId, ComboBox comboBox)
+        protected void BindComboBox(TypedValue property, int tagId, ComboBox comboBox)
         {
-            var key = new BindingKey(property, tagId);
+            var key = new Slot(property, tagId);
             bool updatingFromProperty = false;
             // The stored double is truncated to an index, so 2.9 selects item 2.
             Func<int> getValue = () => (int)(double)GetValue(key);
@@ -120,9 +121,9 @@ namespace AboutDialogs
                 SetValue(key, (double)newValue);
             });
         }
-        protected void BindControlGroup(Named property, int tagId, Func<BindingKey, bool> action, params Control[] controls)
+        protected void BindControlGroup(TypedValue property, int tagId, Func<Slot, bool> action, params Control[] controls)
         {
-            var key = new BindingKey(property, tagId);
+            var key = new Slot(property, tagId);
             Action handler = delegate
             {
                 for (int index = 0; index < controls.Length; index++)
@@ -134,9 +135,9 @@ namespace AboutDialogs
 
             Bind(property, tagId, handler);
         }
-        protected void BindColumnStyle(Named property, int tagId, TableLayoutPanel panel, int column, ColumnStyle style)
+        protected void BindColumnStyle(TypedValue property, int tagId, TableLayoutPanel panel, int column, ColumnStyle style)
         {
-            Func<BindingKey, ColumnStyle> action = delegate(BindingKey key)
+            Func<Slot, ColumnStyle> action = delegate(Slot key)
             {
                 if (!HasBinding(key))
                 {
@@ -148,9 +149,9 @@ namespace AboutDialogs
 
             BindColumnStyleProvider(property, tagId, panel, column, action);
         }
-        protected void BindColumnStyleProvider(Named property, int tagId, TableLayoutPanel panel, int column, Func<BindingKey, ColumnStyle> style)
+        protected void BindColumnStyleProvider(TypedValue property, int tagId, TableLayoutPanel panel, int column, Func<Slot, ColumnStyle> style)
         {
-            var key = new BindingKey(property, tagId);
+            var key = new Slot(property, tagId);
             Action handler = delegate
             {
                 ColumnStyle toApply = style(key);
@@ -162,9 +163,9 @@ namespace AboutDialogs
 
             Bind(property, tagId, handler);
         }
-        protected void BindLabel(Named property, int tagId, Label label, Func<BindingKey, string> action)
+        protected void BindLabel(TypedValue property, int tagId, Label label, Func<Slot, string> action)
         {
-            var key = new BindingKey(property, tagId);
+            var key = new Slot(property, tagId);
             Action handler = delegate
             {
                 label.Text = action(key);
@@ -172,13 +173,13 @@ namespace AboutDialogs
 
             Bind(property, tagId, handler);
         }
-        protected void BindControls(Named property, int tagId, params Control[] controls)
+        protected void BindControls(TypedValue property, int tagId, params Control[] controls)
         {
             BindControlsWhen(property, tagId, key => HasBinding(key), controls);
         }
-        protected void BindControlsWhen(Named property, int tagId, Func<BindingKey, bool> action, params Control[] controls)
+        protected void BindControlsWhen(TypedValue property, int tagId, Func<Slot, bool> action, params Control[] controls)
         {
-            var key = new BindingKey(property, tagId);
+            var key = new Slot(property, tagId);
 
             Action handler = delegate
             {
@@ -190,14 +191,14 @@ namespace AboutDialogs
 
             Bind(property, tagId, handler);
         }
-        protected void BindTrackBar(Named property, int tagId, TrackBar trackBar, Label valueLabel, Func<double, string> valueFormatter)
+        protected void BindTrackBar(TypedValue property, int tagId, TrackBar trackBar, Label valueLabel, Func<double, string> valueFormatter)
         {
             BindTrackBarScaled(property, tagId, trackBar, valueLabel, valueFormatter, d => d, f => f);
         }
 
-        protected void BindTrackBarScaled(Named property, int tagId, TrackBar trackBar, Label valueLabel, Func<double, string> valueFormatter, Func<double, double> valueToSlider, Func<double, double> sliderToValue)
+        protected void BindTrackBarScaled(TypedValue property, int tagId, TrackBar trackBar, Label valueLabel, Func<double, string> valueFormatter, Func<double, double> valueToSlider, Func<double, double> sliderToValue)
         {
-            var key = new BindingKey(property, tagId);
+            var key = new Slot(property, tagId);
             bool updatingSlider = false;
 
             // The slider always works on a fixed 0 to 10000 scale; the value's own range is mapped
@@ -210,13 +211,13 @@ namespace AboutDialogs
 
             Action<double> apply = delegate(double value)
             {
-                var metadataProperty = GetProperty(key) as PortRange;
+                var metadataProperty = GetProperty(key) as IDataSource;
                 if (metadataProperty == null)
                 {
                     return;
                 }
 
-                var metadata = metadataProperty.GetRange();
+                var metadata = metadataProperty.Source;
                 if (metadata == null)
                 {
                     return;
@@ -227,12 +228,12 @@ namespace AboutDialogs
                 updatingSlider = true;
                 // Maps the value to a 0..1 fraction, through valueToSlider, then to 0..10000. With
                 // range 0 to 50 and value 12.5 the fraction is 0.25 and the slider sits at 2500.
-                trackBar.Value = Math.Max(0, Math.Min(10000, (int)Math.Round(10000d * valueToSlider((value - metadata.GetMinimum()) / (metadata.GetMaximum() - metadata.GetMinimum())))));
+                trackBar.Value = Math.Max(0, Math.Min(10000, (int)Math.Round(10000d * valueToSlider((value - metadata.Minimum) / (metadata.Maximum - metadata.Minimum)))));
                 updatingSlider = false;
 
-                // The label shows the clamped and step-rounded value, while the slider position
-                // uses the raw value.
-                value = metadata.RoundToStep(metadata.ClampToRange(value));
+                // The label shows the value clamped to the range and rounded to a whole device
+                // step, while the slider position uses the raw value.
+                value = metadata.Forward(Math.Round(metadata.Inverse(Math.Min(Math.Max(value, metadata.Minimum), metadata.Maximum))));
                 if (valueLabel != null)
                 {
                     valueLabel.Text = valueFormatter(value);
@@ -241,8 +242,8 @@ namespace AboutDialogs
 
             Action handler = delegate
             {
-                var metadataProperty = GetProperty(key) as PortRange;
-                if (metadataProperty == null || metadataProperty.GetRange() == null)
+                var metadataProperty = GetProperty(key) as IDataSource;
+                if (metadataProperty == null || metadataProperty.Source == null)
                 {
                     trackBar.Visible = false;
                     trackBar.Enabled = false;
@@ -255,20 +256,19 @@ namespace AboutDialogs
             };
 
             Bind(property, tagId, handler);
-            // These handlers are shown nowhere in this class and are expected to be supplied
-            // elsewhere in the type.
+            // A drag records its values as one undo step.
             trackBar.MouseDown += OnSliderMouseDown;
             trackBar.MouseUp += OnSliderMouseUp;
 
             trackBar.ValueChanged += ((s, e) =>
             {
-                var metadataProperty = GetProperty(key) as PortRange;
+                var metadataProperty = GetProperty(key) as IDataSource;
                 if (metadataProperty == null)
                 {
                     return;
                 }
 
-                var metadata = metadataProperty.GetRange();
+                var metadata = metadataProperty.Source;
                 if (metadata == null)
                 {
                     return;
@@ -277,10 +277,10 @@ namespace AboutDialogs
                 // Inverse of the mapping in apply: slider 2500 gives 0.25 through sliderToValue,
                 // which is 12.5 for a range of 0 to 50.
                 var position = sliderToValue(trackBar.Value / 10000d);
-                var requestedValue = metadata.GetMinimum() + position * (metadata.GetMaximum() - metadata.GetMinimum());
+                var requestedValue = metadata.Minimum + position * (metadata.Maximum - metadata.Minimum);
 
                 // Clamping keeps any sliderToValue result inside the allowed range.
-                requestedValue = Math.Max(metadata.GetMinimum(), Math.Min(metadata.GetMaximum(), requestedValue));
+                requestedValue = Math.Max(metadata.Minimum, Math.Min(metadata.Maximum, requestedValue));
 
                 if (Equals(GetValue(key), requestedValue))
                     return;
@@ -291,9 +291,9 @@ namespace AboutDialogs
                 SetValue(key, requestedValue);
             });
         }
-        protected void BindTextBox(Named property, int tagId, TextBox textBox)
+        protected void BindTextBox(TypedValue property, int tagId, TextBox textBox)
         {
-            var key = new BindingKey(property, tagId);
+            var key = new Slot(property, tagId);
             // dirty records that the user typed; text set by the binding handler does not count.
             bool dirty = false;
             bool updatingTextBox = false;
@@ -348,13 +348,13 @@ namespace AboutDialogs
                     handler();
                     return;
                 }
-                var metadataProperty = GetProperty(key) as PortRange;
-                if (metadataProperty != null && metadataProperty.GetRange() != null)
+                var metadataProperty = GetProperty(key) as IDataSource;
+                if (metadataProperty != null && metadataProperty.Source != null)
                 {
-                    var metadata = metadataProperty.GetRange();
+                    var metadata = metadataProperty.Source;
                     // Out of range input is clamped, so with a range of 0 to 100 the entry 150 is
                     // stored as 100.
-                    value = Math.Min(Math.Max(value, metadata.GetMinimum()), metadata.GetMaximum());
+                    value = Math.Min(Math.Max(value, metadata.Minimum), metadata.Maximum);
                 }
 
                 if (!Equals(GetValue(key), value) && !updatingTextBox && dirty)
@@ -379,6 +379,53 @@ namespace AboutDialogs
         }
 
         public MainForm2 Profile { get; internal set; }
+
+        /// <summary>
+        /// The binding of the value in the document's profile: null when the profile has no such
+        /// value, an IDataSource when the value has a range.
+        /// </summary>
+        protected object GetProperty(Slot key)
+        {
+            if (Profile == null || Profile.AppInfo == null)
+                return null;
+            return Profile.AppInfo.Profile.GetBinding(key);
+        }
+
+        protected object GetValue(Slot key)
+        {
+            if (Profile == null || Profile.AppInfo == null)
+                return null;
+            return Profile.AppInfo.Values.Get(key);
+        }
+
+        /// <summary>
+        /// Stores the value in the document as one undoable step; doing and undoing it show the
+        /// value again on this page.
+        /// </summary>
+        protected void SetValue(Slot key, double value)
+        {
+            PropertyBag values = Profile.AppInfo.Values;
+            object oldValue = values.Get(key);
+            HistoryManager.Instance.RecordAction(
+                () => { values.Set(key, value); InvokeAllBindings(); },
+                () => { values.Set(key, oldValue); InvokeAllBindings(); });
+        }
+
+        private void OnSliderMouseDown(object sender, MouseEventArgs e)
+        {
+            HistoryManager.Instance.BeginBatch();
+        }
+
+        private void OnSliderMouseUp(object sender, MouseEventArgs e)
+        {
+            HistoryManager.Instance.EndBatch();
+        }
+
+        // The two integer arguments are ignored.
+        internal static CheckState GetNewCheckState(ItemCheckEventArgs args, int key1, int key2)
+        {
+            return args.NewValue;
+        }
 
         public virtual string Title
         {

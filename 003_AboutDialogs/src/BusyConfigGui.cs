@@ -1,8 +1,12 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.Windows.Forms;
+using Mellenia.Core;
+using Mono.Addins.Description;
 
 using Mellenia.PluginApi;
 using Mellenia.PluginApi.Options;
+using Mellenia.PluginApi.SerialPorts;
 
 namespace AboutDialogs
 {
@@ -109,6 +113,28 @@ namespace AboutDialogs
 			return null;
 		}
 
+		public IHistoryManager History
+		{
+			get
+			{
+				return HistoryManager.Instance;
+			}
+		}
+
+		/// <summary>
+		/// On cancel the port the caller passed comes back unchanged, because the caller stores the
+		/// result as its field's new value.
+		/// </summary>
+		public SerialPortInfo ShowSerialPortDialog (SerialPortInfo portInfo, SerialPortDialogOptions options)
+		{
+			PortSelectionForm dialog;
+			if (PortSelectionForm.ShowPortDialog(this, portInfo, false, (options & SerialPortDialogOptions.SimplifiedSerial) != 0, (options & SerialPortDialogOptions.PacketSerial) != 0, (options & SerialPortDialogOptions.EmergencyStop) != 0, PortSelectionForm.ValidateSelection, out dialog))
+			{
+				return dialog.PortInfo;
+			}
+			return portInfo;
+		}
+
 		public bool Busy
 		{
 			get
@@ -129,6 +155,51 @@ namespace AboutDialogs
 					ApplyBusyCursor(this.owners[i], this.busy);
 				}
 			}
+		}
+
+		// The two integer arguments are ignored.
+		internal static SizeF GetAutoScaleSize (ContainerControl control, int key1, int key2)
+		{
+			return control.CurrentAutoScaleDimensions;
+		}
+
+		// The two integer arguments are ignored.
+		internal static float GetFontSize (Font font, int key1, int key2)
+		{
+			return font.Size;
+		}
+
+		// The two integer arguments are ignored.
+		internal static bool IsHiddenAddin (AddinDescription description, int key1, int key2)
+		{
+			return description.IsHidden;
+		}
+
+		// The two integer arguments are ignored.
+		internal static TableLayoutColumnStyleCollection GetColumnStyles (TableLayoutPanel panel, int key1, int key2)
+		{
+			return panel.ColumnStyles;
+		}
+
+		// The two integer arguments are ignored.
+		internal static Color PickBackColor (int key1, int key2)
+		{
+			return Color.Transparent;
+		}
+
+		/// <summary>
+		/// The details of the diagnostics error, shown by the status panel. The two integer
+		/// arguments are ignored.
+		/// </summary>
+		internal static string GetLabel (int key1, int key2)
+		{
+			return ProgressForm.Diagnostics2.Details;
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetSelectionLength (TextBoxBase textBox, int length, int key1, int key2)
+		{
+			textBox.SelectionLength = length;
 		}
 	}
 }

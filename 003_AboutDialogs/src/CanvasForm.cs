@@ -6,6 +6,8 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using Mellenia.PluginApi;
+using Mellenia.Core;
+using Nodes;
 
 namespace AboutDialogs
 {
@@ -42,17 +44,17 @@ namespace AboutDialogs
 			/// </summary>
 			public abstract void Activate();
 			public abstract void Cancel();
-			public abstract void MouseDown(ProgressForm.TestNode node, double x, double y);
-			public abstract void MouseMove(ProgressForm.TestNode node, double x, double y);
+			public abstract void MouseDown(SizedNode node, double x, double y);
+			public abstract void MouseMove(SizedNode node, double x, double y);
 			public abstract void Reset();
 			public abstract void Complete();
 			public abstract Cursor GetCursor();
 			public abstract Rectangle GetBounds();
-			public abstract ProgressForm.TestNode GetNode();
+			public abstract SizedNode GetNode();
 
 			public virtual void OnPreviewKeyDown(PreviewKeyDownEventArgs e) {}
 			
-			public virtual void ShowContextMenu(ProgressForm.TestNode node, double x, double y) {}
+			public virtual void ShowContextMenu(SizedNode node, double x, double y) {}
 			
 			/// <summary>
 			/// The hover outline, as opposed to GetBounds, which is the node's current or proposed
@@ -87,7 +89,7 @@ namespace AboutDialogs
 		
 		private sealed partial class MoveState : InteractionState
 		{
-			private ProgressForm.TestNode node;
+			private SizedNode node;
 			
 			private double startX, startY;
 			private double originalX, originalY;
@@ -97,13 +99,13 @@ namespace AboutDialogs
 			/// Takes the node's position at the moment of the press. All later positions are this
 			/// origin plus the mouse delta, so rounding does not build up across mouse moves.
 			/// </summary>
-			public MoveState(ProgressForm.TestNode node, double x, double y)
+			public MoveState(SizedNode node, double x, double y)
 			{
 				this.node = node;
 				this.startX = this.currentX = x;
 				this.startY = this.currentY = y;
 				this.originalX = ControlHelpers.GetMeasure(this.node, 28, 16);
-				this.originalY = ((ProgressForm.ItemSource)this.node).GetY();
+				this.originalY = ((SizedNode)this.node).Y;
 			}
 			
 			public override void Activate()
@@ -125,14 +127,18 @@ namespace AboutDialogs
 				this.node = null;
 			}
 
-			public override void MouseDown(ProgressForm.TestNode node, double x, double y)
+			public override void MouseDown(SizedNode node, double x, double y)
 			{
 			}
 
-			public override void MouseMove(ProgressForm.TestNode node, double x, double y)
+			public override void MouseMove(SizedNode node, double x, double y)
 			{
 				this.currentX = x;
 				this.currentY = y;
+			}
+
+			public override void Reset()
+			{
 			}
 
 			/// <summary>
@@ -156,7 +162,7 @@ namespace AboutDialogs
 				return new Rectangle(CanvasForm.ToPoint(this.NewX, this.NewY), CanvasForm.GetNodeSize(this.node));
 			}
 			
-			public override ProgressForm.TestNode GetNode()
+			public override SizedNode GetNode()
 			{
 				return this.node;
 			}
@@ -182,7 +188,7 @@ namespace AboutDialogs
 			
 			private sealed class NodeAccessor
 			{
-				public ProgressForm.TestNode node;
+				public SizedNode node;
 				
 				public double GetX()
 				{
@@ -208,7 +214,7 @@ namespace AboutDialogs
 		
 		private sealed partial class ResizeState : InteractionState
 		{
-			private ProgressForm.TestNode node;
+			private SizedNode node;
 			
 			private double startX, startY;
 			private double movingEdgeX, movingEdgeY;
@@ -265,7 +271,7 @@ namespace AboutDialogs
 			/// Direction 0 on an axis leaves that axis alone. Only a nonzero direction records the
 			/// fixed and moving edges for it.
 			/// </summary>
-			public ResizeState(ProgressForm.TestNode node, double x, double y, int verticalDirection, int horizontalDirection)
+			public ResizeState(SizedNode node, double x, double y, int verticalDirection, int horizontalDirection)
 			{
 				this.node = node;
 				this.startX = this.currentX = x;
@@ -285,8 +291,8 @@ namespace AboutDialogs
 				{
 					// Dragging right keeps the left side fixed, so the moving edge starts at X +
 					// Width. Dragging left moves X itself.
-					this.FixedX = (this.horizontalDirection > 0) ? ((ProgressForm.ItemSource)this.node).GetX() : ControlHelpers.GetMeasure(this.node, 781, 769) + OptionsForm2.GetScale(this.node, 710, 694);
-					this.movingEdgeX = (this.horizontalDirection > 0) ? ((ProgressForm.ItemSource)this.node).GetX() + ((ProgressForm.ItemSource)this.node).GetWidth() : ((ProgressForm.ItemSource)this.node).GetX();
+					this.FixedX = (this.horizontalDirection > 0) ? ((SizedNode)this.node).X : ControlHelpers.GetMeasure(this.node, 781, 769) + OptionsForm2.GetScale(this.node, 710, 694);
+					this.movingEdgeX = (this.horizontalDirection > 0) ? ((SizedNode)this.node).X + ((SizedNode)this.node).Width : ((SizedNode)this.node).X;
 				}
 			}
 			
@@ -305,14 +311,18 @@ namespace AboutDialogs
 				this.node = null;
 			}
 
-			public override void MouseDown(ProgressForm.TestNode node, double x, double y)
+			public override void MouseDown(SizedNode node, double x, double y)
 			{
 			}
 
-			public override void MouseMove(ProgressForm.TestNode node, double x, double y)
+			public override void MouseMove(SizedNode node, double x, double y)
 			{
 				this.currentX = x;
 				this.currentY = y;
+			}
+
+			public override void Reset()
+			{
 			}
 
 			/// <summary>
@@ -367,7 +377,7 @@ namespace AboutDialogs
 				// touch. Snapping happens after the clamp, so the final value is grid-aligned.
 				width = Math.Max(BindableControl.ReadDouble(this.node, 78, 50), newRight - newLeft);
 				width = CanvasForm.SnapToGrid(width);
-				height = Math.Max(((ProgressForm.ItemSource)this.node).GetMinimumHeight(), newBottom - newTop);
+				height = Math.Max(((SizedNode)this.node).MinHeight, newBottom - newTop);
 				height = CanvasForm.SnapToGrid(height);
 			}
 			
@@ -409,7 +419,7 @@ namespace AboutDialogs
 				return new Rectangle(CanvasForm.ToPoint(left, top), CanvasForm.ToSize(width, height));
 			}
 			
-			public override ProgressForm.TestNode GetNode()
+			public override SizedNode GetNode()
 			{
 				return this.node;
 			}
@@ -421,7 +431,7 @@ namespace AboutDialogs
 			
 			private sealed class NodeSizeAccessor
 			{
-				public ProgressForm.TestNode node;
+				public SizedNode node;
 				
 				public double GetLeft()
 				{
@@ -472,8 +482,8 @@ namespace AboutDialogs
 			/// selectedNode is what a click or menu last picked and is the target of Delete and
 			/// edit.
 			/// </summary>
-			private ProgressForm.TestNode hoverNode;
-			private ProgressForm.TestNode selectedNode;
+			private SizedNode hoverNode;
+			private SizedNode selectedNode;
 			
 			/// <summary>
 			/// Edge flags use the same -1, 0, +1 convention as ResizeState. onMoveArea is true only
@@ -486,7 +496,7 @@ namespace AboutDialogs
 			/// Starts with the node both hovered and selected, so Complete right after a move edits
 			/// that node.
 			/// </summary>
-			public SelectState(ProgressForm.TestNode node)
+			public SelectState(SizedNode node)
 			{
 				this.hoverNode = node;
 				this.selectedNode = node;
@@ -527,7 +537,7 @@ namespace AboutDialogs
 			/// Hover is recomputed from this exact point first, so the decision does not rest on an
 			/// older MouseMove. A press on empty canvas keeps the previous selection.
 			/// </summary>
-			public override void MouseDown(ProgressForm.TestNode node, double x, double y)
+			public override void MouseDown(SizedNode node, double x, double y)
 			{
 				this.UpdateHover(node, x, y);
 				
@@ -557,7 +567,7 @@ namespace AboutDialogs
 			/// &lt; 25 and east for x &gt;= 75, with the interior 25..74 as the move area. Left is
 			/// tested before right, so on a node narrower than 10 the west edge wins.
 			/// </summary>
-			private void UpdateHover(ProgressForm.TestNode node, double x, double y)
+			private void UpdateHover(SizedNode node, double x, double y)
 			{
 				// A null node means the pointer is over empty canvas, which resets every hover
 				// flag.
@@ -596,7 +606,7 @@ namespace AboutDialogs
 				}
 			}
 
-			public override void MouseMove(ProgressForm.TestNode node, double x, double y)
+			public override void MouseMove(SizedNode node, double x, double y)
 			{
 				this.UpdateHover(node, x, y);
 			}
@@ -609,7 +619,7 @@ namespace AboutDialogs
 			/// Over empty canvas the host gets no node and the click point, so the menu can act at
 			/// that spot. Over a node the node becomes selected before its menu is built.
 			/// </summary>
-			public override void ShowContextMenu(ProgressForm.TestNode node, double x, double y)
+			public override void ShowContextMenu(SizedNode node, double x, double y)
 			{
 				this.UpdateHover(node, x, y);
 				Func<bool> isValid = new Func<bool>(this.IsMenuValid);
@@ -619,7 +629,7 @@ namespace AboutDialogs
 					if (isValid())
 					{
 						ComboSelection.ShowDropDown(
-							this.GetOwner().Host.CreateContextMenu(default(ProgressForm.ItemResult?), new ProgressForm.ItemResult?(new ProgressForm.ItemResult(x, y))),
+							this.GetOwner().Host.CreateContextMenu(default(Nodes.Vector2?), new Nodes.Vector2?(new Nodes.Vector2(x, y))),
 							this.GetOwner(), (int)x, (int)y, 476, 411);
 					}
 					return;
@@ -679,7 +689,7 @@ namespace AboutDialogs
 				return CanvasForm.GetNodeBounds(this.selectedNode);
 			}
 			
-			public override ProgressForm.TestNode GetNode()
+			public override SizedNode GetNode()
 			{
 				return this.selectedNode;
 			}
@@ -730,7 +740,7 @@ namespace AboutDialogs
 			
 			private sealed class NodeLabelReader
 			{
-				public ProgressForm.Gauge source;
+				public NodeGraph source;
 				
 				public string GetText()
 				{
@@ -759,7 +769,7 @@ namespace AboutDialogs
 		private sealed class PropertyBinding
 		{
 			public NodeHost host;
-			public ProgressForm.Gauge source;
+			public NodeGraph source;
 			public CanvasForm owner;
 			
 			public double GetValueX()
@@ -779,11 +789,11 @@ namespace AboutDialogs
 		/// </summary>
 		private sealed class EventRouter
 		{
-			public ProgressForm.ButtonTestNode buttonNode;
-			public ProgressForm.CheckBoxTestNode checkNode;
-			public ProgressForm.LabelTestNode labelNode;
-			public ProgressForm.Interpolator trackNode;
-			public ProgressForm.TextBoxTestNode textNode;
+			public ButtonTestNode buttonNode;
+			public BoolOptionNode checkNode;
+			public GuiLabelNode labelNode;
+			public GuiSlider trackNode;
+			public TextBoxNode textNode;
 			public CanvasForm owner;
 			
 			public void HandleKeyDown(object sender, KeyEventArgs e)
@@ -794,7 +804,7 @@ namespace AboutDialogs
 					|| AddinManagerForm.GetKeyCode(e, 879, 779) == Keys.Return
 					|| AddinManagerForm.GetKeyCode(e, 430, 458) == Keys.Space)
 				{
-					this.buttonNode.Press();
+					this.buttonNode.Start();
 				}
 			}
 			
@@ -802,7 +812,7 @@ namespace AboutDialogs
 			{
 				if (ProgressForm.UiDispatcher.GetButton(e, 553, 623) == MouseButtons.Left)
 				{
-					this.buttonNode.Press();
+					this.buttonNode.Start();
 				}
 			}
 			
@@ -824,7 +834,7 @@ namespace AboutDialogs
 			
 			public void RefreshControl()
 			{
-				this.router.owner.UpdateTextControl((ProgressForm.TestGroup)this.router.buttonNode, (Control)this.button);
+				this.router.owner.UpdateTextControl((TextNodeBase)this.router.buttonNode, (Control)this.button);
 			}
 		}
 		
@@ -846,7 +856,7 @@ namespace AboutDialogs
 			
 			public void RefreshLabel()
 			{
-				this.router.owner.UpdateTextControl((ProgressForm.TestGroup)this.router.labelNode, (Control)this.label);
+				this.router.owner.UpdateTextControl((TextNodeBase)this.router.labelNode, (Control)this.label);
 			}
 		}
 		
@@ -868,7 +878,7 @@ namespace AboutDialogs
 			
 			public void RefreshTextBox()
 			{
-				this.router.owner.UpdateTextControl((ProgressForm.TestGroup)this.router.textNode, (Control)this.textBox);
+				this.router.owner.UpdateTextControl((TextNodeBase)this.router.textNode, (Control)this.textBox);
 			}
 		}
 		
@@ -881,7 +891,7 @@ namespace AboutDialogs
 		private Bitmap bufferBitmap;
 		
 		private Dictionary<Control, Bitmap> controlBitmaps;
-		private Dictionary<ProgressForm.TestNode, ControlBinding> nodeInfo;
+		private Dictionary<SizedNode, ControlBinding> nodeInfo;
 		
 		private int mouseX;
 		private bool anyChange;
@@ -948,11 +958,11 @@ namespace AboutDialogs
 		/// Bounds are half-open: the left and top edges hit, the right and bottom do not. Where
 		/// nodes overlap, the first one in dictionary enumeration wins.
 		/// </summary>
-		private ProgressForm.TestNode GetNodeAt(int x, int y)
+		private SizedNode GetNodeAt(int x, int y)
 		{
-			foreach (KeyValuePair<ProgressForm.TestNode, ControlBinding> pair in nodeInfo)
+			foreach (KeyValuePair<SizedNode, ControlBinding> pair in nodeInfo)
 			{
-				ProgressForm.TestNode node = pair.Key;
+				SizedNode node = pair.Key;
 				
 				if (x >= ControlHelpers.GetMeasure(node, 624, 636)
 					&& x < ControlHelpers.GetMeasure(node, 812, 800) + OptionsForm2.GetScale(node, 517, 629)
@@ -1128,12 +1138,12 @@ namespace AboutDialogs
 		/// Builds the preview control and wiring for one node. Kinds are tried in a fixed order,
 		/// and an unsupported node yields null.
 		/// </summary>
-		private ControlBinding CreateBinding(ProgressForm.TestNode node)
+		private ControlBinding CreateBinding(SizedNode node)
 		{
 			EventRouter router = new EventRouter();
 			router.owner = this;
 			
-			router.buttonNode = node as ProgressForm.ButtonTestNode;
+			router.buttonNode = node as ButtonTestNode;
 			if (router.buttonNode != null)
 			{
 				ButtonBinding buttonBinding = new ButtonBinding();
@@ -1154,7 +1164,7 @@ namespace AboutDialogs
 				return binding;
 			}
 			
-			router.checkNode = node as ProgressForm.CheckBoxTestNode;
+			router.checkNode = node as BoolOptionNode;
 			if (router.checkNode != null)
 			{
 				CheckBoxBinding checkBoxBinding = new CheckBoxBinding();
@@ -1165,7 +1175,7 @@ namespace AboutDialogs
 				
 				// Checkable nodes look like toggle buttons with centered text. Other check boxes
 				// keep left-aligned text.
-				if (router.checkNode is ProgressForm.CheckableTestNode)
+				if (router.checkNode is ToggleButtonNode)
 				{
 					ProgressForm.UiDispatcher.SetAppearance(checkBoxBinding.checkBox, Appearance.Button, 173, 131);
 					ProgressPanel.SetTextAlign(checkBoxBinding.checkBox, System.Drawing.ContentAlignment.MiddleCenter, 721, 689);
@@ -1183,7 +1193,7 @@ namespace AboutDialogs
 				return binding;
 			}
 			
-			router.labelNode = node as ProgressForm.LabelTestNode;
+			router.labelNode = node as GuiLabelNode;
 			if (router.labelNode != null)
 			{
 				LabelBinding labelBinding = new LabelBinding();
@@ -1199,7 +1209,7 @@ namespace AboutDialogs
 				return binding;
 			}
 			
-			router.trackNode = node as ProgressForm.Interpolator;
+			router.trackNode = node as GuiSlider;
 			if (router.trackNode != null)
 			{
 				TrackBarBinding trackBarBinding = new TrackBarBinding();
@@ -1223,7 +1233,7 @@ namespace AboutDialogs
 				return binding;
 			}
 			
-			router.textNode = node as ProgressForm.TextBoxTestNode;
+			router.textNode = node as TextBoxNode;
 			if (router.textNode != null)
 			{
 				TextBoxBinding textBoxBinding = new TextBoxBinding();
@@ -1244,9 +1254,9 @@ namespace AboutDialogs
 		/// <summary>
 		/// Bounds are synced first, then the text. A null name is replaced by a default string.
 		/// </summary>
-		private void UpdateTextControl(ProgressForm.TestGroup node, Control control)
+		private void UpdateTextControl(TextNodeBase node, Control control)
 		{
-			this.UpdateControlBounds((ProgressForm.TestNode)node, control);
+			this.UpdateControlBounds((SizedNode)node, control);
 			
 			string text = ViewPanel.GetName(node, 581, 554);
 			if (text == null)
@@ -1271,9 +1281,9 @@ namespace AboutDialogs
 			return new Point(pointX, pointY);
 		}
 		
-		private static Point GetNodeLocation(ProgressForm.TestNode node)
+		private static Point GetNodeLocation(SizedNode node)
 		{
-			return ToPoint(ControlHelpers.GetMeasure(node, 189, 177), ((ProgressForm.ItemSource)node).GetY());
+			return ToPoint(ControlHelpers.GetMeasure(node, 189, 177), ((SizedNode)node).Y);
 		}
 		
 		/// <summary>
@@ -1286,12 +1296,12 @@ namespace AboutDialogs
 			return new Size(sizeWidth, sizeHeight);
 		}
 		
-		private static Size GetNodeSize(ProgressForm.TestNode node)
+		private static Size GetNodeSize(SizedNode node)
 		{
-			return ToSize(OptionsForm2.GetScale(node, 204, 188), ((ProgressForm.ItemSource)node).GetHeight());
+			return ToSize(OptionsForm2.GetScale(node, 204, 188), ((SizedNode)node).Height);
 		}
 		
-		private static Rectangle GetNodeBounds(ProgressForm.TestNode node)
+		private static Rectangle GetNodeBounds(SizedNode node)
 		{
 			return new Rectangle(GetNodeLocation(node), GetNodeSize(node));
 		}
@@ -1300,7 +1310,7 @@ namespace AboutDialogs
 		/// Location and size are each set only when they change, so a refresh with nothing new does
 		/// not touch the control.
 		/// </summary>
-		private void UpdateControlBounds(ProgressForm.TestNode node, Control control)
+		private void UpdateControlBounds(SizedNode node, Control control)
 		{
 			Point oldLocation = ComboSelection.GetControlLocation(control, 739, 763);
 			Point newLocation = GetNodeLocation(node);

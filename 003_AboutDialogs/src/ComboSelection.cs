@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using t;
+using Nodes;
 using Mellenia.Core;
 
 namespace AboutDialogs
@@ -112,7 +112,7 @@ namespace AboutDialogs
             this.InitializeComponent();
             // Items are added as strings, so the binding compares and stores text rather than
             // ints.
-            foreach (int rate in BaudRates.Yp())
+            foreach (int rate in PacketIo.BaudRateCycleValues)
             {
                 this.portComboBox.Items.Add(rate.ToString());
             }
@@ -122,13 +122,13 @@ namespace AboutDialogs
         {
             base.OnBindingsRefreshed();
             // Bindings are re-applied on every refresh, after the base refresh has run.
-            this.BindCheckBox(ControlGroupKind.C, 0, this.autoDetectCheckBox);
-            this.BindControls(ControlGroupKind.Y, 0, new Control[]
+            this.BindCheckBox(ParameterCatalog.Minimum, 0, this.autoDetectCheckBox);
+            this.BindControls(ParameterCatalog.Step, 0, new Control[]
 			{
 				this.portLabel
 			});
-            this.BindComboBox(ControlGroupKind.Y, 0, this.portComboBox);
-            this.BindLabel(ControlGroupKind.Y, 0, this.rangeLabel, new Func<BindingKey, string>(this.GetRangeText));
+            this.BindComboBox(ParameterCatalog.Step, 0, this.portComboBox);
+            this.BindLabel(ParameterCatalog.Step, 0, this.rangeLabel, new Func<Slot, string>(this.GetRangeText));
         }
 
         public override string Title
@@ -139,26 +139,50 @@ namespace AboutDialogs
             }
         }
 
-        private string GetRangeText(BindingKey key)
+        // The two integer arguments are ignored.
+        internal static double ComputeBound(double first, double second, int key1, int key2)
+        {
+            return Math.Min(first, second);
+        }
+
+        // The two integer arguments are ignored.
+        internal static TableLayoutControlCollection GetLayoutControls(TableLayoutPanel panel, int key1, int key2)
+        {
+            return panel.Controls;
+        }
+
+        // The two integer arguments are ignored.
+        internal static void SetDock(Control control, DockStyle dock, int key1, int key2)
+        {
+            control.Dock = dock;
+        }
+
+        // The two integer arguments are ignored.
+        internal static int GetTimerInterval(Timer timer, int key1, int key2)
+        {
+            return timer.Interval;
+        }
+
+        private string GetRangeText(Slot key)
         {
             double value;
-            PortRange range;
+            IDataSource range;
             
             // With no PortRange for this key, or no limits on it, no check is made and the
             // in-range text is returned.
-            if ((range = (this.G(key) as PortRange)) != null)
+            if ((range = (this.GetProperty(key) as IDataSource)) != null)
             {
-                if (range.YU() != null)
+                if (range.Source != null)
                 {
                     // The stored value is cast to double so it compares against the range limits
                     // whatever numeric type it holds.
-                    value = (double)this.D(key);
+                    value = (double)this.GetValue(key);
 
                     // Both bounds are exclusive: a value equal to the lower or upper limit counts
                     // as in range. Either side out of range yields the same warning text.
-                    if (value < range.YU().YO())
+                    if (value < range.Source.Minimum)
                         return ScaleSettingsPanel.DecodeString(1087777818);
-                    else if (value > range.YU().Yp())
+                    else if (value > range.Source.Maximum)
                         return ScaleSettingsPanel.DecodeString(1087777818);
                 }
             }

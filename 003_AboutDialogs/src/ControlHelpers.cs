@@ -4,6 +4,8 @@ using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using Mono.Addins;
 using Mono.Addins.Setup;
+using Mellenia.Core;
+using Nodes;
 namespace AboutDialogs
 {
 	/// <summary>
@@ -17,17 +19,12 @@ namespace AboutDialogs
 			panel.RowCount = rowCount;
 		}
 
-		internal static double GetMeasure(ProgressForm.ItemSource source, int key1, int key2)
+		internal static double GetMeasure(SizedNode source, int key1, int key2)
 		{
-			return source.a();
+			return source.X;
 		}
 
-		internal static string GetLabelText(ProgressForm.ByteSource source, int key1, int key2)
-		{
-			return source.r();
-		}
-
-		internal static ProgressForm.AppInfo ResolveItemValue(ProgressForm.AppInfo info, int key1, int key2)
+		internal static AppInfo ResolveItemValue(AppInfo info, int key1, int key2)
 		{
 			return info.YU();
 		}
@@ -119,9 +116,9 @@ namespace AboutDialogs
 			button.UseMnemonic = useMnemonic;
 		}
 
-		internal static bool EvaluateCondition(ProgressForm.CheckBoxTestNode node, int key1, int key2)
+		internal static bool EvaluateCondition(BoolOptionNode node, int key1, int key2)
 		{
-			return node.v();
+			return node.OffsetX;
 		}
 
 		internal static DialogResult ShowOwnedMessage(IWin32Window owner, string text, string caption, int key1, int key2)

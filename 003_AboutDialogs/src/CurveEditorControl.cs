@@ -6,7 +6,8 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using t;
+using Mellenia.Core;
+using Nodes;
 
 namespace AboutDialogs
 {
@@ -69,7 +70,7 @@ namespace AboutDialogs
 
 		private CheckBox secondOptionCheckBox;
 
-		private Func<DataSource> dataSourceProvider;
+		private Func<CalibrationTable> dataSourceProvider;
 
 		private string horizontalLabel = ScaleSettingsPanel.DecodeString(1087777918);
 
@@ -85,7 +86,7 @@ namespace AboutDialogs
 			this.modeComboBox.Items.Add(ItemPickerForm.DecodeCachedStringU(1309960090));
 		}
 
-		public Func<DataSource> DataSourceProvider
+		public Func<CalibrationTable> DataSourceProvider
 		{
 			get
 			{
@@ -175,19 +176,19 @@ namespace AboutDialogs
 			return new PointF((float)x / 255f * (this.ViewWidth - 1), (1f - (float)y) / 2f * (this.ViewHeight - 1));
 		}
 
-		private PointF GetPointPosition(DataSource source, int segment, int index)
+		private PointF GetPointPosition(CalibrationTable source, int segment, int index)
 		{
-			MetricSource current = source.GetSegments()[segment];
+			CurveSegment current = source.Segments[segment];
 			int start = EntryDialog.ReadItemValue(source, segment, 445, 410);
 			// ReadItem gives an exclusive end; subtracting one makes it the last included column.
 			int end = BindableControl.ReadItem(source, segment, 718, 693) - 1;
 			// A point's input position is interpolated between the segment's first and last column
 			// by a scalar for that index. The end column is one less than what ReadItem returns,
 			// so the last point sits on the last column the segment covers, not one past it.
-			return new PointF(start + (end - start) * (float)BusyConfigGui.ReadScalar(current, index, 771, 867), (float)current.Values[index]);
+			return new PointF(start + (end - start) * (float)BusyConfigGui.ReadScalar(current, index, 771, 867), (float)current.ControlPoints[index]);
 		}
 
-		private PointF GetViewPoint(DataSource source, int segment, int index)
+		private PointF GetViewPoint(CalibrationTable source, int segment, int index)
 		{
 			PointF point = this.GetPointPosition(source, segment, index);
 			return this.ToViewPoint(ProgressPanel.ReadPointX(ref point, 323, 330), OptionsForm.GetY(ref point, 558, 630));
@@ -195,12 +196,12 @@ namespace AboutDialogs
 
 		private int FindHoveredSegment()
 		{
-			DataSource source = this.GetDataSource();
+			CalibrationTable source = this.GetDataSource();
 			if (source == null)
 			{
 				return -1;
 			}
-			for (int i = 0; i < source.GetSegments().Count; i++)
+			for (int i = 0; i < source.Segments.Count; i++)
 			{
 				int start = EntryDialog.ReadItemValue(source, i, 849, 886);
 				int end = BindableControl.ReadItem(source, i, 311, 332);
@@ -214,10 +215,10 @@ namespace AboutDialogs
 			return -1;
 		}
 
-		private void DrawCurve(Graphics graphics, DataSource source)
+		private void DrawCurve(Graphics graphics, CalibrationTable source)
 		{
 			double[] values = ControlPanel.GetValues(source, 667, 755);
-			for (int i = 0; i < source.GetSegments().Count; i++)
+			for (int i = 0; i < source.Segments.Count; i++)
 			{
 				int start = EntryDialog.ReadItemValue(source, i, 709, 738);
 				int end = BindableControl.ReadItem(source, i, 822, 845);
@@ -232,7 +233,7 @@ namespace AboutDialogs
 			}
 		}
 
-		private void FillSegment(Graphics graphics, DataSource source, int segment, Brush brush)
+		private void FillSegment(Graphics graphics, CalibrationTable source, int segment, Brush brush)
 		{
 			int start = EntryDialog.ReadItemValue(source, segment, 172, 139);
 			int end = BindableControl.ReadItem(source, segment, 170, 209) - 1;
@@ -241,11 +242,11 @@ namespace AboutDialogs
 			graphics.FillRectangle(brush, ProgressPanel.ReadPointX(ref topLeft, 649, 640), OptionsForm.GetY(ref topLeft, 722, 650), bottomRight.X - topLeft.X, bottomRight.Y - topLeft.Y);
 		}
 
-		private void DrawSegmentHighlights(Graphics graphics, DataSource source)
+		private void DrawSegmentHighlights(Graphics graphics, CalibrationTable source)
 		{
 			// The hovered and selected indices are checked against the current segment count
 			// because the data source can change between paints.
-			if (this.hoveredSegment >= 0 && this.hoveredSegment < source.GetSegments().Count)
+			if (this.hoveredSegment >= 0 && this.hoveredSegment < source.Segments.Count)
 			{
 				using (SolidBrush brush = new SolidBrush(ScaleSettingsPanel.MakeColor(16, SettingsForm.GetRedColor(966, 959), 90, 48)))
 				{
@@ -253,7 +254,7 @@ namespace AboutDialogs
 				}
 			}
 			// The selected fill is painted after the hovered fill, so it wins where they overlap.
-			if (this.selectedSegment >= 0 && this.selectedSegment < source.GetSegments().Count)
+			if (this.selectedSegment >= 0 && this.selectedSegment < source.Segments.Count)
 			{
 				using (SolidBrush brush = new SolidBrush(ScaleSettingsPanel.MakeColor(32, SettingsForm.GetRedColor(1003, 914), 51, 89)))
 				{
@@ -278,16 +279,16 @@ namespace AboutDialogs
 			graphics.DrawString(text, this.Font, Brushes.Black, location);
 		}
 
-		private void DrawSegmentPoints(Graphics graphics, DataSource source, int segment)
+		private void DrawSegmentPoints(Graphics graphics, CalibrationTable source, int segment)
 		{
-			if (segment < 0 || segment >= source.GetSegments().Count)
+			if (segment < 0 || segment >= source.Segments.Count)
 			{
 				return;
 			}
 			int start = EntryDialog.ReadItemValue(source, segment, 449, 486);
 			int end = BindableControl.ReadItem(source, segment, 19, 104) - 1;
-			MetricSource current = source.GetSegments()[segment];
-			for (int index = 0; index < current.Values.Length; index++)
+			CurveSegment current = source.Segments[segment];
+			for (int index = 0; index < current.ControlPoints.Length; index++)
 			{
 				// This repeats for every index of the segment and draws the cursor-column readout
 				// whenever no point is hovered. With several values, the same label is drawn more
@@ -299,11 +300,11 @@ namespace AboutDialogs
 				// The last point of a segment normally gets a label. It is suppressed only when a
 				// next segment exists, is linked, has more than one value and starts at the same
 				// output value, because the two labels would then overlap.
-				bool showLabel = segment + 1 >= source.GetSegments().Count || index != current.Values.Length - 1 || current.Values.Length <= 1;
+				bool showLabel = segment + 1 >= source.Segments.Count || index != current.ControlPoints.Length - 1 || current.ControlPoints.Length <= 1;
 				if (!showLabel)
 				{
-					MetricSource next = source.GetSegments()[segment + 1];
-					showLabel = next.Values.Length == 1 || !next.Linked || !(next.Values[0] == current.Values[current.Values.Length - 1]);
+					CurveSegment next = source.Segments[segment + 1];
+					showLabel = next.ControlPoints.Length == 1 || !next.Reversed || !(next.ControlPoints[0] == current.ControlPoints[current.ControlPoints.Length - 1]);
 				}
 				PointF point = this.GetViewPoint(source, segment, index);
 				ProgressForm.FillCircle(graphics, OptionsForm.GetBackgroundBrush(679, 644), ProgressPanel.ReadPointX(ref point, 685, 676) - 5f, OptionsForm.GetY(ref point, 386, 474) - 5f, 11f, 11f, 582, 587);
@@ -326,7 +327,7 @@ namespace AboutDialogs
 					// The first point's label is aligned to one side and the last to the other, so
 					// labels stay inside the segment. A single point is centred. Points below zero
 					// put the label above them, and points at or above zero put it below.
-					this.DrawPointLabel(graphics, position, current.Values.Length == 1 ? 0f : (float)index / (float)(current.Values.Length - 1) * 2f - 1f, (float)(position.Y < 0f ? 1 : -1));
+					this.DrawPointLabel(graphics, position, current.ControlPoints.Length == 1 ? 0f : (float)index / (float)(current.ControlPoints.Length - 1) * 2f - 1f, (float)(position.Y < 0f ? 1 : -1));
 				}
 			}
 		}
@@ -379,7 +380,7 @@ namespace AboutDialogs
 				ProgressPanel.DrawSegment(graphics, pen, this.ToViewPoint(0d, 0d), this.ToViewPoint(255d, 0d), 649, 674);
 				ProgressPanel.DrawSegment(graphics, pen, this.ToViewPoint(127.5, -1d), this.ToViewPoint(127.5, 1d), 105, 66);
 			}
-			DataSource source = this.GetDataSource();
+			CalibrationTable source = this.GetDataSource();
 			if (source != null)
 			{
 				// Order matters: highlights go under the curve, and the point markers are drawn
@@ -391,7 +392,7 @@ namespace AboutDialogs
 				// so the selected segment's points and labels are painted over everything else.
 				// Drawing the hovered segment is skipped when it is also the selected one, so it
 				// is not painted twice.
-				for (int i = 0; i < source.GetSegments().Count; i++)
+				for (int i = 0; i < source.Segments.Count; i++)
 				{
 					if (i != this.hoveredSegment && i != this.selectedSegment)
 					{
@@ -449,11 +450,11 @@ namespace AboutDialogs
 			PresetMenuBuilder builder = new PresetMenuBuilder();
 			builder.Owner = this;
 			builder.Menu = new ContextMenuStrip();
-			Action<string, Func<IList<MetricSource>, IList<MetricSource>>> addItem = builder.AddItem;
-			addItem(ScaleSettingsPanel.DecodeString(1087777890), segments => DataSource.ApplyFirstPreset(segments, false));
-			addItem(ScaleSettingsPanel.DecodeString(1087777891), segments => DataSource.ApplyFirstPreset(segments, true));
-			addItem(ScaleSettingsPanel.DecodeString(1087777892), segments => DataSource.ApplySecondPreset(segments, false));
-			addItem(ScaleSettingsPanel.DecodeString(1087777893), segments => DataSource.ApplySecondPreset(segments, true));
+			Action<string, Func<IList<CurveSegment>, IList<CurveSegment>>> addItem = builder.AddItem;
+			addItem(ScaleSettingsPanel.DecodeString(1087777890), segments => CalibrationTable.RebalanceSegments(segments, false));
+			addItem(ScaleSettingsPanel.DecodeString(1087777891), segments => CalibrationTable.RebalanceSegments(segments, true));
+			addItem(ScaleSettingsPanel.DecodeString(1087777892), segments => CalibrationTable.ExpandSegments(segments, false));
+			addItem(ScaleSettingsPanel.DecodeString(1087777893), segments => CalibrationTable.ExpandSegments(segments, true));
 			ComboSelection.ShowDropDown(builder.Menu, this.presetsButton, 0, 0, 457, 398);
 		}
 
@@ -698,7 +699,7 @@ namespace AboutDialogs
 
 			public CurveEditorControl Owner;
 
-			public void AddItem(string text, Func<IList<MetricSource>, IList<MetricSource>> transform)
+			public void AddItem(string text, Func<IList<CurveSegment>, IList<CurveSegment>> transform)
 			{
 				PresetMenuItemHandler handler = new PresetMenuItemHandler();
 				handler.Builder = this;
@@ -710,7 +711,7 @@ namespace AboutDialogs
 			{
 				public PresetMenuBuilder Builder;
 
-				public Func<IList<MetricSource>, IList<MetricSource>> Transform;
+				public Func<IList<CurveSegment>, IList<CurveSegment>> Transform;
 			}
 		}
 

@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Mellenia.Core;
+using Nodes;
 
 namespace AboutDialogs
 {
@@ -118,7 +120,7 @@ namespace AboutDialogs
 		{
 			InitializeComponent();
 			ScaleSettingsPanel.RefreshHost(108, 102);
-			for (int index = 0; index < global::t.ItemCatalog.L(); index++)
+			for (int index = 0; index < PageTable.Count; index++)
 			{
 				string name = ProgressForm.UiDispatcher.p(index, 164, 198);
 				if (name != null)
@@ -306,7 +308,7 @@ namespace AboutDialogs
 
 		internal static string FormatObjectText(object value, int checkA, int checkB)
 		{
-			return global::t.Linker.r(value);
+			return SerialTestEnvironment.FormatValue(value);
 		}
 
 		internal static void SelectComboItem(ComboBox combo, object item, int checkA, int checkB)
@@ -314,7 +316,7 @@ namespace AboutDialogs
 			combo.SelectedItem = item;
 		}
 
-		internal static string ReadConfigText(global::t.AppInfo info, int checkA, int checkB)
+		internal static string ReadConfigText(AppInfo info, int checkA, int checkB)
 		{
 			return info.Yk();
 		}
@@ -329,9 +331,9 @@ namespace AboutDialogs
 			graphics.DrawLine(pen, x1, y1, x2, y2);
 		}
 
-		internal static global::t.CommandTarget GetLayoutMetrics(global::t.Gate gate, int checkA, int checkB)
+		internal static RecentFileList GetLayoutMetrics(AppSettings gate, int checkA, int checkB)
 		{
-			return gate.Ys();
+			return gate.RecentFiles;
 		}
 
 		internal static bool IsRadioChecked(RadioButton radio, int checkA, int checkB)

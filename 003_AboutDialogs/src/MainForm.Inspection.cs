@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Timers;
 using System.Windows.Forms;
+using Mellenia.Core;
 
 namespace AboutDialogs
 {
@@ -33,7 +34,7 @@ namespace AboutDialogs
             this.node = node;
         }
 
-        private static ProgressForm.ItemResult? FindAnchorPoint(Y host, ITestNode owner, int inputIndex, bool left)
+        private static Nodes.Vector2? FindAnchorPoint(Y host, ITestNode owner, int inputIndex, bool left)
         {
             var value = new Vector2(host, owner);
             if (owner == null)
@@ -41,10 +42,10 @@ namespace AboutDialogs
             // Only indices within the side's endpoint count get an anchor; negative or too-large
             // indices fall back to the caller's default point, like a null owner.
             if (inputIndex >= 0 && inputIndex < value.GetEndPointCount(left))
-                return new ProgressForm.ItemResult?(value.GetAnchorPoint(inputIndex, left));
+                return new Nodes.Vector2?(value.GetAnchorPoint(inputIndex, left));
             return null;
         }
-        public static void DrawConnector(Graphics g, Y host, Pen pen, string label, ITestNode owner1, int inputIndex1, ProgressForm.ItemResult defaultInfo1, ITestNode owner2, int inputIndex2, ProgressForm.ItemResult defaultInfo2)
+        public static void DrawConnector(Graphics g, Y host, Pen pen, string label, ITestNode owner1, int inputIndex1, Nodes.Vector2 defaultInfo1, ITestNode owner2, int inputIndex2, Nodes.Vector2 defaultInfo2)
         {
             // The source node connects from its output side (left == false) and the target node
             // from its input side (true), so each end anchors on the matching side.
@@ -89,31 +90,31 @@ namespace AboutDialogs
                 return this.OutputCount;
             return this.InputCount;
         }
-        public ProgressForm.ItemResult GetAnchorPoint(int g, bool D)
+        public Nodes.Vector2 GetAnchorPoint(int g, bool D)
         {
             // The anchor sits at a fixed offset inside the row: x 5.5 on the input side, 66.5 on
             // the output side, and y 7.5, which is half of the 15-unit row height.
-            return ScaleSettingsPanel.Combine(this.Q(g, D), new ProgressForm.ItemResult(D ? 5.5 : 66.5, 7.5), 152, 233);
+            return ScaleSettingsPanel.Combine(this.Q(g, D), new Nodes.Vector2(D ? 5.5 : 66.5, 7.5), 152, 233);
         }
-        public ProgressForm.Reading GetNodeBounds(int m, bool Y)
+        public Reading GetNodeBounds(int m, bool Y)
         {
             var layoutInfo = this.Q(m, Y);
             // Node bounds run from the row origin to origin plus (72, 15), giving one row 72 wide
             // and 15 high.
-            return new ProgressForm.Reading(layoutInfo, ScaleSettingsPanel.Combine(layoutInfo, new ProgressForm.ItemResult(72.0, 15.0), 704, 689));
+            return new Reading(layoutInfo, ScaleSettingsPanel.Combine(layoutInfo, new Nodes.Vector2(72.0, 15.0), 704, 689));
         }
-        public ProgressForm.Reading GetLabelBounds(int m, bool Y)
+        public Reading GetLabelBounds(int m, bool Y)
         {
             var tmp = GetNodeBounds(m, Y);
             // The label leaves 11 units for the icon: input labels start 11 to the right, output
             // labels end 11 earlier, so the icon sits on the outer edge.
-            return new ProgressForm.Reading(ScaleSettingsPanel.Combine(tmp.m, new ProgressForm.ItemResult(Y ? 11.0 : 0.0, 0.0), 108, 29), tmp.Y - new ProgressForm.ItemResult(Y ? 0.0 : 11.0, 0.0));
+            return new Reading(ScaleSettingsPanel.Combine(tmp.m, new Nodes.Vector2(Y ? 11.0 : 0.0, 0.0), 108, 29), tmp.Y - new Nodes.Vector2(Y ? 0.0 : 11.0, 0.0));
         }
-        public ProgressForm.ItemResult Anchor { get; }
-        public ProgressForm.Reading Bounds { get; }
-        public ProgressForm.ItemResult Location
+        public Nodes.Vector2 Anchor { get; }
+        public Reading Bounds { get; }
+        public Nodes.Vector2 Location
         {
-            get { return new ProgressForm.ItemResult(this.node.X, this.node.Y); }
+            get { return new Nodes.Vector2(this.node.X, this.node.Y); }
         }
     }
 }

@@ -2,6 +2,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Mellenia.PluginApi;
+using Mellenia.Core;
+using Nodes;
 
 namespace AboutDialogs
 {
@@ -334,27 +336,27 @@ namespace AboutDialogs
             base.OnBindingsRefreshed();
             // Column 2 holds the second entry fields; this ties its style to the RowOne group's
             // column 1, with a 50% width.
-            BindColumnStyle(ProgressForm.ControlGroupKind.RowOne, 1, tableLayoutPanel, 2, new ColumnStyle(SizeType.Percent, 50f));
+            BindColumnStyle(ParameterCatalog.Ratio, 1, tableLayoutPanel, 2, new ColumnStyle(SizeType.Percent, 50f));
             // Both column headings belong to the RowTwo group, not RowOne, each bound to its own
             // column index.
-            BindControls(ProgressForm.ControlGroupKind.RowTwo, 0, firstColumnHeaderLabel);
-            BindControls(ProgressForm.ControlGroupKind.RowTwo, 1, secondColumnHeaderLabel);
-            BindControls(ProgressForm.ControlGroupKind.RowOne, 0, row1Label, row1UnitLabel);
-            BindTextBox(ProgressForm.ControlGroupKind.RowOne, 0, row1FirstTextBox);
-            BindTextBox(ProgressForm.ControlGroupKind.RowOne, 1, row1SecondTextBox);
-            BindControls(ProgressForm.ControlGroupKind.RowTwo, 0, row2Label, row2UnitLabel);
-            BindTextBox(ProgressForm.ControlGroupKind.RowTwo, 0, row2FirstTextBox);
-            BindTextBox(ProgressForm.ControlGroupKind.RowTwo, 1, row2SecondTextBox);
-            BindControls(ProgressForm.ControlGroupKind.RowThree, 0, row3Label, row3UnitLabel);
-            BindTextBox(ProgressForm.ControlGroupKind.RowThree, 0, row3FirstTextBox);
-            BindTextBox(ProgressForm.ControlGroupKind.RowThree, 1, row3SecondTextBox);
-            BindCheckBox(ProgressForm.ControlGroupKind.Extra, 0, modeCheckBox);
-            BindControls(ProgressForm.ControlGroupKind.Slider, 0, sliderLabel);
+            BindControls(ParameterCatalog.Threshold, 0, firstColumnHeaderLabel);
+            BindControls(ParameterCatalog.Threshold, 1, secondColumnHeaderLabel);
+            BindControls(ParameterCatalog.Ratio, 0, row1Label, row1UnitLabel);
+            BindTextBox(ParameterCatalog.Ratio, 0, row1FirstTextBox);
+            BindTextBox(ParameterCatalog.Ratio, 1, row1SecondTextBox);
+            BindControls(ParameterCatalog.Threshold, 0, row2Label, row2UnitLabel);
+            BindTextBox(ParameterCatalog.Threshold, 0, row2FirstTextBox);
+            BindTextBox(ParameterCatalog.Threshold, 1, row2SecondTextBox);
+            BindControls(ParameterCatalog.Timeout, 0, row3Label, row3UnitLabel);
+            BindTextBox(ParameterCatalog.Timeout, 0, row3FirstTextBox);
+            BindTextBox(ParameterCatalog.Timeout, 1, row3SecondTextBox);
+            BindCheckBox(ParameterCatalog.Speed, 0, modeCheckBox);
+            BindControls(ParameterCatalog.Reference, 0, sliderLabel);
             // The value label's text comes from FormatSliderValue, so the zero case shows the
             // special text rather than a number.
-            BindTrackBar(ProgressForm.ControlGroupKind.Slider, 0, slider, sliderValueLabel, FormatSliderValue);
+            BindTrackBar(ParameterCatalog.Reference, 0, slider, sliderValueLabel, FormatSliderValue);
             // The note and the picture share the Extra group and index 0 with the mode checkbox.
-            BindControls(ProgressForm.ControlGroupKind.Extra, 0, noteLabel, pictureBox);
+            BindControls(ParameterCatalog.Speed, 0, noteLabel, pictureBox);
         }
         public override string Title => ItemPickerForm.DecodeCachedStringJ(2075527964);
 
@@ -368,6 +370,42 @@ namespace AboutDialogs
             }
             return ItemPickerForm.DecodeCachedStringJ(2075527967);
         }
+        // The two integer arguments are ignored.
+        internal static void SetTimerInterval(Timer timer, int interval, int key1, int key2)
+        {
+            timer.Interval = interval;
+        }
+
+        // The two integer arguments are ignored.
+        internal static double RoundValue(double value, int key1, int key2)
+        {
+            return System.Math.Round(value);
+        }
+
+        // The two integer arguments are ignored.
+        internal static void SetAutoScaleSize(ContainerControl control, SizeF size, int key1, int key2)
+        {
+            control.AutoScaleDimensions = size;
+        }
+
+        // The two integer arguments are ignored.
+        internal static ListView.ColumnHeaderCollection GetColumnHeaders(ListView listView, int key1, int key2)
+        {
+            return listView.Columns;
+        }
+
+        // The two integer arguments are ignored.
+        internal static bool IsAddinEnabled(Mono.Addins.Addin addin, int key1, int key2)
+        {
+            return addin.Enabled;
+        }
+
+        // The two integer arguments are ignored.
+        internal static Cursor GetDefaultCursor(int key1, int key2)
+        {
+            return Cursors.Default;
+        }
+
         private System.ComponentModel.IContainer components;
         private TableLayoutPanel tableLayoutPanel;
         private Label row1Label;

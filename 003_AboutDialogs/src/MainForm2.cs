@@ -3,7 +3,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Mellenia.PluginApi.Options;
-using t;
+using Mellenia.Core;
+using MenuScreens;
+using Nodes;
 
 namespace AboutDialogs
 {
@@ -13,7 +15,7 @@ namespace AboutDialogs
 
       private AppInfo appInfo;
       private BindableControl[] bindableControls;
-      private Linker linker;
+      private SerialTestEnvironment linker;
 
       /// <summary>
       /// Required designer variable.
@@ -59,12 +61,171 @@ namespace AboutDialogs
          }
       }
 
-      public Linker Linker
+      public SerialTestEnvironment Linker
       {
          get
          {
             return linker;
          }
+      }
+
+      public MainForm2()
+      {
+         InitializeComponent();
+         linker = new SerialTestEnvironment();
+         bindableControls = new BindableControl[] { new MainForm(), new ComboSelection(), new OptionsForm() };
+         // Each page fills a tab of its own; the tab handler expects the page as the tab's first
+         // control.
+         foreach( BindableControl control in bindableControls )
+         {
+            control.Profile = this;
+            control.Dock = DockStyle.Fill;
+            TabPage page = new TabPage( control.Title );
+            page.Controls.Add( control );
+            tabControl.TabPages.Add( page );
+            control.RefreshBindings();
+         }
+         // The item is checked while the diagnostics run, which is while the flag is clear.
+         diagnosticsMenuItem.Checked = !WaitCursorScope.IsReady( AppSettings.Instance, 0, 0 );
+         MenuBuilder.BuildSubmenu( fileMenuItem, saveAsMenuItem, CreateCommandTarget, OpenFromPath );
+         HistoryManager.Instance.Changed += OnHistoryChanged;
+         SetAppInfo( CreateDocument() );
+         tabControl_SelectedIndexChanged( this, EventArgs.Empty );
+      }
+
+      private static AppInfo CreateDocument()
+      {
+         NodeGraph2 profile = ConverterRegistry.Converters[0];
+         return new AppInfo( profile, profile.CreateDefaults(), null );
+      }
+
+      private void OnHistoryChanged( object sender, EventArgs e )
+      {
+         RefreshMenus();
+      }
+
+      private void RefreshTitle()
+      {
+         this.Text = appInfo.Yk();
+      }
+
+      /// <summary>
+      /// Undo and redo, in the Edit menu and on the toolbar, are enabled only while the history
+      /// can undo or redo.
+      /// </summary>
+      private void RefreshMenus()
+      {
+         undoMenuItem.Enabled = undoButton.Enabled = HistoryManager.Instance.CanUndo;
+         redoMenuItem.Enabled = redoButton.Enabled = HistoryManager.Instance.CanRedo;
+      }
+
+      /// <summary>
+      /// A file that cannot be read is reported and the open document stays.
+      /// </summary>
+      private void LoadFile( string path )
+      {
+         NodeGraph2 profile;
+         PropertyBag values;
+         try
+         {
+            values = SettingsStorage.LoadDocument( path, out profile );
+         }
+         catch( Exception e )
+         {
+            new BusyConfigGui( this ).Error( e.Message, null );
+            return;
+         }
+         ViewPanel.RunOperation( CreateCommandTarget(), path, null, 0, 0 );
+         SetAppInfo( new AppInfo( profile, values, path ) );
+      }
+
+      /// <summary>
+      /// Writes the document to path, which becomes its file; the recent-files list takes the new
+      /// path in place of the old one.
+      /// </summary>
+      private void SaveAs( string path )
+      {
+         try
+         {
+            SettingsStorage.SaveDocument( appInfo.Profile, appInfo.Values, path );
+         }
+         catch( Exception e )
+         {
+            new BusyConfigGui( this ).Error( e.Message, null );
+            return;
+         }
+         ViewPanel.RunOperation( CreateCommandTarget(), path, appInfo.Path, 0, 0 );
+         SetAppInfo( new AppInfo( appInfo.Profile, appInfo.Values, path ) );
+      }
+
+      private void newMenuItem_Click( object sender, EventArgs e )
+      {
+         this.Validate();
+         SetAppInfo( CreateDocument() );
+      }
+
+      /// <summary>
+      /// A document that has no file yet is saved through the Save As dialog.
+      /// </summary>
+      private void saveMenuItem_Click( object sender, EventArgs e )
+      {
+         this.Validate();
+         if( appInfo.Path == null )
+         {
+            saveAsMenuItem_Click( sender, e );
+            return;
+         }
+         SaveAs( appInfo.Path );
+      }
+
+      /// <summary>
+      /// The history throws when asked to undo or redo past its ends, so both handlers ask first.
+      /// </summary>
+      private void undoMenuItem_Click( object sender, EventArgs e )
+      {
+         if( HistoryManager.Instance.CanUndo )
+         {
+            HistoryManager.Instance.Undo();
+         }
+      }
+
+      private void redoMenuItem_Click( object sender, EventArgs e )
+      {
+         if( HistoryManager.Instance.CanRedo )
+         {
+            HistoryManager.Instance.Redo();
+         }
+      }
+
+      // The two toolbar buttons and the view combo (the profile, reading and writing the device)
+      // belong to the settings-document issue.
+      private void firstToolbarButton_Click( object sender, EventArgs e )
+      {
+      }
+
+      private void secondToolbarButton_Click( object sender, EventArgs e )
+      {
+      }
+
+      private void viewComboBox_SelectedIndexChanged( object sender, EventArgs e )
+      {
+      }
+
+      private void debugMenuItem_Click( object sender, EventArgs e )
+      {
+         System.Diagnostics.Debugger.Break();
+      }
+
+      /// <summary>
+      /// The dump shows the last packet exchanged with the device, which the device side keeps;
+      /// until then there is nothing to dump.
+      /// </summary>
+      private bool TryGetPacket( out NodeRef node, out ByteSource source, out ByteBuffer packet )
+      {
+         node = null;
+         source = null;
+         packet = null;
+         return false;
       }
 
       private void RefreshBindableControls()
@@ -194,11 +355,11 @@ namespace AboutDialogs
       {
          // With CheckOnClick set, Checked has already toggled when this handler runs, so the flag
          // receives the inverse of the new state.
-         AboutForm.SetFlag( Gate.Instance, !diagnosticsMenuItem.Checked, 169, 202 );
+         AboutForm.SetFlag( AppSettings.Instance, !diagnosticsMenuItem.Checked, 169, 202 );
          // Diagnostics are turned off here only when the item has just been unchecked.
          if( !diagnosticsMenuItem.Checked )
          {
-            Diagnostics2.Enable( false );
+            ProgressForm.Diagnostics2.Q( false );
          }
       }
 
@@ -267,11 +428,11 @@ namespace AboutDialogs
       /// Builds the dump text: a count, then the packet bytes in rows of 16. Each row begins with
       /// its starting index, and bytes are written in decimal, separated by spaces.
       /// </summary>
-      private void ShowPacketDump( Parity packet )
+      private void ShowPacketDump( ByteBuffer packet )
       {
          int count = OptionsForm.GetCount( packet, 151, 230 );
          string text = count.ToString() + ScaleSettingsPanel.DecodeSecondString( 555609110 );
-         for( int i = 0; i < packet.GetLength(); i++ )
+         for( int i = 0; i < packet.Length; i++ )
          {
             // A new row starts at every multiple of 16; a 40-byte packet gives rows starting at 0,
             // 16 and 32.
@@ -289,7 +450,7 @@ namespace AboutDialogs
             {
                text = text + ' ';
             }
-            byte value = packet[i];
+            byte value = packet.GetByte( i );
             text = text + value.ToString();
          }
          MessageBox.Show( this, text, ItemPickerForm.DecodeCachedStringU( 1309960125 ) );
@@ -299,7 +460,7 @@ namespace AboutDialogs
       {
          NodeRef node;
          ByteSource source;
-         Parity packet;
+         ByteBuffer packet;
          if( TryGetPacket( out node, out source, out packet ) )
          {
             ShowPacketDump( packet );
@@ -320,6 +481,10 @@ namespace AboutDialogs
          if( disposing && components != null )
          {
             components.Dispose();
+         }
+         if( disposing )
+         {
+            HistoryManager.Instance.Changed -= OnHistoryChanged;
          }
          base.Dispose( disposing );
       }
@@ -661,9 +826,9 @@ namespace AboutDialogs
          this.PerformLayout();
       }
 
-      private static CommandTarget CreateCommandTarget()
+      private static RecentFileList CreateCommandTarget()
       {
-         return ItemPickerForm.GetLayoutMetrics( Gate.Instance, 447, 501 );
+         return ItemPickerForm.GetLayoutMetrics( AppSettings.Instance, 447, 501 );
       }
 
       private void OpenFromPath( string path )
@@ -688,9 +853,9 @@ namespace AboutDialogs
          RefreshBindableControls();
       }
 
-      private static string GetBindingName( BindingKey key )
+      private static string GetBindingName( Slot key )
       {
-         return WaitCursorScope.GetName( key.Target, 978, 985 );
+         return WaitCursorScope.GetName( key.Address, 978, 985 );
       }
    }
 }

@@ -5,6 +5,8 @@ using System.IO;
 using System.Windows.Forms;
 using Mono.Addins;
 using Mono.Addins.Description;
+using Mellenia.Core;
+using Nodes;
 
 namespace AboutDialogs
 {
@@ -94,7 +96,7 @@ namespace AboutDialogs
 			base.OnBindingsRefreshed();
 			// Setting 0 of the default control group is what this page exposes; changing either
 			// argument ties the box to a different stored setting.
-			this.BindCheckBox(ControlGroupKind.Default, 0, checkBox);
+			this.BindCheckBox(ParameterCatalog.Default, 0, checkBox);
 		}
 
 		public override string Title
@@ -111,14 +113,9 @@ namespace AboutDialogs
 			return box.Checked;
 		}
 
-		internal static void Attach(Gauge gauge, TestNodeSink sink, int unusedA, int unusedB)
+		internal static void Attach(NodeGraph gauge, EndPointBinding sink, int unusedA, int unusedB)
 		{
-			gauge.Attach(sink);
-		}
-
-		internal static int Measure(Recorder recorder, int unusedA, int unusedB)
-		{
-			return recorder.Measure();
+			gauge.AddIfAbsent(sink);
 		}
 
 		/// <summary>
@@ -129,19 +126,9 @@ namespace AboutDialogs
 			return Path.Combine(first, second);
 		}
 
-		internal static void Store(string first, string second, int unusedA, int unusedB)
-		{
-			SerialLogger.Store(first, second);
-		}
-
 		internal static Type ResolveType(RuntimeTypeHandle handle, int unusedA, int unusedB)
 		{
 			return Type.GetTypeFromHandle(handle);
-		}
-
-		internal static double ReadValue2(Gauge gauge, int unusedA, int unusedB)
-		{
-			return gauge.ReadValue();
 		}
 
 		internal static void SetColumnCount(TableLayoutPanel panel, int count, int unusedA, int unusedB)
@@ -164,14 +151,9 @@ namespace AboutDialogs
 			return point.Y;
 		}
 
-		internal static object Lookup(BindingStore store, BindingKey key, int unusedA, int unusedB)
+		internal static object Lookup(PropertyBag store, Slot key, int unusedA, int unusedB)
 		{
-			return store.Lookup(key);
-		}
-
-		internal static void Invalidate(PickerModels models, int unusedA, int unusedB)
-		{
-			models.Invalidate();
+			return store.Get(key);
 		}
 
 		internal static bool HasPrefix(string text, string prefix, int unusedA, int unusedB)
@@ -197,9 +179,9 @@ namespace AboutDialogs
 			return e.Y;
 		}
 
-		internal static int GetCount(Parity parity, int unusedA, int unusedB)
+		internal static int GetCount(ByteBuffer parity, int unusedA, int unusedB)
 		{
-			return parity.GetCount();
+			return parity.Length;
 		}
 
 		internal static void FillBackground(Graphics graphics, Color color, int unusedA, int unusedB)

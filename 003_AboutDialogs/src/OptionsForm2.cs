@@ -105,7 +105,7 @@ namespace AboutDialogs
 			MaximumSize = new System.Drawing.Size( 320, 420 );
 
 			// set the caption
-			Text = query.Caption ?? "Confirm";
+			Text = query.Title ?? "Confirm";
 
 			// save references to the fields
 			fields = query.Fields.ToArray();
@@ -295,6 +295,18 @@ namespace AboutDialogs
 			}
 			DialogResult = DialogResult.OK;
 			this.Close();
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetLocation( Control control, System.Drawing.Point location, int key1, int key2 )
+		{
+			control.Location = location;
+		}
+
+		// The two integer arguments are ignored.
+		internal static object GetItemTag( ListViewItem item, int key1, int key2 )
+		{
+			return item.Tag;
 		}
 
 		protected override void Dispose( bool disposing )

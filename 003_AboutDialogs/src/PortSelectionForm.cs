@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 using Mellenia.PluginApi.SerialPorts;
+using Mellenia.Core;
 
 namespace AboutDialogs
 {
@@ -165,10 +166,10 @@ namespace AboutDialogs
 		public PortSelectionForm() {
 			InitializeComponent();
 			portComboBox.Items.AddRange(SettingsForm.ListPortNames(314, 354));
-			foreach (int baudRate in BaudRates.GetBaudRates()) {
+			foreach (int baudRate in Nodes.PacketIo.BaudRateCycleValues) {
 				baudRateComboBox.Items.Add(baudRate.ToString());
 			}
-			addressComboBox.Items.AddRange(BaudRates.GetAddresses().Select(address => address.ToString()).ToArray());
+			addressComboBox.Items.AddRange(Nodes.PacketIo.ExtendedByteValues.Select(address => address.ToString()).ToArray());
 		}
 
 		internal static bool TextHelper(BusyConfigGui gui, out PortSelectionForm dialog) {
@@ -281,6 +282,32 @@ namespace AboutDialogs
 
 		private void SerialRadioButton_CheckedChanged(object sender, EventArgs e) {
 			UpdateControlStates();
+		}
+
+		/// <summary>
+		/// Takes the choices into PortInfo and closes with OK once the validator accepts them; a
+		/// refused choice keeps the dialog open.
+		/// </summary>
+		private void OkButton_Click(object sender, EventArgs e) {
+			PortInfo = new SerialPortInfo {
+				PortName = portComboBox.Text,
+				BaudRate = int.Parse(baudRateComboBox.Text),
+				Address = int.Parse(addressComboBox.Text),
+				PacketSerial = packetSerialRadioButton.Checked,
+				DisableEmergencyStop = emergencyStopCheckBox.Checked
+			};
+			if (validator(this)) {
+				DialogResult = DialogResult.OK;
+				Close();
+			}
+		}
+
+		// What the Info button shows of a packet-serial device belongs to the devices issue.
+		private void InfoButton_Click(object sender, EventArgs e) {
+		}
+
+		internal static bool ValidateSelection(PortSelectionForm dialog) {
+			return dialog.PortInfo.IsComplete;
 		}
 
 		private void UpdateControlStates() {

@@ -4,6 +4,8 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Mellenia.PluginApi;
+using Mellenia.Core;
+using Nodes;
 
 namespace AboutDialogs
 {
@@ -258,7 +260,7 @@ namespace AboutDialogs
 			{
 				return;
 			}
-			if (WaitCursorScope.IsReady(ProgressForm.Gate.j, 764, 706))
+			if (WaitCursorScope.IsReady(AppSettings.Instance, 764, 706))
 			{
 				return;
 			}
@@ -321,20 +323,12 @@ namespace AboutDialogs
 			}
 		}
 
-		internal static ProgressForm.TestNodeSink[] ResolveNodes(ProgressForm.Gauge gauge, ITestNode node, int key1, int key2)
+		internal static Nodes.Vector2 ResolveItem(SizedNode source, int key1, int key2)
 		{
 			while ((key2 ^ key1) != 105)
 			{
 			}
-			return gauge.D(node);
-		}
-
-		internal static ProgressForm.ItemResult ResolveItem(ProgressForm.ItemSource source, int key1, int key2)
-		{
-			while ((key2 ^ key1) != 105)
-			{
-			}
-			return source.b();
+			return source.Size;
 		}
 
 		internal static void DrawSegment(Graphics graphics, Pen pen, System.Drawing.PointF start, System.Drawing.PointF end, int key1, int key2)
@@ -345,12 +339,12 @@ namespace AboutDialogs
 			graphics.DrawLine(pen, start, end);
 		}
 
-		internal static ITestNode GetTestNode(ProgressForm.TestNodeSink sink, int key1, int key2)
+		internal static ITestNode GetTestNode(EndPointBinding sink, int key1, int key2)
 		{
 			while ((key2 ^ key1) != 107)
 			{
 			}
-			return sink.YO();
+			return sink.First;
 		}
 
 		internal static float ReadPointX(ref System.Drawing.PointF point, int key1, int key2)
@@ -359,22 +353,6 @@ namespace AboutDialogs
 			{
 			}
 			return point.X;
-		}
-
-		internal static bool HasNode(ProgressForm.ByteSource source, ProgressForm.NodeRef node, int key1, int key2)
-		{
-			while ((key2 ^ key1) != 113)
-			{
-			}
-			return source.Q(node);
-		}
-
-		internal static int GetNodeIndex(ProgressForm.ByteSource source, ProgressForm.NodeRef node, int key1, int key2)
-		{
-			while ((key2 ^ key1) != 124)
-			{
-			}
-			return source.h(node);
 		}
 
 		internal static void ConfigureDialog(FileDialog dialog, bool value, int key1, int key2)

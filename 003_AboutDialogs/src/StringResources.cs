@@ -32,6 +32,41 @@ internal sealed class StringResources {
 			resourceCulture = value;
 		}
 	}
+	
+	// The two integer arguments are ignored.
+	internal static void SetTabIndex(global::System.Windows.Forms.Control control, int index, int key1, int key2) {
+		control.TabIndex = index;
+	}
+	
+	// The two integer arguments are ignored.
+	internal static double Maximum(double first, double second, int key1, int key2) {
+		return global::System.Math.Max(first, second);
+	}
+	
+	internal static global::System.Drawing.Image GetUndoImage() {
+		return ((global::System.Drawing.Image)(ResourceManager.GetObject("Undo", resourceCulture)));
+	}
+	
+	internal static global::System.Drawing.Image GetRedoImage() {
+		return ((global::System.Drawing.Image)(ResourceManager.GetObject("Redo", resourceCulture)));
+	}
+	
+	/// <summary>
+	/// The picture the RC page shows beside its note.
+	/// </summary>
+	internal static object Yv() {
+		return ViewPanel.GetResourceObject(ResourceManager, "Yv", resourceCulture, 0, 0);
+	}
+	
+	// The two integer arguments are ignored.
+	internal static void SetHeaderText(global::System.Windows.Forms.ColumnHeader header, string text, int key1, int key2) {
+		header.Text = text;
+	}
+	
+	// The two integer arguments are ignored.
+	internal static bool HasPacketSerial(global::Mellenia.PluginApi.SerialPorts.SerialPortInfo info, int key1, int key2) {
+		return info.PacketSerial;
+	}
 }
 
 public class HistoryManager  :  global::Mellenia.PluginApi.IHistoryManager {

@@ -122,9 +122,9 @@ namespace AboutDialogs
         /// <summary>
         /// The two strings are passed to O unchanged and in the same order.
         /// </summary>
-        internal static void RunOperation(ProgressForm.CommandTarget target, string first, string second, int key1, int key2)
+        internal static void RunOperation(Nodes.RecentFileList target, string first, string second, int key1, int key2)
         {
-            target.O(first, second);
+            target.Touch(first, second);
         }
 
         internal static ToolStripItem AddToolStripItem(ToolStripItemCollection items, string text, int key1, int key2)
@@ -132,9 +132,9 @@ namespace AboutDialogs
             return items.Add(text);
         }
 
-        internal static string GetName(ProgressForm.TestGroup group, int key1, int key2)
+        internal static string GetName(Nodes.TextNodeBase group, int key1, int key2)
         {
-            return group.b();
+            return group.OffsetY;
         }
     }
 }

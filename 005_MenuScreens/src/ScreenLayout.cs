@@ -13,7 +13,7 @@ namespace MenuScreens {
 				Rectangle bounds = UiHelper.GetScreenBounds(screen, 2, 110);
 				if (!MenuBuilder.IsRectangleEmpty(ref bounds, 380, 257) && UiHelper.RectangleContains(ref bounds, cursor, 4, 112)) {
 					MenuBuilder.SendValue((double) (GeometryHelper.GetPointX(ref cursor, 817, 783) - GeometryHelper.MeasureRectangle(ref bounds, 698, 641)) / (GeometryHelper.MeasureRectangle(ref bounds, 799, 803) - 1) * 2 - 1, 212, 168);
-					t.C.g(1 - (double) (cursor.Y - bounds.Top) / (bounds.Height - 1) * 2);
+					Nodes.MouseInputNode.CursorY = 1 - (double) (cursor.Y - bounds.Top) / (bounds.Height - 1) * 2;
 				}
 
 			    index++;
@@ -21,7 +21,7 @@ namespace MenuScreens {
 		}
 
 		internal static string ResolveName(string name, int unusedA, int unusedB) {
-			return t.Om.C(name);
+			return Nodes.RecentFileList.Abbreviate(name);
 		}
 
 		internal static void AttachDropDownOpening(ToolStripDropDownItem item, EventHandler handler, int unusedA, int unusedB) {

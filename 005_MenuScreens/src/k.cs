@@ -4,8 +4,8 @@ namespace MenuScreens {
 	using System.Windows.Forms;
 
 	internal sealed class StringLookup {
-		internal static int CountItems(t.Om entries, int unusedA, int unusedB) {
-			return entries.Ys();
+		internal static int CountItems(Nodes.RecentFileList entries, int unusedA, int unusedB) {
+			return entries.Count;
 		}
 
 		internal static string ResolveString(int id) {
@@ -45,7 +45,7 @@ namespace MenuScreens {
 	}
 
 	public static class MenuBuilder {
-		public static void BuildSubmenu(ToolStripMenuItem parentItem, ToolStripMenuItem targetItem, Func<t.Om> itemsProvider, Action<string> selectCallback) {
+		public static void BuildSubmenu(ToolStripMenuItem parentItem, ToolStripMenuItem targetItem, Func<Nodes.RecentFileList> itemsProvider, Action<string> selectCallback) {
 			var count = 0;
 			ScreenLayout.AttachDropDownOpening(parentItem, (sender, e) => {
 				var items = GetDropDownItems(parentItem, 840, 893);
@@ -62,7 +62,7 @@ namespace MenuScreens {
 					UiHelper.InsertItem(items, position++, new ToolStripSeparator(), 204, 224);
 				}
 
-				for (var index = 0; index < entries.Ys(); index++) {
+				for (var index = 0; index < entries.Count; index++) {
 					var name = GeometryHelper.ReadEntry(entries, index, 397, 404);
 					var text = StringLookup.FormatText(StringLookup.ResolveString(726643700), index + 1, StringLookup.ReplaceText(ScreenLayout.ResolveName(name, 610, 638), StringLookup.ResolveString(726643701), StringLookup.ResolveString(726643702), 596, 538), 22, 12);
 					items.Insert(position++, new ToolStripMenuItem(text, null, (x, z) => selectCallback(name)));
@@ -89,7 +89,7 @@ namespace MenuScreens {
 		}
 
 		internal static void SendValue(double value, int unusedA, int unusedB) {
-			t.C.j(value);
+			Nodes.MouseInputNode.CursorX = value;
 		}
 
 		internal static char GetCharAt(string text, int index, int unusedA, int unusedB) {
@@ -120,8 +120,8 @@ namespace MenuScreens {
 	}
 
 	internal sealed class GeometryHelper {
-		internal static string ReadEntry(t.Om entries, int index, int unusedA, int unusedB) {
-			return entries.a(index);
+		internal static string ReadEntry(Nodes.RecentFileList entries, int index, int unusedA, int unusedB) {
+			return entries[index];
 		}
 
 		internal static int GetPointX(ref Point point, int unusedA, int unusedB) {

@@ -1,0 +1,34 @@
+using Mono.Addins.Setup;
+
+/// <summary>
+/// The program's add-ins, over the loader X.m: the lock add-in changes run under, the setup
+/// service of the add-in manager, and the reload after add-ins change (named Yt by the add-in
+/// manager and ReloadAddins by the main window).
+/// </summary>
+public sealed class ApplicationContext
+{
+	public static ApplicationContext Current { get; } = new ApplicationContext();
+
+	public object GetSyncRoot()
+	{
+		return X.m.aw;
+	}
+
+	public SetupService GetSetupService()
+	{
+		return X.m.av;
+	}
+
+	/// <summary>
+	/// Rescans the add-ins and reloads the end point and node-type tables.
+	/// </summary>
+	public void ReloadAddins()
+	{
+		X.m.YW();
+	}
+
+	public void Yt()
+	{
+		ReloadAddins();
+	}
+}

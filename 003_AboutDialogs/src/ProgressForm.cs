@@ -1,0 +1,161 @@
+using System;
+using System.Drawing;
+using System.Runtime.ExceptionServices;
+using System.Windows.Forms;
+using Mono.Addins;
+using Mono.Addins.Setup;
+
+namespace Mellenia.Core
+{
+	/// <summary>
+	/// The modal progress window that add-in operations run under, and the nested names the
+	/// windows use for its status sink, the diagnostics state and a few proxies.
+	/// </summary>
+	public class ProgressForm : Form
+	{
+		private Label messageLabel;
+		private ProgressBar progressBar;
+
+		public ProgressForm()
+		{
+			messageLabel = new Label { Dock = DockStyle.Top, Height = 40, TextAlign = ContentAlignment.MiddleLeft };
+			progressBar = new ProgressBar { Dock = DockStyle.Top, Minimum = 0, Maximum = 100 };
+			Controls.Add(progressBar);
+			Controls.Add(messageLabel);
+			ClientSize = new Size(360, 72);
+			ControlBox = false;
+			FormBorderStyle = FormBorderStyle.FixedDialog;
+			ShowInTaskbar = false;
+			StartPosition = FormStartPosition.CenterParent;
+		}
+
+		/// <summary>
+		/// Shows the window while work runs on the UI thread once the window is up; an exception
+		/// from work reaches the caller after the window has closed.
+		/// </summary>
+		public static void Display(IWin32Window owner, Action<IProgressReporter, Action> work)
+		{
+			using (ProgressForm form = new ProgressForm())
+			{
+				ExceptionDispatchInfo error = null;
+				form.Shown += delegate
+				{
+					form.Refresh();
+					try
+					{
+						work(new Reporter { form = form }, form.Close);
+					}
+					catch (Exception e)
+					{
+						error = ExceptionDispatchInfo.Capture(e);
+					}
+					form.Close();
+				};
+				form.ShowDialog(owner);
+				if (error != null)
+				{
+					error.Throw();
+				}
+			}
+		}
+
+		private sealed class Reporter : IProgressReporter
+		{
+			public ProgressForm form;
+
+			public void g(string message)
+			{
+				form.messageLabel.Text = message;
+				form.messageLabel.Refresh();
+			}
+
+			public void j(float progress)
+			{
+				form.progressBar.Value = Math.Max(0, Math.Min(100, (int)(progress * 100)));
+				form.progressBar.Refresh();
+			}
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetMargin(Control control, Padding padding, int key1, int key2)
+		{
+			control.Margin = padding;
+		}
+
+		// The two integer arguments are ignored.
+		internal static AddinRegistry GetRegistry(SetupService service, int key1, int key2)
+		{
+			return service.Registry;
+		}
+
+		public interface IProgressReporter
+		{
+			void g(string message);
+
+			void j(float progress);
+		}
+
+		/// <summary>
+		/// The states of the diagnostics the status panel shows. Unknown must stay 0: the panel's
+		/// stored state starts there.
+		/// </summary>
+		public enum ContextProvider
+		{
+			Unknown,
+			Hidden,
+			Closed,
+			Error,
+			Notice
+		}
+
+		/// <summary>
+		/// The diagnostics the status panel polls: its state, the status text shown in Unknown,
+		/// the details shown in Error, the retry of the Error state's action button, and the
+		/// switch the Notice state and the Tools menu turn on and off.
+		/// </summary>
+		public static class Diagnostics2
+		{
+			public static ContextProvider State { get; set; }
+
+			public static string Status { get; set; }
+
+			public static string Details { get; set; }
+
+			public static bool Enabled { get; private set; }
+
+			public static string Yj()
+			{
+				return Status;
+			}
+
+			/// <summary>
+			/// The retry: the state goes back to Unknown until the diagnostics report again.
+			/// </summary>
+			public static void Ye()
+			{
+				State = ContextProvider.Unknown;
+			}
+
+			/// <summary>
+			/// Switched off, the diagnostics report nothing more and the panel hides.
+			/// </summary>
+			public static void Q(bool enabled)
+			{
+				Enabled = enabled;
+				if (!enabled)
+				{
+					State = ContextProvider.Hidden;
+				}
+			}
+		}
+
+		internal sealed class UiDispatcher
+		{
+			// The two integer arguments are ignored.
+			internal static string p(int index, int key1, int key2)
+			{
+				return Nodes.PageTable.GetName(index);
+			}
+		}
+	}
+}

@@ -1,0 +1,293 @@
+using System;
+using System.Drawing;
+using System.IO.Ports;
+using System.Windows.Forms;
+using Mellenia.PluginApi.SerialPorts;
+using Mono.Addins;
+using Mono.Addins.Description;
+using Mono.Addins.Setup;
+using Nodes;
+
+namespace Mellenia.Core
+{
+	/// <summary>
+	/// Thin static wrappers the windows call; every method ignores its two trailing integers
+	/// except where it selects its call by them.
+	/// </summary>
+	internal sealed class ScaleSettingsPanel
+	{
+		internal static string DecodeString(int id)
+		{
+			return "s" + id;
+		}
+
+		internal static string DecodeSecondString(int id)
+		{
+			return "s" + id;
+		}
+
+		// The two integer arguments are ignored.
+		internal static Addin FindAddin(AddinRegistry registry, string id, int key1, int key2)
+		{
+			return registry.GetAddin(id);
+		}
+
+		// The two integer arguments are ignored.
+		internal static int GetLength2(string text, int key1, int key2)
+		{
+			return text.Length;
+		}
+
+		// The two integer arguments are ignored.
+		internal static bool IsEmpty(string text, int key1, int key2)
+		{
+			return string.IsNullOrEmpty(text);
+		}
+
+		// The two integer arguments are ignored.
+		internal static bool IsUninstallable(AddinDescription description, int key1, int key2)
+		{
+			return description.CanUninstall;
+		}
+
+		// The two integer arguments are ignored.
+		internal static void RefreshHost(int key1, int key2)
+		{
+			PageTable.Refresh();
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetVisible(Control control, bool visible, int key1, int key2)
+		{
+			control.Visible = visible;
+		}
+	}
+
+	internal sealed class SettingsForm
+	{
+		// The two integer arguments are ignored.
+		internal static void AddControlAt(TableLayoutControlCollection controls, Control control, int column, int row, int key1, int key2)
+		{
+			controls.Add(control, column, row);
+		}
+
+		// The two integer arguments are ignored.
+		internal static SerialPortInfo CloneSerialPortInfo(SerialPortInfo info, int key1, int key2)
+		{
+			return info.Clone();
+		}
+
+		// The two integer arguments are ignored.
+		internal static string GetAddinName(Addin addin, int key1, int key2)
+		{
+			return addin.Name;
+		}
+
+		// The two integer arguments are ignored.
+		internal static string GetPortName(SerialPortInfo info, int key1, int key2)
+		{
+			return info.PortName;
+		}
+
+		// The two integer arguments are ignored.
+		internal static string[] ListPortNames(int key1, int key2)
+		{
+			return SerialPort.GetPortNames();
+		}
+
+		// The two integer arguments are ignored.
+		internal static void LogMessage(string message, int key1, int key2)
+		{
+			Console.WriteLine(message);
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetControlEnabled(Control control, bool enabled, int key1, int key2)
+		{
+			control.Enabled = enabled;
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetUseVisualStyleBackColor(ButtonBase button, bool value, int key1, int key2)
+		{
+			button.UseVisualStyleBackColor = value;
+		}
+	}
+
+	internal sealed class EntryDialog
+	{
+		// The two integer arguments are ignored.
+		internal static void AddTickHandler(Timer timer, EventHandler handler, int key1, int key2)
+		{
+			timer.Tick += handler;
+		}
+
+		// The two integer arguments are ignored.
+		internal static void BeginListUpdate(ListView listView, int key1, int key2)
+		{
+			listView.BeginUpdate();
+		}
+
+		// The two integer arguments are ignored.
+		internal static string GetErrorMessage(Exception exception, int key1, int key2)
+		{
+			return exception.Message;
+		}
+
+		// The two integer arguments are ignored.
+		internal static void InstallAddin(SetupService service, IProgressStatus status, string[] files, int key1, int key2)
+		{
+			service.Install(status, files);
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetSelectionStart(TextBoxBase textBox, int start, int key1, int key2)
+		{
+			textBox.SelectionStart = start;
+		}
+	}
+
+	internal sealed class ItemPickerForm2
+	{
+		// The two integer arguments are ignored.
+		internal static TableLayoutRowStyleCollection GetRowStyles(TableLayoutPanel panel, int key1, int key2)
+		{
+			return panel.RowStyles;
+		}
+
+		// The two integer arguments are ignored.
+		internal static ProgressForm.ContextProvider ResolveProvider(int key1, int key2)
+		{
+			return ProgressForm.Diagnostics2.State;
+		}
+	}
+
+	/// <summary>
+	/// Shows the wait cursor on a control until disposed, then puts the control's cursor back.
+	/// </summary>
+	internal sealed class WaitCursorScope : IDisposable
+	{
+		private Control control;
+		private Cursor previous;
+
+		internal static WaitCursorScope BeginWait(Control control)
+		{
+			WaitCursorScope scope = new WaitCursorScope { control = control, previous = control.Cursor };
+			control.Cursor = Cursors.WaitCursor;
+			return scope;
+		}
+
+		public void Dispose()
+		{
+			control.Cursor = previous;
+		}
+
+		// The two integer arguments are ignored.
+		internal static string GetAddinId(Addin addin, int key1, int key2)
+		{
+			return addin.Id;
+		}
+
+		// The two integer arguments are ignored.
+		internal static int GetAddress(SerialPortInfo info, int key1, int key2)
+		{
+			return info.Address;
+		}
+
+		// The two integer arguments are ignored.
+		internal static int GetIndex(ItemCheckEventArgs args, int key1, int key2)
+		{
+			return args.Index;
+		}
+
+		// The two integer arguments are ignored.
+		internal static string GetName(TypedValue value, int key1, int key2)
+		{
+			return value.Name;
+		}
+
+		// The two integer arguments are ignored.
+		internal static AddinRepository[] GetRepositories(RepositoryRegistry registry, int key1, int key2)
+		{
+			return registry.GetRepositories();
+		}
+
+		// The two integer arguments are ignored.
+		internal static int GetSelectedIndex(TabControl tabControl, int key1, int key2)
+		{
+			return tabControl.SelectedIndex;
+		}
+
+		// The two integer arguments are ignored.
+		internal static bool IsReady(AppSettings settings, int key1, int key2)
+		{
+			return settings.Enabled;
+		}
+	}
+
+	internal sealed class ControlPanel
+	{
+		// The two integer arguments are ignored.
+		internal static Addin[] GetAddins(AddinRegistry registry, int key1, int key2)
+		{
+			return registry.GetAddins();
+		}
+
+		// The two integer arguments are ignored.
+		internal static AddinRepositoryEntry[] GetAvailableAddins(RepositoryRegistry registry, int key1, int key2)
+		{
+			return registry.GetAvailableAddins();
+		}
+
+		// The two integer arguments are ignored.
+		internal static bool IsEmergencyStopDisabled(SerialPortInfo info, int key1, int key2)
+		{
+			return info.DisableEmergencyStop;
+		}
+
+		// The two integer arguments are ignored.
+		internal static string TrimText(string text, int key1, int key2)
+		{
+			return text.Trim();
+		}
+	}
+
+	internal sealed class RowStyleHelper
+	{
+		// The two integer arguments are ignored.
+		internal static int GetBaudRate(SerialPortInfo info, int key1, int key2)
+		{
+			return info.BaudRate;
+		}
+	}
+
+	public partial class Y
+	{
+		// The two integer arguments are ignored.
+		internal static int Yp(TableLayoutRowStyleCollection styles, RowStyle style, int key1, int key2)
+		{
+			return styles.Add(style);
+		}
+
+		// The two integer arguments are ignored.
+		internal static void YU(Control control, Size size, int key1, int key2)
+		{
+			control.Size = size;
+		}
+
+		// The two integer arguments are ignored.
+		internal static void il(RepositoryRegistry registry, IProgressStatus status, int key1, int key2)
+		{
+			registry.UpdateAllRepositories(status);
+		}
+	}
+
+	/// <summary>
+	/// Set, the status panel shows the Unknown state's status line before any other state has
+	/// been seen.
+	/// </summary>
+	internal static class s
+	{
+		internal static bool m;
+	}
+}
