@@ -92,8 +92,9 @@ namespace Nodes
             {
                 double number = (double)value;
                 // The invariant culture keeps the decimal separator fixed. For example, 0.5 is
-                // written as "0.5" and never as "0,5".
-                return number.ToString(CultureInfo.InvariantCulture);
+                // written as "0.5" and never as "0,5"; "R" writes every digit the value needs to
+                // read back the same.
+                return number.ToString("R", CultureInfo.InvariantCulture);
             }
             else if (valueType == typeof(CalibrationTable))
             {

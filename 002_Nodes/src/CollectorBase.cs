@@ -17,12 +17,16 @@ namespace Nodes
         private readonly Dictionary<int, int> _plcValues = new Dictionary<int, int>();
         private PacketSerialReceiver _receiver;
         private double _intervalMs;
+        /// <summary>
+        /// True while a query waits for its answer.
+        /// </summary>
+        private bool _pending;
 
         private static readonly ButtonClickCallback SettingsCallback = new ButtonClickCallback(Settings);
 
         private static object Settings(object serializedinfo, IConfigGui gui)
         {
-            return gui.ShowSerialPortDialog((SerialPortInfo)serializedinfo, SerialPortDialogOptions.SimplifiedSerial);
+            return gui.ShowSerialPortDialog((SerialPortInfo)serializedinfo, SerialPortDialogOptions.PacketSerial);
         }
 
         private static void SetPortInfo(CollectorBase node, SerialPortInfo info)
@@ -50,6 +54,65 @@ namespace Nodes
             _port = null;
             _plcValues.Clear();
             _receiver = null;
+            _pending = false;
+        }
+
+        /// <summary>
+        /// Takes the answers that arrived (each the value of the register last queried, which then
+        /// moves on to the next of PlcIndexOffset..+ChannelCount), and queries the register once
+        /// IntervalMs has passed since the last query, or again when its answer is late.
+        /// </summary>
+        public override void Prepare()
+        {
+            base.Prepare();
+            if (!SyRenDataCollector.IsPacketSerial(PortInfo, 402, 417))
+                return;
+            if (!OpenSerialPort(PortInfo.PortName, PortInfo.BaudRate, SerialProtocol.PacketSerial, out _port))
+                return;
+            if (_receiver == null)
+            {
+                _receiver = new PacketSerialReceiver((byte)PortInfo.Address);
+                _address = PlcIndexOffset;
+            }
+            SyRenDataCollector.ReadBytes(_receiver, _port, 388, 371);
+            byte[] packet;
+            while (_receiver.GetPacket(true, out packet))
+            {
+                if (packet.Length != 1 || !_pending)
+                    continue;
+                _plcValues[_address] = packet[0];
+                _address = _address + 1 < PlcIndexOffset + ChannelCount ? _address + 1 : PlcIndexOffset;
+                _pending = false;
+            }
+            _interval += Environment.DeltaT * 1000;
+            if (_interval < IntervalMs || (_pending && _interval < IntervalMs + 250))
+                return;
+            _interval = 0;
+            _pending = true;
+            PacketSerialSender.SendLongPacket(_port, (byte)PortInfo.Address, (byte)Phase2.Middle, new byte[] { (byte)_address });
+        }
+
+        /// <summary>
+        /// The port (through the port dialog) and the query interval; each change is recorded in
+        /// the history.
+        /// </summary>
+        public override void ShowOptions(IConfigGui gui)
+        {
+            object[] values = gui.ShowOptions(new OptionsQuery("Data Collector",
+                new ButtonField { Message = "Serial port", ButtonText = "Port...", Value = PortInfo, ButtonClickCallback = SettingsCallback },
+                ToggleButtonNode.MakeNumericField(new TextBoxField("Interval (ms)", IntervalMs), 37, 37)));
+            if (values == null)
+                return;
+            if (!PortInfo.Equals(values[0]))
+                gui.History.RecordSet(this, (SerialPortInfo)values[0], node => node.PortInfo, SetPortInfo);
+            if (IntervalMs != (double)values[1])
+                gui.History.RecordSet(this, (double)values[1], node => node.IntervalMs, SetInterval);
+        }
+
+        public override void Serialize(XElement xmlConfig)
+        {
+            base.Serialize(xmlConfig);
+            xmlConfig.SetAttributeValue("interval_ms", IntervalMs);
         }
 
         public override void Deserialize(XElement xmlConfig)

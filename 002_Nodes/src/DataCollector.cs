@@ -64,10 +64,9 @@ namespace Nodes
         }
 
         /// <summary>
-        /// Five registers, 0 through 4, are queried, so register 5 used for Motor 1 is not in this
-        /// list.
+        /// Six registers, 0 through 5, are queried, register 5 being Motor 1's.
         /// </summary>
-        protected override int ChannelCount { get { return 5; } }
+        protected override int ChannelCount { get { return 6; } }
 
         /// <summary>
         /// The level of logging asked of the device; None unless set.

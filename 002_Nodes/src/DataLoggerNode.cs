@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Xml.Linq;
 using Mellenia.PluginApi;
 using Mellenia.PluginApi.Options;
 
@@ -39,6 +42,14 @@ namespace Nodes
 		/// Set after the first error is reported; Reset clears it so a new run can warn again.
 		/// </summary>
 		private bool warned;
+
+		public DataLoggerNode ()
+		{
+			values = new double[TestEndPoints.Logs.Count];
+			prefixes = Enumerable.Range (0, values.Length).Select (FormatName).ToArray ();
+			header = new[] { "t" }.Concat (prefixes).ToArray ();
+			Enabled = true;
+		}
 
 		/// <summary>
 		/// Warns the user of log failues once
@@ -189,6 +200,85 @@ namespace Nodes
 				output.Close ();
 				output = null;
 			}
+		}
+
+		/// <summary>
+		/// Each step while enabled writes a line: the time since the file was opened, then the
+		/// value of each log input. The first step opens the file (appended to or replaced) and
+		/// writes the header. The file is flushed every FlushInterval seconds (every step at 0).
+		/// After a failure nothing more is written until the next run.
+		/// </summary>
+		public override void Output ( )
+		{
+			base.Output ();
+			if (!Enabled || string.IsNullOrEmpty (filename) || warned) {
+				return;
+			}
+
+			WaitLog ();
+			if (output == null) {
+				try {
+					output = new FileStream (filename, append ? FileMode.Append : FileMode.Create, FileAccess.Write, FileShare.Read, 4096, true);
+				}
+				catch (Exception) {
+					Warn ("Could not open the log file.");
+					return;
+				}
+				Log (header);
+			} else {
+				zeroTime += Environment.DeltaT;
+			}
+
+			WaitLog ();
+			Log (new[] { zeroTime.ToString (CultureInfo.InvariantCulture) }.Concat (values.Select (v => v.ToString (CultureInfo.InvariantCulture))).ToArray ());
+
+			lastFlush += Environment.DeltaT;
+			if (lastFlush >= flushInterval) {
+				WaitLog ();
+				try {
+					output.Flush ();
+				}
+				catch (Exception) {
+					Warn ("Error encountered while writing log, disabling further output.");
+				}
+				lastFlush = 0.0;
+			}
+		}
+
+		/// <summary>
+		/// The file name, append, logging on and the flush interval, each change recorded in the
+		/// history.
+		/// </summary>
+		public override void ShowOptions (IConfigGui gui)
+		{
+			object[] results = gui.ShowOptions (new OptionsQuery ("Data Logger",
+				new FilenameField ("Log file", filename) { Saving = true },
+				new CheckBoxField ("Append", append),
+				new CheckBoxField ("Logging on", Enabled),
+				ToggleButtonNode.MakeNumericField (new TextBoxField ("Flush interval (s)", flushInterval), 37, 37)));
+			if (results == null) {
+				return;
+			}
+			gui.History.RecordSet (this, IsBlank (results [0]) ? null : ((string) results [0]).Trim (), n => n.FileName, (n, v) => n.FileName = v);
+			gui.History.RecordSet (this, (bool) results [1], n => n.Append, (n, v) => n.Append = v);
+			gui.History.RecordSet (this, (bool) results [2], n => n.Enabled, (n, v) => n.Enabled = v);
+			gui.History.RecordSet (this, (double) results [3], n => n.FlushInterval, (n, v) => n.FlushInterval = v);
+		}
+
+		public override void Serialize (XElement element)
+		{
+			element.SetAttributeValue ("FileName", filename);
+			element.SetAttributeValue ("Append", append);
+			element.SetAttributeValue ("Enabled", Enabled);
+			element.SetAttributeValue ("FlushInterval", flushInterval);
+		}
+
+		public override void Deserialize (XElement element)
+		{
+			filename = (string) element.Attribute ("FileName");
+			append = (bool?) element.Attribute ("Append") ?? false;
+			Enabled = (bool?) element.Attribute ("Enabled") ?? true;
+			flushInterval = (double?) element.Attribute ("FlushInterval") ?? 0.0;
 		}
 
 		/// <summary>

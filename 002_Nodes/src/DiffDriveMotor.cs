@@ -25,6 +25,31 @@ namespace Nodes {
 			if (endpoint == TestEndPoints.Turning) this.turning = value;
 		}
 
+		public override void Reset() {
+			base.Reset();
+			throttle = turning = 0;
+			firstLevel = secondLevel = null;
+			firstCommand = secondCommand = null;
+			serialPort = null;
+		}
+
+		/// <summary>
+		/// Throttle and turning go out once per pass when they changed: in packet serial as the
+		/// mixed drive and turn commands, otherwise as the simplified-serial bytes of the two
+		/// channels (the driver mixes them).
+		/// </summary>
+		public override void Output() {
+			base.Output();
+			if (!TryOpenPort(out serialPort)) return;
+			if (PortInfo.PacketSerial) {
+				SerialPortNode.SendPacket(serialPort, this, Level2.High, Level2.Severe, throttle, ref firstLevel, ref firstCommand);
+				SerialPortNode.SendPacket(serialPort, this, Level2.Critical, Level2.Fatal, turning, ref secondLevel, ref secondCommand);
+			} else {
+				DualMotorDriver.SendPowerCommand(serialPort, this, 0, throttle, ref firstCommand);
+				DualMotorDriver.SendPowerCommand(serialPort, this, 1, turning, ref secondCommand);
+			}
+		}
+
 		internal static void SetReadTimeout(System.IO.Ports.SerialPort port, int milliseconds, int key1, int key2) {
 			// The two integer arguments are ignored.
 			port.ReadTimeout = milliseconds;

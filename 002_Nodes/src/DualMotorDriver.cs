@@ -46,6 +46,30 @@ namespace Nodes {
 			System.Threading.Thread.Sleep(milliseconds);
 		}
 
+		public override void Reset() {
+			base.Reset();
+			motor1 = motor2 = 0;
+			firstLevel = secondLevel = null;
+			firstCommand = secondCommand = null;
+			serialPort = null;
+		}
+
+		/// <summary>
+		/// Both motors go out once per pass when they changed: in packet serial as the motor 1 and
+		/// motor 2 forward/backward commands, otherwise as simplified-serial bytes.
+		/// </summary>
+		public override void Output() {
+			base.Output();
+			if (!TryOpenPort(out serialPort)) return;
+			if (PortInfo.PacketSerial) {
+				SerialPortNode.SendPacket(serialPort, this, Level2.None, Level2.Minimal, motor1, ref firstLevel, ref firstCommand);
+				SerialPortNode.SendPacket(serialPort, this, Level2.Low, Level2.Moderate, motor2, ref secondLevel, ref secondCommand);
+			} else {
+				SendPowerCommand(serialPort, this, 0, motor1, ref firstCommand);
+				SendPowerCommand(serialPort, this, 1, motor2, ref secondCommand);
+			}
+		}
+
 		public override void ProvideValue(TestEndPoint endpoint, double value) {
 			base.ProvideValue(endpoint, value);
 

@@ -171,6 +171,37 @@ namespace Nodes
 		{
 		}
 
+		/// <summary>
+		/// Reads the joystick at Position each pass: axes 0-3 as X, Y, Z, W, hats 0 and 1 as
+		/// their horizontal and vertical directions, buttons 0-11 as 1 or 0. A missing stick or
+		/// element reads 0.
+		/// </summary>
+		public override void Prepare ()
+		{
+			base.Prepare ();
+			PageTable.Refresh ();
+			xAxis = PageTable.ReadSample (Position, 0);
+			yAxis = PageTable.ReadSample (Position, 1);
+			zAxis = PageTable.ReadSample (Position, 2);
+			wAxis = PageTable.ReadSample (Position, 3);
+			hat1X = PageTable.GetSampleSign (Position, 0);
+			hat1Y = PageTable.GetSampleTrend (Position, 0);
+			hat2X = PageTable.GetSampleSign (Position, 1);
+			hat2Y = PageTable.GetSampleTrend (Position, 1);
+			for (int i = 0; i < buttons.Length; i++)
+			{
+				buttons [i] = PageTable.HasSample (Position, i) ? 1 : 0;
+			}
+		}
+
+		/// <summary>
+		/// Writes the joystick number where IndexedNode.Deserialize reads it.
+		/// </summary>
+		public override void Serialize (System.Xml.Linq.XElement element)
+		{
+			element.SetAttributeValue ("period", Position);
+		}
+
 		internal static int ReadPortByte (System.IO.Ports.SerialPort port, int key1, int key2)
 		{
 			int result;

@@ -42,6 +42,11 @@ namespace Nodes
 			t.Environment = environment;
 		}
 
+		public void RemoveNode (ITestNode t)
+		{
+			nodes.Remove (t);
+		}
+
 		public IEnumerable<EndPointBinding> Inputs  {
 			get {
 				return inputs;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO.Ports;
 using System.Xml.Linq;
 using Mellenia.PluginApi;
+using Mellenia.PluginApi.Options;
 using Mellenia.PluginApi.SerialPorts;
 
 namespace Nodes
@@ -33,8 +34,53 @@ namespace Nodes
             element.Add(new XElement("PortInfo",
                 new XAttribute("PortName", PortInfo.PortName ?? ""),
                 new XAttribute("BaudRate", PortInfo.BaudRate),
+                new XAttribute("Address", PortInfo.Address),
                 new XAttribute("PacketSerial", PortInfo.PacketSerial),
                 new XAttribute("DisableEmergencyStop", PortInfo.DisableEmergencyStop)));
+        }
+
+        /// <summary>
+        /// The choices the port dialog offers for this node.
+        /// </summary>
+        protected virtual SerialPortDialogOptions DialogOptions
+        {
+            get { return SerialPortDialogOptions.SimplifiedSerial | SerialPortDialogOptions.PacketSerial | SerialPortDialogOptions.EmergencyStop; }
+        }
+
+        /// <summary>
+        /// The port dialog; a changed choice is recorded in the history, Cancel keeps the old one.
+        /// </summary>
+        public override void ShowOptions(IConfigGui gui)
+        {
+            SerialPortInfo info = gui.ShowSerialPortDialog(PortInfo, DialogOptions);
+            if (info == null || info.Equals(PortInfo))
+                return;
+            gui.History.RecordSet(this, info, node => node.PortInfo, SetPortInfo);
+        }
+
+        /// <summary>
+        /// The port this node drives, by the protocol its PortInfo names; false (with Error set)
+        /// when it cannot be had.
+        /// </summary>
+        protected bool TryOpenPort(out ISerialPort port)
+        {
+            return OpenSerialPort(PortInfo.PortName, PortInfo.BaudRate, PortInfo.PacketSerial ? SerialProtocol.PacketSerial : SerialProtocol.Raw, out port);
+        }
+
+        /// <summary>
+        /// Sends a motor value as a packet-serial command to the node's address: the forward
+        /// command with 0..127 for 0..1, the backward command for values below 0; only when the
+        /// command or its data differ from the last ones sent.
+        /// </summary>
+        public static void SendPacket(ISerialPort port, SerialPortNode node, Level2 forward, Level2 backward, double value, ref Level2? lastCommand, ref byte? lastData)
+        {
+            Level2 command = value < 0 ? backward : forward;
+            byte data = (byte)Math.Min(127, Math.Round(Math.Abs(value) * 127));
+            if (lastCommand == command && lastData == data)
+                return;
+            PacketSerialSender.SendShortPacket(port, (byte)node.PortInfo.Address, (byte)command, data);
+            lastCommand = command;
+            lastData = data;
         }
 
         /// <summary>
@@ -73,6 +119,8 @@ namespace Nodes
             int? num = (int?)xelement.Attribute("BaudRate");
             // A missing BaudRate becomes 0, not the 9600 default.
             serialPortInfo2.BaudRate = ((num != null) ? num.GetValueOrDefault() : 0);
+            // A missing Address keeps the default, 128.
+            serialPortInfo.Address = (int?)xelement.Attribute("Address") ?? serialPortInfo.Address;
             SerialPortInfo serialPortInfo3 = serialPortInfo;
             bool? flag = (bool?)xelement.Attribute("PacketSerial");
             // A missing attribute keeps the packet serial default (true).

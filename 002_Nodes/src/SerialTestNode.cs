@@ -44,6 +44,16 @@ namespace Nodes {
 		}
 
 		/// <summary>
+		/// The port dialog for a simplified-serial port; a changed choice is recorded in the
+		/// history, Cancel keeps the old one.
+		/// </summary>
+		public override void ShowOptions(IConfigGui gui) {
+			SerialPortInfo info = gui.ShowSerialPortDialog(PortInfo, SerialPortDialogOptions.SimplifiedSerial);
+			if (info == null || info.Equals(PortInfo)) return;
+			gui.History.RecordSet(this, info, node => node.PortInfo, (node, value) => node.PortInfo = value);
+		}
+
+		/// <summary>
 		/// Opens this node's configured port through the environment; false (with Error set) when
 		/// it cannot be had.
 		/// </summary>

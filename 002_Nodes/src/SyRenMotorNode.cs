@@ -27,6 +27,29 @@ namespace Nodes {
 			if (endPoint == TestEndPoints.Motor1) motorSpeed = value;
 		}
 
+		public override void Reset() {
+			base.Reset();
+			motorSpeed = 0;
+			lastMotorCommand = null;
+			lastPacketization = null;
+			serialPort = null;
+		}
+
+		/// <summary>
+		/// The speed goes out once per pass when it changed: in packet serial as the motor 1
+		/// forward/backward command, otherwise as the single simplified-serial byte.
+		/// </summary>
+		public override void Output() {
+			base.Output();
+			if (!TryOpenPort(out serialPort)) return;
+			if (PortInfo.PacketSerial) SerialPortNode.SendPacket(serialPort, this, Level2.None, Level2.Minimal, motorSpeed, ref lastPacketization, ref lastMotorCommand);
+			else SendSpeed(serialPort, this, motorSpeed, ref lastMotorCommand);
+		}
+
+		protected override SerialPortDialogOptions DialogOptions {
+			get { return SerialPortDialogOptions.SimplifiedSerial | SerialPortDialogOptions.PacketSerial; }
+		}
+
 		public static void SendSpeed(ISerialPort port, SerialPortNode device, double motorSpeed, ref byte? lastSpeedCommand) {
 			// Maps speed -1..1 onto 0..255, so full reverse is 0, stop rounds 127.5 to 128, and
 			// full forward is 255. Out-of-range speeds are clamped to 0..255 before the byte cast.

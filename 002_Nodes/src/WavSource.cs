@@ -7,8 +7,11 @@ using System.Linq;
 
 using Mono.Addins;
 
+using System.Xml.Linq;
+
 using Mellenia.PluginApi.SerialPorts;
 using Mellenia.PluginApi;
+using Mellenia.PluginApi.Options;
 
 namespace Nodes
 {
@@ -18,6 +21,83 @@ namespace Nodes
 	{
 		public WavSource()
 		{
+			SampleRate = 100;
+		}
+
+		private string fileName;
+
+		/// <summary>
+		/// The file played: a WAV file (its samples and rate), or else a text file of one sample
+		/// per line, played at SampleRate. Setting it loads the file; one that loads neither way
+		/// leaves no samples.
+		/// </summary>
+		public string FileName {
+			get { return fileName; }
+			set {
+				fileName = value;
+				float [] right;
+				int rate;
+				float [] samples;
+				Waveform = null;
+				if (string.IsNullOrEmpty (value))
+					SamplesL = null;
+				else if (TryReadWav (value, out samples, out right, out rate)) {
+					SamplesL = samples;
+					Waveform = right;
+					SampleRate = rate;
+				} else if (TryLoadSamples (value, out samples))
+					SamplesL = samples;
+				else
+					SamplesL = null;
+			}
+		}
+
+		public override void Compute ()
+		{
+			base.Compute ();
+			Position = Math.Max (0, Math.Min (SampleCount, Period - 1));
+		}
+
+		/// <summary>
+		/// L and R are the samples at the play position (R is L's for a file of one channel); 0
+		/// with no file.
+		/// </summary>
+		public override double QueryValue (TestEndPoint endPoint)
+		{
+			if (Period > 0 && endPoint == TestEndPoints.L)
+				return SamplesL [Position];
+			if (Period > 0 && endPoint == TestEndPoints.R)
+				return (Waveform ?? SamplesL) [Position];
+			return base.QueryValue (endPoint);
+		}
+
+		public override void Reset ()
+		{
+			base.Reset ();
+			Position = 0;
+		}
+
+		public override void ShowOptions (IConfigGui gui)
+		{
+			object [] results = gui.ShowOptions (new OptionsQuery ("WAV File",
+				new FilenameField ("File", fileName) { Filter = "WAV files (*.wav)|*.wav|Text files (*.txt)|*.txt|All files (*.*)|*.*" },
+				ToggleButtonNode.MakeNumericField (new TextBoxField ("Sample rate of a text file", SampleRate), 37, 37)));
+			if (results == null)
+				return;
+			gui.History.RecordSet (this, (int)(double)results [1], n => n.SampleRate, (n, v) => n.SampleRate = v);
+			gui.History.RecordSet (this, (string)results [0], n => n.FileName, (n, v) => n.FileName = v);
+		}
+
+		public override void Serialize (XElement element)
+		{
+			element.SetAttributeValue ("FileName", fileName);
+			element.SetAttributeValue ("SampleRate", SampleRate);
+		}
+
+		public override void Deserialize (XElement element)
+		{
+			SampleRate = (int?)element.Attribute ("SampleRate") ?? 100;
+			FileName = (string)element.Attribute ("FileName");
 		}
 
 		public static bool TryLoadSamples (string name, out float [] samples)

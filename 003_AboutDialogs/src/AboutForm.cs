@@ -176,5 +176,33 @@ namespace AboutDialogs {
         internal static void SetTag(ListViewItem item, object tag, int key1, int key2) {
             item.Tag = tag;
         }
+
+        // The two integer arguments are ignored.
+        internal static void DrawEllipseShape(Graphics graphics, Pen pen, float x, float y, float width, float height, int key1, int key2) {
+            graphics.DrawEllipse(pen, x, y, width, height);
+        }
+
+        // The two integer arguments are ignored.
+        internal static void SetSmoothingMode(Graphics graphics, System.Drawing.Drawing2D.SmoothingMode mode, int key1, int key2) {
+            graphics.SmoothingMode = mode;
+        }
+
+        // The two integer arguments are ignored.
+        internal static double FloorValue(double value, int key1, int key2) {
+            return System.Math.Floor(value);
+        }
+
+        // key1 ^ key2 selects the member: 12 is Maximum, 13 LargeChange.
+        internal static void SetTrackBarRange(TrackBar trackBar, int value, int key1, int key2) {
+            if ((key1 ^ key2) == 12)
+                trackBar.Maximum = value;
+            else
+                trackBar.LargeChange = value;
+        }
+
+        // The two integer arguments are ignored.
+        internal static bool IsDifferent(string a, string b, int key1, int key2) {
+            return a != b;
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Drawing;
 using System.Windows.Forms;
 using Nodes;
 
@@ -425,6 +426,36 @@ namespace AboutDialogs
         internal static CheckState GetNewCheckState(ItemCheckEventArgs args, int key1, int key2)
         {
             return args.NewValue;
+        }
+
+        // The two integer arguments are ignored.
+        internal static int ReadItem(CalibrationTable table, int segment, int key1, int key2)
+        {
+            return table.GetSegmentEndAt(segment);
+        }
+
+        // The two integer arguments are ignored.
+        internal static Color PickColor(int key1, int key2)
+        {
+            return Color.Black;
+        }
+
+        // The two integer arguments are ignored.
+        internal static Keys GetKeyCode(PreviewKeyDownEventArgs e, int key1, int key2)
+        {
+            return e.KeyCode;
+        }
+
+        // The two integer arguments are ignored.
+        internal static Size GetSize(Control control, int key1, int key2)
+        {
+            return control.Size;
+        }
+
+        // The two integer arguments are ignored.
+        internal static double ReadDouble(SizedNode node, int key1, int key2)
+        {
+            return node.MinWidth;
         }
 
         public virtual string Title

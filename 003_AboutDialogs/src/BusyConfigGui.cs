@@ -181,10 +181,10 @@ namespace AboutDialogs
 			return panel.ColumnStyles;
 		}
 
-		// The two integer arguments are ignored.
+		// key1 ^ key2 selects the colour: 23 is the curve editor's chart.
 		internal static Color PickBackColor (int key1, int key2)
 		{
-			return Color.Transparent;
+			return (key1 ^ key2) == 23 ? Color.White : Color.Transparent;
 		}
 
 		/// <summary>
@@ -200,6 +200,57 @@ namespace AboutDialogs
 		internal static void SetSelectionLength (TextBoxBase textBox, int length, int key1, int key2)
 		{
 			textBox.SelectionLength = length;
+		}
+
+		// The two integer arguments select the edge: 91 the left, 92 the right.
+		internal static int GetRectangleEdge (ref Rectangle rectangle, int key1, int key2)
+		{
+			return (key1 ^ key2) == 91 ? rectangle.Left : rectangle.Right;
+		}
+
+		// The two integer arguments are ignored.
+		internal static SizeF MeasureText (Graphics graphics, string text, Font font, int key1, int key2)
+		{
+			return graphics.MeasureString(text, font);
+		}
+
+		// The two integer arguments select the cursor: 38 the move cursor, 39 the NW-SE and 40 the
+		// NE-SW resize cursor.
+		internal static Cursor PickResizeCursor (int key1, int key2)
+		{
+			switch (key1 ^ key2)
+			{
+				case 38:
+					return Cursors.SizeAll;
+				case 39:
+					return Cursors.SizeNWSE;
+				default:
+					return Cursors.SizeNESW;
+			}
+		}
+
+		// The two integer arguments are ignored.
+		internal static double ReadScalar (Nodes.CurveSegment segment, int index, int key1, int key2)
+		{
+			return segment.ParameterAt(index);
+		}
+
+		// The two integer arguments are ignored.
+		internal static double ComputeScale (Nodes.CurveSegment segment, int column, int end, int key1, int key2)
+		{
+			return segment.EvaluateNormalized(column, end);
+		}
+
+		// The two integer arguments are ignored.
+		internal static Brush PickBrush (int key1, int key2)
+		{
+			return Brushes.Black;
+		}
+
+		// The two integer arguments are ignored.
+		internal static void AttachHandlers (Control control, System.EventHandler handler, int key1, int key2)
+		{
+			control.MouseLeave += handler;
 		}
 	}
 }

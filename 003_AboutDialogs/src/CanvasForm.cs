@@ -137,8 +137,19 @@ namespace AboutDialogs
 				this.currentY = y;
 			}
 
+			/// <summary>
+			/// The release of the mouse: the node takes the dragged position, as one undoable step,
+			/// and shows selected again.
+			/// </summary>
 			public override void Reset()
 			{
+				NodeAccessor accessor = new NodeAccessor();
+				accessor.node = this.node;
+				HistoryManager.Instance.BeginBatch();
+				CanvasForm.RecordChange(accessor.GetX, accessor.SetX, this.NewX);
+				CanvasForm.RecordChange(accessor.GetWidth, accessor.SetWidth, this.NewY);
+				HistoryManager.Instance.EndBatch();
+				this.ReturnToSelection();
 			}
 
 			/// <summary>
@@ -321,8 +332,23 @@ namespace AboutDialogs
 				this.currentY = y;
 			}
 
+			/// <summary>
+			/// The release of the mouse: the node takes the proposed bounds, as one undoable step,
+			/// and shows selected again.
+			/// </summary>
 			public override void Reset()
 			{
+				double left, top, width, height;
+				this.GetNewBounds(out left, out top, out width, out height);
+				NodeSizeAccessor accessor = new NodeSizeAccessor();
+				accessor.node = this.node;
+				HistoryManager.Instance.BeginBatch();
+				CanvasForm.RecordChange(accessor.GetLeft, accessor.SetLeft, left);
+				CanvasForm.RecordChange(accessor.GetTop, accessor.SetWidth, top);
+				CanvasForm.RecordChange(accessor.GetWidth, accessor.SetHeight, width);
+				CanvasForm.RecordChange(accessor.GetHeight, accessor.SetTop, height);
+				HistoryManager.Instance.EndBatch();
+				this.ReturnToSelection();
 			}
 
 			/// <summary>
@@ -708,7 +734,15 @@ namespace AboutDialogs
 			/// Each check refuses once the canvas has moved on to another state. A delayed host
 			/// callback from this state then does nothing.
 			/// </summary>
-			private bool IsDeleteValid()
+			/// <summary>
+			/// Completing on empty canvas clears the selection.
+			/// </summary>
+			private void OnBackgroundComplete()
+			{
+				this.Cancel();
+			}
+			
+						private bool IsDeleteValid()
 			{
 				if (AddinManagerForm.IsControlVisible(this.GetOwner(), 668, 728))
 				{
@@ -737,22 +771,6 @@ namespace AboutDialogs
 				
 				return this.GetOwner().currentActivity == this;
 			}
-			
-			private sealed class NodeLabelReader
-			{
-				public NodeGraph source;
-				
-				public string GetText()
-				{
-					return BindableControl.ReadText(this.source, 428, 432);
-				}
-			}
-			
-			private sealed class MenuContext
-			{
-				public NodeLabelReader labelSource;
-				public NodeHost host;
-			}
 		}
 		
 		/// <summary>
@@ -764,23 +782,6 @@ namespace AboutDialogs
 			public Control control;
 			public Action refresh;
 			public int rank;
-		}
-		
-		private sealed class PropertyBinding
-		{
-			public NodeHost host;
-			public NodeGraph source;
-			public CanvasForm owner;
-			
-			public double GetValueX()
-			{
-				return SettingsForm.GetValueSourceDouble(this.source, 703, 649);
-			}
-			
-			public double GetValueY()
-			{
-				return BusyConfigGui.GetMetric(this.source, 776, 787);
-			}
 		}
 		
 		/// <summary>
@@ -847,6 +848,14 @@ namespace AboutDialogs
 			{
 				this.router.owner.UpdateCheckBox(this.router.checkNode, this.checkBox);
 			}
+			
+			public void OnCheckedChanged(object sender, EventArgs e)
+			{
+				if (!this.router.owner.populating)
+				{
+					this.router.checkNode.OffsetX = this.checkBox.Checked;
+				}
+			}
 		}
 		
 		private sealed class LabelBinding
@@ -869,6 +878,14 @@ namespace AboutDialogs
 			{
 				this.router.owner.UpdateTrackBar(this.router.trackNode, this.trackBar);
 			}
+			
+			public void OnValueChanged(object sender, EventArgs e)
+			{
+				if (!this.router.owner.populating)
+				{
+					this.router.trackNode.Height = CanvasForm.ScaleToRange(this.router.trackNode.OffsetX, this.router.trackNode.OffsetY, this.trackBar.Value);
+				}
+			}
 		}
 		
 		private sealed partial class TextBoxBinding
@@ -879,6 +896,14 @@ namespace AboutDialogs
 			public void RefreshTextBox()
 			{
 				this.router.owner.UpdateTextControl((TextNodeBase)this.router.textNode, (Control)this.textBox);
+			}
+			
+			public void OnTextChanged(object sender, EventArgs e)
+			{
+				if (!this.router.owner.populating)
+				{
+					this.router.textNode.SetText(this.textBox.Text);
+				}
 			}
 		}
 		
@@ -1324,6 +1349,265 @@ namespace AboutDialogs
 			if (oldSize != newSize)
 			{
 				control.Size = newSize;
+			}
+		}
+		
+		/// <summary>
+		/// The panel starts in the select state, showing look-alikes of its controls; a run shows
+		/// the live controls instead (RefreshNodes).
+		/// </summary>
+		public CanvasForm()
+		{
+			InitializeComponent();
+			nodeInfo = new Dictionary<SizedNode, ControlBinding>();
+			controlBitmaps = new Dictionary<Control, Bitmap>();
+			testPanel = new Panel();
+			testPanel.Dock = DockStyle.Fill;
+			testPanel.Visible = false;
+			backBuffer = new PictureBox();
+			backBuffer.Dock = DockStyle.Fill;
+			backBuffer.MouseDown += new MouseEventHandler(OnCanvasMouseDown);
+			backBuffer.MouseMove += new MouseEventHandler(OnCanvasMouseMove);
+			backBuffer.MouseUp += new MouseEventHandler(OnCanvasMouseUp);
+			backBuffer.DoubleClick += new EventHandler(OnCanvasDoubleClick);
+			backBuffer.SizeChanged += delegate { RedrawBuffer(); };
+			Controls.Add(testPanel);
+			Controls.Add(backBuffer);
+			KeyPreview = true;
+			SetState(new SelectState(null));
+		}
+		
+		/// <summary>
+		/// Sets a value through the history, so it can be undone; an unchanged value records nothing.
+		/// </summary>
+		private static void RecordChange(Func<double> get, Action<double> set, double value)
+		{
+			double old = get();
+			if (old != value)
+			{
+				HistoryManager.Instance.RecordAction(() => set(value), () => set(old));
+			}
+		}
+		
+		private void UpdateCheckBox(BoolOptionNode node, CheckBox checkBox)
+		{
+			this.UpdateTextControl((TextNodeBase)node, (Control)checkBox);
+			if (checkBox.Checked != node.OffsetX)
+			{
+				this.populating = true;
+				checkBox.Checked = node.OffsetX;
+				this.populating = false;
+			}
+		}
+		
+		/// <summary>
+		/// The track bar shows the slider's live value between its two limits.
+		/// </summary>
+		private void UpdateTrackBar(GuiSlider node, TrackBar trackBar)
+		{
+			this.UpdateControlBounds(node, trackBar);
+			Orientation orientation = node.Horizontal ? Orientation.Horizontal : Orientation.Vertical;
+			int value = RangeToScale(node.OffsetX, node.OffsetY, node.Height);
+			if (trackBar.Orientation != orientation || trackBar.Value != value)
+			{
+				this.populating = true;
+				trackBar.Orientation = orientation;
+				trackBar.Value = value;
+				this.populating = false;
+			}
+		}
+		
+		/// <summary>
+		/// True while a test runs: the panel then shows its live controls.
+		/// </summary>
+		public bool Running
+		{
+			get { return testPanel.Visible; }
+		}
+		
+		/// <summary>
+		/// Follows the host's graph: a control for each new GUI node, none for a removed one, each
+		/// control brought up to date with its node.
+		/// </summary>
+		public void RefreshNodes()
+		{
+			List<SizedNode> nodes = new List<SizedNode>();
+			foreach (ITestNode testNode in Host.Graph.TestNodes)
+			{
+				SizedNode node = testNode as SizedNode;
+				if (node != null)
+				{
+					nodes.Add(node);
+				}
+			}
+			foreach (SizedNode node in new List<SizedNode>(nodeInfo.Keys))
+			{
+				if (!nodes.Contains(node))
+				{
+					ControlBinding binding = nodeInfo[node];
+					nodeInfo.Remove(node);
+					if (binding != null)
+					{
+						testPanel.Controls.Remove(binding.control);
+						Bitmap bitmap;
+						if (controlBitmaps.TryGetValue(binding.control, out bitmap))
+						{
+							bitmap.Dispose();
+							controlBitmaps.Remove(binding.control);
+						}
+						binding.control.Dispose();
+					}
+					if (currentActivity.GetNode() == node)
+					{
+						SetState(new SelectState(null));
+					}
+				}
+			}
+			foreach (SizedNode node in nodes)
+			{
+				ControlBinding binding;
+				if (!nodeInfo.TryGetValue(node, out binding))
+				{
+					binding = CreateBinding(node);
+					if (binding == null)
+					{
+						continue;
+					}
+					binding.rank = nodeInfo.Count;
+					nodeInfo.Add(node, binding);
+					testPanel.Controls.Add(binding.control);
+				}
+				binding.refresh();
+			}
+			bool running = Host.Environment.Mode != TestMode.Editing;
+			if (running != testPanel.Visible)
+			{
+				if (running)
+				{
+					currentActivity.Cancel();
+				}
+				testPanel.Visible = running;
+				backBuffer.Visible = !running;
+			}
+			if (!running)
+			{
+				RedrawBuffer();
+			}
+		}
+		
+		/// <summary>
+		/// Paints the look-alike of each control at its node's bounds, or at the proposed bounds
+		/// while it is dragged, then the selection and the hover outline.
+		/// </summary>
+		private void RedrawBuffer()
+		{
+			if (currentActivity == null)
+			{
+				return;
+			}
+			if (EnsureBitmap(ref bufferBitmap, backBuffer.ClientSize))
+			{
+				backBuffer.Image = bufferBitmap;
+			}
+			using (Graphics graphics = Graphics.FromImage(bufferBitmap))
+			{
+				graphics.Clear(BackColor);
+				foreach (KeyValuePair<SizedNode, ControlBinding> pair in nodeInfo)
+				{
+					Rectangle bounds = (currentActivity.CanDrag() && currentActivity.GetNode() == pair.Key) ? currentActivity.GetBounds() : GetNodeBounds(pair.Key);
+					Bitmap bitmap;
+					controlBitmaps.TryGetValue(pair.Value.control, out bitmap);
+					EnsureBitmap(ref bitmap, bounds.Size);
+					controlBitmaps[pair.Value.control] = bitmap;
+					using (Graphics controlGraphics = Graphics.FromImage(bitmap))
+					{
+						controlGraphics.Clear(BackColor);
+						DrawControl(controlGraphics, bitmap, pair.Value.control, new Rectangle(Point.Empty, bounds.Size));
+					}
+					graphics.DrawImage(bitmap, bounds.Location);
+				}
+				Rectangle hover = currentActivity.GetSelectionBounds();
+				if (!hover.IsEmpty)
+				{
+					ControlPaint.DrawFocusRectangle(graphics, hover);
+				}
+				Rectangle selection = currentActivity.GetBounds();
+				if (!selection.IsEmpty)
+				{
+					using (Pen pen = new Pen(SystemColors.Highlight, 2))
+					{
+						graphics.DrawRectangle(pen, selection);
+					}
+				}
+			}
+			backBuffer.Invalidate();
+		}
+		
+		private void OnCanvasMouseDown(object sender, MouseEventArgs e)
+		{
+			if (e.Button == MouseButtons.Left)
+			{
+				currentActivity.MouseDown(GetNodeAt(e.X, e.Y), e.X, e.Y);
+			}
+			else if (e.Button == MouseButtons.Right)
+			{
+				currentActivity.ShowContextMenu(GetNodeAt(e.X, e.Y), e.X, e.Y);
+			}
+			RedrawBuffer();
+		}
+		
+		private void OnCanvasMouseMove(object sender, MouseEventArgs e)
+		{
+			currentActivity.MouseMove(GetNodeAt(e.X, e.Y), e.X, e.Y);
+			backBuffer.Cursor = currentActivity.GetCursor();
+			RedrawBuffer();
+		}
+		
+		private void OnCanvasMouseUp(object sender, MouseEventArgs e)
+		{
+			if (e.Button == MouseButtons.Left)
+			{
+				currentActivity.Reset();
+				RedrawBuffer();
+			}
+		}
+		
+		private void OnCanvasDoubleClick(object sender, EventArgs e)
+		{
+			currentActivity.Complete();
+		}
+		
+		/// <summary>
+		/// While editing, Escape cancels and the keys reach the current state (Delete deletes).
+		/// </summary>
+		protected override void OnKeyDown(KeyEventArgs e)
+		{
+			base.OnKeyDown(e);
+			if (testPanel.Visible)
+			{
+				return;
+			}
+			if (e.KeyCode == Keys.Escape)
+			{
+				currentActivity.Cancel();
+			}
+			else
+			{
+				currentActivity.OnPreviewKeyDown(new PreviewKeyDownEventArgs(e.KeyData));
+			}
+			RedrawBuffer();
+		}
+		
+		/// <summary>
+		/// Closing only hides the panel, so the host can show it again.
+		/// </summary>
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			base.OnFormClosing(e);
+			if (e.CloseReason == CloseReason.UserClosing)
+			{
+				e.Cancel = true;
+				Hide();
 			}
 		}
 		

@@ -163,6 +163,30 @@ namespace AboutDialogs
             return timer.Interval;
         }
 
+        // The two integer arguments are ignored.
+        internal static void ShowDropDown(ContextMenuStrip menu, Control control, int x, int y, int key1, int key2)
+        {
+            menu.Show(control, x, y);
+        }
+
+        // The two integer arguments are ignored.
+        internal static float GetHeight(ref SizeF size, int key1, int key2)
+        {
+            return size.Height;
+        }
+
+        // The two integer arguments are ignored.
+        internal static int GetSizeHeight(ref Size size, int key1, int key2)
+        {
+            return size.Height;
+        }
+
+        // The two integer arguments are ignored.
+        internal static Point GetControlLocation(Control control, int key1, int key2)
+        {
+            return control.Location;
+        }
+
         private string GetRangeText(Slot key)
         {
             double value;

@@ -13,9 +13,13 @@ namespace AboutDialogs
 {
 	public partial class CurveEditorControl : UserControl
 	{
-		private static readonly int[] firstTable;
+		/// <summary>
+		/// The mode combo's items are the point counts of a segment: constant, linear and cubic.
+		/// secondTable maps a point count back to its item.
+		/// </summary>
+		private static readonly int[] firstTable = { 1, 2, 4 };
 
-		private static readonly int[] secondTable;
+		private static readonly int[] secondTable = { -1, 0, 1, -1, 2 };
 
 		private PointRef? hoveredPoint;
 
@@ -77,6 +81,18 @@ namespace AboutDialogs
 		private string verticalLabel = ScaleSettingsPanel.DecodeSecondString(555609134);
 
 		private int hoveredSegment = -1;
+
+		private Point mouseLocation;
+
+		/// <summary>
+		/// The segments as they were when a drag started, for its undo step.
+		/// </summary>
+		private IList<CurveSegment> dragStartSegments;
+
+		/// <summary>
+		/// Raised after an edit has changed the source's segments.
+		/// </summary>
+		public event EventHandler SourceChanged;
 
 		public CurveEditorControl()
 		{
@@ -286,7 +302,9 @@ namespace AboutDialogs
 				return;
 			}
 			int start = EntryDialog.ReadItemValue(source, segment, 449, 486);
-			int end = BindableControl.ReadItem(source, segment, 19, 104) - 1;
+			// The exclusive end, as the curve itself is evaluated with, so the read-out matches the
+			// drawn curve up to the segment's last column.
+			int end = BindableControl.ReadItem(source, segment, 19, 104);
 			CurveSegment current = source.Segments[segment];
 			for (int index = 0; index < current.ControlPoints.Length; index++)
 			{
@@ -456,6 +474,258 @@ namespace AboutDialogs
 			addItem(ScaleSettingsPanel.DecodeString(1087777892), segments => CalibrationTable.ExpandSegments(segments, false));
 			addItem(ScaleSettingsPanel.DecodeString(1087777893), segments => CalibrationTable.ExpandSegments(segments, true));
 			ComboSelection.ShowDropDown(builder.Menu, this.presetsButton, 0, 0, 457, 398);
+		}
+
+		private CalibrationTable GetDataSource()
+		{
+			return this.dataSourceProvider?.Invoke();
+		}
+
+		/// <summary>
+		/// The point whose marker lies under the mouse, within the marker's radius.
+		/// </summary>
+		private PointRef? FindHoveredPoint()
+		{
+			CalibrationTable source = this.GetDataSource();
+			if (source == null)
+			{
+				return null;
+			}
+			for (int segment = 0; segment < source.Segments.Count; segment++)
+			{
+				for (int index = 0; index < source.Segments[segment].ControlPoints.Length; index++)
+				{
+					PointF point = this.GetViewPoint(source, segment, index);
+					if (Math.Abs(point.X - this.mouseLocation.X) <= 5.5f && Math.Abs(point.Y - this.mouseLocation.Y) <= 5.5f)
+					{
+						return new PointRef { Segment = segment, Index = index };
+					}
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// A faint line at each segment boundary.
+		/// </summary>
+		private void DrawGuides(Graphics graphics, CalibrationTable source)
+		{
+			using (Pen pen = new Pen(ScaleSettingsPanel.MakeColor(32, BindableControl.PickColor(636, 597), 633, 531)))
+			{
+				for (int i = 1; i < source.Segments.Count; i++)
+				{
+					int start = EntryDialog.ReadItemValue(source, i, 449, 486);
+					ProgressPanel.DrawSegment(graphics, pen, this.ToViewPoint(start, -1d), this.ToViewPoint(start, 1d), 649, 674);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The mode combo and the option boxes act on the selected segment: enabled, and showing
+		/// its point count and its two flags, only while one is selected.
+		/// </summary>
+		private void UpdateControlStates()
+		{
+			CalibrationTable source = this.GetDataSource();
+			bool selected = source != null && this.selectedSegment >= 0 && this.selectedSegment < source.Segments.Count;
+			this.modeComboBox.Enabled = this.firstOptionCheckBox.Enabled = this.secondOptionCheckBox.Enabled = selected;
+			if (selected)
+			{
+				CurveSegment segment = source.Segments[this.selectedSegment];
+				this.modeComboBox.SelectedIndex = secondTable[segment.ControlPoints.Length];
+				this.firstOptionCheckBox.Checked = segment.Reversed;
+				this.secondOptionCheckBox.Checked = segment.Mirrored;
+			}
+		}
+
+		private int ToColumn(int x)
+		{
+			return Math.Max(0, Math.Min(255, (int)Math.Round(x * 255d / (this.ViewWidth - 1))));
+		}
+
+		private void OnViewMouseMove(object sender, MouseEventArgs e)
+		{
+			this.mouseLocation = e.Location;
+			this.hoverColumn = this.ToColumn(e.X);
+			CalibrationTable source = this.GetDataSource();
+			if (this.draggedPoint.HasValue && source != null)
+			{
+				// The point follows the mouse vertically, held to -1..1; a linked neighbour that
+				// starts or ends at the same place follows with it.
+				this.dragActive = true;
+				PointRef dragged = this.draggedPoint.Value;
+				double value = Math.Max(-1d, Math.Min(1d, this.dragValue - (e.Y - this.dragOrigin) * 2d / (this.ViewHeight - 1)));
+				CurveSegment segment = source.Segments[dragged.Segment];
+				if (dragged.Index == segment.ControlPoints.Length - 1 && dragged.Segment + 1 < source.Segments.Count && source.Segments[dragged.Segment + 1].Reversed)
+				{
+					source.Segments[dragged.Segment + 1].ControlPoints[0] = value;
+				}
+				if (dragged.Index == 0 && segment.Reversed && dragged.Segment > 0)
+				{
+					CurveSegment previous = source.Segments[dragged.Segment - 1];
+					previous.ControlPoints[previous.ControlPoints.Length - 1] = value;
+				}
+				segment.ControlPoints[dragged.Index] = value;
+			}
+			this.UpdateHover();
+		}
+
+		/// <summary>
+		/// A press on a point starts dragging it; a press elsewhere selects the segment under the
+		/// mouse.
+		/// </summary>
+		private void OnViewMouseDown(object sender, MouseEventArgs e)
+		{
+			this.mouseLocation = e.Location;
+			this.hoverColumn = this.ToColumn(e.X);
+			CalibrationTable source = this.GetDataSource();
+			if (source == null)
+			{
+				return;
+			}
+			PointRef? point = this.FindHoveredPoint();
+			if (point.HasValue)
+			{
+				this.draggedPoint = point;
+				this.dragActive = false;
+				this.dragOrigin = e.Y;
+				this.dragValue = source.Segments[point.Value.Segment].ControlPoints[point.Value.Index];
+				this.dragStartSegments = CopySegments(source.Segments);
+				this.selectedSegment = point.Value.Segment;
+			}
+			else
+			{
+				this.selectedSegment = this.FindHoveredSegment();
+			}
+			this.UpdateHover();
+		}
+
+		private void OnViewMouseUp(object sender, MouseEventArgs e)
+		{
+			CalibrationTable source = this.GetDataSource();
+			if (this.dragActive && source != null)
+			{
+				IList<CurveSegment> before = this.dragStartSegments;
+				this.ApplyEdit(source, before, CopySegments(source.Segments));
+			}
+			this.draggedPoint = null;
+			this.dragActive = false;
+			this.dragStartSegments = null;
+			this.UpdateHover();
+		}
+
+		private static IList<CurveSegment> CopySegments(IList<CurveSegment> segments)
+		{
+			return segments.Select(segment => new CurveSegment(segment.Degree, segment.ControlPoints) { Reversed = segment.Reversed, Mirrored = segment.Mirrored }).ToList();
+		}
+
+		private static void SetSegments(CalibrationTable source, IList<CurveSegment> segments)
+		{
+			source.Segments.Clear();
+			foreach (CurveSegment segment in CopySegments(segments))
+			{
+				source.Segments.Add(segment);
+			}
+		}
+
+		/// <summary>
+		/// Puts the segments into the source as one undoable step.
+		/// </summary>
+		private void ApplyEdit(CalibrationTable source, IList<CurveSegment> before, IList<CurveSegment> after)
+		{
+			HistoryManager.Instance.RecordAction(
+				() => { SetSegments(source, after); this.RedrawView(); },
+				() => { SetSegments(source, before); this.RedrawView(); });
+			this.SourceChanged?.Invoke(this, EventArgs.Empty);
+		}
+
+		private void ApplyEdit(Func<CalibrationTable, IList<CurveSegment>> edit)
+		{
+			CalibrationTable source = this.GetDataSource();
+			if (source == null)
+			{
+				return;
+			}
+			this.ApplyEdit(source, CopySegments(source.Segments), edit(source));
+		}
+
+		/// <summary>
+		/// Fits a curve to 256 values read from a text file, one per line in the invariant
+		/// culture, at the threshold the user gives.
+		/// </summary>
+		private void OnLoadClick(object sender, EventArgs e)
+		{
+			string path;
+			double threshold;
+			if (this.GetDataSource() == null || !MainForm2.ShowOpenFileDialog(this, ItemPickerForm.DecodeCachedStringJ(2075528008), ItemPickerForm.DecodeCachedStringC(318208103), out path))
+			{
+				return;
+			}
+			double[] values;
+			try
+			{
+				values = File.ReadAllLines(path).Where(line => line.Trim().Length > 0).Select(line => double.Parse(line, ProgressForm.GetInvariantCulture(1008, 896))).ToArray();
+			}
+			catch (Exception exception)
+			{
+				MessageBox.Show(this, exception.Message, ItemPickerForm.DecodeCachedStringU(1309960088), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				return;
+			}
+			if (values.Length != CalibrationTable.TableSize || !MainForm2.TryGetNumericOption(this, out threshold))
+			{
+				return;
+			}
+			this.selectedSegment = -1;
+			this.ApplyEdit(source => CalibrationTable.BuildCurve(values, threshold));
+		}
+
+		private void OnModeSelectedIndexChanged(object sender, EventArgs e)
+		{
+			CalibrationTable source = this.GetDataSource();
+			int segment = this.selectedSegment;
+			if (source == null || segment < 0 || segment >= source.Segments.Count || this.modeComboBox.SelectedIndex < 0 || source.Segments[segment].ControlPoints.Length == firstTable[this.modeComboBox.SelectedIndex])
+			{
+				return;
+			}
+			int count = firstTable[this.modeComboBox.SelectedIndex];
+			this.ApplyEdit(table =>
+			{
+				IList<CurveSegment> segments = CopySegments(table.Segments);
+				segments[segment] = table.Resample(segment, count);
+				return segments;
+			});
+		}
+
+		private void OnFirstOptionCheckedChanged(object sender, EventArgs e)
+		{
+			this.SetSelectedFlag(this.firstOptionCheckBox.Checked, false);
+		}
+
+		private void OnSecondOptionCheckedChanged(object sender, EventArgs e)
+		{
+			this.SetSelectedFlag(this.secondOptionCheckBox.Checked, true);
+		}
+
+		/// <summary>
+		/// The first box is the segment's link to the one before it, the second its mirror flag.
+		/// </summary>
+		private void SetSelectedFlag(bool value, bool mirrored)
+		{
+			CalibrationTable source = this.GetDataSource();
+			int segment = this.selectedSegment;
+			if (source == null || segment < 0 || segment >= source.Segments.Count || (mirrored ? source.Segments[segment].Mirrored : source.Segments[segment].Reversed) == value)
+			{
+				return;
+			}
+			this.ApplyEdit(table =>
+			{
+				IList<CurveSegment> segments = CopySegments(table.Segments);
+				if (mirrored)
+					segments[segment].Mirrored = value;
+				else
+					segments[segment].Reversed = value;
+				return segments;
+			});
 		}
 
 		protected override void Dispose(bool disposing)
@@ -712,6 +982,15 @@ namespace AboutDialogs
 				public PresetMenuBuilder Builder;
 
 				public Func<IList<CurveSegment>, IList<CurveSegment>> Transform;
+
+				/// <summary>
+				/// Applies the preset to the current segments as one undoable step.
+				/// </summary>
+				public void OnClick(object sender, EventArgs e)
+				{
+					this.Builder.Owner.selectedSegment = -1;
+					this.Builder.Owner.ApplyEdit(table => this.Transform(table.Segments));
+				}
 			}
 		}
 

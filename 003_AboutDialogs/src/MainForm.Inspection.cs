@@ -110,6 +110,29 @@ namespace AboutDialogs
             // labels end 11 earlier, so the icon sits on the outer edge.
             return new Reading(ScaleSettingsPanel.Combine(tmp.m, new Nodes.Vector2(Y ? 11.0 : 0.0, 0.0), 108, 29), tmp.Y - new Nodes.Vector2(Y ? 0.0 : 11.0, 0.0));
         }
+        /// <summary>
+        /// The origin of end-point row g: inputs fill the left column and outputs the right one,
+        /// both below the description lines.
+        /// </summary>
+        public Nodes.Vector2 Q(int g, bool D)
+        {
+            return ScaleSettingsPanel.Combine(this.Location, new Nodes.Vector2(D ? 0.0 : ColumnWidth / 2, this.DescriptionHeight + RowHeight * g), 181, 144);
+        }
+
+        /// <summary>
+        /// Draws in the host's coordinates: graph units, moved by the host's scroll position.
+        /// </summary>
+        private static void h(Graphics g, Y host)
+        {
+            g.ResetTransform();
+            g.TranslateTransform(host.AutoScrollPosition.X, host.AutoScrollPosition.Y);
+        }
+
+        private static PointF G(Nodes.Vector2 point)
+        {
+            return new PointF((float)point.X, (float)point.Y2);
+        }
+
         public Nodes.Vector2 Anchor { get; }
         public Reading Bounds { get; }
         public Nodes.Vector2 Location

@@ -406,6 +406,42 @@ namespace AboutDialogs
             return Cursors.Default;
         }
 
+        // The two integer arguments are ignored.
+        internal static bool AreObjectsEqual(object first, object second, int key1, int key2)
+        {
+            return Equals(first, second);
+        }
+
+        // The two integer arguments are ignored.
+        internal static void SetRadioAppearance(RadioButton button, Appearance appearance, int key1, int key2)
+        {
+            button.Appearance = appearance;
+        }
+
+        // The two integer arguments are ignored.
+        internal static int GetSizeWidth(ref Size size, int key1, int key2)
+        {
+            return size.Width;
+        }
+
+        // The two integer arguments are ignored.
+        internal static bool AreRectanglesEqual(Rectangle first, Rectangle second, int key1, int key2)
+        {
+            return first == second;
+        }
+
+        // The two integer arguments are ignored.
+        internal static double InterpolateValue(double limit1, double limit2, double value, int key1, int key2)
+        {
+            return GuiSlider.Clamp(limit1, limit2, value);
+        }
+
+        // The two integer arguments are ignored.
+        internal static void DisposeImage(Image image, int key1, int key2)
+        {
+            image.Dispose();
+        }
+
         private System.ComponentModel.IContainer components;
         private TableLayoutPanel tableLayoutPanel;
         private Label row1Label;

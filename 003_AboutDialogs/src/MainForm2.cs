@@ -89,6 +89,13 @@ namespace AboutDialogs
          diagnosticsMenuItem.Checked = !WaitCursorScope.IsReady( AppSettings.Instance, 0, 0 );
          MenuBuilder.BuildSubmenu( fileMenuItem, saveAsMenuItem, CreateCommandTarget, OpenFromPath );
          HistoryManager.Instance.Changed += OnHistoryChanged;
+         // Tools > Test opens the test window over the main window's test environment.
+         toolsMenuItem.DropDownItems.Add( "Test...", null, delegate { new NodeHost( linker ).Show( this ); } );
+         // The view combo lists the profiles a document can take, in the registry's order.
+         foreach( NodeGraph2 converter in ConverterRegistry.Converters )
+         {
+            viewComboBox.Items.Add( converter.Title );
+         }
          SetAppInfo( CreateDocument() );
          tabControl_SelectedIndexChanged( this, EventArgs.Empty );
       }
@@ -207,8 +214,28 @@ namespace AboutDialogs
       {
       }
 
+      /// <summary>
+      /// Picking a profile gives the document that profile, as one undoable step: the values the
+      /// new profile also has are kept, the others take its defaults.
+      /// </summary>
       private void viewComboBox_SelectedIndexChanged( object sender, EventArgs e )
       {
+         NodeGraph2 profile = ConverterRegistry.Converters[viewComboBox.SelectedIndex];
+         if( profile == appInfo.Profile )
+         {
+            return;
+         }
+         PropertyBag values = profile.CreateDefaults();
+         foreach( var entry in appInfo.Values )
+         {
+            if( profile.GetBinding( entry.Key ) != null )
+            {
+               values.Set( entry.Key, entry.Value );
+            }
+         }
+         AppInfo before = appInfo;
+         AppInfo after = new AppInfo( profile, values, appInfo.Path );
+         HistoryManager.Instance.RecordAction( () => SetAppInfo( after ), () => SetAppInfo( before ) );
       }
 
       private void debugMenuItem_Click( object sender, EventArgs e )
@@ -232,6 +259,7 @@ namespace AboutDialogs
       {
          foreach( BindableControl control in bindableControls )
          {
+            control.InvokeAllBindings();
             ViewPanel.RedrawControl( control, 397, 500 );
          }
       }
@@ -848,6 +876,7 @@ namespace AboutDialogs
       private void SetAppInfo( AppInfo info )
       {
          appInfo = info;
+         viewComboBox.SelectedIndex = ConverterRegistry.Converters.IndexOf( info.Profile );
          RefreshTitle();
          RefreshMenus();
          RefreshBindableControls();

@@ -19,6 +19,13 @@ namespace AboutDialogs
 		private IContainer components;
 		private TableLayoutPanel tableLayoutPanel;
 		private CheckBox checkBox;
+		private CurveEditorControl curveEditor;
+
+		/// <summary>
+		/// The curve shown while the document has none of its own; its first edit puts it into the
+		/// document.
+		/// </summary>
+		private CalibrationTable defaultTable;
 
 		/// <summary>
 		/// Constructs a new OptionsForm
@@ -26,6 +33,36 @@ namespace AboutDialogs
 		public OptionsForm()
 		{
 			InitializeComponent();
+			// The calibration curve fills the page's second row, under the check box.
+			curveEditor = new CurveEditorControl();
+			curveEditor.Dock = DockStyle.Fill;
+			curveEditor.DataSourceProvider = GetCurve;
+			curveEditor.SourceChanged += OnCurveChanged;
+			tableLayoutPanel.Controls.Add(curveEditor, 0, 1);
+			tableLayoutPanel.SetColumnSpan(curveEditor, 2);
+		}
+
+		private static readonly Slot CurveKey = new Slot(ParameterCatalog.Unknown, 0);
+
+		private CalibrationTable GetCurve()
+		{
+			CalibrationTable table = GetValue(CurveKey) as CalibrationTable;
+			if (table == null && HasBinding(CurveKey))
+			{
+				if (defaultTable == null)
+					defaultTable = new CalibrationTable();
+				return defaultTable;
+			}
+			return table;
+		}
+
+		private void OnCurveChanged(object sender, EventArgs e)
+		{
+			if (defaultTable != null && GetValue(CurveKey) == null)
+			{
+				Profile.AppInfo.Values.Set(CurveKey, defaultTable);
+				defaultTable = null;
+			}
 		}
 
 		/// <summary>
@@ -97,6 +134,9 @@ namespace AboutDialogs
 			// Setting 0 of the default control group is what this page exposes; changing either
 			// argument ties the box to a different stored setting.
 			this.BindCheckBox(ParameterCatalog.Default, 0, checkBox);
+			// The editor shows while the profile has a curve, and draws the current document's.
+			this.BindControls(ParameterCatalog.Unknown, 0, curveEditor);
+			this.Bind(ParameterCatalog.Unknown, 0, curveEditor.Invalidate);
 		}
 
 		public override string Title

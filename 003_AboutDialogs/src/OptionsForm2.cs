@@ -303,6 +303,20 @@ namespace AboutDialogs
 			control.Location = location;
 		}
 
+		// The two integer arguments select the value: 112 the node's width, 113 its top (Y).
+		internal static double GetScale( Nodes.SizedNode node, int key1, int key2 )
+		{
+			return ( key1 ^ key2 ) == 112 ? node.Width : node.Y;
+		}
+
+		/// <summary>
+		/// The release of a GUI panel button. The two integer arguments are ignored.
+		/// </summary>
+		internal static void InvokeRefresh( Nodes.ButtonTestNode node, int key1, int key2 )
+		{
+			node.Stop();
+		}
+
 		// The two integer arguments are ignored.
 		internal static object GetItemTag( ListViewItem item, int key1, int key2 )
 		{
@@ -420,6 +434,12 @@ namespace AboutDialogs
 			panel2.ResumeLayout( false );
 			ResumeLayout( false );
 			PerformLayout();
+		}
+
+		// The two integer arguments are ignored.
+		internal static void RotateGraphics(System.Drawing.Graphics graphics, float angle, int key1, int key2)
+		{
+			graphics.RotateTransform(angle);
 		}
 	}
 }

@@ -156,6 +156,69 @@ namespace Mellenia.Core
 			{
 				return Nodes.PageTable.GetName(index);
 			}
+
+			// The two integer arguments are ignored.
+			internal static MouseButtons GetButton(MouseEventArgs e, int key1, int key2)
+			{
+				return e.Button;
+			}
+
+			// The two integer arguments are ignored.
+			internal static Size GetGlyphSize(Graphics graphics, System.Windows.Forms.VisualStyles.CheckBoxState state, int key1, int key2)
+			{
+				return CheckBoxRenderer.GetGlyphSize(graphics, state);
+			}
+
+			// The two integer arguments are ignored.
+			internal static void SetAppearance(CheckBox box, Appearance appearance, int key1, int key2)
+			{
+				box.Appearance = appearance;
+			}
+
+			// The two integer arguments are ignored.
+			internal static void SetUseMnemonic(Label label, bool value, int key1, int key2)
+			{
+				label.UseMnemonic = value;
+			}
+
+			// The two integer arguments are ignored.
+			internal static void SetMinimum(TrackBar trackBar, int value, int key1, int key2)
+			{
+				trackBar.Minimum = value;
+			}
+		}
+
+		// The two integer arguments are ignored.
+		internal static void FillCircle(Graphics graphics, Brush brush, float x, float y, float width, float height, int key1, int key2)
+		{
+			graphics.FillEllipse(brush, x, y, width, height);
+		}
+
+		// The two integer arguments are ignored.
+		internal static System.Globalization.CultureInfo GetInvariantCulture(int key1, int key2)
+		{
+			return System.Globalization.CultureInfo.InvariantCulture;
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetAutoUpgrade(FileDialog dialog, bool value, int key1, int key2)
+		{
+			dialog.AutoUpgradeEnabled = value;
+		}
+
+		internal sealed class StateChecker
+		{
+			// The two integer arguments are ignored.
+			internal static Control.ControlCollection GetControls(Control control, int key1, int key2)
+			{
+				return control.Controls;
+			}
+
+			// The two integer arguments are ignored.
+			internal static void SetFilter(FileDialog dialog, string filter, int key1, int key2)
+			{
+				dialog.Filter = filter;
+			}
 		}
 	}
 }

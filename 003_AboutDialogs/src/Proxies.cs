@@ -61,6 +61,45 @@ namespace Mellenia.Core
 		{
 			control.Visible = visible;
 		}
+
+		// The two integer arguments are ignored.
+		internal static void SetTabStop(Control control, bool value, int key1, int key2)
+		{
+			control.TabStop = value;
+		}
+
+		// key1 ^ key2 selects the event: 93 is a press, 94 a release.
+		internal static void BindMouse(Control control, MouseEventHandler handler, int key1, int key2)
+		{
+			if ((key1 ^ key2) == 93)
+				control.MouseDown += handler;
+			else
+				control.MouseUp += handler;
+		}
+
+		// The two integer arguments are ignored.
+		internal static Color MakeColor(int alpha, Color color, int key1, int key2)
+		{
+			return Color.FromArgb(alpha, color);
+		}
+
+		// The two integer arguments are ignored.
+		internal static string GetText(Control control, int key1, int key2)
+		{
+			return control.Text;
+		}
+
+		// The two integer arguments are ignored.
+		internal static bool PointsDiffer(Point a, Point b, int key1, int key2)
+		{
+			return a != b;
+		}
+
+		// The two integer arguments are ignored.
+		internal static Nodes.Vector2 Combine(Nodes.Vector2 a, Nodes.Vector2 b, int key1, int key2)
+		{
+			return a + b;
+		}
 	}
 
 	internal sealed class SettingsForm
@@ -112,6 +151,42 @@ namespace Mellenia.Core
 		{
 			button.UseVisualStyleBackColor = value;
 		}
+
+		// The two integer arguments are ignored.
+		internal static void AddMouseMove(Control control, MouseEventHandler handler, int key1, int key2)
+		{
+			control.MouseMove += handler;
+		}
+
+		// The two integer arguments are ignored.
+		internal static Color GetRedColor(int key1, int key2)
+		{
+			return Color.Red;
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetWrapContents(FlowLayoutPanel panel, bool value, int key1, int key2)
+		{
+			panel.WrapContents = value;
+		}
+
+		// The two integer arguments are ignored.
+		internal static Color GetForeColor(Control control, int key1, int key2)
+		{
+			return control.ForeColor;
+		}
+
+		// The two integer arguments are ignored.
+		internal static double GetValueHolderDouble(SizedNode node, int key1, int key2)
+		{
+			return node.Height;
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetAutoScaleMode(ContainerControl control, AutoScaleMode mode, int key1, int key2)
+		{
+			control.AutoScaleMode = mode;
+		}
 	}
 
 	internal sealed class EntryDialog
@@ -145,6 +220,64 @@ namespace Mellenia.Core
 		{
 			textBox.SelectionStart = start;
 		}
+
+		// The two integer arguments are ignored.
+		internal static int GetControlHeight(Control control, int key1, int key2)
+		{
+			return control.Height;
+		}
+
+		// The two integer arguments are ignored.
+		internal static int ReadItemValue(CalibrationTable table, int segment, int key1, int key2)
+		{
+			return table.GetOffsetAt(segment);
+		}
+
+		// The two integer arguments are ignored.
+		internal static void ResetGraphicsTransform(Graphics graphics, int key1, int key2)
+		{
+			graphics.ResetTransform();
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetTabOrder(Control control, int index, int key1, int key2)
+		{
+			control.TabIndex = index;
+		}
+
+		// key1 ^ key2 selects the edge: 116 is the top, 117 the bottom.
+		internal static int GetRectangleEdge(ref Rectangle rectangle, int key1, int key2)
+		{
+			return (key1 ^ key2) == 116 ? rectangle.Top : rectangle.Bottom;
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetSmallChange(TrackBar trackBar, int value, int key1, int key2)
+		{
+			trackBar.SmallChange = value;
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetTickStyle(TrackBar trackBar, TickStyle style, int key1, int key2)
+		{
+			trackBar.TickStyle = style;
+		}
+
+		// key1 ^ key2 selects the member: 97 is Y, 98 Width, 99 Height.
+		internal static void ApplyNumericValue(SizedNode node, double value, int key1, int key2)
+		{
+			switch (key1 ^ key2) {
+			case 97:
+				node.Y = value;
+				break;
+			case 98:
+				node.Width = value;
+				break;
+			default:
+				node.Height = value;
+				break;
+			}
+		}
 	}
 
 	internal sealed class ItemPickerForm2
@@ -159,6 +292,42 @@ namespace Mellenia.Core
 		internal static ProgressForm.ContextProvider ResolveProvider(int key1, int key2)
 		{
 			return ProgressForm.Diagnostics2.State;
+		}
+
+		// The two integer arguments are ignored.
+		internal static int GetControlWidth(Control control, int key1, int key2)
+		{
+			return control.Width;
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetCheckPathExists(FileDialog dialog, bool value, int key1, int key2)
+		{
+			dialog.CheckPathExists = value;
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetChecked(RadioButton button, bool value, int key1, int key2)
+		{
+			button.Checked = value;
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetDefaultExtension(FileDialog dialog, string extension, int key1, int key2)
+		{
+			dialog.DefaultExt = extension;
+		}
+
+		// The two integer arguments are ignored.
+		internal static void DrawText(Graphics graphics, string text, Font font, Brush brush, PointF point, int key1, int key2)
+		{
+			graphics.DrawString(text, font, brush, point);
+		}
+
+		// The two integer arguments are ignored.
+		internal static void ApplyScale(SizedNode node, double value, int key1, int key2)
+		{
+			node.X = value;
 		}
 	}
 
@@ -223,6 +392,12 @@ namespace Mellenia.Core
 		{
 			return settings.Enabled;
 		}
+
+		// The two integer arguments are ignored.
+		internal static bool SizesEqual(Size a, Size b, int key1, int key2)
+		{
+			return a == b;
+		}
 	}
 
 	internal sealed class ControlPanel
@@ -250,6 +425,24 @@ namespace Mellenia.Core
 		{
 			return text.Trim();
 		}
+
+		// The two integer arguments are ignored.
+		internal static string FormatText(string format, object first, object second, int key1, int key2)
+		{
+			return string.Format(format, first, second);
+		}
+
+		// The two integer arguments are ignored.
+		internal static double[] GetValues(CalibrationTable table, int key1, int key2)
+		{
+			return table.ComputeSamples();
+		}
+
+		// The two integer arguments are ignored.
+		internal static void BindCheckedChanged(CheckBox box, EventHandler handler, int key1, int key2)
+		{
+			box.CheckedChanged += handler;
+		}
 	}
 
 	internal sealed class RowStyleHelper
@@ -258,6 +451,18 @@ namespace Mellenia.Core
 		internal static int GetBaudRate(SerialPortInfo info, int key1, int key2)
 		{
 			return info.BaudRate;
+		}
+
+		// The two integer arguments are ignored.
+		internal static int AddRowStyle(TableLayoutRowStyleCollection styles, RowStyle style, int key1, int key2)
+		{
+			return styles.Add(style);
+		}
+
+		// The two integer arguments are ignored.
+		internal static void SetSize(Control control, Size size, int key1, int key2)
+		{
+			control.Size = size;
 		}
 	}
 
