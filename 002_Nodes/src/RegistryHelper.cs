@@ -11,7 +11,7 @@ namespace Nodes
 			// A null check on a generic parameter is always false for non-nullable value types, so
 			// only reference and nullable arguments can throw.
 			if (value == null)
-				throw new ArgumentNullException (name);
+				throw new ArgumentNullException (IntegratorNode2.DecodeSecondTable (1991270631));
 		}
 		
 		public static void SaveStringValue (string parentKey, string value)

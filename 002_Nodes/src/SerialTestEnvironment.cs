@@ -30,7 +30,8 @@ namespace Nodes {
 				// marks the valid bytes.
 				if (newDataSize > buffer.Length) Array.Resize(ref buffer, newDataSize);
 				try {
-					byteCount = Port.Read(buffer, 0, newDataSize);
+					// Mono's Read waits for a byte even when asked for none, so nothing waiting reads nothing.
+					byteCount = newDataSize == 0 ? 0 : Port.Read(buffer, 0, newDataSize);
 				}
 				catch {
 					IsBroken = true;

@@ -204,14 +204,26 @@ namespace AboutDialogs
          }
       }
 
-      // The two toolbar buttons and the view combo (the profile, reading and writing the device)
-      // belong to the settings-document issue.
+      /// <summary>
+      /// Reads the device's settings into a new document of its profile (DeviceLink).
+      /// </summary>
       private void firstToolbarButton_Click( object sender, EventArgs e )
       {
+         NodeGraph2 profile;
+         PropertyBag values;
+         if( DeviceLink.Read( new BusyConfigGui( this ), out profile, out values ) )
+         {
+            SetAppInfo( new AppInfo( profile, values, null ) );
+         }
       }
 
+      /// <summary>
+      /// Writes the document's values to the device (DeviceLink).
+      /// </summary>
       private void secondToolbarButton_Click( object sender, EventArgs e )
       {
+         this.Validate();
+         DeviceLink.Write( new BusyConfigGui( this ), appInfo.Values );
       }
 
       /// <summary>
@@ -244,15 +256,12 @@ namespace AboutDialogs
       }
 
       /// <summary>
-      /// The dump shows the last packet exchanged with the device, which the device side keeps;
+      /// The dump shows the last settings block read from or written to the device (DeviceLink);
       /// until then there is nothing to dump.
       /// </summary>
       private bool TryGetPacket( out NodeRef node, out ByteSource source, out ByteBuffer packet )
       {
-         node = null;
-         source = null;
-         packet = null;
-         return false;
+         return DeviceLink.TryGetPacket( out node, out source, out packet );
       }
 
       private void RefreshBindableControls()

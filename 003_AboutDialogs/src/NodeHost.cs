@@ -207,6 +207,15 @@ namespace Mellenia.Core
 			{
 				return;
 			}
+			Nodes.JoystickNode joystick = node as Nodes.JoystickNode;
+			if (joystick != null)
+			{
+				int index;
+				if (ItemPickerForm.ShowSelectionDialog(owner, joystick.Position, out index))
+					HistoryHelper.RecordSet(HistoryManager.Instance, joystick, index, j => j.Position, (j, v) => j.Position = v);
+				RefreshViews();
+				return;
+			}
 			node.ShowOptions(new BusyConfigGui(owner));
 			RefreshViews();
 		}

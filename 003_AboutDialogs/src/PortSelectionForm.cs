@@ -302,8 +302,23 @@ namespace AboutDialogs
 			}
 		}
 
-		// What the Info button shows of a packet-serial device belongs to the devices issue.
+		/// <summary>
+		/// Asks the device at the chosen port, baud rate and address who it is, and tells: its
+		/// profile and identification, or that nothing answered.
+		/// </summary>
 		private void InfoButton_Click(object sender, EventArgs e) {
+			string text;
+			try {
+				using (SerialPort device = new SerialPort(portComboBox.Text, int.Parse(baudRateComboBox.Text)) { ReadTimeout = 500, WriteTimeout = 500 }) {
+					device.Open();
+					Nodes.BytePair? pair = Nodes.SerialPacketIo.ReadPair(device, int.Parse(addressComboBox.Text));
+					Nodes.NodeGraph2 profile = pair == null ? null : Nodes.ConverterRegistry.FindConverter(pair.Value);
+					text = pair == null ? "No device answered." : string.Format("{0} ({1}, {2})", profile == null ? "?" : profile.Title, pair.Value.Low, pair.Value.High);
+				}
+			} catch (Exception ex) {
+				text = ex.Message;
+			}
+			MessageBox.Show(this, text, Text);
 		}
 
 		internal static bool ValidateSelection(PortSelectionForm dialog) {
