@@ -176,19 +176,71 @@ namespace Mellenia.Tests
 				Assert.False (table.Segments [1].Reversed);
 
 				string path = Path.Combine (Path.GetTempPath (), "settings-curve-" + Guid.NewGuid ().ToString ("N") + ".txt");
-				var timer = new Timer { Interval = 100 };
-				timer.Tick += (s, e) => {
-					var dialog = Application.OpenForms.Cast<Form> ().FirstOrDefault (f => f.GetType ().Name == "DialogForm" && f.Visible);
-					if (dialog == null)
-						return;
-					timer.Stop ();
+				var timer = Answer (path, null);
+				Call (editor, "OnSaveClick", editor, EventArgs.Empty);
+				timer.Stop ();
+				Assert.Equal (table.ComputeSamples ().Select (v => v.ToString (System.Globalization.CultureInfo.InvariantCulture)), File.ReadAllLines (path));
+			}
+		}
+
+		/// <summary>Answers a file dialog with path, then the numeric prompt with threshold, or cancels it when null.</summary>
+		static Timer Answer (string path, string threshold)
+		{
+			var timer = new Timer { Interval = 100 };
+			int settled = 0;
+			timer.Tick += (s, e) => {
+				var dialog = Application.OpenForms.Cast<Form> ().FirstOrDefault (f => f.GetType ().Name == "DialogForm" && f.Visible);
+				if (dialog != null) {
 					var owner = (FileDialog)dialog.GetType ().GetField ("owner", Any).GetValue (dialog);
 					((ComboBox)typeof (FileDialog).GetField ("fileNameComboBox", Any).GetValue (owner)).Text = path;
 					((Button)typeof (FileDialog).GetField ("openSaveButton", Any).GetValue (owner)).PerformClick ();
-				};
-				timer.Start ();
-				Call (editor, "OnSaveClick", editor, EventArgs.Empty);
-				Assert.Equal (table.ComputeSamples ().Select (v => v.ToString (System.Globalization.CultureInfo.InvariantCulture)), File.ReadAllLines (path));
+				}
+				var options = Application.OpenForms.OfType<OptionsForm2> ().FirstOrDefault (f => f.Visible);
+				if (options == null || ++settled < 3)
+					return;
+				timer.Stop ();
+				Get<Control[]> (options, "controls") [0].Text = threshold ?? "";
+				var button = Get<Button> (options, threshold == null ? "btnCancel" : "btnOk");
+				options.BeginInvoke ((Action)button.PerformClick);
+			};
+			timer.Start ();
+			return timer;
+		}
+
+		[Fact]
+		public void CurvePagePresetsAreUndoableAndLoadFitsACurveToAFileAtTheAskedThreshold ()
+		{
+			using (var form = Open (typeof (CurveProfile))) {
+				Get<TabControl> (form, "tabControl").SelectedIndex = 2;
+				Application.DoEvents ();
+				var editor = Get<CurveEditorControl> (Page<OptionsForm> (form), "curveEditor");
+				var table = (CalibrationTable)Call (editor, "GetDataSource");
+				var before = table.ComputeSamples ();
+
+				Call (editor, "OnPresetsClick", editor, EventArgs.Empty);
+				// The menu is shown, not kept: it is found among the tool strips Mono tracks.
+				var strips = (System.Collections.IEnumerable)typeof (ToolStripManager).GetField ("toolstrips", Any).GetValue (null);
+				var menu = strips.Cast<WeakReference> ().Select (w => w.Target).OfType<ContextMenuStrip> ().Last (m => m.Visible);
+				Assert.Equal (4, menu.Items.Count);
+				menu.Items [0].PerformClick (); // the lower half mirrored into the upper
+				var preset = table.ComputeSamples ();
+				Assert.NotEqual (before, preset);
+				Assert.Equal (preset [0], preset [255], 6);
+				Assert.Same (table, Value (form, ParameterCatalog.Unknown, 0));
+				Call (form, "undoMenuItem_Click", form, EventArgs.Empty);
+				Assert.Equal (before, table.ComputeSamples ());
+
+				string path = Path.Combine (Path.GetTempPath (), "settings-load-" + Guid.NewGuid ().ToString ("N") + ".txt");
+				var values = Enumerable.Range (0, 256).Select (i => Math.Sin ((i - 128) / 30.0)).ToArray ();
+				File.WriteAllLines (path, values.Select (v => v.ToString (System.Globalization.CultureInfo.InvariantCulture)));
+				Answer (path, null);
+				Call (editor, "OnLoadClick", editor, EventArgs.Empty);
+				Assert.Equal (before, table.ComputeSamples ());
+				Answer (path, "0.999");
+				Call (editor, "OnLoadClick", editor, EventArgs.Empty);
+				Assert.All (table.ComputeSamples ().Zip (values, (a, b) => Math.Abs (a - b)), d => Assert.True (d < 0.02));
+				Call (form, "undoMenuItem_Click", form, EventArgs.Empty);
+				Assert.Equal (before, table.ComputeSamples ());
 			}
 		}
 	}

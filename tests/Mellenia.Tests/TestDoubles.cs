@@ -5,6 +5,9 @@ using Mellenia.PluginApi;
 using Mellenia.PluginApi.Options;
 using Mellenia.PluginApi.SerialPorts;
 
+// The add-in loader, the history and the open windows are one per process: the test classes run one at a time.
+[assembly: Xunit.CollectionBehavior (DisableTestParallelization = true)]
+
 namespace Mellenia.Tests
 {
 	/// <summary>Undo/redo pairs kept in order, as the program's history does.</summary>

@@ -198,6 +198,30 @@ namespace Mellenia.Tests
 		}
 
 		[Fact]
+		public void TheJoystickPickerSetsTheNodesStickUndoablyAndCancelKeepsIt ()
+		{
+			using (var host = Open ()) {
+				var stick = Add<JoystickNode> (host, 10, 10);
+				string shown = null;
+				Action<string> answer = typed => WhenShown ("ItemPickerForm", f => {
+					var combo = Get<ComboBox> (f, "itemComboBox");
+					shown = combo.Text;
+					combo.Text = typed ?? combo.Text;
+					Get<Button> (f, typed == null ? "cancelButton" : "okButton").PerformClick ();
+				});
+				answer ("3");
+				host.EditNode (host, stick, () => true);
+				Assert.Equal (3, stick.Position);
+				answer (null);
+				host.EditNode (host, stick, () => true);
+				Assert.StartsWith ("3", shown); // opened on the node's stick
+				Assert.Equal (3, stick.Position);
+				Undo ();
+				Assert.Equal (0, stick.Position);
+			}
+		}
+
+		[Fact]
 		public void ARunMovesValuesAlongWiresShowsErrorsAndTheMouseNodeFollowsTheCursor ()
 		{
 			using (var host = Open ()) {
