@@ -80,27 +80,9 @@ namespace Mellenia.Tests
 			view.SelectedIndices.Clear ();
 			view.Items.Cast<ListViewItem> ().First (which).Selected = true;
 		}
-
-		/// <summary>Runs act on each modal window of the given type once it has settled.</summary>
-		static Timer Answer (string typeName, Action<Form> act)
-		{
-			var timer = new Timer { Interval = 100 };
-			var seen = new System.Collections.Generic.Dictionary<Form, int> ();
-			timer.Tick += (s, e) => {
-				foreach (Form f in Application.OpenForms.Cast<Form> ().ToArray ())
-					if (f.GetType ().Name == typeName && f.Visible) {
-						seen.TryGetValue (f, out int n);
-						if ((seen [f] = n + 1) == 3)
-							act (f);
-					}
-			};
-			timer.Start ();
-			return timer;
-		}
-
 		static Timer AnswerBoxes (Func<DialogResult> answer, Action<string> text = null)
 		{
-			return Answer ("MessageBoxForm", f => { text?.Invoke (Get<string> (f, "msgbox_text")); f.DialogResult = answer (); });
+			return HostTests.WhenShown ("MessageBoxForm", f => { text?.Invoke (Get<string> (f, "msgbox_text")); f.DialogResult = answer (); });
 		}
 
 		static bool Listed (AddinManagerForm form, string list, string name)
@@ -155,7 +137,7 @@ namespace Mellenia.Tests
 				string filter = null;
 				var answer = DialogResult.No;
 				using (AnswerBoxes (() => answer))
-				using (Answer ("DialogForm", f => {
+				using (HostTests.WhenShown ("DialogForm", f => {
 					var dialog = (FileDialog)f.GetType ().GetField ("owner", Any).GetValue (f);
 					Func<string, object> field = name => typeof (FileDialog).GetField (name, Any).GetValue (dialog);
 					filter = dialog.Filter;
@@ -190,7 +172,7 @@ namespace Mellenia.Tests
 				string url = Repo.Value, error = null;
 				var answer = DialogResult.OK;
 				using (AnswerBoxes (() => answer, t => error = t))
-				using (Answer ("OptionsForm2", f => {
+				using (HostTests.WhenShown ("OptionsForm2", f => {
 					Get<Control[]> (f, "controls") [0].Text = url;
 					Get<Button> (f, "btnOk").PerformClick ();
 				})) {

@@ -111,7 +111,7 @@ namespace Mellenia.Tests
 			SerialPortInfo before = node.PortInfo;
 			using (var owner = new Form ()) {
 				var gui = new BusyConfigGui (owner);
-				Timer ok = WhenShown ("PortSelectionForm", f => {
+				Timer ok = TestEnvTests.WhenShown ("PortSelectionForm", f => {
 					Field<ComboBox> (f, "portComboBox").Text = "/tmp/ttyX";
 					Field<ComboBox> (f, "baudRateComboBox").SelectedItem = "19200";
 					Field<ComboBox> (f, "addressComboBox").SelectedItem = "130";
@@ -125,7 +125,7 @@ namespace Mellenia.Tests
 				var chosen = new SerialPortInfo { PortName = "/tmp/ttyX", BaudRate = 19200, Address = 130, PacketSerial = true, DisableEmergencyStop = true };
 				Assert.Equal (chosen, node.PortInfo);
 
-				Timer cancel = WhenShown ("PortSelectionForm", f => {
+				Timer cancel = TestEnvTests.WhenShown ("PortSelectionForm", f => {
 					Field<ComboBox> (f, "baudRateComboBox").SelectedItem = "2400";
 					Field<Button> (f, "cancelButton").PerformClick ();
 				});
@@ -156,22 +156,6 @@ namespace Mellenia.Tests
 		{
 			return (T)target.GetType ().GetField (name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue (target);
 		}
-
-		/// <summary>Runs act once on the first shown form of the given type name while a modal loop runs.</summary>
-		static Timer WhenShown (string typeName, Action<Form> act)
-		{
-			var timer = new Timer { Interval = 200 };
-			timer.Tick += (s, e) => {
-				Form form = Application.OpenForms.Cast<Form> ().FirstOrDefault (f => f.GetType ().Name == typeName && f.Visible);
-				if (form != null) {
-					timer.Stop ();
-					act (form);
-				}
-			};
-			timer.Start ();
-			return timer;
-		}
-
 		[Fact]
 		public void MotorNodesSendTheirCommandsToTheDevice ()
 		{
@@ -272,7 +256,7 @@ namespace Mellenia.Tests
 					Field<ComboBox> (f, "portComboBox").SelectedItem = link;
 					Field<Button> (f, "okButton").PerformClick ();
 				};
-				Timer ok = WhenShown ("PortSelectionForm", pick);
+				Timer ok = TestEnvTests.WhenShown ("PortSelectionForm", pick);
 				Call (form, "firstToolbarButton_Click");
 				ok.Dispose ();
 				var speed = new Slot (ParameterCatalog.Speed, 0);
@@ -281,7 +265,7 @@ namespace Mellenia.Tests
 				Assert.Equal (289, device.Lines.Count (l => l.StartsWith ("read register=")));
 
 				form.AppInfo.Values.Set (new Slot (ParameterCatalog.Limit, 0), 28.32);
-				ok = WhenShown ("PortSelectionForm", pick);
+				ok = TestEnvTests.WhenShown ("PortSelectionForm", pick);
 				Call (form, "secondToolbarButton_Click");
 				ok.Dispose ();
 				Until (() => device.Lines.Count (l => l.StartsWith ("write")) >= 3, "the writes");
@@ -291,7 +275,7 @@ namespace Mellenia.Tests
 				Assert.Equal (new[] { "write register=258 value=3", "write register=259 value=68", "write register=260 value=2" }, device.Lines.Where (l => l.StartsWith ("write")));
 
 				string dump = null;
-				Timer box = WhenShown ("MessageBoxForm", f => { dump = Field<string> (f, "msgbox_text"); f.Close (); });
+				Timer box = TestEnvTests.WhenShown ("MessageBoxForm", f => { dump = Field<string> (f, "msgbox_text"); f.Close (); });
 				Call (form, "packetDumpMenuItem_Click");
 				box.Dispose ();
 				// The count, then the block written, in rows of 16 (the separators are the code's own texts).

@@ -36,7 +36,7 @@ namespace Mellenia.Tests
 		}
 
 		/// <summary>Runs act on each newly opened form of the given type name while a modal loop runs.</summary>
-		static Timer WhenShown (string typeName, Action<Form> act)
+		internal static Timer WhenShown (string typeName, Action<Form> act)
 		{
 			var timer = new Timer { Interval = 100 };
 			var seen = new System.Collections.Generic.Dictionary<Form, int> ();

@@ -160,7 +160,7 @@ namespace Mellenia.Tests
 		}
 
 		/// <summary>Runs act on the first visible form of the type name once a modal loop shows it.</summary>
-		static System.Windows.Forms.Timer WhenShown (string typeName, Action<Form> act)
+		internal static System.Windows.Forms.Timer WhenShown (string typeName, Action<Form> act)
 		{
 			var timer = new System.Windows.Forms.Timer { Interval = 200 };
 			timer.Tick += (s, e) => {
