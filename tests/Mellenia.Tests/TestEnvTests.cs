@@ -159,13 +159,14 @@ namespace Mellenia.Tests
 			}
 		}
 
-		/// <summary>Runs act on the first visible form of the type name once a modal loop shows it.</summary>
+		/// <summary>Runs act once on the first visible form of the type name, once a modal loop has shown it and it has settled.</summary>
 		internal static System.Windows.Forms.Timer WhenShown (string typeName, Action<Form> act)
 		{
-			var timer = new System.Windows.Forms.Timer { Interval = 200 };
+			var timer = new System.Windows.Forms.Timer { Interval = 100 };
+			int seen = 0;
 			timer.Tick += (s, e) => {
 				var f = Application.OpenForms.Cast<Form> ().FirstOrDefault (x => x.GetType ().Name == typeName && x.Visible);
-				if (f != null) {
+				if (f != null && ++seen == 3) {
 					timer.Stop ();
 					act (f);
 				}
