@@ -92,3 +92,31 @@ namespace Mellenia.Tests
 		public void SendData (byte[] buffer, int offset, int count) { Sent.AddRange (buffer.Skip (offset).Take (count)); }
 	}
 }
+
+namespace Mellenia.Tests
+{
+	/// <summary>
+	/// The window tests share one collection; before its first test the X display must answer, since
+	/// WinForms under Mono opens it once per process and a refusal then stands for the whole run.
+	/// </summary>
+	[Xunit.CollectionDefinition ("WinForms")]
+	public class WinFormsCollection : Xunit.ICollectionFixture<WinFormsCollection.Display>
+	{
+		public class Display
+		{
+			[System.Runtime.InteropServices.DllImport ("libX11.so.6")]
+			static extern IntPtr XOpenDisplay (IntPtr name);
+
+			static IntPtr handle;
+
+			public Display ()
+			{
+				for (int i = 0; i < 100 && handle == IntPtr.Zero; i++) {
+					handle = XOpenDisplay (IntPtr.Zero);
+					if (handle == IntPtr.Zero)
+						System.Threading.Thread.Sleep (200);
+				}
+			}
+		}
+	}
+}
