@@ -127,7 +127,8 @@ namespace AboutDialogs
       }
 
       /// <summary>
-      /// A file that cannot be read is reported and the open document stays.
+      /// A file that cannot be read is reported and the open document stays, with its history; a
+      /// file that is read starts the history afresh.
       /// </summary>
       private void LoadFile( string path )
       {
@@ -144,6 +145,7 @@ namespace AboutDialogs
          }
          ViewPanel.RunOperation( CreateCommandTarget(), path, null, 0, 0 );
          SetAppInfo( new AppInfo( profile, values, path ) );
+         HistoryManager.Instance.Reset();
       }
 
       /// <summary>
@@ -169,6 +171,7 @@ namespace AboutDialogs
       {
          this.Validate();
          SetAppInfo( CreateDocument() );
+         HistoryManager.Instance.Reset();
       }
 
       /// <summary>
@@ -205,7 +208,8 @@ namespace AboutDialogs
       }
 
       /// <summary>
-      /// Reads the device's settings into a new document of its profile (DeviceLink).
+      /// Reads the device's settings into a new document of its profile (DeviceLink), with a fresh
+      /// history.
       /// </summary>
       private void firstToolbarButton_Click( object sender, EventArgs e )
       {
@@ -214,6 +218,7 @@ namespace AboutDialogs
          if( DeviceLink.Read( new BusyConfigGui( this ), out profile, out values ) )
          {
             SetAppInfo( new AppInfo( profile, values, null ) );
+            HistoryManager.Instance.Reset();
          }
       }
 

@@ -297,7 +297,8 @@ namespace Mellenia.Core
 		}
 
 		/// <summary>
-		/// The graph in the file takes the place of the one shown; a run is stopped first.
+		/// The graph in the file takes the place of the one shown, with a fresh history; a run is
+		/// stopped first.
 		/// </summary>
 		public void OpenGraph(string path)
 		{
@@ -306,6 +307,7 @@ namespace Mellenia.Core
 				Stop();
 			}
 			environment.Port = NodeGraph.Load(environment, path);
+			HistoryManager.Instance.Reset();
 			RefreshViews();
 		}
 

@@ -70,6 +70,14 @@ namespace Mellenia.Tests
 			Call (editor, handler, editor, new MouseEventArgs (button, 1, (int)Math.Round (at.X), (int)Math.Round (at.Y), 0));
 		}
 
+		/// <summary>A new or opened document starts the history afresh: nothing to undo or redo.</summary>
+		static void NoHistory (MainForm2 form)
+		{
+			Assert.False (HistoryManager.Instance.CanUndo);
+			Assert.False (Get<ToolStripMenuItem> (form, "undoMenuItem").Enabled || Get<Button> (form, "undoButton").Enabled);
+			Assert.False (Get<ToolStripMenuItem> (form, "redoMenuItem").Enabled || Get<Button> (form, "redoButton").Enabled);
+		}
+
 		[Fact]
 		public void DocumentSavedAndOpenedKeepsProfileAndValuesAndAnUnreadableFileIsReported ()
 		{
@@ -83,15 +91,23 @@ namespace Mellenia.Tests
 				Call (form, "SaveAs", path);
 				Assert.Equal ("doc.xml", form.Text);
 
+				Get<ComboBox> (form, "viewComboBox").SelectedIndex = 0; // one undoable step
 				Call (form, "newMenuItem_Click", form, EventArgs.Empty);
 				Assert.Same (ConverterRegistry.Converters [0], form.AppInfo.Profile);
+				NoHistory (form);
+				Get<ComboBox> (form, "viewComboBox").SelectedIndex = 1;
 				Call (form, "LoadFile", path);
 				Assert.IsType<Sampler> (form.AppInfo.Profile);
 				Assert.Equal (saved, form.AppInfo.Values.ToDictionary (e => e.Key, e => e.Value));
 				Assert.Equal (form.AppInfo.Profile.Title, Get<ComboBox> (form, "viewComboBox").Text);
+				NoHistory (form);
 
-				// An unknown format raises its error, shown in a box; the open document stays.
+				// An unknown format raises its error, shown in a box; the open document stays, and
+				// so does its history.
+				Get<ComboBox> (form, "viewComboBox").SelectedIndex = 0;
 				Assert.Equal (1, Boxes (() => Call (form, "LoadFile", bad)));
+				Assert.True (Get<ToolStripMenuItem> (form, "undoMenuItem").Enabled);
+				Call (form, "undoMenuItem_Click", form, EventArgs.Empty);
 				Assert.Equal (path, form.AppInfo.Path);
 
 				// A curve is written with the hidden-string separators while reading splits on ';'

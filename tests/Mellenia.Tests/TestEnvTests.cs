@@ -314,7 +314,14 @@ namespace Mellenia.Tests
 				var label = Add<GuiLabelNode> (host, 200, 40);
 				host.Connect (sine, sine.AvailableOutput.First (), label, TestEndPoints.Text);
 				host.SaveGraph (path);
+				Assert.True (HistoryManager.Instance.CanUndo);
+				// A file that can't be read keeps the graph and its history.
+				Assert.ThrowsAny<Exception> (() => host.OpenGraph (path + ".missing"));
+				Assert.True (Get<ToolStripButton> (host, "undoButton").Enabled);
 				host.OpenGraph (path);
+				// The opened graph starts the history afresh.
+				Assert.False (HistoryManager.Instance.CanUndo);
+				Assert.False (Get<ToolStripButton> (host, "undoButton").Enabled || Get<ToolStripButton> (host, "redoButton").Enabled);
 				Assert.NotSame (sine, host.Graph.TestNodes.First ());
 				Assert.Equal (new[] { typeof (SineNode), typeof (GuiLabelNode) }, host.Graph.TestNodes.Select (n => n.GetType ()));
 				Assert.Equal (200, host.Graph.TestNodes.Last ().X);
