@@ -9,6 +9,7 @@ using Mellenia.Core;
 using Mono.Addins;
 using SetupService = Mono.Addins.Setup.SetupService;
 using Xunit;
+using static Mellenia.Tests.Reflect;
 
 namespace Mellenia.Tests
 {
@@ -17,7 +18,6 @@ namespace Mellenia.Tests
 	[Collection ("WinForms")]
 	public class AddinTests
 	{
-		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 		static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
 		static readonly Lazy<string> Repo = new Lazy<string> (() => {
 			var run = Process.Start (new ProcessStartInfo ("bash", $"\"{Path.Combine (Bin, "../stubs/make-addin-repo.sh")}\" \"{Temp ("repo")}\"") {
@@ -52,11 +52,6 @@ namespace Mellenia.Tests
 			var registry = new AddinRegistry (Path.Combine (app, "registry"), app);
 			registry.Update (null);
 			return new SetupService (registry);
-		}
-
-		static T Get<T> (object target, string name)
-		{
-			return (T)target.GetType ().GetField (name, Any).GetValue (target);
 		}
 
 		static void Click (AddinManagerForm form, string handler)

@@ -13,6 +13,7 @@ using Mellenia.PluginApi.SerialPorts;
 using Nodes;
 using Xunit;
 using Timer = System.Windows.Forms.Timer;
+using static Mellenia.Tests.Reflect;
 
 namespace Mellenia.Tests
 {
@@ -112,13 +113,13 @@ namespace Mellenia.Tests
 			using (var owner = new Form ()) {
 				var gui = new BusyConfigGui (owner);
 				Timer ok = TestEnvTests.WhenShown ("PortSelectionForm", f => {
-					Field<ComboBox> (f, "portComboBox").Text = "/tmp/ttyX";
-					Field<ComboBox> (f, "baudRateComboBox").SelectedItem = "19200";
-					Field<ComboBox> (f, "addressComboBox").SelectedItem = "130";
-					Field<RadioButton> (f, "packetSerialRadioButton").Checked = true;
-					Assert.True (Field<CheckBox> (f, "emergencyStopCheckBox").Visible);
-					Field<CheckBox> (f, "emergencyStopCheckBox").Checked = true;
-					Field<Button> (f, "okButton").PerformClick ();
+					Get<ComboBox> (f, "portComboBox").Text = "/tmp/ttyX";
+					Get<ComboBox> (f, "baudRateComboBox").SelectedItem = "19200";
+					Get<ComboBox> (f, "addressComboBox").SelectedItem = "130";
+					Get<RadioButton> (f, "packetSerialRadioButton").Checked = true;
+					Assert.True (Get<CheckBox> (f, "emergencyStopCheckBox").Visible);
+					Get<CheckBox> (f, "emergencyStopCheckBox").Checked = true;
+					Get<Button> (f, "okButton").PerformClick ();
 				});
 				node.ShowOptions (gui);
 				ok.Dispose ();
@@ -126,8 +127,8 @@ namespace Mellenia.Tests
 				Assert.Equal (chosen, node.PortInfo);
 
 				Timer cancel = TestEnvTests.WhenShown ("PortSelectionForm", f => {
-					Field<ComboBox> (f, "baudRateComboBox").SelectedItem = "2400";
-					Field<Button> (f, "cancelButton").PerformClick ();
+					Get<ComboBox> (f, "baudRateComboBox").SelectedItem = "2400";
+					Get<Button> (f, "cancelButton").PerformClick ();
 				});
 				node.ShowOptions (gui);
 				cancel.Dispose ();
@@ -152,10 +153,6 @@ namespace Mellenia.Tests
 			Assert.Equal (9600, input2.PortInfo.BaudRate);
 		}
 
-		static T Field<T> (object target, string name)
-		{
-			return (T)target.GetType ().GetField (name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue (target);
-		}
 		[Fact]
 		public void MotorNodesSendTheirCommandsToTheDevice ()
 		{
@@ -253,8 +250,8 @@ namespace Mellenia.Tests
 			using (var form = new MainForm2 ()) {
 				form.Show ();
 				Action<Form> pick = f => {
-					Field<ComboBox> (f, "portComboBox").SelectedItem = link;
-					Field<Button> (f, "okButton").PerformClick ();
+					Get<ComboBox> (f, "portComboBox").SelectedItem = link;
+					Get<Button> (f, "okButton").PerformClick ();
 				};
 				Timer ok = TestEnvTests.WhenShown ("PortSelectionForm", pick);
 				Call (form, "firstToolbarButton_Click");
@@ -275,7 +272,7 @@ namespace Mellenia.Tests
 				Assert.Equal (new[] { "write register=258 value=3", "write register=259 value=68", "write register=260 value=2" }, device.Lines.Where (l => l.StartsWith ("write")));
 
 				string dump = null;
-				Timer box = TestEnvTests.WhenShown ("MessageBoxForm", f => { dump = Field<string> (f, "msgbox_text"); f.Close (); });
+				Timer box = TestEnvTests.WhenShown ("MessageBoxForm", f => { dump = Get<string> (f, "msgbox_text"); f.Close (); });
 				Call (form, "packetDumpMenuItem_Click");
 				box.Dispose ();
 				// The count, then the block written, in rows of 16 (the separators are the code's own texts).

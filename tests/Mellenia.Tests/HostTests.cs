@@ -7,6 +7,7 @@ using AboutDialogs;
 using Mellenia.Core;
 using Nodes;
 using Xunit;
+using static Mellenia.Tests.Reflect;
 
 namespace Mellenia.Tests
 {
@@ -14,22 +15,6 @@ namespace Mellenia.Tests
 	[Collection ("WinForms")]
 	public class HostTests
 	{
-		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-
-		static T Get<T> (object target, string name)
-		{
-			return (T)target.GetType ().GetField (name, Any).GetValue (target);
-		}
-
-		static object Call (object target, string name, params object[] args)
-		{
-			try {
-				return target.GetType ().GetMethod (name, Any).Invoke (target, args);
-			} catch (TargetInvocationException e) {
-				throw e.InnerException;
-			}
-		}
-
 		static void Click (object form, string handler)
 		{
 			Call (form, handler, form, EventArgs.Empty);

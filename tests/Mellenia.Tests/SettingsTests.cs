@@ -9,6 +9,7 @@ using AboutDialogs;
 using Mellenia.Core;
 using Nodes;
 using Xunit;
+using static Mellenia.Tests.Reflect;
 
 namespace Mellenia.Tests
 {
@@ -16,19 +17,6 @@ namespace Mellenia.Tests
 	[Collection ("WinForms")]
 	public class SettingsTests
 	{
-		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-
-		static T Get<T> (object target, string name) => (T)target.GetType ().GetField (name, Any).GetValue (target);
-
-		static object Call (object target, string name, params object[] args)
-		{
-			try {
-				return target.GetType ().GetMethod (name, Any).Invoke (target, args);
-			} catch (TargetInvocationException e) {
-				throw e.InnerException;
-			}
-		}
-
 		static object Value (MainForm2 form, TypedValue value, int index) => form.AppInfo.Values.Get (new Slot (value, index));
 
 		static T Page<T> (MainForm2 form) => Get<TabControl> (form, "tabControl").TabPages.Cast<TabPage> ().Select (p => p.Controls [0]).OfType<T> ().First ();

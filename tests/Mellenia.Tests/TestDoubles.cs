@@ -119,4 +119,24 @@ namespace Mellenia.Tests
 			}
 		}
 	}
+
+	/// <summary>Reaches the private fields and handlers of the program's windows, as a user's clicks do.</summary>
+	static class Reflect
+	{
+		internal const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static;
+
+		internal static T Get<T> (object target, string name)
+		{
+			return (T)target.GetType ().GetField (name, Any).GetValue (target);
+		}
+
+		internal static object Call (object target, string name, params object[] args)
+		{
+			try {
+				return target.GetType ().GetMethod (name, Any).Invoke (target, args);
+			} catch (System.Reflection.TargetInvocationException e) {
+				throw e.InnerException;
+			}
+		}
+	}
 }

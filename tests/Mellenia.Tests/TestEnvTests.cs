@@ -10,6 +10,7 @@ using Mellenia.Core;
 using Mellenia.PluginApi;
 using Nodes;
 using Xunit;
+using static Mellenia.Tests.Reflect;
 
 namespace Mellenia.Tests
 {
@@ -17,13 +18,6 @@ namespace Mellenia.Tests
 	[Collection ("WinForms")]
 	public class TestEnvTests
 	{
-		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-
-		static T Get<T> (object target, string name)
-		{
-			return (T)target.GetType ().GetField (name, Any).GetValue (target);
-		}
-
 		static void On (Control control, string method, EventArgs e)
 		{
 			for (var type = control.GetType (); ; type = type.BaseType) {
