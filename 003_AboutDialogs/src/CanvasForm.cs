@@ -731,10 +731,6 @@ namespace AboutDialogs
 			}
 			
 			/// <summary>
-			/// Each check refuses once the canvas has moved on to another state. A delayed host
-			/// callback from this state then does nothing.
-			/// </summary>
-			/// <summary>
 			/// Completing on empty canvas clears the selection.
 			/// </summary>
 			private void OnBackgroundComplete()
@@ -742,7 +738,11 @@ namespace AboutDialogs
 				this.Cancel();
 			}
 			
-						private bool IsDeleteValid()
+			/// <summary>
+			/// Each check refuses once the canvas has moved on to another state. A delayed host
+			/// callback from this state then does nothing.
+			/// </summary>
+			private bool IsDeleteValid()
 			{
 				if (AddinManagerForm.IsControlVisible(this.GetOwner(), 668, 728))
 				{

@@ -721,9 +721,13 @@ namespace AboutDialogs
 			{
 				IList<CurveSegment> segments = CopySegments(table.Segments);
 				if (mirrored)
+				{
 					segments[segment].Mirrored = value;
+				}
 				else
+				{
 					segments[segment].Reversed = value;
+				}
 				return segments;
 			});
 		}

@@ -40,14 +40,6 @@ namespace Mellenia.Core
 			get { return selectedNode; }
 		}
 
-		/// <summary>
-		/// The wire being drawn, if any: its source node and output row.
-		/// </summary>
-		public ITestNode WireSource
-		{
-			get { return wireSource; }
-		}
-
 		private Nodes.Vector2 ToGraph(Point point)
 		{
 			return new Nodes.Vector2(point.X - AutoScrollPosition.X, point.Y - AutoScrollPosition.Y);

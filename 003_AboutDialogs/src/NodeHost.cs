@@ -71,16 +71,6 @@ namespace Mellenia.Core
 			get { return environment.Port; }
 		}
 
-		public Y View
-		{
-			get { return view; }
-		}
-
-		public CanvasForm Canvas
-		{
-			get { return canvas; }
-		}
-
 		private void OnHistoryChanged(object sender, EventArgs e)
 		{
 			RefreshViews();
@@ -212,7 +202,9 @@ namespace Mellenia.Core
 			{
 				int index;
 				if (ItemPickerForm.ShowSelectionDialog(owner, joystick.Position, out index))
+				{
 					HistoryHelper.RecordSet(HistoryManager.Instance, joystick, index, j => j.Position, (j, v) => j.Position = v);
+				}
 				RefreshViews();
 				return;
 			}

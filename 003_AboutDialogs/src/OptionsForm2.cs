@@ -437,9 +437,9 @@ namespace AboutDialogs
 		}
 
 		// The two integer arguments are ignored.
-		internal static void RotateGraphics(System.Drawing.Graphics graphics, float angle, int key1, int key2)
+		internal static void RotateGraphics( System.Drawing.Graphics graphics, float angle, int key1, int key2 )
 		{
-			graphics.RotateTransform(angle);
+			graphics.RotateTransform( angle );
 		}
 	}
 }

@@ -67,24 +67,21 @@ internal sealed class StringResources {
 	internal static bool HasPacketSerial(global::Mellenia.PluginApi.SerialPorts.SerialPortInfo info, int key1, int key2) {
 		return info.PacketSerial;
 	}
-
-		// The two integer arguments are ignored.
-		internal static void SetOverwritePrompt(System.Windows.Forms.SaveFileDialog dialog, bool value, int key1, int key2)
-		{
-			dialog.OverwritePrompt = value;
-		}
-
-		// The two integer arguments are ignored.
-		internal static void SetTabStop(System.Windows.Forms.Control control, bool value, int key1, int key2)
-		{
-			control.TabStop = value;
-		}
-
-		// The two integer arguments are ignored.
-		internal static System.Windows.Forms.Appearance GetAppearance(System.Windows.Forms.CheckBox box, int key1, int key2)
-		{
-			return box.Appearance;
-		}
+	
+	// The two integer arguments are ignored.
+	internal static void SetOverwritePrompt(global::System.Windows.Forms.SaveFileDialog dialog, bool value, int key1, int key2) {
+		dialog.OverwritePrompt = value;
+	}
+	
+	// The two integer arguments are ignored.
+	internal static void SetTabStop(global::System.Windows.Forms.Control control, bool value, int key1, int key2) {
+		control.TabStop = value;
+	}
+	
+	// The two integer arguments are ignored.
+	internal static global::System.Windows.Forms.Appearance GetAppearance(global::System.Windows.Forms.CheckBox box, int key1, int key2) {
+		return box.Appearance;
+	}
 }
 
 public class HistoryManager  :  global::Mellenia.PluginApi.IHistoryManager {
