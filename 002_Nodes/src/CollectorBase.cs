@@ -213,7 +213,7 @@ namespace Nodes
 
         protected int UsedChannelCount
         {
-            get { return ChannelCount - PlcIndexOffset + 1; }
+            get { return ChannelCount; }
         }
     }
 }

@@ -37,12 +37,12 @@ namespace Nodes
             // ends up 1.
             base.Compute();
 
-            // Reaching OnThreshold on the Become0 input drives the output to 0.
-            if (onbuf >= OnThreshold)
+            // Reaching OffThreshold on the Become0 input drives the output to 0.
+            if (onbuf >= OffThreshold)
                 last = false;
             // The state is unchanged while neither input reaches its threshold, which gives the
             // node its hysteresis.
-            if (offbuf >= OffThreshold)
+            if (offbuf >= OnThreshold)
                 last = true;
         }
 

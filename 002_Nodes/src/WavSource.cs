@@ -177,6 +177,9 @@ namespace Nodes
 								throw new Exception ("Invalid Chunk Size");
 
 							var data         = reader.ReadBytes (subChunkSize);
+							// A chunk of odd size is followed by a pad byte.
+							if (subChunkSize % 2 == 1 && stream.Position < stream.Length)
+								stream.ReadByte ();
 
 							using (var memoryReader = new BinaryReader (new MemoryStream (data))) {
 								switch (Encoding.ASCII.GetString (subChunkID, 0, subChunkID.Length)) {

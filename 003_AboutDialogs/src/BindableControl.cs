@@ -330,6 +330,7 @@ namespace AboutDialogs
                 updatingTextBox = true;
                 set(formatter());
                 updatingTextBox = false;
+                dirty = false;
             };
 
             Bind(property, tagId, handler);

@@ -198,9 +198,9 @@ namespace AboutDialogs
             {
                 if (range.Source != null)
                 {
-                    // The stored value is cast to double so it compares against the range limits
-                    // whatever numeric type it holds.
-                    value = (double)this.GetValue(key);
+                    // The stored value is converted to double so it compares against the range
+                    // limits whatever numeric type it holds.
+                    value = Convert.ToDouble(this.GetValue(key));
 
                     // Both bounds are exclusive: a value equal to the lower or upper limit counts
                     // as in range. Either side out of range yields the same warning text.

@@ -280,8 +280,10 @@ namespace AboutDialogs
 
       private void aboutMenuItem_Click( object sender, EventArgs e )
       {
-         AboutForm aboutForm = new AboutForm();
-         aboutForm.ShowDialog( this );
+         using( AboutForm aboutForm = new AboutForm() )
+         {
+            aboutForm.ShowDialog( this );
+         }
       }
 
       public bool PromptOpenFile( string defaultExt, string filter, out string path )
@@ -411,8 +413,10 @@ namespace AboutDialogs
          // other holder of that lock sees add-ins while they change.
          lock( global::ApplicationContext.Current.GetSyncRoot() )
          {
-            AddinManagerForm addinManager = new AddinManagerForm( global::ApplicationContext.Current.GetSetupService() );
-            addinManager.ShowDialog( this );
+            using( AddinManagerForm addinManager = new AddinManagerForm( global::ApplicationContext.Current.GetSetupService() ) )
+            {
+               addinManager.ShowDialog( this );
+            }
             // Reloads after the dialog closes, so changes made in the manager take effect without
             // a restart.
             global::ApplicationContext.Current.ReloadAddins();

@@ -221,10 +221,10 @@ namespace AboutDialogs
 				break;
 			case ProgressForm.ContextProvider.Closed:
 				this.hasStarted = true;
-				// Stopping the timer ends both polling and the height animation, so nothing after
-				// this tick changes the panel.
+				// Stopping the timer ends both polling and the height animation, so the panel
+				// collapses at once, on this tick, and nothing after it changes the panel.
 				AddinManagerForm.SetTimerEnabled(this.refreshTimer, false, 77, 75);
-				this.targetHeight = 0d;
+				this.currentHeight = this.targetHeight = 0d;
 				break;
 			case ProgressForm.ContextProvider.Error:
 				this.hasStarted = true;

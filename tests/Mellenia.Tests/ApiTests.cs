@@ -63,6 +63,10 @@ namespace Mellenia.Tests
 			value = "7";
 			Assert.True (field.Validate (ref value, out error));
 			Assert.Equal (7.0, value);
+			field.MakeNumeric (5, null, "low"); // both range checks apply
+			value = "3";
+			Assert.False (field.Validate (ref value, out error));
+			Assert.Equal ("low", error);
 
 			var args = new ValidatingEventArgs ("x");
 			args.ValidationFailed ("first");

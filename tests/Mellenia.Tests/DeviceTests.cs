@@ -327,6 +327,7 @@ namespace Mellenia.Tests
 				w.Write ("RIFF".ToCharArray ()); w.Write (36 + 8); w.Write ("WAVE".ToCharArray ());
 				w.Write ("fmt ".ToCharArray ()); w.Write (16); w.Write ((short)1); w.Write ((short)1);
 				w.Write (4); w.Write (8); w.Write ((short)2); w.Write ((short)16);
+				w.Write ("LIST".ToCharArray ()); w.Write (3); w.Write ("abc\0".ToCharArray ()); // odd size, then a pad byte
 				w.Write ("data".ToCharArray ()); w.Write (8);
 				foreach (short s in samples) w.Write (s);
 			}

@@ -71,6 +71,7 @@ namespace Mellenia.Tests
 		[InlineData ("OnOffNode", null, 0.1, "Become1=1", "Output", 1)]
 		[InlineData ("OnOffNode", null, 0.1, "Become1=1|Become1=0", "Output", 1)]
 		[InlineData ("OnOffNode", null, 0.1, "Become1=1|Become1=0,Become0=1", "Output", 0)]
+		[InlineData ("OnOffNode", "0.2;0.8", 0.1, "Become1=0.5", "Output", 1)]
 		[InlineData ("TimerNode", null, 0.3, "*3", "Edge", 0)]
 		[InlineData ("TimerNode", null, 0.3, "*4", "Edge", 1)]
 		[InlineData ("TimerNode", null, 0.3, "*5", "Level", 1)]
@@ -148,6 +149,14 @@ namespace Mellenia.Tests
 			Assert.Equal (after.ToString (), Save (copy).ToString ());
 			gui.history.UndoAll ();
 			Assert.Equal (before, Save (node).ToString ());
+		}
+
+		[Fact]
+		public void OscillatorDialogShowsEachValueUnderItsName ()
+		{
+			var gui = new FakeGui ();
+			new SquareNode { Frequency = 3, Phase = 45 }.ShowOptions (gui);
+			Assert.Equal (new[] { "3", "45" }, new[] { "Frequency", "Phase" }.Select (name => (string)gui.LastQuery.Fields.Single (f => f.Message == name).Value));
 		}
 
 		[Fact]

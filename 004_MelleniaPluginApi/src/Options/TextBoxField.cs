@@ -62,10 +62,10 @@ namespace Mellenia.PluginApi.Options
 			Validating += delegate(object sender, ValidatingEventArgs e)
 			{
 				// A null entry is parsed as empty text, so it fails as not a number.
-				object value = e.Value ?? string.Empty;
+				string value = Convert.ToString(e.Value);
 				// NaN parses but is rejected, since comparisons against the limits would always be
 				// false.
-				if (double.TryParse((string)value, out var result) && !double.IsNaN(result))
+				if (double.TryParse(value, out var result) && !double.IsNaN(result))
 				{
 					if (minimum.HasValue && result < minimum.Value)
 					{
