@@ -33,18 +33,18 @@ namespace PidController
             // The integral accumulates Ki·e·dt and is clamped after each step. With Ki 0.5, e 2
             // and dt 0.1 it grows by 0.1, and it never leaves [IntegralMinimum, IntegralMaximum].
             // If the minimum exceeds the maximum, the minimum wins.
-            _i = Math.Max(IntegralMinimum, Math.Min(IntegralMaximum,
-                _i + Ki * e * dt));
+            _integral = Math.Max(IntegralMinimum, Math.Min(IntegralMaximum,
+                _integral + Ki * e * dt));
 
             // There is no previous error on the first step after construction or Reset, so the
             // derivative term is 0 there.
-            double d = _dLast.HasValue ? Kd * (e - _dLast.Value) / dt : 0.0;
+            double d = _previousError.HasValue ? Kd * (e - _previousError.Value) / dt : 0.0;
 
-            _result = p + _i + d;
+            _result = p + _integral + d;
 
             // This must come after the derivative line, which needs the error from the step
             // before.
-            _dLast = e;
+            _previousError = e;
         }
 
         public override void ProvideValue(TestEndPoint endPoint, double value)
@@ -67,8 +67,8 @@ namespace PidController
         {
             base.Reset();
             // Clearing the previous error makes the next step skip the derivative term.
-            _dLast = null;
-            _setpoint = _feedback = _i = _result = 0.0;
+            _previousError = null;
+            _setpoint = _feedback = _integral = _result = 0.0;
         }
 
         public override void Deserialize(XElement root)
@@ -156,13 +156,13 @@ namespace PidController
         public double IntegralMaximum { get; set; }
 
         
-        private double? _dLast;
+        private double? _previousError;
 
         private double _setpoint;
 
         private double _feedback;
 
-        private double _i;
+        private double _integral;
 
         private double _result;
     }

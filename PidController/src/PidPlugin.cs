@@ -6,7 +6,6 @@ namespace PidController
     public class PidPlugin : TestPlugin
     {
         public PidPlugin()
-            : base()
         {
             // Registers the endpoints declared as static fields on PidEndPoints with the plugin.
             LoadEndPointsFromType(typeof(PidEndPoints));
