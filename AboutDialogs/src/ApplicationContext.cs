@@ -1,7 +1,8 @@
+using Mellenia.PluginApi;
 using Mono.Addins.Setup;
 
 /// <summary>
-/// The program's add-ins, over the loader X.m: the lock add-in changes run under, the setup
+/// The program's add-ins, over AddinLoader: the lock add-in changes run under, the setup
 /// service of the add-in manager, and the reload after add-ins change (named Yt by the add-in
 /// manager and ReloadAddins by the main window).
 /// </summary>
@@ -11,12 +12,12 @@ public sealed class ApplicationContext
 
 	public object GetSyncRoot()
 	{
-		return X.m.aw;
+		return AddinLoader.SyncRoot;
 	}
 
 	public SetupService GetSetupService()
 	{
-		return X.m.av;
+		return AddinLoader.SetupService;
 	}
 
 	/// <summary>
@@ -24,7 +25,7 @@ public sealed class ApplicationContext
 	/// </summary>
 	public void ReloadAddins()
 	{
-		X.m.YW();
+		AddinLoader.ReloadAddins();
 	}
 
 	public void Yt()

@@ -221,7 +221,7 @@ namespace Mellenia.Core
 		{
 			ContextMenuStrip menu = new ContextMenuStrip();
 			Nodes.Vector2 point = graphPoint ?? panelPoint ?? default(Nodes.Vector2);
-			foreach (X.m.TestAddItemProperties item in X.m.AddItemTypes)
+			foreach (AddinLoader.TestAddItemProperties item in AddinLoader.AddItemTypes)
 			{
 				if (graphPoint == null && panelPoint != null && !typeof(SizedNode).IsAssignableFrom(item.Type))
 				{
@@ -239,7 +239,7 @@ namespace Mellenia.Core
 					}
 					items = submenu.DropDownItems;
 				}
-				X.m.TestAddItemProperties entry = item;
+				AddinLoader.TestAddItemProperties entry = item;
 				ToolStripMenuItem menuItem = new ToolStripMenuItem(parts[parts.Length - 1]);
 				menuItem.Tag = entry.Type;
 				menuItem.Click += delegate { AddNode(entry.Type, entry.Attribute.ConstructorParams, point); };

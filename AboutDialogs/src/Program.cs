@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using AboutDialogs;
+using Mellenia.PluginApi;
 
 namespace Mellenia.Core
 {
@@ -13,7 +14,7 @@ namespace Mellenia.Core
 			Application.SetCompatibleTextRenderingDefault(false);
 			// Initialises the add-ins from the program folder and loads the end point and
 			// node-type tables before any window asks for them.
-			X.m.Yt();
+			AddinLoader.LoadAddins();
 			Application.Run(new MainForm2());
 		}
 	}

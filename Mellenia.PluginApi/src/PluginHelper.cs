@@ -59,11 +59,5 @@ namespace Mellenia.PluginApi
 			// The comparison is inclusive, so a value equal to the threshold counts as true.
 			return value >= self.TruthThreshold;
 		}
-
-		internal static bool m (string value, int key1, int key2)
-		{
-			// The two integer arguments are ignored.
-			return string.IsNullOrEmpty (value);
-		}
 	}
 }

@@ -253,11 +253,5 @@ namespace Mellenia.PluginApi
             // overrides that need to tell them apart.
             return endPoint.Description;
         }
-
-        internal static FileAttributes i(DirectoryInfo folder, int key1, int key2)
-        {
-            // The two integer arguments are ignored.
-            return folder.Attributes;
-        }
     }
 }

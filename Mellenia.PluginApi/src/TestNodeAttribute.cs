@@ -32,17 +32,5 @@ namespace Mellenia.PluginApi
 		{
 			XmlName = xmlName;
 		}
-
-		internal static int Y(ref int value, int key1, int key2)
-		{
-			// The two integer arguments are ignored.
-			return System.Threading.Interlocked.Increment(ref value);
-		}
-
-		internal static string i(string path1, string path2, int key1, int key2)
-		{
-			// The two integer arguments are ignored.
-			return System.IO.Path.Combine(path1, path2);
-		}
 	}
 }

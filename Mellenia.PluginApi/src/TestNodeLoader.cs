@@ -8,17 +8,17 @@ namespace Mellenia.PluginApi
 	{
 		public static Type GetTypeFromName (string xmlName)
 		{
-			return X.m.GetTypeFromName (xmlName);
+			return AddinLoader.GetTypeFromName (xmlName);
 		}
 
 		public static string GetNodeName (this Type type)
 		{
-			return X.m.GetNodeName (type);
+			return AddinLoader.GetNodeName (type);
 		}
 
 		public static TestEndPoint GetEndPoint (string name)
 		{
-			return X.m.GetEndPoint (name);
+			return AddinLoader.GetEndPoint (name);
 		}
 	}
 }

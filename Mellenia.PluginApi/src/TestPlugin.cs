@@ -49,11 +49,5 @@ namespace Mellenia.PluginApi
             AllEndPoints = new ReadOnlyCollection<TestEndPoint>(
                 PluginHelper.EndPointsFromType(endPointsType ?? GetType()).ToList());
         }
-
-        internal static Type i(RuntimeTypeHandle handle, int key1, int key2)
-        {
-            // The two integer arguments are ignored.
-            return Type.GetTypeFromHandle(handle);
-        }
     }
 }

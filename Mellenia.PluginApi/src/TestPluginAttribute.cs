@@ -9,10 +9,5 @@ namespace Mellenia.PluginApi
     /// </summary>
     public class TestPluginAttribute : CustomExtensionAttribute
     {
-        internal static string m(Environment.SpecialFolder folder, int key1, int key2)
-        {
-            // The two integer arguments are ignored.
-            return Environment.GetFolderPath(folder);
-        }
     }
 }

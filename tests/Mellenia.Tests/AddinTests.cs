@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using AboutDialogs;
 using Mellenia.Core;
+using Mellenia.PluginApi;
 using Mono.Addins;
 using SetupService = Mono.Addins.Setup.SetupService;
 using Xunit;
@@ -102,8 +103,8 @@ namespace Mellenia.Tests
 		[Fact]
 		public void DisablingAnAddinTakesItsNodeTypesAwayUntilItIsEnabled ()
 		{
-			Func<bool> pidTypes = () => X.m.AddItemTypes.Any (t => t.Type.Assembly.GetName ().Name == "PidController");
-			X.m.Yt ();
+			Func<bool> pidTypes = () => AddinLoader.AddItemTypes.Any (t => t.Type.Assembly.GetName ().Name == "PidController");
+			AddinLoader.LoadAddins ();
 			Assert.True (pidTypes ());
 			try {
 				using (var form = new AddinManagerForm (ApplicationContext.Current.GetSetupService ())) {
@@ -112,13 +113,13 @@ namespace Mellenia.Tests
 					pid.Checked = false;
 					Assert.False (AddinManager.Registry.IsAddinEnabled ("PidController,1.0"));
 					Assert.False (pidTypes ());
-					Assert.Contains (X.m.AddItemTypes, t => t.Type.Assembly.GetName ().Name == "Nodes");
+					Assert.Contains (AddinLoader.AddItemTypes, t => t.Type.Assembly.GetName ().Name == "Nodes");
 					pid.Checked = true;
 					Assert.True (pidTypes ());
 				}
 			} finally {
 				AddinManager.Registry.EnableAddin ("PidController,1.0");
-				X.m.Yt ();
+				AddinLoader.LoadAddins ();
 			}
 		}
 

@@ -99,7 +99,7 @@ namespace Mellenia.Tests
 		[Fact]
 		public void SavedGraphReadsBackTheSame ()
 		{
-			X.m.Yt ();
+			AddinLoader.LoadAddins ();
 			var env = new SerialTestEnvironment ();
 			var graph = new NodeGraph (env);
 			var square = Add (graph, new SquareNode { Frequency = 3, Phase = 45, Integral = 20 });
@@ -133,7 +133,7 @@ namespace Mellenia.Tests
 		[Fact]
 		public void LoaderListsEveryNodeTypeWithMenuPathAndEveryEndPoint ()
 		{
-			X.m.Yt ();
+			AddinLoader.LoadAddins ();
 			var types = new[] { typeof (NegateNode).Assembly, typeof (PidNode).Assembly }
 				.SelectMany (a => a.GetTypes ())
 				.Where (t => !t.IsAbstract && t.GetCustomAttribute<TestNodeAttribute> () != null).ToList ();
@@ -143,7 +143,7 @@ namespace Mellenia.Tests
 				Assert.Equal (type, TestNodeLoader.GetTypeFromName (name));
 				Assert.Equal (name, type.GetNodeName ());
 				Assert.Equal (type.GetCustomAttributes<TestAddMenuItemAttribute> ().Select (m => m.Description),
-					X.m.AddItemTypes.Where (i => i.Type == type).Select (i => i.Attribute.Description));
+					AddinLoader.AddItemTypes.Where (i => i.Type == type).Select (i => i.Attribute.Description));
 				var node = (ITestNode)Activator.CreateInstance (type);
 				new NodeGraph (null).AddNode (node);
 				Assert.NotNull (node.Description.ToList ());
@@ -152,7 +152,7 @@ namespace Mellenia.Tests
 			}
 			foreach (Type table in new[] { typeof (TestEndPoints), typeof (PidEndPoints) })
 				foreach (TestEndPoint endPoint in PluginHelper.EndPointsFromType (table))
-					Assert.Contains (endPoint, X.m.AllEndPoints);
+					Assert.Contains (endPoint, AddinLoader.AllEndPoints);
 		}
 	}
 }

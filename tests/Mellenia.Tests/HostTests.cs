@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using AboutDialogs;
 using Mellenia.Core;
+using Mellenia.PluginApi;
 using Nodes;
 using Xunit;
 using static Mellenia.Tests.Reflect;
@@ -217,15 +218,15 @@ namespace Mellenia.Tests
 		[Fact]
 		public void AddinManagerOpensAndTheAddinsReloadWhenItCloses ()
 		{
-			X.m.Yt ();
-			var before = X.m.AddItemTypes;
+			AddinLoader.LoadAddins ();
+			var before = AddinLoader.AddItemTypes;
 			Assert.Contains (before, t => t.Type == typeof (MouseInputNode));
 			Timer shown = WhenShown ("AddinManagerForm", f => f.Close ());
 			using (var form = Open ())
 				form.exportMenuItem.PerformClick ();
 			shown.Stop ();
-			Assert.NotSame (before, X.m.AddItemTypes);
-			Assert.Contains (X.m.AddItemTypes, t => t.Type == typeof (MouseInputNode));
+			Assert.NotSame (before, AddinLoader.AddItemTypes);
+			Assert.Contains (AddinLoader.AddItemTypes, t => t.Type == typeof (MouseInputNode));
 		}
 
 		static void AnswerFileDialog (Form f, string path)

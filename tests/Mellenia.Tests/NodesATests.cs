@@ -240,17 +240,17 @@ namespace Mellenia.Tests
 		[Fact]
 		public void LoaderListsTheseNodeTypesWithMenuPaths ()
 		{
-			X.m.Yt ();
+			AddinLoader.LoadAddins ();
 			Assert.Equal (typeof (ConstantNode), TestNodeLoader.GetTypeFromName ("ConstantOp"));
 			Assert.Equal ("GuiSlider", typeof (GuiSlider).GetNodeName ());
-			var items = X.m.AddItemTypes.ToList ();
+			var items = AddinLoader.AddItemTypes.ToList ();
 			Assert.Equal (new[] { "Math\0Binary\0And", "Math\0Minimum" },
 				items.Where (i => i.Type == typeof (BinaryAndNode)).Select (i => i.Attribute.Description).OrderBy (d => d));
 			Assert.Equal (new object[] { false, true },
 				items.Where (i => i.Type == typeof (GuiSlider)).OrderBy (i => i.Attribute.Description.Length).Select (i => i.Attribute.ConstructorParams [0]));
 			foreach (var type in new[] { typeof (HighPassFilterNode), typeof (MouseInputNode), typeof (JoystickNode), typeof (DataLoggerNode), typeof (CheckBoxNode) })
 				Assert.Contains (items, i => i.Type == type);
-			Assert.Contains (TestEndPoints.Bit8, X.m.AllEndPoints);
+			Assert.Contains (TestEndPoints.Bit8, AddinLoader.AllEndPoints);
 		}
 
 		static CalibrationTable Table (System.Collections.Generic.IEnumerable<CurveSegment> segments)

@@ -12,13 +12,13 @@ namespace Mellenia.Tests
 		[Fact]
 		public void LoaderListsPidNodeTypeAndEndPoints ()
 		{
-			X.m.Yt ();
+			AddinLoader.LoadAddins ();
 			Assert.Equal (typeof (PidNode), TestNodeLoader.GetTypeFromName ("PIDSample"));
 			Assert.Equal ("PIDSample", typeof (PidNode).GetNodeName ());
-			var item = X.m.AddItemTypes.Single (i => i.Type == typeof (PidNode));
+			var item = AddinLoader.AddItemTypes.Single (i => i.Type == typeof (PidNode));
 			Assert.Equal (new[] { "Control", "PID" }, item.Attribute.GetDescriptionParts ());
 			foreach (var name in new[] { "pidx_Command", "pidx_Measurement", "pidx_Setpoint" })
-				Assert.NotNull (X.m.GetEndPoint (name));
+				Assert.NotNull (AddinLoader.GetEndPoint (name));
 		}
 
 		[Fact]

@@ -43,7 +43,7 @@ namespace Mellenia.Tests
 
 		static NodeHost Open ()
 		{
-			X.m.Yt ();
+			AddinLoader.LoadAddins ();
 			HistoryManager.Instance.Reset ();
 			var host = new NodeHost (new SerialTestEnvironment ());
 			host.Show ();
@@ -83,7 +83,7 @@ namespace Mellenia.Tests
 		[Fact]
 		public void TestWindowOpensFromTheMainWindowAndDrawsBoxesAndWires ()
 		{
-			X.m.Yt ();
+			AddinLoader.LoadAddins ();
 			using (var main = new MainForm2 ()) {
 				main.Show ();
 				var tools = Get<ToolStripMenuItem> (main, "toolsMenuItem");

@@ -55,11 +55,5 @@ namespace Mellenia.PluginApi.Options
 				buttonClickCallback = value;
 			}
 		}
-
-		internal static Type Y (object value, int key1, int key2)
-		{
-			// The two integer arguments are ignored; this throws when value is null.
-			return value.GetType ();
-		}
 	}
 }

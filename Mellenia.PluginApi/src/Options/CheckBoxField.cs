@@ -40,11 +40,5 @@ namespace Mellenia.PluginApi.Options
             get { return _checkBoxText; }
             set { _checkBoxText = value; }
         }
-
-        internal static void Y(DirectoryInfo folder, FileAttributes attributes, int key1, int key2)
-        {
-            // The two integer arguments are ignored.
-            folder.Attributes = attributes;
-        }
     }
 }

@@ -58,11 +58,5 @@ namespace Mellenia.PluginApi.Options
 				saving = value;
 			}
 		}
-
-		internal static System.Type Y(Mono.Addins.TypeExtensionNode node, int key1, int key2)
-		{
-			// The two integer arguments are ignored.
-			return node.Type;
-		}
 	}
 }

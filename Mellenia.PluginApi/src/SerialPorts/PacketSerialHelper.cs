@@ -36,10 +36,5 @@ namespace Mellenia.PluginApi.SerialPorts
         internal static string m(int id) => "s" + id;
 
         internal static string O(int id) => "s" + id;
-
-        internal static int s(string value, int key1, int key2)
-        {
-            return value.GetHashCode();
-        }
     }
 }

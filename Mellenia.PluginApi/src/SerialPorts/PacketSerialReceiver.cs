@@ -197,11 +197,5 @@ namespace Mellenia.PluginApi.SerialPorts
             // Reset discards them.
             get { return _packets.Count > 0; }
         }
-
-        internal static DirectoryInfo Y(string path, int key1, int key2)
-        {
-            // The two integer arguments are ignored.
-            return Directory.CreateDirectory(path);
-        }
     }
 }

@@ -122,11 +122,5 @@ namespace Mellenia.PluginApi.SerialPorts
             byte[] bytes = GetLongPacketBytes(address, command, data);
             port.SendData(bytes, 0, bytes.Length);
         }
-
-        internal static object[] Y(Type type, Type attributeType, bool inherit, int key1, int key2)
-        {
-            // The two integer arguments are ignored.
-            return type.GetCustomAttributes(attributeType, inherit);
-        }
     }
 }

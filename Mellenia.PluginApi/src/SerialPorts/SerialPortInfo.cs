@@ -87,7 +87,7 @@ namespace Mellenia.PluginApi.SerialPorts
 			// XOR is used, swapping equal contributions between fields can produce collisions.
 			return BaudRate.GetHashCode () ^ Address.GetHashCode () ^
 			PacketSerial.GetHashCode () ^ DisableEmergencyStop.GetHashCode () ^
-			PacketSerialHelper.s (PortName, 843, 887);
+			PortName.GetHashCode ();
 		}
 			
 		/// <summary>
@@ -169,18 +169,6 @@ namespace Mellenia.PluginApi.SerialPorts
 				(Address >= 128 || !PacketSerial) &&
 				BaudRate > 0;
 			}
-		}
-
-		internal static FieldInfo[] m (Type type, BindingFlags flags, int key1, int key2)
-		{
-			// The two integer arguments are ignored.
-			return type.GetFields (flags);
-		}
-
-		internal static object Y (FieldInfo field, object target, int key1, int key2)
-		{
-			// The two integer arguments are ignored; a null target reads a static field.
-			return field.GetValue (target);
 		}
 	}
 }

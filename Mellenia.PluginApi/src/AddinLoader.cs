@@ -6,64 +6,62 @@ using Mono.Addins.Description;
 using Mono.Addins.Setup;
 using System.Threading;
 using System.IO;
-using Mellenia.PluginApi;
 using Mellenia.PluginApi.Options;
 using Mellenia.PluginApi.SerialPorts;
 using System.Linq;
 using System.Collections.ObjectModel;
 
-namespace X
+namespace Mellenia.PluginApi
 {
-	internal static partial class m
+	internal static partial class AddinLoader
 	{
-		private static bool videFound;
+		private static bool addinsInitialized;
 		private static bool clearAddins;
 		private static volatile int firstRun;
-		private static volatile bool videPresent;
+		private static volatile bool addinsPresent;
 		private static Dictionary<string, TestEndPoint> endpoints;
 		private static Dictionary<string, TypeExtensionNode<TestNodeAttribute>> nodeTypes;
 		private static Dictionary<Type, string> nodeNames;
 		private static ReadOnlyCollection<TestAddItemProperties> addItemTypes;
-		private static string videPath;
+		private static string addinsPath;
 		private static SetupService setupService;
-		private static object osBasicLock = new object();
+		private static object syncRoot = new object();
 
-		public static void YW ()
+		public static void ReloadAddins ()
 		{
-			videPresent = false;
-			Yt ();
+			addinsPresent = false;
+			LoadAddins ();
 		}
 
-		public static void Yt ()
+		public static void LoadAddins ()
 		{
 			clearAddins = true;
 			LoadEndPoints ();
 			LoadNodeTypes ();
 		}
 
-		public static void F (int state)
+		public static void LoadAddinsInBackground (int state)
 		{
-			var worker = new sj ();
-			worker.j = state;
-			TestNodeAttribute.Y (ref firstRun, 951, 914);
-			var thd = new Thread (new ThreadStart (worker.YW));
+			var worker = new BackgroundLoader ();
+			worker.state = state;
+			Interlocked.Increment (ref firstRun);
+			var thd = new Thread (new ThreadStart (worker.Load));
 			thd.Start ();
 		}
 
 		static void PrepareFolders (string configPath, string addinsPath, string databasePath)
 		{
 			try {
-				PacketSerialReceiver.Y (addinsPath, 156, 225);
+				Directory.CreateDirectory (addinsPath);
 			} catch {
 			}
 			try {
-				PacketSerialReceiver.Y (configPath, 862, 803);
-				DirectoryInfo folder = new DirectoryInfo (configPath);
-				CheckBoxField.Y (folder, TestNode.i (folder, 126, 84) | FileAttributes.Hidden, 264, 382);
+				Directory.CreateDirectory (configPath);
+				new DirectoryInfo (configPath).Attributes |= FileAttributes.Hidden;
 			} catch {
 			}
 			try {
-				PacketSerialReceiver.Y (databasePath, 691, 718);
+				Directory.CreateDirectory (databasePath);
 				new DirectoryInfo (databasePath).Attributes |= FileAttributes.Hidden;
 			} catch {
 			}
@@ -71,20 +69,20 @@ namespace X
 
 		static void EnsureAddinsInitialized ()
 		{
-			// The loop runs at most once per process, because videFound is set only after
+			// The loop runs at most once per process, because addinsInitialized is set only after
 			// AddinManager.Initialize returns without throwing.
-			while (!videFound) {
-				string videFolderP = TestNodeAttribute.i (TestNodeAttribute.i (TestPluginAttribute.m (Environment.SpecialFolder.ApplicationData, 104, 106), PacketSerialHelper.m (505479876), 874, 889), PacketSerialHelper.m (505479879), 634, 617);
-				videPath = TestNodeAttribute.i (videFolderP, PacketSerialHelper.m (505479878), 787, 768);
-				string localAddinsPath = TestNodeAttribute.i (videFolderP, PacketSerialHelper.m (505479881), 776, 795);
-				string configAddinsPath = TestNodeAttribute.i (videFolderP, PacketSerialHelper.m (505479880), 860, 847);
+			while (!addinsInitialized) {
+				string appDataFolder = Path.Combine (Path.Combine (Environment.GetFolderPath (Environment.SpecialFolder.ApplicationData), PacketSerialHelper.m (505479876)), PacketSerialHelper.m (505479879));
+				addinsPath = Path.Combine (appDataFolder, PacketSerialHelper.m (505479878));
+				string configPath = Path.Combine (appDataFolder, PacketSerialHelper.m (505479881));
+				string databasePath = Path.Combine (appDataFolder, PacketSerialHelper.m (505479880));
 
 				// Folders are created before the add-in manager is initialized so its paths
 				// already exist; each folder step swallows its own failure so one bad path does
 				// not block the others.
-				PrepareFolders (localAddinsPath, videPath, configAddinsPath);
-				AddinManager.Initialize (localAddinsPath, videPath, configAddinsPath);
-				videFound = true;
+				PrepareFolders (configPath, addinsPath, databasePath);
+				AddinManager.Initialize (configPath, addinsPath, databasePath);
+				addinsInitialized = true;
 			}
 			// The registry is rescanned only when clearAddins is set, and the flag is reset after
 			// one update.
@@ -118,19 +116,19 @@ namespace X
 			var newTypeNames = new Dictionary<Type, string> ();
 			var newAddItemTypes = new List<TestAddItemProperties> ();
 
-			foreach (var extNode in AddinManager.GetExtensionNodes<TypeExtensionNode<TestNodeAttribute>> (TestPlugin.i (typeof(ITestNode).TypeHandle, 809, 857))) {
+			foreach (var extNode in AddinManager.GetExtensionNodes<TypeExtensionNode<TestNodeAttribute>> (typeof(ITestNode))) {
 				// Node types with a null or empty XmlName are skipped.
-				if (!PluginHelper.m (extNode.Data.XmlName, 576, 592)) {
+				if (!string.IsNullOrEmpty (extNode.Data.XmlName)) {
 					// A node is registered only if both its XML name and its type are unused; the
 					// first node enumerated wins on either kind of duplicate.
 					if (!newNodeTypes.ContainsKey (extNode.Data.XmlName)) {
-						if (!newTypeNames.ContainsKey (FilenameField.Y (extNode, 825, 880))) {
+						if (!newTypeNames.ContainsKey (extNode.Type)) {
 							newNodeTypes [extNode.Data.XmlName] = extNode;
-							newTypeNames [FilenameField.Y (extNode, 4, 77)] = extNode.Data.XmlName;
-							object[] attributes = PacketSerialSender.Y (FilenameField.Y (extNode, 93, 20), TestPlugin.i (typeof(TestAddMenuItemAttribute).TypeHandle, 117, 5), false, 630, 591);
+							newTypeNames [extNode.Type] = extNode.Data.XmlName;
+							object[] attributes = extNode.Type.GetCustomAttributes (typeof(TestAddMenuItemAttribute), false);
 							foreach (var attribute in attributes) {
 								newAddItemTypes.Add (new TestAddItemProperties {
-									Type = FilenameField.Y (extNode, 249, 176),
+									Type = extNode.Type,
 									Attribute = (TestAddMenuItemAttribute)attribute
 								});
 							}
@@ -146,21 +144,21 @@ namespace X
 			addItemTypes = new ReadOnlyCollection<TestAddItemProperties> (newAddItemTypes);
 		}
 
-		public static bool ii ()
+		public static bool NodeTypesNotLoaded ()
 		{
 			// A null addItemTypes means node types have not been loaded yet.
 			return addItemTypes == null;
 		}
 
-		public static SetupService av {
+		public static SetupService SetupService {
 			get {
 				EnsureAddinsInitialized ();
 				return setupService ?? (setupService = new SetupService (AddinManager.Registry));
 			}
 		}
 
-		public static object aw {
-			get { return osBasicLock; }
+		public static object SyncRoot {
+			get { return syncRoot; }
 		}
 
 		#region Core Lookups
@@ -197,11 +195,11 @@ namespace X
 		}
 		#endregion
 
-		private sealed partial class sj
+		private sealed partial class BackgroundLoader
 		{
-			public int j;
+			public int state;
 
-			public void YW ()
+			public void Load ()
 			{
 				LoadEndPoints ();
 				LoadNodeTypes ();
