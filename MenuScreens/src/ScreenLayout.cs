@@ -12,7 +12,7 @@ namespace MenuScreens {
 				Screen screen = screens[index];
 				Rectangle bounds = UiHelper.GetScreenBounds(screen, 2, 110);
 				if (!MenuBuilder.IsRectangleEmpty(ref bounds, 380, 257) && UiHelper.RectangleContains(ref bounds, cursor, 4, 112)) {
-					MenuBuilder.SendValue((double) (GeometryHelper.GetPointX(ref cursor, 817, 783) - GeometryHelper.MeasureRectangle(ref bounds, 698, 641)) / (GeometryHelper.MeasureRectangle(ref bounds, 799, 803) - 1) * 2 - 1, 212, 168);
+					MenuBuilder.SetCursorX((double) (GeometryHelper.GetPointX(ref cursor, 817, 783) - GeometryHelper.MeasureRectangle(ref bounds, 698, 641)) / (GeometryHelper.MeasureRectangle(ref bounds, 799, 803) - 1) * 2 - 1, 212, 168);
 					Nodes.MouseInputNode.CursorY = 1 - (double) (cursor.Y - bounds.Top) / (bounds.Height - 1) * 2;
 				}
 
@@ -20,7 +20,7 @@ namespace MenuScreens {
 			}
 		}
 
-		internal static string ResolveName(string name, int unusedA, int unusedB) {
+		internal static string AbbreviateName(string name, int unusedA, int unusedB) {
 			return Nodes.RecentFileList.Abbreviate(name);
 		}
 

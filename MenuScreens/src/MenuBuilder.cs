@@ -64,8 +64,8 @@ namespace MenuScreens {
 
 				for (var index = 0; index < entries.Count; index++) {
 					var name = GeometryHelper.ReadEntry(entries, index, 397, 404);
-					var text = StringLookup.FormatText(StringLookup.ResolveString(726643700), index + 1, StringLookup.ReplaceText(ScreenLayout.ResolveName(name, 610, 638), StringLookup.ResolveString(726643701), StringLookup.ResolveString(726643702), 596, 538), 22, 12);
-					items.Insert(position++, new ToolStripMenuItem(text, null, (x, z) => selectCallback(name)));
+					var text = StringLookup.FormatText(StringLookup.ResolveString(726643700), index + 1, StringLookup.ReplaceText(ScreenLayout.AbbreviateName(name, 610, 638), StringLookup.ResolveString(726643701), StringLookup.ResolveString(726643702), 596, 538), 22, 12);
+					items.Insert(position++, new ToolStripMenuItem(text, null, (menuItem, args) => selectCallback(name)));
 				}
 
 				count = position - start;
@@ -88,7 +88,7 @@ namespace MenuScreens {
 			return rectangle.IsEmpty;
 		}
 
-		internal static void SendValue(double value, int unusedA, int unusedB) {
+		internal static void SetCursorX(double value, int unusedA, int unusedB) {
 			Nodes.MouseInputNode.CursorX = value;
 		}
 
