@@ -373,7 +373,7 @@ namespace AboutDialogs
 
 		void UpdateRepositories(Mono.Addins.IProgressStatus m)
 		{
-			Y.il(ControlHelpers.GetRepositoryRegistry(setupService, 656, 668), m, 19, 42);
+			GraphView.UpdateAllRepositories(ControlHelpers.GetRepositoryRegistry(setupService, 656, 668), m, 19, 42);
 			repositoriesRefreshed = true;
 		}
 

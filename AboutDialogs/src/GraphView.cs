@@ -15,7 +15,7 @@ namespace Mellenia.Core
 	/// dragged by its box, a wire drawn from an output row to an input row, and a wired input row
 	/// picks its wire up again (dropped on empty space, the wire is removed).
 	/// </summary>
-	public partial class Y : UserControl
+	public partial class GraphView : UserControl
 	{
 		private NodeHost host;
 		private ITestNode selectedNode;
@@ -27,7 +27,7 @@ namespace Mellenia.Core
 		private EndPointBinding detachedWire;
 		private Nodes.Vector2 wireEnd;
 
-		public Y(NodeHost host)
+		public GraphView(NodeHost host)
 		{
 			this.host = host;
 			DoubleBuffered = true;

@@ -24,17 +24,17 @@ namespace AboutDialogs
         public const double RowHeight = 15.0;
         public const double IconSize = 11.0;
 
-        private Y host;
+        private GraphView host;
         private ITestNode node;
 
-        public Vector2(Y host, ITestNode node)
+        public Vector2(GraphView host, ITestNode node)
             : this()
         {
             this.host = host;
             this.node = node;
         }
 
-        private static Nodes.Vector2? FindAnchorPoint(Y host, ITestNode owner, int inputIndex, bool left)
+        private static Nodes.Vector2? FindAnchorPoint(GraphView host, ITestNode owner, int inputIndex, bool left)
         {
             var value = new Vector2(host, owner);
             if (owner == null)
@@ -45,7 +45,7 @@ namespace AboutDialogs
                 return new Nodes.Vector2?(value.GetAnchorPoint(inputIndex, left));
             return null;
         }
-        public static void DrawConnector(Graphics g, Y host, Pen pen, string label, ITestNode owner1, int inputIndex1, Nodes.Vector2 defaultInfo1, ITestNode owner2, int inputIndex2, Nodes.Vector2 defaultInfo2)
+        public static void DrawConnector(Graphics g, GraphView host, Pen pen, string label, ITestNode owner1, int inputIndex1, Nodes.Vector2 defaultInfo1, ITestNode owner2, int inputIndex2, Nodes.Vector2 defaultInfo2)
         {
             // The source node connects from its output side (left == false) and the target node
             // from its input side (true), so each end anchors on the matching side.
@@ -122,7 +122,7 @@ namespace AboutDialogs
         /// <summary>
         /// Draws in the host's coordinates: graph units, moved by the host's scroll position.
         /// </summary>
-        private static void h(Graphics g, Y host)
+        private static void h(Graphics g, GraphView host)
         {
             g.ResetTransform();
             g.TranslateTransform(host.AutoScrollPosition.X, host.AutoScrollPosition.Y);

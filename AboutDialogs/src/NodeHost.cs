@@ -20,7 +20,7 @@ namespace Mellenia.Core
 	public partial class NodeHost : Form
 	{
 		private SerialTestEnvironment environment;
-		private Y view;
+		private GraphView view;
 		private CanvasForm canvas;
 		private ToolStrip toolStrip;
 		private ToolStripButton runButton;
@@ -36,7 +36,7 @@ namespace Mellenia.Core
 			Text = "Test";
 			ClientSize = new Size(800, 600);
 			KeyPreview = true;
-			view = new Y(this);
+			view = new GraphView(this);
 			view.Dock = DockStyle.Fill;
 			toolStrip = new ToolStrip();
 			toolStrip.Items.Add("Open...", null, delegate { OpenWithDialog(); });

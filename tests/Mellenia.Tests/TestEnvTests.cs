@@ -77,7 +77,7 @@ namespace Mellenia.Tests
 		/// <summary>The row origin of end point row in the view (graph units = pixels when not scrolled).</summary>
 		static Nodes.Vector2 Row (NodeHost host, ITestNode node, int row, bool input)
 		{
-			return new AboutDialogs.Vector2 (Get<Y> (host, "view"), node).GetAnchorPoint (row, input);
+			return new AboutDialogs.Vector2 (Get<GraphView> (host, "view"), node).GetAnchorPoint (row, input);
 		}
 
 		[Fact]
@@ -93,14 +93,14 @@ namespace Mellenia.Tests
 				var sine = Add<SineNode> (host, 10, 20);
 				var label = Add<GuiLabelNode> (host, 200, 20);
 				host.Connect (sine, sine.AvailableOutput.First (), label, TestEndPoints.Text);
-				var box = new AboutDialogs.Vector2 (Get<Y> (host, "view"), sine);
+				var box = new AboutDialogs.Vector2 (Get<GraphView> (host, "view"), sine);
 				Assert.Equal (new Nodes.Vector2 (10 + 72 + 66.5, 20 + box.DescriptionHeight + 7.5), box.GetAnchorPoint (0, false));
 				Assert.Equal (new Nodes.Vector2 (200 + 5.5, 20 + 15 + 7.5), Row (host, label, 0, true));
-				Assert.Same (sine, Get<Y> (host, "view").NodeAt (new Nodes.Vector2 (100, 20 + box.DescriptionHeight + 1), out int row, out bool input));
+				Assert.Same (sine, Get<GraphView> (host, "view").NodeAt (new Nodes.Vector2 (100, 20 + box.DescriptionHeight + 1), out int row, out bool input));
 				Assert.True (row == 0 && !input);
 				using (var bitmap = new Bitmap (400, 300))
 				using (var g = Graphics.FromImage (bitmap)) {
-					On (Get<Y> (host, "view"), "OnPaint", new PaintEventArgs (g, new Rectangle (0, 0, 400, 300)));
+					On (Get<GraphView> (host, "view"), "OnPaint", new PaintEventArgs (g, new Rectangle (0, 0, 400, 300)));
 					// the wire (DrawConnector) runs from the sine's output anchor to the label's input anchor
 					var a = box.GetAnchorPoint (0, false);
 					var b = Row (host, label, 0, true);
@@ -126,7 +126,7 @@ namespace Mellenia.Tests
 				Undo ();
 				Assert.Empty (host.Graph.TestNodes.OfType<GuiSlider> ());
 
-				Drag (Get<Y> (host, "view"), 35, 45, 135, 245);
+				Drag (Get<GraphView> (host, "view"), 35, 45, 135, 245);
 				Assert.True (sine.X == 130 && sine.Y == 240);
 				Undo ();
 				Assert.True (sine.X == 30 && sine.Y == 40);
@@ -134,10 +134,10 @@ namespace Mellenia.Tests
 				var label = Add<GuiLabelNode> (host, 300, 40);
 				var from = Row (host, sine, 0, false);
 				var to = Row (host, label, 0, true);
-				Drag (Get<Y> (host, "view"), from.X, from.Y2, to.X, to.Y2);
+				Drag (Get<GraphView> (host, "view"), from.X, from.Y2, to.X, to.Y2);
 				var wire = host.Graph.Inputs.Single ();
 				Assert.True (wire.First == sine && wire.Second == label && wire.SecondUsed == TestEndPoints.Text);
-				Drag (Get<Y> (host, "view"), to.X, to.Y2, 600, 400); // picked up and dropped on empty space
+				Drag (Get<GraphView> (host, "view"), to.X, to.Y2, 600, 400); // picked up and dropped on empty space
 				Assert.Empty (host.Graph.Inputs);
 				Undo ();
 				Assert.Same (wire, host.Graph.Inputs.Single ());
@@ -231,8 +231,8 @@ namespace Mellenia.Tests
 				Assert.Equal (-1, MouseInputNode.CursorX, 3);
 				Assert.Equal ((-1.0).ToString ("0.000"), label.OffsetY);
 				Assert.NotNull (motor.Error);
-				var motorBox = new AboutDialogs.Vector2 (Get<Y> (host, "view"), motor);
-				Assert.Same (motor, Get<Y> (host, "view").NodeAt (new Nodes.Vector2 (20, motor.Y + motorBox.DescriptionHeight + 15 * motorBox.MaxEndPointCount + 2), out int row, out bool input)); // its error row
+				var motorBox = new AboutDialogs.Vector2 (Get<GraphView> (host, "view"), motor);
+				Assert.Same (motor, Get<GraphView> (host, "view").NodeAt (new Nodes.Vector2 (20, motor.Y + motorBox.DescriptionHeight + 15 * motorBox.MaxEndPointCount + 2), out int row, out bool input)); // its error row
 				Assert.Equal (-1, row);
 				host.Stop ();
 				Assert.Equal (TestMode.Editing, host.Environment.Mode);
