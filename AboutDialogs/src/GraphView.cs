@@ -10,8 +10,8 @@ using Nodes;
 namespace Mellenia.Core
 {
 	/// <summary>
-	/// The graph view of the test window: each node's box laid out by AboutDialogs.Vector2 and each
-	/// wire drawn by Vector2.DrawConnector, in graph units moved by the scroll position. A node is
+	/// The graph view of the test window: each node's box laid out by NodeBox and each
+	/// wire drawn by NodeBox.DrawConnector, in graph units moved by the scroll position. A node is
 	/// dragged by its box, a wire drawn from an output row to an input row, and a wired input row
 	/// picks its wire up again (dropped on empty space, the wire is removed).
 	/// </summary>
@@ -49,9 +49,9 @@ namespace Mellenia.Core
 		/// The height of a node's box: its description lines, its end-point rows and a row for its
 		/// error.
 		/// </summary>
-		private double BoxHeight(AboutDialogs.Vector2 box, ITestNode node)
+		private double BoxHeight(NodeBox box, ITestNode node)
 		{
-			return box.DescriptionHeight + AboutDialogs.Vector2.RowHeight * box.MaxEndPointCount + (node.Error != null ? AboutDialogs.Vector2.RowHeight : 0.0);
+			return box.DescriptionHeight + NodeBox.RowHeight * box.MaxEndPointCount + (node.Error != null ? NodeBox.RowHeight : 0.0);
 		}
 
 		/// <summary>
@@ -64,13 +64,13 @@ namespace Mellenia.Core
 			input = false;
 			foreach (ITestNode node in host.Graph.TestNodes.Reverse())
 			{
-				AboutDialogs.Vector2 box = new AboutDialogs.Vector2(this, node);
-				if (point.X < node.X || point.X >= node.X + AboutDialogs.Vector2.ColumnWidth || point.Y2 < node.Y || point.Y2 >= node.Y + BoxHeight(box, node))
+				NodeBox box = new NodeBox(this, node);
+				if (point.X < node.X || point.X >= node.X + NodeBox.ColumnWidth || point.Y2 < node.Y || point.Y2 >= node.Y + BoxHeight(box, node))
 				{
 					continue;
 				}
-				input = point.X < node.X + AboutDialogs.Vector2.ColumnWidth / 2;
-				int index = (int)Math.Floor((point.Y2 - node.Y - box.DescriptionHeight) / AboutDialogs.Vector2.RowHeight);
+				input = point.X < node.X + NodeBox.ColumnWidth / 2;
+				int index = (int)Math.Floor((point.Y2 - node.Y - box.DescriptionHeight) / NodeBox.RowHeight);
 				if (index >= 0 && index < box.GetEndPointCount(input))
 				{
 					row = index;
@@ -88,8 +88,8 @@ namespace Mellenia.Core
 			double right = 0, bottom = 0;
 			foreach (ITestNode node in host.Graph.TestNodes)
 			{
-				right = Math.Max(right, node.X + AboutDialogs.Vector2.ColumnWidth);
-				bottom = Math.Max(bottom, node.Y + BoxHeight(new AboutDialogs.Vector2(this, node), node));
+				right = Math.Max(right, node.X + NodeBox.ColumnWidth);
+				bottom = Math.Max(bottom, node.Y + BoxHeight(new NodeBox(this, node), node));
 			}
 			AutoScrollMinSize = new Size((int)right + 20, (int)bottom + 20);
 			if (selectedNode != null && !host.Graph.TestNodes.Contains(selectedNode))
@@ -109,7 +109,7 @@ namespace Mellenia.Core
 			{
 				DrawNode(graphics, node);
 			}
-			using (Pen pen = new Pen(Color.Black, (float)AboutDialogs.Vector2.DefaultLineWidth))
+			using (Pen pen = new Pen(Color.Black, (float)NodeBox.DefaultLineWidth))
 			{
 				foreach (EndPointBinding wire in host.Graph.Inputs)
 				{
@@ -117,13 +117,13 @@ namespace Mellenia.Core
 					{
 						continue;
 					}
-					AboutDialogs.Vector2.DrawConnector(graphics, this, pen, null,
+					NodeBox.DrawConnector(graphics, this, pen, null,
 						wire.First, IndexOf(wire.First.AvailableOutput, wire.FirstUsed), default(Nodes.Vector2),
 						wire.Second, IndexOf(wire.Second.AvailableInput, wire.SecondUsed), default(Nodes.Vector2));
 				}
 				if (wireSource != null)
 				{
-					AboutDialogs.Vector2.DrawConnector(graphics, this, pen, null, wireSource, wireOutput, default(Nodes.Vector2), null, -1, wireEnd);
+					NodeBox.DrawConnector(graphics, this, pen, null, wireSource, wireOutput, default(Nodes.Vector2), null, -1, wireEnd);
 				}
 			}
 		}
@@ -148,15 +148,15 @@ namespace Mellenia.Core
 		/// </summary>
 		private void DrawNode(Graphics graphics, ITestNode node)
 		{
-			AboutDialogs.Vector2 box = new AboutDialogs.Vector2(this, node);
-			RectangleF bounds = new RectangleF((float)node.X, (float)node.Y, (float)AboutDialogs.Vector2.ColumnWidth, (float)BoxHeight(box, node));
-			graphics.FillRectangle(AboutDialogs.Vector2.ShadowOverlayBrush, bounds.X + 3, bounds.Y + 3, bounds.Width, bounds.Height);
-			graphics.FillRectangle(AboutDialogs.Vector2.NodeFillBrush, bounds);
-			graphics.FillRectangle(node == selectedNode ? AboutDialogs.Vector2.HighlightBrush : AboutDialogs.Vector2.InactiveHeaderBrush, bounds.X, bounds.Y, bounds.Width, (float)box.DescriptionHeight);
+			NodeBox box = new NodeBox(this, node);
+			RectangleF bounds = new RectangleF((float)node.X, (float)node.Y, (float)NodeBox.ColumnWidth, (float)BoxHeight(box, node));
+			graphics.FillRectangle(NodeBox.ShadowOverlayBrush, bounds.X + 3, bounds.Y + 3, bounds.Width, bounds.Height);
+			graphics.FillRectangle(NodeBox.NodeFillBrush, bounds);
+			graphics.FillRectangle(node == selectedNode ? NodeBox.HighlightBrush : NodeBox.InactiveHeaderBrush, bounds.X, bounds.Y, bounds.Width, (float)box.DescriptionHeight);
 			int line = 0;
 			foreach (string text in node.Description)
 			{
-				graphics.DrawString(text, Font, AboutDialogs.Vector2.LabelBrush, bounds.X + AboutDialogs.Vector2.LabelPadding, bounds.Y + (float)(AboutDialogs.Vector2.RowHeight * line++));
+				graphics.DrawString(text, Font, NodeBox.LabelBrush, bounds.X + NodeBox.LabelPadding, bounds.Y + (float)(NodeBox.RowHeight * line++));
 			}
 			using (StringFormat format = new StringFormat())
 			{
@@ -168,18 +168,18 @@ namespace Mellenia.Core
 					format.Alignment = input ? StringAlignment.Near : StringAlignment.Far;
 					for (int i = 0; i < box.GetEndPointCount(input); i++)
 					{
-						Reading label = box.GetLabelBounds(i, input);
-						graphics.DrawString(node.GetEndPointDescription(box.GetEndPoint(i, input), input), Font, AboutDialogs.Vector2.LabelBrush,
-							new RectangleF((float)label.m.X, (float)label.m.Y2, (float)(label.Y.X - label.m.X), (float)(label.Y.Y2 - label.m.Y2)), format);
+						RowBounds label = box.GetLabelBounds(i, input);
+						graphics.DrawString(node.GetEndPointDescription(box.GetEndPoint(i, input), input), Font, NodeBox.LabelBrush,
+							new RectangleF((float)label.Min.X, (float)label.Min.Y2, (float)(label.Max.X - label.Min.X), (float)(label.Max.Y2 - label.Min.Y2)), format);
 						Nodes.Vector2 anchor = box.GetAnchorPoint(i, input);
-						float radius = (float)(AboutDialogs.Vector2.IconSize / 2 - AboutDialogs.Vector2.ArrowInset);
-						graphics.FillEllipse(AboutDialogs.Vector2.ShadowBrush, (float)anchor.X - radius, (float)anchor.Y2 - radius, radius * 2, radius * 2);
+						float radius = (float)(NodeBox.IconSize / 2 - NodeBox.ArrowInset);
+						graphics.FillEllipse(NodeBox.ShadowBrush, (float)anchor.X - radius, (float)anchor.Y2 - radius, radius * 2, radius * 2);
 					}
 				}
 			}
 			if (node.Error != null)
 			{
-				graphics.DrawString(node.Error, Font, Brushes.Red, new RectangleF(bounds.X, bounds.Bottom - (float)AboutDialogs.Vector2.RowHeight, bounds.Width, (float)AboutDialogs.Vector2.RowHeight));
+				graphics.DrawString(node.Error, Font, Brushes.Red, new RectangleF(bounds.X, bounds.Bottom - (float)NodeBox.RowHeight, bounds.Width, (float)NodeBox.RowHeight));
 			}
 			graphics.DrawRectangle(Pens.Gray, bounds.X, bounds.Y, bounds.Width, bounds.Height);
 		}
@@ -214,7 +214,7 @@ namespace Mellenia.Core
 				}
 				else if (row >= 0 && input)
 				{
-					TestEndPoint endPoint = new AboutDialogs.Vector2(this, node).GetEndPoint(row, true);
+					TestEndPoint endPoint = new NodeBox(this, node).GetEndPoint(row, true);
 					detachedWire = host.Graph.Inputs.FirstOrDefault(wire => wire.Second == node && wire.SecondUsed == endPoint);
 					if (detachedWire != null)
 					{
@@ -273,7 +273,7 @@ namespace Mellenia.Core
 				int row;
 				bool input;
 				ITestNode target = NodeAt(ToGraph(e.Location), out row, out input);
-				TestEndPoint output = new AboutDialogs.Vector2(this, wireSource).GetEndPoint(wireOutput, false);
+				TestEndPoint output = new NodeBox(this, wireSource).GetEndPoint(wireOutput, false);
 				EndPointBinding detached = detachedWire;
 				ITestNode source = wireSource;
 				wireSource = null;
@@ -281,7 +281,7 @@ namespace Mellenia.Core
 				HistoryManager.Instance.BeginBatch();
 				if (target != null && row >= 0 && input)
 				{
-					TestEndPoint endPoint = new AboutDialogs.Vector2(this, target).GetEndPoint(row, true);
+					TestEndPoint endPoint = new NodeBox(this, target).GetEndPoint(row, true);
 					if (detached == null || detached.Second != target || detached.SecondUsed != endPoint)
 					{
 						if (detached != null)
@@ -313,15 +313,15 @@ namespace Mellenia.Core
 		}
 	}
 
-	public struct Reading
+	public struct RowBounds
 	{
-		public Nodes.Vector2 m;
-		public Nodes.Vector2 Y;
+		public Nodes.Vector2 Min;
+		public Nodes.Vector2 Max;
 
-		public Reading(Nodes.Vector2 min, Nodes.Vector2 max)
+		public RowBounds(Nodes.Vector2 min, Nodes.Vector2 max)
 		{
-			m = min;
-			Y = max;
+			Min = min;
+			Max = max;
 		}
 	}
 }

@@ -77,7 +77,7 @@ namespace Mellenia.Tests
 		/// <summary>The row origin of end point row in the view (graph units = pixels when not scrolled).</summary>
 		static Nodes.Vector2 Row (NodeHost host, ITestNode node, int row, bool input)
 		{
-			return new AboutDialogs.Vector2 (Get<GraphView> (host, "view"), node).GetAnchorPoint (row, input);
+			return new NodeBox (Get<GraphView> (host, "view"), node).GetAnchorPoint (row, input);
 		}
 
 		[Fact]
@@ -93,7 +93,7 @@ namespace Mellenia.Tests
 				var sine = Add<SineNode> (host, 10, 20);
 				var label = Add<GuiLabelNode> (host, 200, 20);
 				host.Connect (sine, sine.AvailableOutput.First (), label, TestEndPoints.Text);
-				var box = new AboutDialogs.Vector2 (Get<GraphView> (host, "view"), sine);
+				var box = new NodeBox (Get<GraphView> (host, "view"), sine);
 				Assert.Equal (new Nodes.Vector2 (10 + 72 + 66.5, 20 + box.DescriptionHeight + 7.5), box.GetAnchorPoint (0, false));
 				Assert.Equal (new Nodes.Vector2 (200 + 5.5, 20 + 15 + 7.5), Row (host, label, 0, true));
 				Assert.Same (sine, Get<GraphView> (host, "view").NodeAt (new Nodes.Vector2 (100, 20 + box.DescriptionHeight + 1), out int row, out bool input));
@@ -231,7 +231,7 @@ namespace Mellenia.Tests
 				Assert.Equal (-1, MouseInputNode.CursorX, 3);
 				Assert.Equal ((-1.0).ToString ("0.000"), label.OffsetY);
 				Assert.NotNull (motor.Error);
-				var motorBox = new AboutDialogs.Vector2 (Get<GraphView> (host, "view"), motor);
+				var motorBox = new NodeBox (Get<GraphView> (host, "view"), motor);
 				Assert.Same (motor, Get<GraphView> (host, "view").NodeAt (new Nodes.Vector2 (20, motor.Y + motorBox.DescriptionHeight + 15 * motorBox.MaxEndPointCount + 2), out int row, out bool input)); // its error row
 				Assert.Equal (-1, row);
 				host.Stop ();

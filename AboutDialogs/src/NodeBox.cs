@@ -8,7 +8,7 @@ using Mellenia.Core;
 
 namespace AboutDialogs
 {
-    public partial struct Vector2
+    public partial struct NodeBox
     {
         public const float DefaultLineWidth = 1.0f;
         public const float LabelPadding = 9.0f;
@@ -27,7 +27,7 @@ namespace AboutDialogs
         private GraphView host;
         private ITestNode node;
 
-        public Vector2(GraphView host, ITestNode node)
+        public NodeBox(GraphView host, ITestNode node)
             : this()
         {
             this.host = host;
@@ -36,13 +36,13 @@ namespace AboutDialogs
 
         private static Nodes.Vector2? FindAnchorPoint(GraphView host, ITestNode owner, int inputIndex, bool left)
         {
-            var value = new Vector2(host, owner);
+            var box = new NodeBox(host, owner);
             if (owner == null)
                 return null;
             // Only indices within the side's endpoint count get an anchor; negative or too-large
             // indices fall back to the caller's default point, like a null owner.
-            if (inputIndex >= 0 && inputIndex < value.GetEndPointCount(left))
-                return new Nodes.Vector2?(value.GetAnchorPoint(inputIndex, left));
+            if (inputIndex >= 0 && inputIndex < box.GetEndPointCount(left))
+                return new Nodes.Vector2?(box.GetAnchorPoint(inputIndex, left));
             return null;
         }
         public static void DrawConnector(Graphics g, GraphView host, Pen pen, string label, ITestNode owner1, int inputIndex1, Nodes.Vector2 defaultInfo1, ITestNode owner2, int inputIndex2, Nodes.Vector2 defaultInfo2)
@@ -56,8 +56,8 @@ namespace AboutDialogs
             var layoutInfo2 = FindAnchorPoint(host, owner2, inputIndex2, true);
             var width2 = (layoutInfo2 != null) ? layoutInfo2.GetValueOrDefault() : defaultInfo2;
 
-            h(g, host);
-            ProgressPanel.DrawSegment(g, pen, G(width), G(width2), 927, 948);
+            ApplyScrollTransform(g, host);
+            ProgressPanel.DrawSegment(g, pen, ToPointF(width), ToPointF(width2), 927, 948);
         }
 
         public int DescriptionLines { get { return this.node.Description.Count(); } }
@@ -65,7 +65,7 @@ namespace AboutDialogs
         /// <summary>
         /// Each description line takes 15 units of height, so three lines give 45.
         /// </summary>
-        public double DescriptionHeight { get { return 15.0 * this.DescriptionLines; } }
+        public double DescriptionHeight { get { return RowHeight * this.DescriptionLines; } }
 
         public double Spacing { get; }
         public int InputCount { get { return this.node.AvailableInput.Count(); } }
@@ -73,68 +73,68 @@ namespace AboutDialogs
         public int MaxEndPointCount { get { return ItemPickerForm.ChooseMinOrMax(this.InputCount, this.OutputCount, 656, 643); } }
 
         /// <summary>
-        /// D selects inputs when true and outputs when false; any index outside 0..count-1 yields
+        /// input selects inputs when true and outputs when false; any index outside 0..count-1 yields
         /// null instead of throwing.
         /// </summary>
-        public TestEndPoint GetEndPoint(int g, bool D)
+        public TestEndPoint GetEndPoint(int index, bool input)
         {
-            if (g < 0)
+            if (index < 0)
                 return null;
-            if (g < this.GetEndPointCount(D))
-                return (D ? this.node.AvailableInput : this.node.AvailableOutput).ElementAtOrDefault(g);
+            if (index < this.GetEndPointCount(input))
+                return (input ? this.node.AvailableInput : this.node.AvailableOutput).ElementAtOrDefault(index);
             return null;
         }
-        public int GetEndPointCount(bool g)
+        public int GetEndPointCount(bool input)
         {
-            if (!g)
+            if (!input)
                 return this.OutputCount;
             return this.InputCount;
         }
-        public Nodes.Vector2 GetAnchorPoint(int g, bool D)
+        public Nodes.Vector2 GetAnchorPoint(int index, bool input)
         {
             // The anchor sits at a fixed offset inside the row: x 5.5 on the input side, 66.5 on
             // the output side, and y 7.5, which is half of the 15-unit row height.
-            return ScaleSettingsPanel.Combine(this.Q(g, D), new Nodes.Vector2(D ? 5.5 : 66.5, 7.5), 152, 233);
+            return ScaleSettingsPanel.Combine(this.GetRowOrigin(index, input), new Nodes.Vector2(input ? 5.5 : 66.5, 7.5), 152, 233);
         }
-        public Reading GetNodeBounds(int m, bool Y)
+        public RowBounds GetRowBounds(int index, bool input)
         {
-            var layoutInfo = this.Q(m, Y);
+            var origin = this.GetRowOrigin(index, input);
             // Node bounds run from the row origin to origin plus (72, 15), giving one row 72 wide
             // and 15 high.
-            return new Reading(layoutInfo, ScaleSettingsPanel.Combine(layoutInfo, new Nodes.Vector2(72.0, 15.0), 704, 689));
+            return new RowBounds(origin, ScaleSettingsPanel.Combine(origin, new Nodes.Vector2(72.0, RowHeight), 704, 689));
         }
-        public Reading GetLabelBounds(int m, bool Y)
+        public RowBounds GetLabelBounds(int index, bool input)
         {
-            var tmp = GetNodeBounds(m, Y);
+            var row = GetRowBounds(index, input);
             // The label leaves 11 units for the icon: input labels start 11 to the right, output
             // labels end 11 earlier, so the icon sits on the outer edge.
-            return new Reading(ScaleSettingsPanel.Combine(tmp.m, new Nodes.Vector2(Y ? 11.0 : 0.0, 0.0), 108, 29), tmp.Y - new Nodes.Vector2(Y ? 0.0 : 11.0, 0.0));
+            return new RowBounds(ScaleSettingsPanel.Combine(row.Min, new Nodes.Vector2(input ? IconSize : 0.0, 0.0), 108, 29), row.Max - new Nodes.Vector2(input ? 0.0 : IconSize, 0.0));
         }
         /// <summary>
-        /// The origin of end-point row g: inputs fill the left column and outputs the right one,
+        /// The origin of end-point row index: inputs fill the left column and outputs the right one,
         /// both below the description lines.
         /// </summary>
-        public Nodes.Vector2 Q(int g, bool D)
+        public Nodes.Vector2 GetRowOrigin(int index, bool input)
         {
-            return ScaleSettingsPanel.Combine(this.Location, new Nodes.Vector2(D ? 0.0 : ColumnWidth / 2, this.DescriptionHeight + RowHeight * g), 181, 144);
+            return ScaleSettingsPanel.Combine(this.Location, new Nodes.Vector2(input ? 0.0 : ColumnWidth / 2, this.DescriptionHeight + RowHeight * index), 181, 144);
         }
 
         /// <summary>
         /// Draws in the host's coordinates: graph units, moved by the host's scroll position.
         /// </summary>
-        private static void h(Graphics g, GraphView host)
+        private static void ApplyScrollTransform(Graphics g, GraphView host)
         {
             g.ResetTransform();
             g.TranslateTransform(host.AutoScrollPosition.X, host.AutoScrollPosition.Y);
         }
 
-        private static PointF G(Nodes.Vector2 point)
+        private static PointF ToPointF(Nodes.Vector2 point)
         {
             return new PointF((float)point.X, (float)point.Y2);
         }
 
         public Nodes.Vector2 Anchor { get; }
-        public Reading Bounds { get; }
+        public RowBounds Bounds { get; }
         public Nodes.Vector2 Location
         {
             get { return new Nodes.Vector2(this.node.X, this.node.Y); }
