@@ -518,12 +518,12 @@ namespace AboutDialogs
 
 			public void SetMessage(string message)
 			{
-				statusTarget.g(message);
+				statusTarget.SetMessage(message);
 			}
 
 			public void SetProgress(double progress)
 			{
-				statusTarget.j((float)progress);
+				statusTarget.SetProgress((float)progress);
 			}
 
 			public void Log(string message)

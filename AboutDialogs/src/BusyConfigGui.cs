@@ -191,9 +191,9 @@ namespace AboutDialogs
 		/// The details of the diagnostics error, shown by the status panel. The two integer
 		/// arguments are ignored.
 		/// </summary>
-		internal static string GetLabel (int key1, int key2)
+		internal static string GetDiagnosticsDetails (int key1, int key2)
 		{
-			return ProgressForm.Diagnostics2.Details;
+			return ProgressForm.Diagnostics.Details;
 		}
 
 		// The two integer arguments are ignored.

@@ -70,9 +70,9 @@ namespace AboutDialogs
 			control.MaximumSize = size;
 		}
 
-		internal static void ApplyBoolSetting(bool value, int key1, int key2)
+		internal static void SetDiagnosticsEnabled(bool value, int key1, int key2)
 		{
-			ProgressForm.Diagnostics2.Q(value);
+			ProgressForm.Diagnostics.SetEnabled(value);
 		}
 
 		internal static void SetForeColor(Control control, Color color, int key1, int key2)

@@ -122,7 +122,7 @@ namespace AboutDialogs
 			ScaleSettingsPanel.RefreshHost(108, 102);
 			for (int index = 0; index < PageTable.Count; index++)
 			{
-				string name = ProgressForm.UiDispatcher.p(index, 164, 198);
+				string name = ProgressForm.UiDispatcher.GetPageName(index, 164, 198);
 				if (name != null)
 				{
 					itemComboBox.Items.Add(string.Concat(index.ToString(), ScaleSettingsPanel.DecodeString(1087777848), name));

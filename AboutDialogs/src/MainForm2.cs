@@ -403,7 +403,7 @@ namespace AboutDialogs
          // Diagnostics are turned off here only when the item has just been unchecked.
          if( !diagnosticsMenuItem.Checked )
          {
-            ProgressForm.Diagnostics2.Q( false );
+            ProgressForm.Diagnostics.SetEnabled( false );
          }
       }
 

@@ -63,13 +63,13 @@ namespace Mellenia.Core
 		{
 			public ProgressForm form;
 
-			public void g(string message)
+			public void SetMessage(string message)
 			{
 				form.messageLabel.Text = message;
 				form.messageLabel.Refresh();
 			}
 
-			public void j(float progress)
+			public void SetProgress(float progress)
 			{
 				form.progressBar.Value = Math.Max(0, Math.Min(100, (int)(progress * 100)));
 				form.progressBar.Refresh();
@@ -90,16 +90,16 @@ namespace Mellenia.Core
 
 		public interface IProgressReporter
 		{
-			void g(string message);
+			void SetMessage(string message);
 
-			void j(float progress);
+			void SetProgress(float progress);
 		}
 
 		/// <summary>
 		/// The states of the diagnostics the status panel shows. Unknown must stay 0: the panel's
 		/// stored state starts there.
 		/// </summary>
-		public enum ContextProvider
+		public enum DiagnosticsState
 		{
 			Unknown,
 			Hidden,
@@ -113,9 +113,9 @@ namespace Mellenia.Core
 		/// the details shown in Error, the retry of the Error state's action button, and the
 		/// switch the Notice state and the Tools menu turn on and off.
 		/// </summary>
-		public static class Diagnostics2
+		public static class Diagnostics
 		{
-			public static ContextProvider State { get; set; }
+			public static DiagnosticsState State { get; set; }
 
 			public static string Status { get; set; }
 
@@ -123,7 +123,7 @@ namespace Mellenia.Core
 
 			public static bool Enabled { get; private set; }
 
-			public static string Yj()
+			public static string GetStatus()
 			{
 				return Status;
 			}
@@ -131,20 +131,20 @@ namespace Mellenia.Core
 			/// <summary>
 			/// The retry: the state goes back to Unknown until the diagnostics report again.
 			/// </summary>
-			public static void Ye()
+			public static void Retry()
 			{
-				State = ContextProvider.Unknown;
+				State = DiagnosticsState.Unknown;
 			}
 
 			/// <summary>
 			/// Switched off, the diagnostics report nothing more and the panel hides.
 			/// </summary>
-			public static void Q(bool enabled)
+			public static void SetEnabled(bool enabled)
 			{
 				Enabled = enabled;
 				if (!enabled)
 				{
-					State = ContextProvider.Hidden;
+					State = DiagnosticsState.Hidden;
 				}
 			}
 		}
@@ -152,7 +152,7 @@ namespace Mellenia.Core
 		internal sealed class UiDispatcher
 		{
 			// The two integer arguments are ignored.
-			internal static string p(int index, int key1, int key2)
+			internal static string GetPageName(int index, int key1, int key2)
 			{
 				return Nodes.PageTable.GetName(index);
 			}

@@ -42,7 +42,7 @@ namespace AboutDialogs
 		/// </summary>
 		private bool hasStarted;
 
-		private ProgressForm.ContextProvider state;
+		private ProgressForm.DiagnosticsState state;
 
 		protected override void Dispose(bool disposing)
 		{
@@ -201,38 +201,38 @@ namespace AboutDialogs
 		/// Runs only when the polled state changes. Button and height changes made by clicks
 		/// therefore last until the next state change.
 		/// </summary>
-		private void ApplyState(ProgressForm.ContextProvider newState)
+		private void ApplyState(ProgressForm.DiagnosticsState newState)
 		{
 			switch (newState)
 			{
-			case ProgressForm.ContextProvider.Unknown:
+			case ProgressForm.DiagnosticsState.Unknown:
 				// Before any other state has been seen, Unknown leaves the panel as it is.
-				if (this.hasStarted || s.m)
+				if (this.hasStarted || ProgressPanelOptions.ShowStatusAtStart)
 				{
 					this.HideButton(this.actionButton);
 					this.ShowButton(this.closeButton, ItemPickerForm.DecodeCachedStringC(318208058));
-					this.statusLabel.Text = ScaleSettingsPanel.DecodeString(1087777824) + ProgressForm.Diagnostics2.Yj();
+					this.statusLabel.Text = ScaleSettingsPanel.DecodeString(1087777824) + ProgressForm.Diagnostics.GetStatus();
 					// 33 px fits the single header row only; the details row gets no space.
 					this.targetHeight = 33d;
 				}
 				break;
-			case ProgressForm.ContextProvider.Hidden:
+			case ProgressForm.DiagnosticsState.Hidden:
 				this.targetHeight = 0d;
 				break;
-			case ProgressForm.ContextProvider.Closed:
+			case ProgressForm.DiagnosticsState.Closed:
 				this.hasStarted = true;
 				// Stopping the timer ends both polling and the height animation, so the panel
 				// collapses at once, on this tick, and nothing after it changes the panel.
 				AddinManagerForm.SetTimerEnabled(this.refreshTimer, false, 77, 75);
 				this.currentHeight = this.targetHeight = 0d;
 				break;
-			case ProgressForm.ContextProvider.Error:
+			case ProgressForm.DiagnosticsState.Error:
 				this.hasStarted = true;
 				this.ShowButton(this.actionButton, ScaleSettingsPanel.DecodeString(1087777855));
 				this.ShowButton(this.closeButton, ItemPickerForm.DecodeCachedStringU(1309960132));
 				AddinManagerForm.SetControlText(this.statusLabel, ItemPickerForm.DecodeCachedStringJ(2075527961), 557, 552);
 				SettingsForm.SetControlEnabled(this.detailsTextBox, true, 605, 519);
-				AddinManagerForm.SetControlText(this.detailsTextBox, BusyConfigGui.GetLabel(936, 974), 69, 64);
+				AddinManagerForm.SetControlText(this.detailsTextBox, BusyConfigGui.GetDiagnosticsDetails(936, 974), 69, 64);
 				// Selection is reset to start 0, length 0 so the new details text is not shown
 				// highlighted.
 				EntryDialog.SetSelectionStart(this.detailsTextBox, 0, 214, 249);
@@ -240,9 +240,9 @@ namespace AboutDialogs
 				// 120 px leaves room below the header for the details box.
 				this.targetHeight = 120d;
 				break;
-			case ProgressForm.ContextProvider.Notice:
+			case ProgressForm.DiagnosticsState.Notice:
 				this.hasStarted = true;
-				ControlHelpers.ApplyBoolSetting(true, 604, 629);
+				ControlHelpers.SetDiagnosticsEnabled(true, 604, 629);
 				this.HideButton(this.actionButton);
 				this.ShowButton(this.closeButton, ItemPickerForm.DecodeCachedStringJ(2075527960));
 				AddinManagerForm.SetControlText(this.statusLabel, ItemPickerForm.DecodeCachedStringC(318208059), 470, 467);
@@ -267,7 +267,7 @@ namespace AboutDialogs
 			// Elapsed time comes from the configured interval, not measured time, so a late tick
 			// still moves only one interval's worth.
 			double elapsed = ComboSelection.GetTimerInterval(this.refreshTimer, 903, 942) / 1000.0;
-			ProgressForm.ContextProvider current = ItemPickerForm2.ResolveProvider(707, 741);
+			ProgressForm.DiagnosticsState current = ItemPickerForm2.GetDiagnosticsState(707, 741);
 			// Comparing with the stored state means ApplyState runs once per change, not on every
 			// tick.
 			if (current != this.state)
@@ -284,7 +284,7 @@ namespace AboutDialogs
 		/// </summary>
 		private void OnActionButtonClick(object sender, EventArgs e)
 		{
-			if (this.state != ProgressForm.ContextProvider.Error)
+			if (this.state != ProgressForm.DiagnosticsState.Error)
 			{
 				return;
 			}
@@ -295,7 +295,7 @@ namespace AboutDialogs
 			// Collapses to the header row, because the details box was just disabled and only the
 			// status line remains.
 			this.targetHeight = 33d;
-			ProgressForm.Diagnostics2.Ye();
+			ProgressForm.Diagnostics.Retry();
 		}
 
 		/// <summary>
@@ -307,16 +307,16 @@ namespace AboutDialogs
 			switch (this.state)
 			{
 			// Unknown shows only the close button, so only that one needs hiding.
-			case ProgressForm.ContextProvider.Unknown:
+			case ProgressForm.DiagnosticsState.Unknown:
 				this.HideButton(this.closeButton);
 				this.targetHeight = 0d;
 				break;
-			case ProgressForm.ContextProvider.Error:
+			case ProgressForm.DiagnosticsState.Error:
 				this.HideButton(this.actionButton);
 				this.HideButton(this.closeButton);
 				this.targetHeight = 0d;
 				break;
-			case ProgressForm.ContextProvider.Notice:
+			case ProgressForm.DiagnosticsState.Notice:
 				this.HideButton(this.closeButton);
 				this.targetHeight = 0d;
 				break;

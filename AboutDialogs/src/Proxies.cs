@@ -289,9 +289,9 @@ namespace Mellenia.Core
 		}
 
 		// The two integer arguments are ignored.
-		internal static ProgressForm.ContextProvider ResolveProvider(int key1, int key2)
+		internal static ProgressForm.DiagnosticsState GetDiagnosticsState(int key1, int key2)
 		{
-			return ProgressForm.Diagnostics2.State;
+			return ProgressForm.Diagnostics.State;
 		}
 
 		// The two integer arguments are ignored.
@@ -491,8 +491,8 @@ namespace Mellenia.Core
 	/// Set, the status panel shows the Unknown state's status line before any other state has
 	/// been seen.
 	/// </summary>
-	internal static class s
+	internal static class ProgressPanelOptions
 	{
-		internal static bool m;
+		internal static bool ShowStatusAtStart;
 	}
 }

@@ -215,8 +215,8 @@ namespace Mellenia.Tests
 			string message = null;
 			int percent = -1;
 			var error = Assert.Throws<InvalidOperationException> (() => ProgressForm.Display (null, (reporter, done) => {
-				reporter.g ("step");
-				reporter.j (0.5f);
+				reporter.SetMessage ("step");
+				reporter.SetProgress (0.5f);
 				var shown = Application.OpenForms.OfType<ProgressForm> ().Single (f => f.Visible);
 				message = Get<Label> (shown, "messageLabel").Text;
 				percent = Get<ProgressBar> (shown, "progressBar").Value;

@@ -139,16 +139,15 @@ namespace Mellenia.Tests
 		public void DiagnosticsItemSetsTheFlagAndTheStatusPanelShowsEachState ()
 		{
 			bool flag = AppSettings.Instance.Enabled;
-			var d = typeof (ProgressForm.Diagnostics2);
 			try {
 				using (var form = Open ()) {
 					var item = Get<ToolStripMenuItem> (form, "diagnosticsMenuItem");
 					Assert.Equal (!flag, item.Checked);
-					ProgressForm.Diagnostics2.State = ProgressForm.ContextProvider.Notice;
+					ProgressForm.Diagnostics.State = ProgressForm.DiagnosticsState.Notice;
 					item.Checked = false; // as CheckOnClick leaves it when the handler runs
 					Click (form, "diagnosticsMenuItem_Click");
 					Assert.True (AppSettings.Instance.Enabled);
-					Assert.Equal (ProgressForm.ContextProvider.Hidden, ProgressForm.Diagnostics2.State);
+					Assert.Equal (ProgressForm.DiagnosticsState.Hidden, ProgressForm.Diagnostics.State);
 					item.Checked = true;
 					Click (form, "diagnosticsMenuItem_Click");
 					Assert.False (AppSettings.Instance.Enabled);
@@ -157,14 +156,14 @@ namespace Mellenia.Tests
 				var panel = new ProgressPanel ();
 				Action tick = () => Call (panel, "OnTimerTick", panel, EventArgs.Empty);
 				Action ticks = () => { for (int i = 0; i < 10; i++) tick (); };
-				ProgressForm.Diagnostics2.Details = "details";
-				ProgressForm.Diagnostics2.State = ProgressForm.ContextProvider.Error;
+				ProgressForm.Diagnostics.Details = "details";
+				ProgressForm.Diagnostics.State = ProgressForm.DiagnosticsState.Error;
 				ticks ();
 				Assert.Equal (120, panel.Height);
 				Assert.True (Get<Button> (panel, "actionButton").Enabled && Get<Button> (panel, "closeButton").Enabled);
 				Assert.Equal ("details", Get<TextBox> (panel, "detailsTextBox").Text);
 				Click (panel, "OnActionButtonClick");
-				Assert.Equal (ProgressForm.ContextProvider.Unknown, ProgressForm.Diagnostics2.State); // the retry
+				Assert.Equal (ProgressForm.DiagnosticsState.Unknown, ProgressForm.Diagnostics.State); // the retry
 				Assert.False (Get<Button> (panel, "actionButton").Enabled);
 				ticks ();
 				Assert.Equal (33, panel.Height);
@@ -172,17 +171,17 @@ namespace Mellenia.Tests
 				ticks ();
 				Assert.Equal (0, panel.Height);
 
-				ProgressForm.Diagnostics2.State = ProgressForm.ContextProvider.Notice;
+				ProgressForm.Diagnostics.State = ProgressForm.DiagnosticsState.Notice;
 				ticks ();
-				Assert.True (ProgressForm.Diagnostics2.Enabled);
+				Assert.True (ProgressForm.Diagnostics.Enabled);
 				Assert.Equal (33, panel.Height);
 				AppSettings.Instance.Enabled = true; // the flag stops the polling
-				ProgressForm.Diagnostics2.State = ProgressForm.ContextProvider.Hidden;
+				ProgressForm.Diagnostics.State = ProgressForm.DiagnosticsState.Hidden;
 				ticks ();
 				Assert.Equal (33, panel.Height);
 			} finally {
 				AppSettings.Instance.Enabled = flag;
-				ProgressForm.Diagnostics2.State = ProgressForm.ContextProvider.Unknown;
+				ProgressForm.Diagnostics.State = ProgressForm.DiagnosticsState.Unknown;
 			}
 		}
 
