@@ -117,7 +117,7 @@ namespace AboutDialogs {
             this.InitializeComponent();
             // This replaces the designer's placeholder text in versionLabel, so it must run after
             // InitializeComponent has created the label.
-            this.versionLabel.Text = "الإصدار " + AppInfo.YG().ToString(2);
+            this.versionLabel.Text = "الإصدار " + AppInfo.GetVersion().ToString(2);
         }
 
         private void OnHistoryLinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {

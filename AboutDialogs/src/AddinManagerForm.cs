@@ -165,7 +165,7 @@ namespace AboutDialogs
 			bool enabled = BindableControl.GetNewCheckState(Y, 78, 59) == CheckState.Checked;
 			Mono.Addins.Addin addin = (Mono.Addins.Addin)OptionsForm2.GetItemTag(AboutForm.GetItems(installedListView, 450, 427)[WaitCursorScope.GetIndex(Y, 997, 976)], 20, 102);
 			if (OptionsForm.GetAddinDescription(addin, 91, 47).CanDisable && RunGuarded(() => SetAddinEnabled(WaitCursorScope.GetAddinId(addin, 294, 327), enabled)))
-				global::ApplicationContext.Current.Yt();
+				global::ApplicationContext.Current.ReloadAddins();
 			else
 				Y.NewValue = Y.CurrentValue;
 		}
@@ -183,7 +183,7 @@ namespace AboutDialogs
 				setupService.Uninstall(y, WaitCursorScope.GetAddinId(addin, 72, 41));
 			}))
 			{
-				global::ApplicationContext.Current.Yt();
+				global::ApplicationContext.Current.ReloadAddins();
 				LoadInstalledAddins();
 				UpdateEntryControls();
 			}
@@ -200,7 +200,7 @@ namespace AboutDialogs
 				};
 				if (this.RunWithProgress(action))
 				{
-					global::ApplicationContext.Current.Yt();
+					global::ApplicationContext.Current.ReloadAddins();
 					LoadInstalledAddins();
 					UpdateEntryControls();
 				}
@@ -255,7 +255,7 @@ namespace AboutDialogs
 			if (this.RunWithProgress((IProgressStatus y) => ControlHelpers.InstallAddins(setupService, y, new Mono.Addins.Setup.AddinRepositoryEntry[] { entry }, 533, 537)))
 			{
 				this.SetAddinEnabled(entry.Addin.Id, true);
-				global::ApplicationContext.Current.Yt();
+				global::ApplicationContext.Current.ReloadAddins();
 				LoadInstalledAddins();
 				UpdateEntryControls();
 			}

@@ -27,7 +27,7 @@ namespace Mellenia.Core
 		/// <summary>
 		/// The program's version, shown by the About box.
 		/// </summary>
-		public static Version YG()
+		public static Version GetVersion()
 		{
 			return Assembly.GetExecutingAssembly().GetName().Version;
 		}
@@ -35,7 +35,7 @@ namespace Mellenia.Core
 		/// <summary>
 		/// The name the title bar shows: the file's name, empty before the first save.
 		/// </summary>
-		public string Yk()
+		public string GetTitle()
 		{
 			return Path == null ? string.Empty : System.IO.Path.GetFileName(Path);
 		}
@@ -43,7 +43,7 @@ namespace Mellenia.Core
 		/// <summary>
 		/// A copy with its own value table; the values themselves are shared.
 		/// </summary>
-		public AppInfo YU()
+		public AppInfo Clone()
 		{
 			return new AppInfo(Profile, Values.Clone(), Path);
 		}

@@ -3,8 +3,7 @@ using Mono.Addins.Setup;
 
 /// <summary>
 /// The program's add-ins, over AddinLoader: the lock add-in changes run under, the setup
-/// service of the add-in manager, and the reload after add-ins change (named Yt by the add-in
-/// manager and ReloadAddins by the main window).
+/// service of the add-in manager, and the reload after add-ins change.
 /// </summary>
 public sealed class ApplicationContext
 {
@@ -26,10 +25,5 @@ public sealed class ApplicationContext
 	public void ReloadAddins()
 	{
 		AddinLoader.ReloadAddins();
-	}
-
-	public void Yt()
-	{
-		ReloadAddins();
 	}
 }

@@ -24,9 +24,9 @@ namespace AboutDialogs
 			return source.X;
 		}
 
-		internal static AppInfo ResolveItemValue(AppInfo info, int key1, int key2)
+		internal static AppInfo CloneAppInfo(AppInfo info, int key1, int key2)
 		{
-			return info.YU();
+			return info.Clone();
 		}
 
 		internal static DialogResult ShowMessage(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, int key1, int key2)

@@ -316,9 +316,9 @@ namespace AboutDialogs
 			combo.SelectedItem = item;
 		}
 
-		internal static string ReadConfigText(AppInfo info, int checkA, int checkB)
+		internal static string GetAppInfoTitle(AppInfo info, int checkA, int checkB)
 		{
-			return info.Yk();
+			return info.GetTitle();
 		}
 
 		internal static bool ValidateContainer(ContainerControl container, int checkA, int checkB)
@@ -331,9 +331,9 @@ namespace AboutDialogs
 			graphics.DrawLine(pen, x1, y1, x2, y2);
 		}
 
-		internal static RecentFileList GetLayoutMetrics(AppSettings gate, int checkA, int checkB)
+		internal static RecentFileList GetRecentFiles(AppSettings settings, int checkA, int checkB)
 		{
-			return gate.RecentFiles;
+			return settings.RecentFiles;
 		}
 
 		internal static bool IsRadioChecked(RadioButton radio, int checkA, int checkB)

@@ -280,7 +280,7 @@ namespace AboutDialogs
             pictureBox.Anchor = AnchorStyles.Top;
             pictureBox.BorderStyle = BorderStyle.FixedSingle;
             tableLayoutPanel.SetColumnSpan(pictureBox, 4);
-            pictureBox.Image = ((Image) StringResources.Yv());
+            pictureBox.Image = ((Image) StringResources.GetNoteImage());
             pictureBox.Location = new Point(213, 153);
             pictureBox.Name = ItemPickerForm.DecodeCachedStringU(1309960133);
             pictureBox.Size = new Size(205, 105);

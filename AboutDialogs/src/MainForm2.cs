@@ -87,7 +87,7 @@ namespace AboutDialogs
          }
          // The item is checked while the diagnostics run, which is while the flag is clear.
          diagnosticsMenuItem.Checked = !WaitCursorScope.IsReady( AppSettings.Instance, 0, 0 );
-         MenuBuilder.BuildSubmenu( fileMenuItem, saveAsMenuItem, CreateCommandTarget, OpenFromPath );
+         MenuBuilder.BuildSubmenu( fileMenuItem, saveAsMenuItem, GetRecentFiles, OpenFromPath );
          HistoryManager.Instance.Changed += OnHistoryChanged;
          // Tools > Test opens the test window over the main window's test environment.
          toolsMenuItem.DropDownItems.Add( "Test...", null, delegate { new NodeHost( linker ).Show( this ); } );
@@ -113,7 +113,7 @@ namespace AboutDialogs
 
       private void RefreshTitle()
       {
-         this.Text = appInfo.Yk();
+         this.Text = appInfo.GetTitle();
       }
 
       /// <summary>
@@ -143,7 +143,7 @@ namespace AboutDialogs
             new BusyConfigGui( this ).Error( e.Message, null );
             return;
          }
-         ViewPanel.RunOperation( CreateCommandTarget(), path, null, 0, 0 );
+         ViewPanel.TouchRecentFile( GetRecentFiles(), path, null, 0, 0 );
          SetAppInfo( new AppInfo( profile, values, path ) );
          HistoryManager.Instance.Reset();
       }
@@ -163,7 +163,7 @@ namespace AboutDialogs
             new BusyConfigGui( this ).Error( e.Message, null );
             return;
          }
-         ViewPanel.RunOperation( CreateCommandTarget(), path, appInfo.Path, 0, 0 );
+         ViewPanel.TouchRecentFile( GetRecentFiles(), path, appInfo.Path, 0, 0 );
          SetAppInfo( new AppInfo( appInfo.Profile, appInfo.Values, path ) );
       }
 
@@ -872,9 +872,9 @@ namespace AboutDialogs
          this.PerformLayout();
       }
 
-      private static RecentFileList CreateCommandTarget()
+      private static RecentFileList GetRecentFiles()
       {
-         return ItemPickerForm.GetLayoutMetrics( AppSettings.Instance, 447, 501 );
+         return ItemPickerForm.GetRecentFiles( AppSettings.Instance, 447, 501 );
       }
 
       private void OpenFromPath( string path )

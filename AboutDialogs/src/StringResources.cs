@@ -54,7 +54,7 @@ internal sealed class StringResources {
 	/// <summary>
 	/// The picture the RC page shows beside its note.
 	/// </summary>
-	internal static object Yv() {
+	internal static object GetNoteImage() {
 		return ViewPanel.GetResourceObject(ResourceManager, "Yv", resourceCulture, 0, 0);
 	}
 	

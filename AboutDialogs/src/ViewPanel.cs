@@ -120,9 +120,9 @@ namespace AboutDialogs
         }
 
         /// <summary>
-        /// The two strings are passed to O unchanged and in the same order.
+        /// The two strings are passed to Touch unchanged and in the same order.
         /// </summary>
-        internal static void RunOperation(Nodes.RecentFileList target, string first, string second, int key1, int key2)
+        internal static void TouchRecentFile(Nodes.RecentFileList target, string first, string second, int key1, int key2)
         {
             target.Touch(first, second);
         }
