@@ -454,7 +454,7 @@ namespace AboutDialogs
         }
 
         // The two integer arguments are ignored.
-        internal static double ReadDouble(SizedNode node, int key1, int key2)
+        internal static double GetMinWidth(SizedNode node, int key1, int key2)
         {
             return node.MinWidth;
         }

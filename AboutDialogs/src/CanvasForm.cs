@@ -104,7 +104,7 @@ namespace AboutDialogs
 				this.node = node;
 				this.startX = this.currentX = x;
 				this.startY = this.currentY = y;
-				this.originalX = ControlHelpers.GetMeasure(this.node, 28, 16);
+				this.originalX = ControlHelpers.GetX(this.node, 28, 16);
 				this.originalY = ((SizedNode)this.node).Y;
 			}
 			
@@ -147,7 +147,7 @@ namespace AboutDialogs
 				accessor.node = this.node;
 				HistoryManager.Instance.BeginBatch();
 				CanvasForm.RecordChange(accessor.GetX, accessor.SetX, this.NewX);
-				CanvasForm.RecordChange(accessor.GetWidth, accessor.SetWidth, this.NewY);
+				CanvasForm.RecordChange(accessor.GetY, accessor.SetY, this.NewY);
 				HistoryManager.Instance.EndBatch();
 				this.ReturnToSelection();
 			}
@@ -203,20 +203,20 @@ namespace AboutDialogs
 				
 				public double GetX()
 				{
-					return ControlHelpers.GetMeasure(this.node, 386, 398);
+					return ControlHelpers.GetX(this.node, 386, 398);
 				}
 				
 				public void SetX(double value)
 				{
-					ItemPickerForm2.ApplyScale(this.node, value, 309, 324);
+					ItemPickerForm2.SetX(this.node, value, 309, 324);
 				}
 				
-				public double GetWidth()
+				public double GetY()
 				{
 					return OptionsForm2.GetScale(this.node, 994, 915);
 				}
 				
-				public void SetWidth(double value)
+				public void SetY(double value)
 				{
 					EntryDialog.ApplyNumericValue(this.node, value, 378, 283);
 				}
@@ -294,15 +294,15 @@ namespace AboutDialogs
 				// starts at the dragged side and then follows the mouse delta in MovingY.
 				if (this.verticalDirection != 0)
 				{
-					this.FixedY = (this.verticalDirection > 0) ? OptionsForm2.GetScale(this.node, 195, 178) : OptionsForm2.GetScale(this.node, 57, 72) + SettingsForm.GetValueHolderDouble(this.node, 337, 377);
-					this.movingEdgeY = (this.verticalDirection > 0) ? OptionsForm2.GetScale(this.node, 826, 843) + SettingsForm.GetValueHolderDouble(this.node, 674, 650) : OptionsForm2.GetScale(this.node, 891, 778);
+					this.FixedY = (this.verticalDirection > 0) ? OptionsForm2.GetScale(this.node, 195, 178) : OptionsForm2.GetScale(this.node, 57, 72) + SettingsForm.GetHeight(this.node, 337, 377);
+					this.movingEdgeY = (this.verticalDirection > 0) ? OptionsForm2.GetScale(this.node, 826, 843) + SettingsForm.GetHeight(this.node, 674, 650) : OptionsForm2.GetScale(this.node, 891, 778);
 				}
 				
 				if (this.horizontalDirection != 0)
 				{
 					// Dragging right keeps the left side fixed, so the moving edge starts at X +
 					// Width. Dragging left moves X itself.
-					this.FixedX = (this.horizontalDirection > 0) ? ((SizedNode)this.node).X : ControlHelpers.GetMeasure(this.node, 781, 769) + OptionsForm2.GetScale(this.node, 710, 694);
+					this.FixedX = (this.horizontalDirection > 0) ? ((SizedNode)this.node).X : ControlHelpers.GetX(this.node, 781, 769) + OptionsForm2.GetScale(this.node, 710, 694);
 					this.movingEdgeX = (this.horizontalDirection > 0) ? ((SizedNode)this.node).X + ((SizedNode)this.node).Width : ((SizedNode)this.node).X;
 				}
 			}
@@ -344,9 +344,9 @@ namespace AboutDialogs
 				accessor.node = this.node;
 				HistoryManager.Instance.BeginBatch();
 				CanvasForm.RecordChange(accessor.GetLeft, accessor.SetLeft, left);
-				CanvasForm.RecordChange(accessor.GetTop, accessor.SetWidth, top);
-				CanvasForm.RecordChange(accessor.GetWidth, accessor.SetHeight, width);
-				CanvasForm.RecordChange(accessor.GetHeight, accessor.SetTop, height);
+				CanvasForm.RecordChange(accessor.GetTop, accessor.SetTop, top);
+				CanvasForm.RecordChange(accessor.GetWidth, accessor.SetWidth, width);
+				CanvasForm.RecordChange(accessor.GetHeight, accessor.SetHeight, height);
 				HistoryManager.Instance.EndBatch();
 				this.ReturnToSelection();
 			}
@@ -372,10 +372,10 @@ namespace AboutDialogs
 			/// </summary>
 			private void GetNewBounds(out double left, out double top, out double width, out double height)
 			{
-				double oldLeft = ControlHelpers.GetMeasure(this.node, 516, 520);
+				double oldLeft = ControlHelpers.GetX(this.node, 516, 520);
 				double oldTop = OptionsForm2.GetScale(this.node, 774, 887);
 				double oldWidth = OptionsForm2.GetScale(this.node, 345, 297);
-				double oldHeight = SettingsForm.GetValueHolderDouble(this.node, 721, 761);
+				double oldHeight = SettingsForm.GetHeight(this.node, 721, 761);
 				
 				double newLeft = oldLeft;
 				double newTop = oldTop;
@@ -401,7 +401,7 @@ namespace AboutDialogs
 				top = CanvasForm.SnapToGrid(top);
 				// Keeps the width at or above the node's minimum even when the edges cross or
 				// touch. Snapping happens after the clamp, so the final value is grid-aligned.
-				width = Math.Max(BindableControl.ReadDouble(this.node, 78, 50), newRight - newLeft);
+				width = Math.Max(BindableControl.GetMinWidth(this.node, 78, 50), newRight - newLeft);
 				width = CanvasForm.SnapToGrid(width);
 				height = Math.Max(((SizedNode)this.node).MinHeight, newBottom - newTop);
 				height = CanvasForm.SnapToGrid(height);
@@ -461,12 +461,12 @@ namespace AboutDialogs
 				
 				public double GetLeft()
 				{
-					return ControlHelpers.GetMeasure(this.node, 396, 384);
+					return ControlHelpers.GetX(this.node, 396, 384);
 				}
 				
 				public void SetLeft(double value)
 				{
-					ItemPickerForm2.ApplyScale(this.node, value, 678, 727);
+					ItemPickerForm2.SetX(this.node, value, 678, 727);
 				}
 				
 				public double GetTop()
@@ -474,7 +474,7 @@ namespace AboutDialogs
 					return OptionsForm2.GetScale(this.node, 292, 341);
 				}
 				
-				public void SetWidth(double value)
+				public void SetTop(double value)
 				{
 					EntryDialog.ApplyNumericValue(this.node, value, 811, 842);
 				}
@@ -484,17 +484,17 @@ namespace AboutDialogs
 					return OptionsForm2.GetScale(this.node, 131, 243);
 				}
 				
-				public void SetHeight(double value)
+				public void SetWidth(double value)
 				{
 					EntryDialog.ApplyNumericValue(this.node, value, 57, 91);
 				}
 				
 				public double GetHeight()
 				{
-					return SettingsForm.GetValueHolderDouble(this.node, 337, 377);
+					return SettingsForm.GetHeight(this.node, 337, 377);
 				}
 				
-				public void SetTop(double value)
+				public void SetHeight(double value)
 				{
 					EntryDialog.ApplyNumericValue(this.node, value, 891, 792);
 				}
@@ -608,11 +608,11 @@ namespace AboutDialogs
 				this.verticalEdge = 0;
 				this.onMoveArea = false;
 				
-				if (x < ControlHelpers.GetMeasure(node, 216, 212) + 5d)
+				if (x < ControlHelpers.GetX(node, 216, 212) + 5d)
 				{
 					this.horizontalEdge = -1;
 				}
-				else if (x >= ControlHelpers.GetMeasure(node, 950, 954) + OptionsForm2.GetScale(node, 929, 977) - 5d)
+				else if (x >= ControlHelpers.GetX(node, 950, 954) + OptionsForm2.GetScale(node, 929, 977) - 5d)
 				{
 					this.horizontalEdge = 1;
 				}
@@ -621,7 +621,7 @@ namespace AboutDialogs
 				{
 					this.verticalEdge = -1;
 				}
-				else if (y >= OptionsForm2.GetScale(node, 619, 538) + SettingsForm.GetValueHolderDouble(node, 258, 298) - 5d)
+				else if (y >= OptionsForm2.GetScale(node, 619, 538) + SettingsForm.GetHeight(node, 258, 298) - 5d)
 				{
 					this.verticalEdge = 1;
 				}
@@ -817,14 +817,14 @@ namespace AboutDialogs
 				}
 			}
 			
-			public void HandleTextKeyDown(object sender, KeyEventArgs e)
+			public void HandleKeyUp(object sender, KeyEventArgs e)
 			{
-				OptionsForm2.InvokeRefresh(this.buttonNode, 210, 228);
+				OptionsForm2.ReleaseButton(this.buttonNode, 210, 228);
 			}
 			
-			public void HandleTextMouseDown(object sender, MouseEventArgs e)
+			public void HandleMouseUp(object sender, MouseEventArgs e)
 			{
-				OptionsForm2.InvokeRefresh(this.buttonNode, 252, 202);
+				OptionsForm2.ReleaseButton(this.buttonNode, 252, 202);
 			}
 		}
 		
@@ -989,10 +989,10 @@ namespace AboutDialogs
 			{
 				SizedNode node = pair.Key;
 				
-				if (x >= ControlHelpers.GetMeasure(node, 624, 636)
-					&& x < ControlHelpers.GetMeasure(node, 812, 800) + OptionsForm2.GetScale(node, 517, 629)
+				if (x >= ControlHelpers.GetX(node, 624, 636)
+					&& x < ControlHelpers.GetX(node, 812, 800) + OptionsForm2.GetScale(node, 517, 629)
 					&& y >= OptionsForm2.GetScale(node, 1018, 907)
-					&& y < OptionsForm2.GetScale(node, 915, 994) + SettingsForm.GetValueHolderDouble(node, 202, 226))
+					&& y < OptionsForm2.GetScale(node, 915, 994) + SettingsForm.GetHeight(node, 202, 226))
 				{
 					return node;
 				}
@@ -1180,8 +1180,8 @@ namespace AboutDialogs
 				
 				ProgressPanel.AddKeyDownHandler(buttonBinding.button, new KeyEventHandler(router.HandleKeyDown), 500, 503);
 				ScaleSettingsPanel.BindMouse(buttonBinding.button, new MouseEventHandler(router.HandleMouseDown), 540, 577);
-				NodeHost.AddKeyUpHandler(buttonBinding.button, new KeyEventHandler(router.HandleTextKeyDown), 2, 75);
-				ScaleSettingsPanel.BindMouse(buttonBinding.button, new MouseEventHandler(router.HandleTextMouseDown), 637, 547);
+				NodeHost.AddKeyUpHandler(buttonBinding.button, new KeyEventHandler(router.HandleKeyUp), 2, 75);
+				ScaleSettingsPanel.BindMouse(buttonBinding.button, new MouseEventHandler(router.HandleMouseUp), 637, 547);
 				
 				ControlBinding binding = new ControlBinding();
 				binding.control = buttonBinding.button;
@@ -1308,7 +1308,7 @@ namespace AboutDialogs
 		
 		private static Point GetNodeLocation(SizedNode node)
 		{
-			return ToPoint(ControlHelpers.GetMeasure(node, 189, 177), ((SizedNode)node).Y);
+			return ToPoint(ControlHelpers.GetX(node, 189, 177), ((SizedNode)node).Y);
 		}
 		
 		/// <summary>

@@ -19,7 +19,7 @@ namespace AboutDialogs
 			panel.RowCount = rowCount;
 		}
 
-		internal static double GetMeasure(SizedNode source, int key1, int key2)
+		internal static double GetX(SizedNode source, int key1, int key2)
 		{
 			return source.X;
 		}

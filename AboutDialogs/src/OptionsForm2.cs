@@ -312,7 +312,7 @@ namespace AboutDialogs
 		/// <summary>
 		/// The release of a GUI panel button. The two integer arguments are ignored.
 		/// </summary>
-		internal static void InvokeRefresh( Nodes.ButtonTestNode node, int key1, int key2 )
+		internal static void ReleaseButton( Nodes.ButtonTestNode node, int key1, int key2 )
 		{
 			node.Stop();
 		}

@@ -177,7 +177,7 @@ namespace Mellenia.Core
 		}
 
 		// The two integer arguments are ignored.
-		internal static double GetValueHolderDouble(SizedNode node, int key1, int key2)
+		internal static double GetHeight(SizedNode node, int key1, int key2)
 		{
 			return node.Height;
 		}
@@ -325,7 +325,7 @@ namespace Mellenia.Core
 		}
 
 		// The two integer arguments are ignored.
-		internal static void ApplyScale(SizedNode node, double value, int key1, int key2)
+		internal static void SetX(SizedNode node, double value, int key1, int key2)
 		{
 			node.X = value;
 		}
