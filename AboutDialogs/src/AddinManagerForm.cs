@@ -192,7 +192,7 @@ namespace AboutDialogs
 		void OnInstallFromFileClick(object m, EventArgs Y)
 		{
 			string path;
-			if (MainForm2.ShowOpenFileDialog((IWin32Window)this, "mpack", "Add-in packages (*.mpack)|*.mpack", out path))
+			if (MainForm2.ShowOpenFileDialog(this, "mpack", "Add-in packages (*.mpack)|*.mpack", out path))
 			{
 				System.Action<IProgressStatus> action = delegate(IProgressStatus y)
 				{

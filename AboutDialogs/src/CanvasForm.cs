@@ -105,7 +105,7 @@ namespace AboutDialogs
 				this.startX = this.currentX = x;
 				this.startY = this.currentY = y;
 				this.originalX = ControlHelpers.GetX(this.node, 28, 16);
-				this.originalY = ((SizedNode)this.node).Y;
+				this.originalY = this.node.Y;
 			}
 			
 			public override void Activate()
@@ -302,8 +302,8 @@ namespace AboutDialogs
 				{
 					// Dragging right keeps the left side fixed, so the moving edge starts at X +
 					// Width. Dragging left moves X itself.
-					this.FixedX = (this.horizontalDirection > 0) ? ((SizedNode)this.node).X : ControlHelpers.GetX(this.node, 781, 769) + OptionsForm2.GetScale(this.node, 710, 694);
-					this.movingEdgeX = (this.horizontalDirection > 0) ? ((SizedNode)this.node).X + ((SizedNode)this.node).Width : ((SizedNode)this.node).X;
+					this.FixedX = (this.horizontalDirection > 0) ? this.node.X : ControlHelpers.GetX(this.node, 781, 769) + OptionsForm2.GetScale(this.node, 710, 694);
+					this.movingEdgeX = (this.horizontalDirection > 0) ? this.node.X + this.node.Width : this.node.X;
 				}
 			}
 			
@@ -403,7 +403,7 @@ namespace AboutDialogs
 				// touch. Snapping happens after the clamp, so the final value is grid-aligned.
 				width = Math.Max(BindableControl.GetMinWidth(this.node, 78, 50), newRight - newLeft);
 				width = CanvasForm.SnapToGrid(width);
-				height = Math.Max(((SizedNode)this.node).MinHeight, newBottom - newTop);
+				height = Math.Max(this.node.MinHeight, newBottom - newTop);
 				height = CanvasForm.SnapToGrid(height);
 			}
 			
@@ -662,7 +662,7 @@ namespace AboutDialogs
 				}
 				
 				this.selectedNode = this.hoverNode;
-				ContextMenuStrip menu = this.GetOwner().Host.CreateContextMenu((IWin32Window)this.GetOwner(), (ITestNode)this.selectedNode, isValid);
+				ContextMenuStrip menu = this.GetOwner().Host.CreateContextMenu(this.GetOwner(), this.selectedNode, isValid);
 				if (menu != null)
 				{
 					menu.Show(this.GetOwner(), (int)x, (int)y);
@@ -687,7 +687,7 @@ namespace AboutDialogs
 				}
 				
 				this.selectedNode = this.hoverNode;
-				this.GetOwner().Host.EditNode((IWin32Window)this.GetOwner(), (ITestNode)this.selectedNode, isValid);
+				this.GetOwner().Host.EditNode(this.GetOwner(), this.selectedNode, isValid);
 			}
 			
 			public override Cursor GetCursor()
@@ -835,7 +835,7 @@ namespace AboutDialogs
 			
 			public void RefreshControl()
 			{
-				this.router.owner.UpdateTextControl((TextNodeBase)this.router.buttonNode, (Control)this.button);
+				this.router.owner.UpdateTextControl(this.router.buttonNode, this.button);
 			}
 		}
 		
@@ -865,7 +865,7 @@ namespace AboutDialogs
 			
 			public void RefreshLabel()
 			{
-				this.router.owner.UpdateTextControl((TextNodeBase)this.router.labelNode, (Control)this.label);
+				this.router.owner.UpdateTextControl(this.router.labelNode, this.label);
 			}
 		}
 		
@@ -895,7 +895,7 @@ namespace AboutDialogs
 			
 			public void RefreshTextBox()
 			{
-				this.router.owner.UpdateTextControl((TextNodeBase)this.router.textNode, (Control)this.textBox);
+				this.router.owner.UpdateTextControl(this.router.textNode, this.textBox);
 			}
 			
 			public void OnTextChanged(object sender, EventArgs e)
@@ -1281,7 +1281,7 @@ namespace AboutDialogs
 		/// </summary>
 		private void UpdateTextControl(TextNodeBase node, Control control)
 		{
-			this.UpdateControlBounds((SizedNode)node, control);
+			this.UpdateControlBounds(node, control);
 			
 			string text = ViewPanel.GetName(node, 581, 554);
 			if (text == null)
@@ -1308,7 +1308,7 @@ namespace AboutDialogs
 		
 		private static Point GetNodeLocation(SizedNode node)
 		{
-			return ToPoint(ControlHelpers.GetX(node, 189, 177), ((SizedNode)node).Y);
+			return ToPoint(ControlHelpers.GetX(node, 189, 177), node.Y);
 		}
 		
 		/// <summary>
@@ -1323,7 +1323,7 @@ namespace AboutDialogs
 		
 		private static Size GetNodeSize(SizedNode node)
 		{
-			return ToSize(OptionsForm2.GetScale(node, 204, 188), ((SizedNode)node).Height);
+			return ToSize(OptionsForm2.GetScale(node, 204, 188), node.Height);
 		}
 		
 		private static Rectangle GetNodeBounds(SizedNode node)
@@ -1391,7 +1391,7 @@ namespace AboutDialogs
 		
 		private void UpdateCheckBox(BoolOptionNode node, CheckBox checkBox)
 		{
-			this.UpdateTextControl((TextNodeBase)node, (Control)checkBox);
+			this.UpdateTextControl(node, checkBox);
 			if (checkBox.Checked != node.OffsetX)
 			{
 				this.populating = true;
