@@ -296,7 +296,7 @@ namespace AboutDialogs
 		{
 			{
 				object[] y;
-				if (OptionsForm2.ShowOptions(new BusyConfigGui(this), new OptionsQuery("Install Repository", new IField[] { new TextBoxField("Repository URL", (object)null) }), out y))
+				if (OptionsForm2.ShowOptions(new BusyConfigGui(this), new OptionsQuery("Install Repository", new IField[] { new TextBoxField("Repository URL", null) }), out y))
 				{
 					string url = (string)y[0];
 					if (ScaleSettingsPanel.IsEmpty(url, 473, 502))
@@ -391,7 +391,7 @@ namespace AboutDialogs
 		
 		void RegisterDefaultRepository()
 		{
-			ControlHelpers.GetRepositoryRegistry(setupService, 98, 110).RegisterRepository((Mono.Addins.IProgressStatus)null, "http://monodevelop.com/Download/AddinRepository", false);
+			ControlHelpers.GetRepositoryRegistry(setupService, 98, 110).RegisterRepository(null, "http://monodevelop.com/Download/AddinRepository", false);
 		}
 
 		internal static void ApplyTestNode(NodeGraph gauge, ITestNode node, int key1, int key2)
