@@ -88,10 +88,10 @@ namespace AboutDialogs
 				}
 				return true;
 			}
-			catch (Exception y)
+			catch (Exception exception)
 			{
-				ControlHelpers.ShowOwnedMessage(this, EntryDialog.GetErrorMessage(y, 921, 958), "Operation failed", 795, 876);
-				Console.WriteLine(y);
+				ControlHelpers.ShowOwnedMessage(this, EntryDialog.GetErrorMessage(exception, 921, 958), "Operation failed", 795, 876);
+				Console.WriteLine(exception);
 				return false;
 			}
 		}
@@ -101,35 +101,34 @@ namespace AboutDialogs
 			return RunGuarded(() => ProgressForm.Display(this, (ProgressForm.IProgressReporter reporter, System.Action done) => action(new ProgressStatusAdapter() { statusTarget = reporter, owner = this })));
 		}
 
-		static T GetSelectedTag<T>(ListView m)
+		static T GetSelectedTag<T>(ListView listView)
 		{
-			ListViewItem y = ControlHelpers.GetSelectedItems(m, 574, 632).Cast<ListViewItem>().FirstOrDefault();
-			if (y == null)
+			ListViewItem item = ControlHelpers.GetSelectedItems(listView, 574, 632).Cast<ListViewItem>().FirstOrDefault();
+			if (item == null)
 				return default(T);
-			return (T)y.Tag;
+			return (T)item.Tag;
 		}
 
-		static void FillList<T>(ListView m, IEnumerable<T> values, Func<T, string[]> getColumns, Func<T, bool> isChecked)
+		static void FillList<T>(ListView listView, IEnumerable<T> values, Func<T, string[]> getColumns, Func<T, bool> isChecked)
 		{
-			EntryDialog.BeginListUpdate(m, 888, 822);
-			ListView.ListViewItemCollection y = AboutForm.GetItems(m, 140, 229);
-			ListView.SelectedIndexCollection selection = ViewPanel.GetSelectedIndices(m, 703, 647);
-			T q = GetSelectedTag<T>(m);
-			y.Clear();
-			foreach (T p in values)
+			EntryDialog.BeginListUpdate(listView, 888, 822);
+			ListView.ListViewItemCollection items = AboutForm.GetItems(listView, 140, 229);
+			ListView.SelectedIndexCollection selection = ViewPanel.GetSelectedIndices(listView, 703, 647);
+			T selected = GetSelectedTag<T>(listView);
+			items.Clear();
+			foreach (T value in values)
 			{
-				ListViewItem u = new ListViewItem(getColumns(p));
-				u.Checked = isChecked(p);
-				AboutForm.SetTag(u, p, 981, 951);
-				ListViewItem V = u;
-				y.Add(V);
-				if (EqualityComparer<T>.Default.Equals(q, p) && selection.Count == 0)
-					selection.Add(y.Count - 1);
+				ListViewItem item = new ListViewItem(getColumns(value));
+				item.Checked = isChecked(value);
+				AboutForm.SetTag(item, value, 981, 951);
+				items.Add(item);
+				if (EqualityComparer<T>.Default.Equals(selected, value) && selection.Count == 0)
+					selection.Add(items.Count - 1);
 			}
 			if (selection.Count == 0)
-				if (y.Count > 0)
+				if (items.Count > 0)
 					selection.Add(0);
-			m.EndUpdate();
+			listView.EndUpdate();
 		}
 
 		void LoadInstalledAddins()
@@ -154,33 +153,33 @@ namespace AboutDialogs
 		void SetAddinEnabled(string id, bool enabled)
 		{
 			{
-				Mono.Addins.Addin y = ScaleSettingsPanel.FindAddin(ProgressForm.GetRegistry(setupService, 165, 192), id, 467, 473);
-				if (y != null)
-					y.Enabled = enabled;
+				Mono.Addins.Addin addin = ScaleSettingsPanel.FindAddin(ProgressForm.GetRegistry(setupService, 165, 192), id, 467, 473);
+				if (addin != null)
+					addin.Enabled = enabled;
 			}
 		}
 
-		void OnInstalledItemCheck(object m, ItemCheckEventArgs Y)
+		void OnInstalledItemCheck(object sender, ItemCheckEventArgs e)
 		{
-			bool enabled = BindableControl.GetNewCheckState(Y, 78, 59) == CheckState.Checked;
-			Mono.Addins.Addin addin = (Mono.Addins.Addin)OptionsForm2.GetItemTag(AboutForm.GetItems(installedListView, 450, 427)[WaitCursorScope.GetIndex(Y, 997, 976)], 20, 102);
+			bool enabled = BindableControl.GetNewCheckState(e, 78, 59) == CheckState.Checked;
+			Mono.Addins.Addin addin = (Mono.Addins.Addin)OptionsForm2.GetItemTag(AboutForm.GetItems(installedListView, 450, 427)[WaitCursorScope.GetIndex(e, 997, 976)], 20, 102);
 			if (OptionsForm.GetAddinDescription(addin, 91, 47).CanDisable && RunGuarded(() => SetAddinEnabled(WaitCursorScope.GetAddinId(addin, 294, 327), enabled)))
 				global::ApplicationContext.Current.ReloadAddins();
 			else
-				Y.NewValue = Y.CurrentValue;
+				e.NewValue = e.CurrentValue;
 		}
 
-		void OnInstalledSelectionChanged(object m, EventArgs Y)
+		void OnInstalledSelectionChanged(object sender, EventArgs e)
 		{
 			UpdateAddinControls();
 		}
 
-		void OnUninstallClick(object m, EventArgs Y)
+		void OnUninstallClick(object sender, EventArgs e)
 		{
 			Mono.Addins.Addin addin = GetSelectedAddin();
-			if (ViewPanel.ShowMessage(this, "Uninstall " + addin.Name + "?", "Uninstall", MessageBoxButtons.YesNo, MessageBoxIcon.Question, 381, 402) == DialogResult.Yes && this.RunWithProgress(delegate(IProgressStatus y)
+			if (ViewPanel.ShowMessage(this, "Uninstall " + addin.Name + "?", "Uninstall", MessageBoxButtons.YesNo, MessageBoxIcon.Question, 381, 402) == DialogResult.Yes && this.RunWithProgress(delegate(IProgressStatus status)
 			{
-				setupService.Uninstall(y, WaitCursorScope.GetAddinId(addin, 72, 41));
+				setupService.Uninstall(status, WaitCursorScope.GetAddinId(addin, 72, 41));
 			}))
 			{
 				global::ApplicationContext.Current.ReloadAddins();
@@ -189,14 +188,14 @@ namespace AboutDialogs
 			}
 		}
 
-		void OnInstallFromFileClick(object m, EventArgs Y)
+		void OnInstallFromFileClick(object sender, EventArgs e)
 		{
 			string path;
 			if (MainForm2.ShowOpenFileDialog(this, "mpack", "Add-in packages (*.mpack)|*.mpack", out path))
 			{
-				System.Action<IProgressStatus> action = delegate(IProgressStatus y)
+				System.Action<IProgressStatus> action = delegate(IProgressStatus status)
 				{
-					EntryDialog.InstallAddin(setupService, y, new string[] { path }, 500, 491);
+					EntryDialog.InstallAddin(setupService, status, new string[] { path }, 500, 491);
 				};
 				if (this.RunWithProgress(action))
 				{
@@ -220,20 +219,20 @@ namespace AboutDialogs
 
 		void UpdateEntryControls()
 		{
-			Mono.Addins.Setup.AddinRepositoryEntry y = GetSelectedEntry();
+			Mono.Addins.Setup.AddinRepositoryEntry entry = GetSelectedEntry();
 			bool isinstalled = false;
-			if (y != null)
-				isinstalled = (installedAddins.Any(delegate(Mono.Addins.Addin m)
+			if (entry != null)
+				isinstalled = (installedAddins.Any(delegate(Mono.Addins.Addin addin)
 				{
-					return WaitCursorScope.GetAddinId(m, 639, 542) == y.Addin.Id;
+					return WaitCursorScope.GetAddinId(addin, 639, 542) == entry.Addin.Id;
 				}));
 			SettingsForm.SetControlEnabled(reloadButton, AboutForm.GetItems(repositoriesListView, 1000, 897).Count > 0, 435, 489);
-			SettingsForm.SetControlEnabled(installButton, y != null && !isinstalled, 307, 361);
+			SettingsForm.SetControlEnabled(installButton, entry != null && !isinstalled, 307, 361);
 			SetControlText(installButton, isinstalled ? ItemPickerForm.DecodeCachedStringJ(2075527942) : "Install", 687, 682);
-			entryDescriptionLabel.Text = (y == null) ? "No repository selected" : (y.Addin.Description ?? "Unknown");
+			entryDescriptionLabel.Text = (entry == null) ? "No repository selected" : (entry.Addin.Description ?? "Unknown");
 		}
 
-		void OnAvailableSelectionChanged(object m, EventArgs Y)
+		void OnAvailableSelectionChanged(object sender, EventArgs e)
 		{
 			UpdateEntryControls();
 		}
@@ -244,15 +243,15 @@ namespace AboutDialogs
 				LoadAvailableAddins();
 		}
 
-		void OnReloadClick(object m, EventArgs Y)
+		void OnReloadClick(object sender, EventArgs e)
 		{
 			RefreshRepositories();
 		}
 
-		void OnInstallClick(object m, EventArgs Y)
+		void OnInstallClick(object sender, EventArgs e)
 		{
 			Mono.Addins.Setup.AddinRepositoryEntry entry = GetSelectedEntry();
-			if (this.RunWithProgress((IProgressStatus y) => ControlHelpers.InstallAddins(setupService, y, new Mono.Addins.Setup.AddinRepositoryEntry[] { entry }, 533, 537)))
+			if (this.RunWithProgress((IProgressStatus status) => ControlHelpers.InstallAddins(setupService, status, new Mono.Addins.Setup.AddinRepositoryEntry[] { entry }, 533, 537)))
 			{
 				this.SetAddinEnabled(entry.Addin.Id, true);
 				global::ApplicationContext.Current.ReloadAddins();
@@ -275,30 +274,30 @@ namespace AboutDialogs
 
 		void UpdateRepositoryControls()
 		{
-			Mono.Addins.Setup.AddinRepository y = GetSelectedRepository();
-			SettingsForm.SetControlEnabled(this.removeRepositoryButton, y != null, 793, 835);
+			Mono.Addins.Setup.AddinRepository repository = GetSelectedRepository();
+			SettingsForm.SetControlEnabled(this.removeRepositoryButton, repository != null, 793, 835);
 		}
 
-		void OnRepositoryItemCheck(object m, ItemCheckEventArgs Y)
+		void OnRepositoryItemCheck(object sender, ItemCheckEventArgs e)
 		{
-			bool enabled = BindableControl.GetNewCheckState(Y, 715, 702) == CheckState.Checked;
-			Mono.Addins.Setup.AddinRepository repository = (Mono.Addins.Setup.AddinRepository)OptionsForm2.GetItemTag(AboutForm.GetItems(repositoriesListView, 974, 935)[WaitCursorScope.GetIndex(Y, 165, 144)], 895, 781);
+			bool enabled = BindableControl.GetNewCheckState(e, 715, 702) == CheckState.Checked;
+			Mono.Addins.Setup.AddinRepository repository = (Mono.Addins.Setup.AddinRepository)OptionsForm2.GetItemTag(AboutForm.GetItems(repositoriesListView, 974, 935)[WaitCursorScope.GetIndex(e, 165, 144)], 895, 781);
 			if (RunGuarded(() => ControlHelpers.GetRepositoryRegistry(setupService, 533, 537).SetRepositoryEnabled(repository.Url, enabled)))
 				LoadAvailableAddins();
 		}
 
-		void OnRepositorySelectionChanged(object m, EventArgs Y)
+		void OnRepositorySelectionChanged(object sender, EventArgs e)
 		{
 			UpdateRepositoryControls();
 		}
 
-		void OnAddRepositoryClick(object m, EventArgs Y)
+		void OnAddRepositoryClick(object sender, EventArgs e)
 		{
 			{
-				object[] y;
-				if (OptionsForm2.ShowOptions(new BusyConfigGui(this), new OptionsQuery("Install Repository", new IField[] { new TextBoxField("Repository URL", null) }), out y))
+				object[] values;
+				if (OptionsForm2.ShowOptions(new BusyConfigGui(this), new OptionsQuery("Install Repository", new IField[] { new TextBoxField("Repository URL", null) }), out values))
 				{
-					string url = (string)y[0];
+					string url = (string)values[0];
 					if (ScaleSettingsPanel.IsEmpty(url, 473, 502))
 						return;
 					{
@@ -314,7 +313,7 @@ namespace AboutDialogs
 			}
 		}
 
-		void OnRemoveRepositoryClick(object m, EventArgs Y)
+		void OnRemoveRepositoryClick(object sender, EventArgs e)
 		{
 			Mono.Addins.Setup.AddinRepository repository = GetSelectedRepository();
 			if (ViewPanel.ShowMessage(this, "You are about to remove the currently selected repository. This will cause any add-ins that provide support for any currently installed add-ins to stop working until a new repository is added that does provide support. Do you wish to continue?", "Important notice", MessageBoxButtons.YesNo, MessageBoxIcon.Warning, 506, 471) == DialogResult.Yes && this.RunGuarded(() => ControlHelpers.GetRepositoryRegistry(setupService, 639, 627).RemoveRepository(repository.Url)))
@@ -324,7 +323,7 @@ namespace AboutDialogs
 			}
 		}
 
-		void OnTabSelectedIndexChanged(object m, EventArgs Y)
+		void OnTabSelectedIndexChanged(object sender, EventArgs e)
 		{
 			{
 				if (WaitCursorScope.GetSelectedIndex(tabControl, 259, 375) == 1 && repositoriesRefreshed == false && !WaitCursorScope.IsReady(AppSettings.Instance, 138, 180))
@@ -341,52 +340,52 @@ namespace AboutDialogs
 			}
 		}
 
-		static bool IsListedAddin(Mono.Addins.Addin m)
+		static bool IsListedAddin(Mono.Addins.Addin addin)
 		{
-			return !BusyConfigGui.IsHiddenAddin(OptionsForm.GetAddinDescription(m, 730, 686), 544, 563);
+			return !BusyConfigGui.IsHiddenAddin(OptionsForm.GetAddinDescription(addin, 730, 686), 544, 563);
 		}
 
-		static string[] GetAddinColumns(Mono.Addins.Addin m)
-		{
-			return new string[] {
-			ScaleSettingsPanel.GetLength2(ControlPanel.TrimText(SettingsForm.GetAddinName(m, 243, 208) ?? "", 572, 623), 32, 45) == 0 ? "Unknown" : SettingsForm.GetAddinName(m, 987, 1016),
-			m.Version ?? "Unknown"};
-		}
-
-		static bool IsAddinActive(Mono.Addins.Addin m)
-		{
-			return MainForm.IsAddinEnabled(m, 685, 732);
-		}
-
-		static string[] GetEntryColumns(Mono.Addins.Setup.AddinRepositoryEntry m)
+		static string[] GetAddinColumns(Mono.Addins.Addin addin)
 		{
 			return new string[] {
-			ScaleSettingsPanel.GetLength2(ControlPanel.TrimText(m.Addin.Name ?? "", 22, 69), 209, 220) == 0 ? "Unknown" : m.Addin.Name,
-			m.Addin.Version ?? "Unknown",
-			m.Addin.Category ?? "Unknown"};
+			ScaleSettingsPanel.GetLength2(ControlPanel.TrimText(SettingsForm.GetAddinName(addin, 243, 208) ?? "", 572, 623), 32, 45) == 0 ? "Unknown" : SettingsForm.GetAddinName(addin, 987, 1016),
+			addin.Version ?? "Unknown"};
 		}
 
-		static bool IsEntryChecked(Mono.Addins.Setup.AddinRepositoryEntry m)
+		static bool IsAddinActive(Mono.Addins.Addin addin)
+		{
+			return MainForm.IsAddinEnabled(addin, 685, 732);
+		}
+
+		static string[] GetEntryColumns(Mono.Addins.Setup.AddinRepositoryEntry entry)
+		{
+			return new string[] {
+			ScaleSettingsPanel.GetLength2(ControlPanel.TrimText(entry.Addin.Name ?? "", 22, 69), 209, 220) == 0 ? "Unknown" : entry.Addin.Name,
+			entry.Addin.Version ?? "Unknown",
+			entry.Addin.Category ?? "Unknown"};
+		}
+
+		static bool IsEntryChecked(Mono.Addins.Setup.AddinRepositoryEntry entry)
 		{
 			return false;
 		}
 
-		void UpdateRepositories(Mono.Addins.IProgressStatus m)
+		void UpdateRepositories(Mono.Addins.IProgressStatus status)
 		{
-			GraphView.UpdateAllRepositories(ControlHelpers.GetRepositoryRegistry(setupService, 656, 668), m, 19, 42);
+			GraphView.UpdateAllRepositories(ControlHelpers.GetRepositoryRegistry(setupService, 656, 668), status, 19, 42);
 			repositoriesRefreshed = true;
 		}
 
-		static string[] GetRepositoryColumns(Mono.Addins.Setup.AddinRepository m)
+		static string[] GetRepositoryColumns(Mono.Addins.Setup.AddinRepository repository)
 		{
 			return new string[] {
-			ScaleSettingsPanel.GetLength2(ControlPanel.TrimText(m.Name ?? "", 570, 617), 557, 544) == 0 ? "Unknown" : m.Name,
-			m.Url ?? "Unknown"};
+			ScaleSettingsPanel.GetLength2(ControlPanel.TrimText(repository.Name ?? "", 570, 617), 557, 544) == 0 ? "Unknown" : repository.Name,
+			repository.Url ?? "Unknown"};
 		}
 
-		static bool IsRepositoryEnabled(Mono.Addins.Setup.AddinRepository m)
+		static bool IsRepositoryEnabled(Mono.Addins.Setup.AddinRepository repository)
 		{
-			return m.Enabled;
+			return repository.Enabled;
 		}
 		
 		void RegisterDefaultRepository()
