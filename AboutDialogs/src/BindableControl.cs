@@ -430,7 +430,7 @@ namespace AboutDialogs
         }
 
         // The two integer arguments are ignored.
-        internal static int ReadItem(CalibrationTable table, int segment, int key1, int key2)
+        internal static int GetSegmentEnd(CalibrationTable table, int segment, int key1, int key2)
         {
             return table.GetSegmentEndAt(segment);
         }

@@ -15,11 +15,11 @@ namespace AboutDialogs
 	{
 		/// <summary>
 		/// The mode combo's items are the point counts of a segment: constant, linear and cubic.
-		/// secondTable maps a point count back to its item.
+		/// modeByPointCount maps a point count back to its item.
 		/// </summary>
-		private static readonly int[] firstTable = { 1, 2, 4 };
+		private static readonly int[] modePointCounts = { 1, 2, 4 };
 
-		private static readonly int[] secondTable = { -1, 0, 1, -1, 2 };
+		private static readonly int[] modeByPointCount = { -1, 0, 1, -1, 2 };
 
 		private PointRef? hoveredPoint;
 
@@ -195,11 +195,11 @@ namespace AboutDialogs
 		private PointF GetPointPosition(CalibrationTable source, int segment, int index)
 		{
 			CurveSegment current = source.Segments[segment];
-			int start = EntryDialog.ReadItemValue(source, segment, 445, 410);
-			// ReadItem gives an exclusive end; subtracting one makes it the last included column.
-			int end = BindableControl.ReadItem(source, segment, 718, 693) - 1;
+			int start = EntryDialog.GetSegmentStart(source, segment, 445, 410);
+			// GetSegmentEnd gives an exclusive end; subtracting one makes it the last included column.
+			int end = BindableControl.GetSegmentEnd(source, segment, 718, 693) - 1;
 			// A point's input position is interpolated between the segment's first and last column
-			// by a scalar for that index. The end column is one less than what ReadItem returns,
+			// by a scalar for that index. The end column is one less than what GetSegmentEnd returns,
 			// so the last point sits on the last column the segment covers, not one past it.
 			return new PointF(start + (end - start) * (float)BusyConfigGui.ReadScalar(current, index, 771, 867), (float)current.ControlPoints[index]);
 		}
@@ -219,8 +219,8 @@ namespace AboutDialogs
 			}
 			for (int i = 0; i < source.Segments.Count; i++)
 			{
-				int start = EntryDialog.ReadItemValue(source, i, 849, 886);
-				int end = BindableControl.ReadItem(source, i, 311, 332);
+				int start = EntryDialog.GetSegmentStart(source, i, 849, 886);
+				int end = BindableControl.GetSegmentEnd(source, i, 311, 332);
 				// Columns are half-open [start, end), so a column shared by two touching segments
 				// belongs to the later one.
 				if (this.hoverColumn >= start && this.hoverColumn < end)
@@ -236,8 +236,8 @@ namespace AboutDialogs
 			double[] values = ControlPanel.GetValues(source, 667, 755);
 			for (int i = 0; i < source.Segments.Count; i++)
 			{
-				int start = EntryDialog.ReadItemValue(source, i, 709, 738);
-				int end = BindableControl.ReadItem(source, i, 822, 845);
+				int start = EntryDialog.GetSegmentStart(source, i, 709, 738);
+				int end = BindableControl.GetSegmentEnd(source, i, 822, 845);
 				// Stops at end - 2 because each step reads values[x + 1]; the line never crosses
 				// into the next segment's first column.
 				for (int x = start; x < end - 1; x++)
@@ -251,8 +251,8 @@ namespace AboutDialogs
 
 		private void FillSegment(Graphics graphics, CalibrationTable source, int segment, Brush brush)
 		{
-			int start = EntryDialog.ReadItemValue(source, segment, 172, 139);
-			int end = BindableControl.ReadItem(source, segment, 170, 209) - 1;
+			int start = EntryDialog.GetSegmentStart(source, segment, 172, 139);
+			int end = BindableControl.GetSegmentEnd(source, segment, 170, 209) - 1;
 			PointF topLeft = this.ToViewPoint(start, 1d);
 			PointF bottomRight = this.ToViewPoint(end, -1d);
 			graphics.FillRectangle(brush, ProgressPanel.ReadPointX(ref topLeft, 649, 640), OptionsForm.GetY(ref topLeft, 722, 650), bottomRight.X - topLeft.X, bottomRight.Y - topLeft.Y);
@@ -301,10 +301,10 @@ namespace AboutDialogs
 			{
 				return;
 			}
-			int start = EntryDialog.ReadItemValue(source, segment, 449, 486);
+			int start = EntryDialog.GetSegmentStart(source, segment, 449, 486);
 			// The exclusive end, as the curve itself is evaluated with, so the read-out matches the
 			// drawn curve up to the segment's last column.
-			int end = BindableControl.ReadItem(source, segment, 19, 104);
+			int end = BindableControl.GetSegmentEnd(source, segment, 19, 104);
 			CurveSegment current = source.Segments[segment];
 			for (int index = 0; index < current.ControlPoints.Length; index++)
 			{
@@ -514,7 +514,7 @@ namespace AboutDialogs
 			{
 				for (int i = 1; i < source.Segments.Count; i++)
 				{
-					int start = EntryDialog.ReadItemValue(source, i, 449, 486);
+					int start = EntryDialog.GetSegmentStart(source, i, 449, 486);
 					ProgressPanel.DrawSegment(graphics, pen, this.ToViewPoint(start, -1d), this.ToViewPoint(start, 1d), 649, 674);
 				}
 			}
@@ -532,7 +532,7 @@ namespace AboutDialogs
 			if (selected)
 			{
 				CurveSegment segment = source.Segments[this.selectedSegment];
-				this.modeComboBox.SelectedIndex = secondTable[segment.ControlPoints.Length];
+				this.modeComboBox.SelectedIndex = modeByPointCount[segment.ControlPoints.Length];
 				this.firstOptionCheckBox.Checked = segment.Reversed;
 				this.secondOptionCheckBox.Checked = segment.Mirrored;
 			}
@@ -683,11 +683,11 @@ namespace AboutDialogs
 		{
 			CalibrationTable source = this.GetDataSource();
 			int segment = this.selectedSegment;
-			if (source == null || segment < 0 || segment >= source.Segments.Count || this.modeComboBox.SelectedIndex < 0 || source.Segments[segment].ControlPoints.Length == firstTable[this.modeComboBox.SelectedIndex])
+			if (source == null || segment < 0 || segment >= source.Segments.Count || this.modeComboBox.SelectedIndex < 0 || source.Segments[segment].ControlPoints.Length == modePointCounts[this.modeComboBox.SelectedIndex])
 			{
 				return;
 			}
-			int count = firstTable[this.modeComboBox.SelectedIndex];
+			int count = modePointCounts[this.modeComboBox.SelectedIndex];
 			this.ApplyEdit(table =>
 			{
 				IList<CurveSegment> segments = CopySegments(table.Segments);

@@ -228,7 +228,7 @@ namespace Mellenia.Core
 		}
 
 		// The two integer arguments are ignored.
-		internal static int ReadItemValue(CalibrationTable table, int segment, int key1, int key2)
+		internal static int GetSegmentStart(CalibrationTable table, int segment, int key1, int key2)
 		{
 			return table.GetOffsetAt(segment);
 		}
