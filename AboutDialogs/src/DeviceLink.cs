@@ -30,7 +30,7 @@ namespace AboutDialogs
 			pair = default(BytePair);
 			profile = null;
 			block = null;
-			if (!PortSelectionForm.TextHelper(gui, out dialog))
+			if (!PortSelectionForm.ShowDevicePortDialog(gui, out dialog))
 				return false;
 			SerialPortInfo info = dialog.PortInfo;
 			address = info.Address;

@@ -40,7 +40,7 @@ namespace AboutDialogs
 		}
 
 		private void InitializeComponent() {
-			ComponentResourceManager g = new ComponentResourceManager(typeof(PortSelectionForm));
+			ComponentResourceManager resources = new ComponentResourceManager(typeof(PortSelectionForm));
 			portLabel = new Label();
 			baudRateLabel = new Label();
 			portComboBox = new ComboBox();
@@ -153,7 +153,7 @@ namespace AboutDialogs
 			Controls.Add(baudRateLabel);
 			Controls.Add(portLabel);
 			FormBorderStyle = FormBorderStyle.None;
-			Icon = (Icon)g.GetObject(ScaleSettingsPanel.DecodeString(1087777900));
+			Icon = (Icon)resources.GetObject(ScaleSettingsPanel.DecodeString(1087777900));
 			MaximizeBox = false;
 			Name = ItemPickerForm.DecodeCachedStringJ(2075527954);
 			StartPosition = FormStartPosition.CenterParent;
@@ -172,29 +172,29 @@ namespace AboutDialogs
 			addressComboBox.Items.AddRange(Nodes.PacketIo.ExtendedByteValues.Select(address => address.ToString()).ToArray());
 		}
 
-		internal static bool TextHelper(BusyConfigGui gui, out PortSelectionForm dialog) {
+		internal static bool ShowDevicePortDialog(BusyConfigGui gui, out PortSelectionForm dialog) {
 			return ShowPortDialog(gui, null, true, false, true, false, ValidateSelection, out dialog);
 		}
 
 		internal static bool ShowPortDialog(BusyConfigGui gui, SerialPortInfo portInfo, bool fixedPortList, bool serialEnabled, bool packetSerialEnabled, bool showEmergencyStop, Func<PortSelectionForm, bool> validator, out PortSelectionForm dialog) {
-			SerialPortInfo g = portInfo ?? SettingsForm.CloneSerialPortInfo(defaultPortInfo, 27, 83);
+			SerialPortInfo info = portInfo ?? SettingsForm.CloneSerialPortInfo(defaultPortInfo, 27, 83);
 			dialog = new PortSelectionForm {
 				validator = validator
 			};
-			int address = WaitCursorScope.GetAddress(g, 94, 46);
+			int address = WaitCursorScope.GetAddress(info, 94, 46);
 			dialog.addressComboBox.SelectedIndex = ItemPickerForm.ChooseMinOrMax(0, dialog.addressComboBox.Items.IndexOf(address.ToString()), 838, 853);
-			int baudRate = RowStyleHelper.GetBaudRate(g, 654, 694);
+			int baudRate = RowStyleHelper.GetBaudRate(info, 654, 694);
 			dialog.baudRateComboBox.SelectedIndex = ItemPickerForm.ChooseMinOrMax(0, dialog.baudRateComboBox.Items.IndexOf(baudRate.ToString()), 346, 329);
 			dialog.serialRadioButton.Enabled = serialEnabled;
 			dialog.packetSerialRadioButton.Enabled = packetSerialEnabled;
 			dialog.addressLabel.Enabled = packetSerialEnabled;
-			dialog.emergencyStopCheckBox.Checked = ControlPanel.IsEmergencyStopDisabled(g, 314, 320);
+			dialog.emergencyStopCheckBox.Checked = ControlPanel.IsEmergencyStopDisabled(info, 314, 320);
 			dialog.emergencyStopCheckBox.Visible = showEmergencyStop;
 			dialog.serialRadioButton.Checked = true;
-			if (packetSerialEnabled && (!serialEnabled || StringResources.HasPacketSerial(g, 805, 877))) {
+			if (packetSerialEnabled && (!serialEnabled || StringResources.HasPacketSerial(info, 805, 877))) {
 				dialog.packetSerialRadioButton.Checked = true;
 			}
-			int portIndex = dialog.portComboBox.Items.IndexOf(SettingsForm.GetPortName(g, 347, 338));
+			int portIndex = dialog.portComboBox.Items.IndexOf(SettingsForm.GetPortName(info, 347, 338));
 			if (fixedPortList) {
 				dialog.portComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
 				if (dialog.portComboBox.Items.Count <= 0) {
@@ -207,10 +207,10 @@ namespace AboutDialogs
 				dialog.portComboBox.DropDownStyle = ComboBoxStyle.DropDown;
 				if (portIndex >= 0) {
 					dialog.portComboBox.SelectedIndex = portIndex;
-				} else if (string.IsNullOrEmpty(g.PortName) && dialog.portComboBox.Items.Count > 0) {
+				} else if (string.IsNullOrEmpty(info.PortName) && dialog.portComboBox.Items.Count > 0) {
 					dialog.portComboBox.SelectedIndex = 0;
 				} else {
-					dialog.portComboBox.SelectedText = g.PortName;
+					dialog.portComboBox.SelectedText = info.PortName;
 				}
 			}
 			IWin32Window owner = gui.CurrentOwner();
