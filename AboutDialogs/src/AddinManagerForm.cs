@@ -326,7 +326,7 @@ namespace AboutDialogs
 		void OnTabSelectedIndexChanged(object sender, EventArgs e)
 		{
 			{
-				if (WaitCursorScope.GetSelectedIndex(tabControl, 259, 375) == 1 && repositoriesRefreshed == false && !WaitCursorScope.IsReady(AppSettings.Instance, 138, 180))
+				if (WaitCursorScope.GetSelectedIndex(tabControl, 259, 375) == 1 && repositoriesRefreshed == false && !WaitCursorScope.IsFlagSet(AppSettings.Instance, 138, 180))
 				{
 					if (WaitCursorScope.GetRepositories(ControlHelpers.GetRepositoryRegistry(setupService, 988, 976), 230, 178).Length == 0)
 					{

@@ -302,8 +302,8 @@ namespace AboutDialogs
             Func<string> formatter = delegate
             {
                 // A null value is shown as zero.
-                double workingVariable = (double)(GetValue(key) ?? 0d);
-                return workingVariable.ToString(ItemPickerForm.DecodeCachedStringJ(2075527963));
+                double value = (double)(GetValue(key) ?? 0d);
+                return value.ToString(ItemPickerForm.DecodeCachedStringJ(2075527963));
             };
 
             Action<string> set = delegate(string value)

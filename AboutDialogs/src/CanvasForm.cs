@@ -945,14 +945,14 @@ namespace AboutDialogs
 		/// </summary>
 		private static double Map(double fromMin, double fromMax, double toMin, double toMax, double value)
 		{
-			value = MainForm.InterpolateValue(fromMin, fromMax, value, 735, 662);
+			value = MainForm.ClampValue(fromMin, fromMax, value, 735, 662);
 			
 			if (fromMin == fromMax)
 			{
 				return toMin;
 			}
 			
-			return MainForm.InterpolateValue(toMin, toMax, toMin + (toMax - toMin) * (value - fromMin) / (fromMax - fromMin), 171, 226);
+			return MainForm.ClampValue(toMin, toMax, toMin + (toMax - toMin) * (value - fromMin) / (fromMax - fromMin), 171, 226);
 		}
 		
 		/// <summary>

@@ -431,7 +431,7 @@ namespace AboutDialogs
         }
 
         // The two integer arguments are ignored.
-        internal static double InterpolateValue(double limit1, double limit2, double value, int key1, int key2)
+        internal static double ClampValue(double limit1, double limit2, double value, int key1, int key2)
         {
             return GuiSlider.Clamp(limit1, limit2, value);
         }

@@ -49,7 +49,7 @@ namespace AboutDialogs
       private Button undoButton;
       private Button redoButton;
       private ToolStripMenuItem debugMenuItem;
-      internal ToolStripMenuItem exportMenuItem;
+      internal ToolStripMenuItem addinManagerMenuItem;
       private ToolStripMenuItem collectMemoryMenuItem;
       private ToolStripMenuItem packetDumpMenuItem;
 
@@ -86,7 +86,7 @@ namespace AboutDialogs
             control.RefreshBindings();
          }
          // The item is checked while the diagnostics run, which is while the flag is clear.
-         diagnosticsMenuItem.Checked = !WaitCursorScope.IsReady( AppSettings.Instance, 0, 0 );
+         diagnosticsMenuItem.Checked = !WaitCursorScope.IsFlagSet( AppSettings.Instance, 0, 0 );
          MenuBuilder.BuildSubmenu( fileMenuItem, saveAsMenuItem, GetRecentFiles, OpenFromPath );
          HistoryManager.Instance.Changed += OnHistoryChanged;
          // Tools > Test opens the test window over the main window's test environment.
@@ -561,7 +561,7 @@ namespace AboutDialogs
          this.redoMenuItem = new ToolStripMenuItem();
          this.toolsMenuItem = new ToolStripMenuItem();
          this.diagnosticsMenuItem = new ToolStripMenuItem();
-         this.exportMenuItem = new ToolStripMenuItem();
+         this.addinManagerMenuItem = new ToolStripMenuItem();
          this.helpMenuItem = new ToolStripMenuItem();
          this.homepageMenuItem = new ToolStripMenuItem();
          this.collectMemoryMenuItem = new ToolStripMenuItem();
@@ -782,7 +782,7 @@ namespace AboutDialogs
          // 
          this.toolsMenuItem.DropDownItems.AddRange( new ToolStripItem[] {
             this.diagnosticsMenuItem,
-            this.exportMenuItem} );
+            this.addinManagerMenuItem} );
          this.toolsMenuItem.Name = ScaleSettingsPanel.DecodeSecondString( 555609116 );
          this.toolsMenuItem.Size = new Size( 56, 20 );
          this.toolsMenuItem.Text = ItemPickerForm.DecodeCachedStringU( 1309960113 );
@@ -795,12 +795,12 @@ namespace AboutDialogs
          this.diagnosticsMenuItem.Text = ItemPickerForm.DecodeCachedStringC( 318208074 );
          this.diagnosticsMenuItem.Click += new EventHandler( this.diagnosticsMenuItem_Click );
          // 
-         // exportMenuItem
+         // addinManagerMenuItem
          // 
-         this.exportMenuItem.Name = ItemPickerForm.DecodeCachedStringJ( 2075528043 );
-         this.exportMenuItem.Size = new Size( 230, 22 );
-         this.exportMenuItem.Text = ItemPickerForm.DecodeCachedStringU( 1309960118 );
-         this.exportMenuItem.Click += new EventHandler( this.exportMenuItem_Click );
+         this.addinManagerMenuItem.Name = ItemPickerForm.DecodeCachedStringJ( 2075528043 );
+         this.addinManagerMenuItem.Size = new Size( 230, 22 );
+         this.addinManagerMenuItem.Text = ItemPickerForm.DecodeCachedStringU( 1309960118 );
+         this.addinManagerMenuItem.Click += new EventHandler( this.exportMenuItem_Click );
          // 
          // helpMenuItem
          // 

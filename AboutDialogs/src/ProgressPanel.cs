@@ -260,7 +260,7 @@ namespace AboutDialogs
 			{
 				return;
 			}
-			if (WaitCursorScope.IsReady(AppSettings.Instance, 764, 706))
+			if (WaitCursorScope.IsFlagSet(AppSettings.Instance, 764, 706))
 			{
 				return;
 			}

@@ -388,7 +388,7 @@ namespace Mellenia.Core
 		}
 
 		// The two integer arguments are ignored.
-		internal static bool IsReady(AppSettings settings, int key1, int key2)
+		internal static bool IsFlagSet(AppSettings settings, int key1, int key2)
 		{
 			return settings.Enabled;
 		}

@@ -222,7 +222,7 @@ namespace Mellenia.Tests
 			Assert.Contains (before, t => t.Type == typeof (MouseInputNode));
 			Timer shown = WhenShown ("AddinManagerForm", f => f.Close ());
 			using (var form = Open ())
-				form.exportMenuItem.PerformClick ();
+				form.addinManagerMenuItem.PerformClick ();
 			shown.Stop ();
 			Assert.NotSame (before, AddinLoader.AddItemTypes);
 			Assert.Contains (AddinLoader.AddItemTypes, t => t.Type == typeof (MouseInputNode));
