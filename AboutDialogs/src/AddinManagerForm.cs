@@ -348,7 +348,7 @@ namespace AboutDialogs
 		static string[] GetAddinColumns(Mono.Addins.Addin addin)
 		{
 			return new string[] {
-			ScaleSettingsPanel.GetLength2(ControlPanel.TrimText(SettingsForm.GetAddinName(addin, 243, 208) ?? "", 572, 623), 32, 45) == 0 ? "Unknown" : SettingsForm.GetAddinName(addin, 987, 1016),
+			ScaleSettingsPanel.GetLength(ControlPanel.TrimText(SettingsForm.GetAddinName(addin, 243, 208) ?? "", 572, 623), 32, 45) == 0 ? "Unknown" : SettingsForm.GetAddinName(addin, 987, 1016),
 			addin.Version ?? "Unknown"};
 		}
 
@@ -360,7 +360,7 @@ namespace AboutDialogs
 		static string[] GetEntryColumns(Mono.Addins.Setup.AddinRepositoryEntry entry)
 		{
 			return new string[] {
-			ScaleSettingsPanel.GetLength2(ControlPanel.TrimText(entry.Addin.Name ?? "", 22, 69), 209, 220) == 0 ? "Unknown" : entry.Addin.Name,
+			ScaleSettingsPanel.GetLength(ControlPanel.TrimText(entry.Addin.Name ?? "", 22, 69), 209, 220) == 0 ? "Unknown" : entry.Addin.Name,
 			entry.Addin.Version ?? "Unknown",
 			entry.Addin.Category ?? "Unknown"};
 		}
@@ -379,7 +379,7 @@ namespace AboutDialogs
 		static string[] GetRepositoryColumns(Mono.Addins.Setup.AddinRepository repository)
 		{
 			return new string[] {
-			ScaleSettingsPanel.GetLength2(ControlPanel.TrimText(repository.Name ?? "", 570, 617), 557, 544) == 0 ? "Unknown" : repository.Name,
+			ScaleSettingsPanel.GetLength(ControlPanel.TrimText(repository.Name ?? "", 570, 617), 557, 544) == 0 ? "Unknown" : repository.Name,
 			repository.Url ?? "Unknown"};
 		}
 

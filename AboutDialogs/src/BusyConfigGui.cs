@@ -248,7 +248,7 @@ namespace AboutDialogs
 		}
 
 		// The two integer arguments are ignored.
-		internal static void AttachHandlers (Control control, System.EventHandler handler, int key1, int key2)
+		internal static void AddMouseLeaveHandler (Control control, System.EventHandler handler, int key1, int key2)
 		{
 			control.MouseLeave += handler;
 		}

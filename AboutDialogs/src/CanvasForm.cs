@@ -909,7 +909,7 @@ namespace AboutDialogs
 		
 		private IContainer components;
 		
-		private NodeHost dataProvider;
+		private NodeHost host;
 		private Panel testPanel;
 		private PictureBox backBuffer;
 		
@@ -926,8 +926,8 @@ namespace AboutDialogs
 
 		public NodeHost Host
 		{
-			get { return dataProvider; }
-			set { dataProvider = value; }
+			get { return host; }
+			set { host = value; }
 		}
 
 		/// <summary>

@@ -821,7 +821,7 @@ namespace AboutDialogs
 			OptionsForm.SetName(this.viewPanel, ItemPickerForm.DecodeCachedStringJ(2075528011), 52, 86);
 			RowStyleHelper.SetSize(this.viewPanel, new Size(703, 172), 858, 787);
 			StringResources.SetTabIndex(this.viewPanel, 1, 346, 303);
-			BusyConfigGui.AttachHandlers(this.viewPanel, new EventHandler(this.OnViewMouseLeave), 232, 177);
+			BusyConfigGui.AddMouseLeaveHandler(this.viewPanel, new EventHandler(this.OnViewMouseLeave), 232, 177);
 			ProgressPanel.AddPaintHandler(this.viewPanel, new PaintEventHandler(this.OnViewPaint), 473, 455);
 			SettingsForm.AddMouseMove(this.viewPanel, new MouseEventHandler(this.OnViewMouseMove), 29, 52);
 			ScaleSettingsPanel.BindMouse(this.viewPanel, new MouseEventHandler(this.OnViewMouseDown), 707, 670);

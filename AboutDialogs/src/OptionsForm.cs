@@ -219,9 +219,9 @@ namespace AboutDialogs
 			return e.Y;
 		}
 
-		internal static int GetCount(ByteBuffer parity, int unusedA, int unusedB)
+		internal static int GetCount(ByteBuffer packet, int unusedA, int unusedB)
 		{
-			return parity.Length;
+			return packet.Length;
 		}
 
 		internal static void FillBackground(Graphics graphics, Color color, int unusedA, int unusedB)

@@ -33,7 +33,7 @@ namespace Mellenia.Core
 		}
 
 		// The two integer arguments are ignored.
-		internal static int GetLength2(string text, int key1, int key2)
+		internal static int GetLength(string text, int key1, int key2)
 		{
 			return text.Length;
 		}
