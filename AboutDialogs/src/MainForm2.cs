@@ -30,7 +30,7 @@ namespace AboutDialogs
       private ToolStripMenuItem helpMenuItem;
       private ToolStripMenuItem aboutMenuItem;
       private FlowLayoutPanel toolbarPanel;
-      private Button firstToolbarButton;
+      private Button readDeviceButton;
       private ToolStripMenuItem toolsMenuItem;
       private ToolStripMenuItem diagnosticsMenuItem;
       private ToolStripMenuItem newMenuItem;
@@ -41,7 +41,7 @@ namespace AboutDialogs
       private ToolStripSeparator fileSeparator2;
       private ComboBox viewComboBox;
       private ProgressPanel statusPanel;
-      private Button secondToolbarButton;
+      private Button writeDeviceButton;
       private ToolStripMenuItem editMenuItem;
       private ToolStripMenuItem undoMenuItem;
       private ToolStripMenuItem redoMenuItem;
@@ -211,7 +211,7 @@ namespace AboutDialogs
       /// Reads the device's settings into a new document of its profile (DeviceLink), with a fresh
       /// history.
       /// </summary>
-      private void firstToolbarButton_Click( object sender, EventArgs e )
+      private void readDeviceButton_Click( object sender, EventArgs e )
       {
          NodeGraph2 profile;
          PropertyBag values;
@@ -225,7 +225,7 @@ namespace AboutDialogs
       /// <summary>
       /// Writes the document's values to the device (DeviceLink).
       /// </summary>
-      private void secondToolbarButton_Click( object sender, EventArgs e )
+      private void writeDeviceButton_Click( object sender, EventArgs e )
       {
          this.Validate();
          DeviceLink.Write( new BusyConfigGui( this ), appInfo.Values );
@@ -541,8 +541,8 @@ namespace AboutDialogs
          this.tableLayoutPanel = new TableLayoutPanel();
          this.tabControl = new TabControl();
          this.toolbarPanel = new FlowLayoutPanel();
-         this.firstToolbarButton = new Button();
-         this.secondToolbarButton = new Button();
+         this.readDeviceButton = new Button();
+         this.writeDeviceButton = new Button();
          this.viewComboBox = new ComboBox();
          this.undoButton = new Button();
          this.redoButton = new Button();
@@ -603,8 +603,8 @@ namespace AboutDialogs
          // toolbarPanel
          // 
          this.toolbarPanel.AutoSize = true;
-         this.toolbarPanel.Controls.Add( this.firstToolbarButton );
-         this.toolbarPanel.Controls.Add( this.secondToolbarButton );
+         this.toolbarPanel.Controls.Add( this.readDeviceButton );
+         this.toolbarPanel.Controls.Add( this.writeDeviceButton );
          this.toolbarPanel.Controls.Add( this.viewComboBox );
          this.toolbarPanel.Controls.Add( this.undoButton );
          this.toolbarPanel.Controls.Add( this.redoButton );
@@ -614,25 +614,25 @@ namespace AboutDialogs
          this.toolbarPanel.Size = new Size( 778, 30 );
          this.toolbarPanel.TabIndex = 2;
          // 
-         // firstToolbarButton
+         // readDeviceButton
          // 
-         this.firstToolbarButton.Location = new Point( 3, 3 );
-         this.firstToolbarButton.Name = ScaleSettingsPanel.DecodeString( 1087777865 );
-         this.firstToolbarButton.Size = new Size( 125, 24 );
-         this.firstToolbarButton.TabIndex = 1;
-         this.firstToolbarButton.Text = ItemPickerForm.DecodeCachedStringJ( 2075528039 );
-         this.firstToolbarButton.UseVisualStyleBackColor = true;
-         this.firstToolbarButton.Click += new EventHandler( this.firstToolbarButton_Click );
+         this.readDeviceButton.Location = new Point( 3, 3 );
+         this.readDeviceButton.Name = ScaleSettingsPanel.DecodeString( 1087777865 );
+         this.readDeviceButton.Size = new Size( 125, 24 );
+         this.readDeviceButton.TabIndex = 1;
+         this.readDeviceButton.Text = ItemPickerForm.DecodeCachedStringJ( 2075528039 );
+         this.readDeviceButton.UseVisualStyleBackColor = true;
+         this.readDeviceButton.Click += new EventHandler( this.readDeviceButton_Click );
          // 
-         // secondToolbarButton
+         // writeDeviceButton
          // 
-         this.secondToolbarButton.Location = new Point( 134, 3 );
-         this.secondToolbarButton.Name = ScaleSettingsPanel.DecodeSecondString( 555609111 );
-         this.secondToolbarButton.Size = new Size( 125, 24 );
-         this.secondToolbarButton.TabIndex = 2;
-         this.secondToolbarButton.Text = ItemPickerForm.DecodeCachedStringC( 318208079 );
-         this.secondToolbarButton.UseVisualStyleBackColor = true;
-         this.secondToolbarButton.Click += new EventHandler( this.secondToolbarButton_Click );
+         this.writeDeviceButton.Location = new Point( 134, 3 );
+         this.writeDeviceButton.Name = ScaleSettingsPanel.DecodeSecondString( 555609111 );
+         this.writeDeviceButton.Size = new Size( 125, 24 );
+         this.writeDeviceButton.TabIndex = 2;
+         this.writeDeviceButton.Text = ItemPickerForm.DecodeCachedStringC( 318208079 );
+         this.writeDeviceButton.UseVisualStyleBackColor = true;
+         this.writeDeviceButton.Click += new EventHandler( this.writeDeviceButton_Click );
          // 
          // viewComboBox
          // 

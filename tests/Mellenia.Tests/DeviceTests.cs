@@ -254,7 +254,7 @@ namespace Mellenia.Tests
 					Get<Button> (f, "okButton").PerformClick ();
 				};
 				Timer ok = TestEnvTests.WhenShown ("PortSelectionForm", pick);
-				Call (form, "firstToolbarButton_Click");
+				Call (form, "readDeviceButton_Click");
 				ok.Dispose ();
 				var speed = new Slot (ParameterCatalog.Speed, 0);
 				Assert.IsType<CurveProfile> (form.AppInfo.Profile);
@@ -263,7 +263,7 @@ namespace Mellenia.Tests
 
 				form.AppInfo.Values.Set (new Slot (ParameterCatalog.Limit, 0), 28.32);
 				ok = TestEnvTests.WhenShown ("PortSelectionForm", pick);
-				Call (form, "secondToolbarButton_Click");
+				Call (form, "writeDeviceButton_Click");
 				ok.Dispose ();
 				Until (() => device.Lines.Count (l => l.StartsWith ("write")) >= 3, "the writes");
 				Thread.Sleep (100);
