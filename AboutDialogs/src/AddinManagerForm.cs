@@ -393,14 +393,14 @@ namespace AboutDialogs
 			ControlHelpers.GetRepositoryRegistry(setupService, 98, 110).RegisterRepository(null, "http://monodevelop.com/Download/AddinRepository", false);
 		}
 
-		internal static void ApplyTestNode(NodeGraph gauge, ITestNode node, int key1, int key2)
+		internal static void AddNode(NodeGraph graph, ITestNode node, int key1, int key2)
 		{
-			gauge.AddNode(node);
+			graph.AddNode(node);
 		}
 
-		internal static NodeGraph ReadTestState(SerialTestEnvironment linker, int key1, int key2)
+		internal static NodeGraph GetGraph(SerialTestEnvironment environment, int key1, int key2)
 		{
-			return linker.Port;
+			return environment.Port;
 		}
 
 		internal static string FormatDouble(ref double value, string format, int key1, int key2)

@@ -15,7 +15,7 @@ namespace AboutDialogs
 
       private AppInfo appInfo;
       private BindableControl[] bindableControls;
-      private SerialTestEnvironment linker;
+      private SerialTestEnvironment testEnvironment;
 
       /// <summary>
       /// Required designer variable.
@@ -61,18 +61,18 @@ namespace AboutDialogs
          }
       }
 
-      public SerialTestEnvironment Linker
+      public SerialTestEnvironment TestEnvironment
       {
          get
          {
-            return linker;
+            return testEnvironment;
          }
       }
 
       public MainForm2()
       {
          InitializeComponent();
-         linker = new SerialTestEnvironment();
+         testEnvironment = new SerialTestEnvironment();
          bindableControls = new BindableControl[] { new MainForm(), new ComboSelection(), new OptionsForm() };
          // Each page fills a tab of its own; the tab handler expects the page as the tab's first
          // control.
@@ -90,7 +90,7 @@ namespace AboutDialogs
          MenuBuilder.BuildSubmenu( fileMenuItem, saveAsMenuItem, GetRecentFiles, OpenFromPath );
          HistoryManager.Instance.Changed += OnHistoryChanged;
          // Tools > Test opens the test window over the main window's test environment.
-         toolsMenuItem.DropDownItems.Add( "Test...", null, delegate { new NodeHost( linker ).Show( this ); } );
+         toolsMenuItem.DropDownItems.Add( "Test...", null, delegate { new NodeHost( testEnvironment ).Show( this ); } );
          // The view combo lists the profiles a document can take, in the registry's order.
          foreach( NodeGraph2 converter in ConverterRegistry.Converters )
          {

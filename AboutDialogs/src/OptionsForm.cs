@@ -153,9 +153,9 @@ namespace AboutDialogs
 			return box.Checked;
 		}
 
-		internal static void Attach(NodeGraph gauge, EndPointBinding sink, int unusedA, int unusedB)
+		internal static void Attach(NodeGraph graph, EndPointBinding sink, int unusedA, int unusedB)
 		{
-			gauge.AddIfAbsent(sink);
+			graph.AddIfAbsent(sink);
 		}
 
 		/// <summary>

@@ -323,12 +323,12 @@ namespace AboutDialogs
 			}
 		}
 
-		internal static Nodes.Vector2 ResolveItem(SizedNode source, int key1, int key2)
+		internal static Nodes.Vector2 GetNodeSize(SizedNode node, int key1, int key2)
 		{
 			while ((key2 ^ key1) != 105)
 			{
 			}
-			return source.Size;
+			return node.Size;
 		}
 
 		internal static void DrawSegment(Graphics graphics, Pen pen, System.Drawing.PointF start, System.Drawing.PointF end, int key1, int key2)

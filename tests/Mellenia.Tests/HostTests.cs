@@ -57,7 +57,7 @@ namespace Mellenia.Tests
 			Assert.Equal (new[] { typeof (MainForm), typeof (ComboSelection), typeof (OptionsForm) },
 				tabs.TabPages.Cast<TabPage> ().Select (p => p.Controls [0].GetType ()));
 			Assert.All (tabs.TabPages.Cast<TabPage> (), p => Assert.Same (form, ((BindableControl)p.Controls [0]).Profile));
-			Assert.NotNull (form.Linker);
+			Assert.NotNull (form.TestEnvironment);
 			Assert.Null (form.AppInfo.Path);
 
 			var spies = new[] { new SpyPage (), new SpyPage () };

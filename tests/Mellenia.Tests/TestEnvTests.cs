@@ -89,7 +89,7 @@ namespace Mellenia.Tests
 				var tools = Get<ToolStripMenuItem> (main, "toolsMenuItem");
 				tools.DropDownItems.OfType<ToolStripMenuItem> ().Single (i => i.Text == "Test...").PerformClick ();
 				var host = Application.OpenForms.OfType<NodeHost> ().Single ();
-				Assert.Same (main.Linker, host.Environment);
+				Assert.Same (main.TestEnvironment, host.Environment);
 				var sine = Add<SineNode> (host, 10, 20);
 				var label = Add<GuiLabelNode> (host, 200, 20);
 				host.Connect (sine, sine.AvailableOutput.First (), label, TestEndPoints.Text);
