@@ -14,7 +14,7 @@ using static Mellenia.Tests.Reflect;
 
 namespace Mellenia.Tests
 {
-	/// <summary>The add-in manager (issue 8) through AddinManagerForm's own handlers. Jobs that change add-ins run on a
+	/// <summary>The add-in manager through AddinManagerForm's own handlers. Jobs that change add-ins run on a
 	/// fresh registry over a copy of the add-in root, so the program folder and the loader's registry stay as they are.</summary>
 	[Collection ("WinForms")]
 	public class AddinTests

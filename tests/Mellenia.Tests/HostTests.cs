@@ -12,7 +12,7 @@ using static Mellenia.Tests.Reflect;
 
 namespace Mellenia.Tests
 {
-	/// <summary>The main window's jobs (issue 4), run under Xvfb through MainForm2 and the real classes.</summary>
+	/// <summary>The main window's jobs, run under Xvfb through MainForm2 and the real classes.</summary>
 	[Collection ("WinForms")]
 	public class HostTests
 	{

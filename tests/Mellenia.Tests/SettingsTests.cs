@@ -13,7 +13,7 @@ using static Mellenia.Tests.Reflect;
 
 namespace Mellenia.Tests
 {
-	/// <summary>The settings document and its pages (issue 5), through MainForm2 and its pages under Xvfb.</summary>
+	/// <summary>The settings document and its pages, through MainForm2 and its pages under Xvfb.</summary>
 	[Collection ("WinForms")]
 	public class SettingsTests
 	{

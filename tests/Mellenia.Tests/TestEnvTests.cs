@@ -14,7 +14,7 @@ using static Mellenia.Tests.Reflect;
 
 namespace Mellenia.Tests
 {
-	/// <summary>The test environment (issue 6): the test window, its graph view and its GUI panel, through NodeHost.</summary>
+	/// <summary>The test environment: the test window, its graph view and its GUI panel, through NodeHost.</summary>
 	[Collection ("WinForms")]
 	public class TestEnvTests
 	{
