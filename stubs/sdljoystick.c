@@ -1,5 +1,5 @@
 /* Stand-in for the joystick part of SDL 1.2, for runs on machines without a joystick.
- * It holds only the calls Nodes/src/SDLDotNet4.cs imports from "SDL.DLL".
+ * It holds only the calls Nodes/src/SdlNative.cs imports from "SDL.DLL".
  * The sticks come from the text file named by $MELLENIA_JOYSTICK_FILE, read again at
  * SDL_JoystickUpdate; one stick per line, four fields split by '|':
  *     name | axes (-32768..32767) | buttons (0/1) | hats (1 up, 2 right, 4 down, 8 left)

@@ -2,7 +2,7 @@
 # Checks each stand-in on its own (not a test of the program): the motor controller answers a
 # register write/read and an identify sent through Mono's SerialPort (via the pty shim) with the
 # project's PacketSerialSender/PacketSerialReceiver; the SDL stand-in is loaded through the dllmap by
-# an assembly named Nodes with the SDL.DLL imports of SDLDotNet4.cs; xdg-open writes its log; mautil
+# an assembly named Nodes with the SDL.DLL imports of SdlNative.cs; xdg-open writes its log; mautil
 # builds a repository. Needs bin/Mellenia.PluginApi.dll and bin/PidController.dll.
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd); bin=$(cd "$here/../bin" && pwd)
