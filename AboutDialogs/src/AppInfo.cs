@@ -11,14 +11,14 @@ namespace Mellenia.Core
 	/// </summary>
 	public sealed class AppInfo
 	{
-		public AppInfo(NodeGraph2 profile, PropertyBag values, string path)
+		public AppInfo(SettingsProfile profile, PropertyBag values, string path)
 		{
 			Profile = profile;
 			Values = values;
 			Path = path;
 		}
 
-		public NodeGraph2 Profile { get; private set; }
+		public SettingsProfile Profile { get; private set; }
 
 		public PropertyBag Values { get; private set; }
 

@@ -22,7 +22,7 @@ namespace AboutDialogs
 		/// Asks for the port, opens it and identifies the device: its profile and its settings
 		/// block as it stands. False (the user told why) when cancelled or nothing usable answers.
 		/// </summary>
-		private static bool Open(BusyConfigGui gui, out SerialPort port, out int address, out BytePair pair, out NodeGraph2 profile, out ByteBuffer block)
+		private static bool Open(BusyConfigGui gui, out SerialPort port, out int address, out BytePair pair, out SettingsProfile profile, out ByteBuffer block)
 		{
 			PortSelectionForm dialog;
 			port = null;
@@ -65,7 +65,7 @@ namespace AboutDialogs
 		/// <summary>
 		/// The device's profile and values; false when cancelled or failed.
 		/// </summary>
-		public static bool Read(BusyConfigGui gui, out NodeGraph2 profile, out PropertyBag values)
+		public static bool Read(BusyConfigGui gui, out SettingsProfile profile, out PropertyBag values)
 		{
 			SerialPort port;
 			int address;
@@ -88,7 +88,7 @@ namespace AboutDialogs
 			SerialPort port;
 			int address;
 			BytePair pair;
-			NodeGraph2 profile;
+			SettingsProfile profile;
 			ByteBuffer block;
 			if (!Open(gui, out port, out address, out pair, out profile, out block))
 				return false;

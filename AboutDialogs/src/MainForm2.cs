@@ -92,7 +92,7 @@ namespace AboutDialogs
          // Tools > Test opens the test window over the main window's test environment.
          toolsMenuItem.DropDownItems.Add( "Test...", null, delegate { new NodeHost( testEnvironment ).Show( this ); } );
          // The view combo lists the profiles a document can take, in the registry's order.
-         foreach( NodeGraph2 converter in ConverterRegistry.Converters )
+         foreach( SettingsProfile converter in ConverterRegistry.Converters )
          {
             viewComboBox.Items.Add( converter.Title );
          }
@@ -102,7 +102,7 @@ namespace AboutDialogs
 
       private static AppInfo CreateDocument()
       {
-         NodeGraph2 profile = ConverterRegistry.Converters[0];
+         SettingsProfile profile = ConverterRegistry.Converters[0];
          return new AppInfo( profile, profile.CreateDefaults(), null );
       }
 
@@ -132,7 +132,7 @@ namespace AboutDialogs
       /// </summary>
       private void LoadFile( string path )
       {
-         NodeGraph2 profile;
+         SettingsProfile profile;
          PropertyBag values;
          try
          {
@@ -213,7 +213,7 @@ namespace AboutDialogs
       /// </summary>
       private void readDeviceButton_Click( object sender, EventArgs e )
       {
-         NodeGraph2 profile;
+         SettingsProfile profile;
          PropertyBag values;
          if( DeviceLink.Read( new BusyConfigGui( this ), out profile, out values ) )
          {
@@ -237,7 +237,7 @@ namespace AboutDialogs
       /// </summary>
       private void viewComboBox_SelectedIndexChanged( object sender, EventArgs e )
       {
-         NodeGraph2 profile = ConverterRegistry.Converters[viewComboBox.SelectedIndex];
+         SettingsProfile profile = ConverterRegistry.Converters[viewComboBox.SelectedIndex];
          if( profile == appInfo.Profile )
          {
             return;

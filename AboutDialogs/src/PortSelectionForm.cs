@@ -312,7 +312,7 @@ namespace AboutDialogs
 				using (SerialPort device = new SerialPort(portComboBox.Text, int.Parse(baudRateComboBox.Text)) { ReadTimeout = 500, WriteTimeout = 500 }) {
 					device.Open();
 					Nodes.BytePair? pair = Nodes.SerialPacketIo.ReadPair(device, int.Parse(addressComboBox.Text));
-					Nodes.NodeGraph2 profile = pair == null ? null : Nodes.ConverterRegistry.FindConverter(pair.Value);
+					Nodes.SettingsProfile profile = pair == null ? null : Nodes.ConverterRegistry.FindConverter(pair.Value);
 					text = pair == null ? "No device answered." : string.Format("{0} ({1}, {2})", profile == null ? "?" : profile.Title, pair.Value.Low, pair.Value.High);
 				}
 			} catch (Exception ex) {

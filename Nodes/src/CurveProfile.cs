@@ -6,7 +6,7 @@ namespace Nodes
 	/// Profile of device settings; each entry pairs a command number with a raw range, a default
 	/// and a mapper between raw values and user units.
 	/// </summary>
-	public class CurveProfile : NodeGraph2
+	public class CurveProfile : SettingsProfile
 	{
 		public CurveProfile()
 		{

@@ -17,7 +17,7 @@ namespace Nodes
         /// type. The converter matching the file's format version and type is passed back through
         /// format.
         /// </summary>
-        public static PropertyBag LoadDocument(string path, out NodeGraph2 format)
+        public static PropertyBag LoadDocument(string path, out SettingsProfile format)
         {
             PropertyBag mapping;
             using (var str = new StreamReader(path))
@@ -55,7 +55,7 @@ namespace Nodes
 
             return mapping;
         }
-        public static void SaveDocument(NodeGraph2 format, PropertyBag map, string path)
+        public static void SaveDocument(SettingsProfile format, PropertyBag map, string path)
         {
             XElement nodes = new XElement("nodeStates");
 
@@ -136,7 +136,7 @@ namespace Nodes
     {
         static ConverterRegistry()
         {
-            Converters = new ReadOnlyCollection<NodeGraph2>(new NodeGraph2[]
+            Converters = new ReadOnlyCollection<SettingsProfile>(new SettingsProfile[]
             {
                 new SerialSensor(),
                 new CurveProfile(),
@@ -147,8 +147,8 @@ namespace Nodes
                 new LayoutDefaults()
             });
         }
-        public static IList<NodeGraph2> Converters { get; private set; }
-        public static NodeGraph2 FindConverter(BytePair version)
+        public static IList<SettingsProfile> Converters { get; private set; }
+        public static SettingsProfile FindConverter(BytePair version)
         {
             // Converters are tried in list order, so the first one that supports the version wins
             // when several match.

@@ -344,7 +344,7 @@ namespace Mellenia.Tests
 				bag.Set (new Slot (ParameterCatalog.Gain, 0), 1.5);
 				bag.Set (new Slot (ParameterCatalog.Ratio, 1), 2000.0);
 				SettingsStorage.SaveDocument (profile, bag, file);
-				NodeGraph2 format;
+				SettingsProfile format;
 				var loaded = SettingsStorage.LoadDocument (file, out format);
 				Assert.IsType<CurveProfile> (format);
 				Assert.Equal (bag.OrderBy (e => e.Key.Index), loaded.OrderBy (e => e.Key.Index));

@@ -7,7 +7,7 @@ namespace Nodes
 	/// ParameterCatalog entry and a value index) to the bytes of the device's settings block
 	/// that hold it, with the default the parameter starts at.
 	/// </summary>
-	public abstract class NodeGraph2
+	public abstract class SettingsProfile
 	{
 		private readonly Dictionary<Slot, ValueBinding> bindings = new Dictionary<Slot, ValueBinding>();
 		private readonly PropertyBag defaults = new PropertyBag();
