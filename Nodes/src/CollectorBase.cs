@@ -89,7 +89,7 @@ namespace Nodes
                 return;
             _interval = 0;
             _pending = true;
-            PacketSerialSender.SendLongPacket(_port, (byte)PortInfo.Address, (byte)Phase2.Middle, new byte[] { (byte)_address });
+            PacketSerialSender.SendLongPacket(_port, (byte)PortInfo.Address, (byte)LongPacketCommand.Middle, new byte[] { (byte)_address });
         }
 
         /// <summary>

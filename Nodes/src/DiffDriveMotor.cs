@@ -8,8 +8,8 @@ namespace Nodes {
 	public class DiffDriveMotor : SerialPortNode {
 		private double throttle;
 		private double turning;
-		private Level2? firstLevel;
-		private Level2? secondLevel;
+		private ShortPacketCommand? firstPacketCommand;
+		private ShortPacketCommand? secondPacketCommand;
 		private byte? firstCommand;
 		private byte? secondCommand;
 		private ISerialPort serialPort;
@@ -28,7 +28,7 @@ namespace Nodes {
 		public override void Reset() {
 			base.Reset();
 			throttle = turning = 0;
-			firstLevel = secondLevel = null;
+			firstPacketCommand = secondPacketCommand = null;
 			firstCommand = secondCommand = null;
 			serialPort = null;
 		}
@@ -42,8 +42,8 @@ namespace Nodes {
 			base.Output();
 			if (!TryOpenPort(out serialPort)) return;
 			if (PortInfo.PacketSerial) {
-				SerialPortNode.SendPacket(serialPort, this, Level2.High, Level2.Severe, throttle, ref firstLevel, ref firstCommand);
-				SerialPortNode.SendPacket(serialPort, this, Level2.Critical, Level2.Fatal, turning, ref secondLevel, ref secondCommand);
+				SerialPortNode.SendPacket(serialPort, this, ShortPacketCommand.High, ShortPacketCommand.Severe, throttle, ref firstPacketCommand, ref firstCommand);
+				SerialPortNode.SendPacket(serialPort, this, ShortPacketCommand.Critical, ShortPacketCommand.Fatal, turning, ref secondPacketCommand, ref secondCommand);
 			} else {
 				DualMotorDriver.SendPowerCommand(serialPort, this, 0, throttle, ref firstCommand);
 				DualMotorDriver.SendPowerCommand(serialPort, this, 1, turning, ref secondCommand);

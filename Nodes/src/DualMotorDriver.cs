@@ -9,8 +9,8 @@ namespace Nodes {
 	public class DualMotorDriver : SerialPortNode {
 		private double motor1;
 		private double motor2;
-		private Level2? firstLevel;
-		private Level2? secondLevel;
+		private ShortPacketCommand? firstPacketCommand;
+		private ShortPacketCommand? secondPacketCommand;
 		private byte? firstCommand;
 		private byte? secondCommand;
 		private ISerialPort serialPort;
@@ -49,7 +49,7 @@ namespace Nodes {
 		public override void Reset() {
 			base.Reset();
 			motor1 = motor2 = 0;
-			firstLevel = secondLevel = null;
+			firstPacketCommand = secondPacketCommand = null;
 			firstCommand = secondCommand = null;
 			serialPort = null;
 		}
@@ -62,8 +62,8 @@ namespace Nodes {
 			base.Output();
 			if (!TryOpenPort(out serialPort)) return;
 			if (PortInfo.PacketSerial) {
-				SerialPortNode.SendPacket(serialPort, this, Level2.None, Level2.Minimal, motor1, ref firstLevel, ref firstCommand);
-				SerialPortNode.SendPacket(serialPort, this, Level2.Low, Level2.Moderate, motor2, ref secondLevel, ref secondCommand);
+				SerialPortNode.SendPacket(serialPort, this, ShortPacketCommand.None, ShortPacketCommand.Minimal, motor1, ref firstPacketCommand, ref firstCommand);
+				SerialPortNode.SendPacket(serialPort, this, ShortPacketCommand.Low, ShortPacketCommand.Moderate, motor2, ref secondPacketCommand, ref secondCommand);
 			} else {
 				SendPowerCommand(serialPort, this, 0, motor1, ref firstCommand);
 				SendPowerCommand(serialPort, this, 1, motor2, ref secondCommand);

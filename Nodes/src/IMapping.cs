@@ -7,7 +7,7 @@ namespace Nodes
 		IMapping Source { get; }
 	}
 	
-	public enum Phase2 : byte
+	public enum LongPacketCommand : byte
 	{
 		Start = 0,
 		Middle = 1,
@@ -31,7 +31,7 @@ namespace Nodes
 	/// <summary>
 	/// The values are not contiguous, so code should not treat them as sequential.
 	/// </summary>
-	public enum Level2 : byte
+	public enum ShortPacketCommand : byte
 	{
 		None = 0,
 		Minimal = 1,

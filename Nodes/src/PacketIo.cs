@@ -31,7 +31,7 @@ namespace Nodes
 		/// <summary>
 		/// Sends a short packet: address, command, data, checksum.
 		/// </summary>
-		public static void WriteCommand(SerialPort port, int address, Level2 command, byte data)
+		public static void WriteCommand(SerialPort port, int address, ShortPacketCommand command, byte data)
 		{
 			byte[] bytes = PacketSerialSender.GetShortPacketBytes((byte)address, (byte)command, data);
 			port.Write(bytes, 0, bytes.Length);
@@ -41,7 +41,7 @@ namespace Nodes
 		/// Sends a long packet whose data bytes are already 7-bit: address, 127, the count of bytes
 		/// after the address, command, data, checksum.
 		/// </summary>
-		public static void WritePacket(SerialPort port, int address, Phase2 command, byte[] data)
+		public static void WritePacket(SerialPort port, int address, LongPacketCommand command, byte[] data)
 		{
 			byte[] bytes = new byte[data.Length + 5];
 			bytes[0] = (byte)address;

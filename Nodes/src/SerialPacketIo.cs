@@ -18,7 +18,7 @@ namespace Nodes
         public static BytePair? ReadPair(SerialPort port, int address, int? timeout)
         {
             byte[] response;
-            PacketIo.WriteCommand(port, address, Level2.Maximum, 0);
+            PacketIo.WriteCommand(port, address, ShortPacketCommand.Maximum, 0);
             response = PacketIo.ReadPacket(port, address, timeout);
             if (response == null) {
                 return null;
@@ -37,7 +37,7 @@ namespace Nodes
             // 0..127; e.g. register 200 gives 1 and 72.
             request[0] = (byte)(register >> 7);
             request[1] = (byte)(register & 127);
-            PacketIo.WritePacket(port, address, Phase2.Middle, request);
+            PacketIo.WritePacket(port, address, LongPacketCommand.Middle, request);
             response = PacketIo.ReadPacketSimple(port, address);
             if (response == null) {
                 // A missing or wrongly sized reply throws instead of returning a default, unlike
@@ -59,7 +59,7 @@ namespace Nodes
             // becomes 1 and 72.
             data[2] = (byte)(value >> 7);
             data[3] = (byte)(value & 127);
-            PacketIo.WritePacket(port, address, Phase2.Start, data);
+            PacketIo.WritePacket(port, address, LongPacketCommand.Start, data);
         }
     }
 }

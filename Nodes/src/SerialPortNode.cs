@@ -72,9 +72,9 @@ namespace Nodes
         /// command with 0..127 for 0..1, the backward command for values below 0; only when the
         /// command or its data differ from the last ones sent.
         /// </summary>
-        public static void SendPacket(ISerialPort port, SerialPortNode node, Level2 forward, Level2 backward, double value, ref Level2? lastCommand, ref byte? lastData)
+        public static void SendPacket(ISerialPort port, SerialPortNode node, ShortPacketCommand forward, ShortPacketCommand backward, double value, ref ShortPacketCommand? lastCommand, ref byte? lastData)
         {
-            Level2 command = value < 0 ? backward : forward;
+            ShortPacketCommand command = value < 0 ? backward : forward;
             byte data = (byte)Math.Min(127, Math.Round(Math.Abs(value) * 127));
             if (lastCommand == command && lastData == data)
                 return;

@@ -13,7 +13,7 @@ namespace Nodes {
 		/// </summary>
 		private double motorSpeed;
 		private byte? lastMotorCommand;
-		private Level2? lastPacketization;
+		private ShortPacketCommand? lastPacketCommand;
 		private ISerialPort serialPort;
 
 		public override IEnumerable<TestEndPoint> AvailableInput {
@@ -31,7 +31,7 @@ namespace Nodes {
 			base.Reset();
 			motorSpeed = 0;
 			lastMotorCommand = null;
-			lastPacketization = null;
+			lastPacketCommand = null;
 			serialPort = null;
 		}
 
@@ -42,7 +42,7 @@ namespace Nodes {
 		public override void Output() {
 			base.Output();
 			if (!TryOpenPort(out serialPort)) return;
-			if (PortInfo.PacketSerial) SerialPortNode.SendPacket(serialPort, this, Level2.None, Level2.Minimal, motorSpeed, ref lastPacketization, ref lastMotorCommand);
+			if (PortInfo.PacketSerial) SerialPortNode.SendPacket(serialPort, this, ShortPacketCommand.None, ShortPacketCommand.Minimal, motorSpeed, ref lastPacketCommand, ref lastMotorCommand);
 			else SendSpeed(serialPort, this, motorSpeed, ref lastMotorCommand);
 		}
 
