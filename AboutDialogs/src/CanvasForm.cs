@@ -853,7 +853,7 @@ namespace AboutDialogs
 			{
 				if (!this.router.owner.populating)
 				{
-					this.router.checkNode.OffsetX = this.checkBox.Checked;
+					this.router.checkNode.State = this.checkBox.Checked;
 				}
 			}
 		}
@@ -1392,10 +1392,10 @@ namespace AboutDialogs
 		private void UpdateCheckBox(BoolOptionNode node, CheckBox checkBox)
 		{
 			this.UpdateTextControl(node, checkBox);
-			if (checkBox.Checked != node.OffsetX)
+			if (checkBox.Checked != node.State)
 			{
 				this.populating = true;
-				checkBox.Checked = node.OffsetX;
+				checkBox.Checked = node.State;
 				this.populating = false;
 			}
 		}

@@ -118,7 +118,7 @@ namespace AboutDialogs
 
 		internal static bool EvaluateCondition(BoolOptionNode node, int key1, int key2)
 		{
-			return node.OffsetX;
+			return node.State;
 		}
 
 		internal static DialogResult ShowOwnedMessage(IWin32Window owner, string text, string caption, int key1, int key2)

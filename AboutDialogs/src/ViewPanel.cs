@@ -134,7 +134,7 @@ namespace AboutDialogs
 
         internal static string GetName(Nodes.TextNodeBase group, int key1, int key2)
         {
-            return group.OffsetY;
+            return group.DisplayText;
         }
     }
 }

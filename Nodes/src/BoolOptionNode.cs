@@ -9,7 +9,7 @@ using Mellenia.PluginApi.Options;
 namespace Nodes
 {
     /// <summary>
-    /// Base for toggle-style nodes: OffsetX holds the current on/off state and OffsetY the invert
+    /// Base for toggle-style nodes: State holds the current on/off state and Invert the invert
     /// option, which is also the state restored on reset.
     /// </summary>
     public abstract class BoolOptionNode : NumericTextNode
@@ -18,7 +18,7 @@ namespace Nodes
 
         bool invert;
 
-        public bool OffsetX
+        public bool State
         {
             get
             {
@@ -30,7 +30,7 @@ namespace Nodes
             }
         }
 
-        public bool OffsetY
+        public bool Invert
         {
             get
             {
@@ -51,14 +51,14 @@ namespace Nodes
             base.Reset();
             // After a reset the state starts equal to the invert flag, so an inverted node begins
             // switched on.
-            OffsetX = this.OffsetY;
+            State = this.Invert;
         }
 
         public override void Serialize(System.Xml.Linq.XElement element)
         {
             base.Serialize(element);
             // Writes the invert flag as an "Invert" attribute.
-            element.SetAttributeValue("Invert", OffsetY);
+            element.SetAttributeValue("Invert", Invert);
         }
 
         public override void Deserialize(System.Xml.Linq.XElement element)
@@ -67,7 +67,7 @@ namespace Nodes
             // This reads the "Invert" attribute back; a missing attribute gives null, which
             // becomes false on the next line.
             bool? invertValue = (bool?)GuiLabelNode.GetAttribute(element, "Invert", 502, 469);
-            OffsetY = invertValue.HasValue ? true == invertValue.GetValueOrDefault() : false;
+            Invert = invertValue.HasValue ? true == invertValue.GetValueOrDefault() : false;
         }
 
         public override void ShowOptions(IConfigGui gui)
@@ -78,8 +78,8 @@ namespace Nodes
                         (
                             new OptionsQuery
                             (
-                                "Digital Input", new TextBoxField("Variable", ((TextNodeBase)this).OffsetX),
-                                new CheckBoxField("Invert", OffsetY)
+                                "Digital Input", new TextBoxField("Variable", Text),
+                                new CheckBoxField("Invert", Invert)
                             )
                         );
             // A null result means the dialog was dismissed, so neither value is recorded.
@@ -92,13 +92,13 @@ namespace Nodes
             // Each change is recorded through the history manager with a getter and setter, so the
             // two edits are stored as separate history steps.
             HistoryHelper.RecordSet<BoolOptionNode, string>(variableHistory, this, variable,
-                node => ((TextNodeBase)node).OffsetX,
-                (node, value) => ((TextNodeBase)node).OffsetX = value);
+                node => node.Text,
+                (node, value) => node.Text = value);
             IHistoryManager invertHistory = gui.History;
             bool invertValue = (bool)result[1];
             HistoryHelper.RecordSet<BoolOptionNode, bool>(invertHistory, this, invertValue,
-                node => node.OffsetY,
-                (node, value) => node.OffsetY = value);
+                node => node.Invert,
+                (node, value) => node.Invert = value);
         }
 
         public override IEnumerable<TestEndPoint> AvailableOutput
@@ -115,7 +115,7 @@ namespace Nodes
             // through to the base node.
             if (Object.ReferenceEquals(endPoint, TestEndPoints.Set))
             {
-                if (!this.OffsetX)
+                if (!this.State)
                 {
                     return 0;
                 }
@@ -150,8 +150,8 @@ namespace Nodes
         /// </summary>
         public ToggleButtonNode()
         {
-            ((TextNodeBase)this).OffsetX = "Toggle Button";
-            ((SizedNode)this).Height = 25;
+            Text = "Toggle Button";
+            Height = 25;
         }
 
         public override IEnumerable<string> Description
@@ -164,7 +164,7 @@ namespace Nodes
                 }
                 // Only the last path segment of the text is listed, so a value such as
                 // "a/b/Toggle" is shown as "Toggle".
-                yield return Path.GetFileName(((TextNodeBase)this).OffsetX);
+                yield return Path.GetFileName(Text);
             }
         }
 

@@ -15,7 +15,7 @@ namespace Nodes {
 		private double remaining;
 
 		public ButtonTestNode() {
-			((TextNodeBase)this).OffsetX = IntegratorNode2.DecodeSixthTable(1796001022);
+			Text = IntegratorNode2.DecodeSixthTable(1796001022);
 			Height = 25d;
 		}
 

@@ -11,7 +11,7 @@ namespace Nodes
         public CheckBoxNode()
             : base()
         {
-            ((TextNodeBase)this).OffsetX = IntegratorNode2.DecodeSixthTable(1796000963);
+            Text = IntegratorNode2.DecodeSixthTable(1796000963);
         }
 
         internal static double RoundDown(double value, int key1, int key2)

@@ -20,7 +20,7 @@ namespace Nodes
 		/// <inheritdoc />
 		public GuiLabelNode()
 		{
-			((TextNodeBase)this).OffsetX = "Hello World!";
+			Text = "Hello World!";
 		}
 
 		#endregion
@@ -32,8 +32,7 @@ namespace Nodes
 		{
 			get
 			{
-				// Casts to the base type because the Double? OffsetX here hides the string one.
-				yield return ((TextNodeBase)this).OffsetX;
+				yield return Text;
 			}
 		}
 

@@ -17,7 +17,7 @@ namespace Nodes
 		/// <summary>
 		/// Gets or sets the value received on the text end point.
 		/// </summary>
-		protected new Double? OffsetX { get; set; }
+		protected Double? ReceivedValue { get; set; }
 
 		#endregion
 
@@ -30,7 +30,7 @@ namespace Nodes
 
 			// Clears the received number so ShownText returns null and the base text shows until a new
 			// value arrives.
-			OffsetX = null;
+			ReceivedValue = null;
 		}
 
 		/// <inheritdoc />
@@ -40,7 +40,7 @@ namespace Nodes
 
 			// Only the Text end point updates the number; other end points are left to the base.
 			if (ep == TestEndPoints.Text)
-				OffsetX = d;
+				ReceivedValue = d;
 		}
 
 		#endregion
@@ -64,7 +64,7 @@ namespace Nodes
 		public override String ShownText
 		{
 			// Hides the base text while a value is present, e.g. 2.5 shows as "2.500".
-			get	{ return OffsetX == null ? null : OffsetX.Value.ToString("0.000"); }
+			get	{ return ReceivedValue == null ? null : ReceivedValue.Value.ToString("0.000"); }
 		}
 
 		#endregion

@@ -11,7 +11,7 @@ namespace Nodes
 		
 		public TextBoxNode()
 		{
-			OffsetX = IntegratorNode2.DecodeSixthTable (1796000972);
+			Text = IntegratorNode2.DecodeSixthTable (1796000972);
 		}
 		
 		public override void Reset ()

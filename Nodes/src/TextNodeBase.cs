@@ -19,16 +19,16 @@ namespace Nodes
 		/// Gets or sets text for the value.
 		/// </summary>
 		
-		public String OffsetX { get; set; }
+		public String Text { get; set; }
 
 		/// <summary>
-		/// Gets the text to show, falling back to the <see cref="OffsetX"/> property.
+		/// Gets the text to show, falling back to the <see cref="Text"/> property.
 		/// </summary>
-		public String OffsetY
+		public String DisplayText
 		{
 			// ShownText is checked first, so a subclass that overrides it takes precedence over the
 			// stored text; the result is never null.
-			get { return ShownText ?? OffsetX ?? String.Empty; }
+			get { return ShownText ?? Text ?? String.Empty; }
 		}
 
 		/// <summary>
@@ -52,8 +52,8 @@ namespace Nodes
 			{
 				// An empty or null text yields nothing, so callers see an empty sequence rather
 				// than a blank entry.
-				if (!String.IsNullOrEmpty(OffsetX))
-					yield return OffsetX;
+				if (!String.IsNullOrEmpty(Text))
+					yield return Text;
 			}
 		}
 
@@ -72,7 +72,7 @@ namespace Nodes
 				double r;
 				// Parses the displayed text, not the stored one, so an overriding ShownText feeds this
 				// value; unparsable text gives 0.
-				return Double.TryParse(OffsetY, out r) ? r : 0;
+				return Double.TryParse(DisplayText, out r) ? r : 0;
 			}
 		}
 
@@ -87,7 +87,7 @@ namespace Nodes
 
 			// A missing attribute casts to null, which matches what Serialize omits for empty
 			// text.
-			OffsetX = (String) input.Attribute("Text");
+			Text = (String) input.Attribute("Text");
 		}
 
 		/// <inheritdoc />
@@ -96,8 +96,8 @@ namespace Nodes
 			base.Serialize(output);
 
 			// Empty text is not written, so it loads back as null rather than an empty string.
-			if (!String.IsNullOrEmpty(this.OffsetX))
-				output.SetAttributeValue("Text", this.OffsetX);
+			if (!String.IsNullOrEmpty(this.Text))
+				output.SetAttributeValue("Text", this.Text);
 		}
 
 		/// <inheritdoc />
@@ -105,14 +105,14 @@ namespace Nodes
 		{
 			var values = config.ShowOptions(
 				new OptionsQuery("Options for variable", new IField[] {
-					new TextBoxField("Text", OffsetX)
+					new TextBoxField("Text", Text)
 				}));
 
 			// A null result means the dialog was cancelled and nothing is changed.
 			if (values != null)
 			{
 				// Recorded through history with getter and setter so the edit can be undone.
-				config.History.RecordSet<TextNodeBase, String>(this, (String) values[0], o => o.OffsetX, (o, v) => o.OffsetX = v);
+				config.History.RecordSet<TextNodeBase, String>(this, (String) values[0], o => o.Text, (o, v) => o.Text = v);
 			}
 		}
 

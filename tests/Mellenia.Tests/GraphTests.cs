@@ -40,9 +40,9 @@ namespace Mellenia.Tests
 			var range = Add (graph, new SetRangeNode { OutputMax = 10, InputEndPoint = 0 });
 			var sw = Add (graph, new SwitchNode ());
 			var sum = Add (graph, new AddNode ());
-			var toggle = Add (graph, new ToggleButtonNode { OffsetY = true });
+			var toggle = Add (graph, new ToggleButtonNode { Invert = true });
 			var onOff = Add (graph, new OnOffNode ());
-			var box = Add (graph, new TextBoxNode { OffsetX = "0.75" });
+			var box = Add (graph, new TextBoxNode { Text = "0.75" });
 			var binary = Add (graph, new ConvertToBinaryNode ());
 			var timer = Add (graph, new TimerNode { Amplitude = 1000 });
 			var sine = Add (graph, new SineNode ());
@@ -82,7 +82,7 @@ namespace Mellenia.Tests
 			Assert.Equal (-0.8, sw.QueryValue (TestEndPoints.Output), 9);
 			Assert.Equal (1.1, sum.QueryValue (TestEndPoints.Result), 9);
 			Assert.Equal (1, onOff.QueryValue (TestEndPoints.Output));
-			Assert.Equal ("0.800", ((TextNodeBase)toggle).OffsetY);
+			Assert.Equal ("0.800", toggle.DisplayText);
 			Assert.Equal (1, binary.QueryValue (TestEndPoints.Result));
 			Assert.Equal (env.Elapsed, timer.QueryValue (TestEndPoints.CountUp), 9);
 			Assert.Equal (env.Elapsed % 1, sine.QueryValue (TestEndPoints.Position), 6);
@@ -104,8 +104,8 @@ namespace Mellenia.Tests
 			var graph = new NodeGraph (env);
 			var square = Add (graph, new SquareNode { Frequency = 3, Phase = 45, Integral = 20 });
 			var sw = Add (graph, new SwitchNode { Threshold = 0.2, ResetLevel = 0.9 });
-			var box = Add (graph, new TextBoxNode { OffsetX = "abc", X = 10, Y = 20 });
-			var toggle = Add (graph, new ToggleButtonNode { OffsetY = true, Width = 120 });
+			var box = Add (graph, new TextBoxNode { Text = "abc", X = 10, Y = 20 });
+			var toggle = Add (graph, new ToggleButtonNode { Invert = true, Width = 120 });
 			var pid = Add (graph, new PidNode { Kp = 3 });
 			Add (graph, new ScaleNode { Factor = 2.5 });
 			Add (graph, new SyRenMotorNode ()).PortInfo.PortName = "COM3";
@@ -122,7 +122,7 @@ namespace Mellenia.Tests
 				Assert.All (loaded.TestNodes, n => Assert.Same (loaded, n.Graph));
 				Assert.All (loaded.TestNodes, n => Assert.Same (env, n.Environment));
 				Assert.True (loaded.NodeHasInputWired (loaded.TestNodes.ElementAt (1), TestEndPoints.Input2));
-				Assert.True (((ToggleButtonNode)loaded.TestNodes.ElementAt (3)).OffsetY);
+				Assert.True (((ToggleButtonNode)loaded.TestNodes.ElementAt (3)).Invert);
 			} finally {
 				File.Delete (file);
 			}

@@ -178,17 +178,17 @@ namespace Mellenia.Tests
 			button.Stop ();
 			var set = Enumerable.Range (0, 4).Select (i => { button.Compute (); return button.QueryValue (TestEndPoints.Set); }).ToArray ();
 			Assert.Equal (new double[] { 1, 1, 1, 0 }, set);
-			Assert.Equal (new[] { ((TextNodeBase)button).OffsetX }, button.Description);
+			Assert.Equal (new[] { button.Text }, button.Description);
 			button.ProvideValue (TestEndPoints.Text, 2.5);
-			Assert.Equal ("2.500", ((TextNodeBase)button).OffsetY);
+			Assert.Equal ("2.500", button.DisplayText);
 
 			var label = new GuiLabelNode ();
 			Assert.Equal (new[] { "Hello World!" }, label.Description);
 			label.ProvideValue (TestEndPoints.Text, 1);
-			Assert.Equal ("1.000", ((TextNodeBase)label).OffsetY);
+			Assert.Equal ("1.000", label.DisplayText);
 
 			var check = new CheckBoxNode ();
-			check.OffsetY = true;
+			check.Invert = true;
 			check.Reset ();
 			Assert.Equal (1, check.QueryValue (TestEndPoints.Set));
 			Assert.Contains (TestEndPoints.Set, check.AvailableOutput);

@@ -22,15 +22,15 @@ namespace Mellenia.Tests
 			Assert.Equal (0.25, box.QueryValue (TestEndPoints.Value));
 			Assert.Equal (new[] { "0.25" }, box.Description);
 			box.SetText ("x");
-			Assert.Equal ("x", ((TextNodeBase)box).OffsetY);
+			Assert.Equal ("x", box.DisplayText);
 
-			var toggle = new ToggleButtonNode { OffsetY = true };
+			var toggle = new ToggleButtonNode { Invert = true };
 			toggle.Reset ();
 			Assert.Equal (1, toggle.QueryValue (TestEndPoints.Set));
 			toggle.ProvideValue (TestEndPoints.Text, 2.5);
-			Assert.Equal ("2.500", ((TextNodeBase)toggle).OffsetY);
+			Assert.Equal ("2.500", toggle.DisplayText);
 			toggle.Reset ();
-			Assert.Equal ("Toggle Button", ((TextNodeBase)toggle).OffsetY);
+			Assert.Equal ("Toggle Button", toggle.DisplayText);
 		}
 
 		[Fact]

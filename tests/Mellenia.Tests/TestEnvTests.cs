@@ -180,9 +180,9 @@ namespace Mellenia.Tests
 					((Button)f.Controls.Find ("btnOk", true) [0]).PerformClick ();
 				});
 				menu.Items [0].PerformClick ();
-				Assert.Equal ("42", box.OffsetX);
+				Assert.Equal ("42", box.Text);
 				Undo ();
-				Assert.NotEqual ("42", box.OffsetX);
+				Assert.NotEqual ("42", box.Text);
 				// a node without options says so in an information box
 				var sum = Add<MouseInputNode> (host, 10, 100);
 				int boxes = 0;
@@ -229,7 +229,7 @@ namespace Mellenia.Tests
 				Pump (400);
 				Assert.Equal (TestMode.Testing, host.Environment.Mode);
 				Assert.Equal (-1, MouseInputNode.CursorX, 3);
-				Assert.Equal ((-1.0).ToString ("0.000"), label.OffsetY);
+				Assert.Equal ((-1.0).ToString ("0.000"), label.DisplayText);
 				Assert.NotNull (motor.Error);
 				var motorBox = new NodeBox (Get<GraphView> (host, "view"), motor);
 				Assert.Same (motor, Get<GraphView> (host, "view").NodeAt (new Nodes.Vector2 (20, motor.Y + motorBox.DescriptionHeight + 15 * motorBox.MaxEndPointCount + 2), out int row, out bool input)); // its error row
@@ -265,8 +265,8 @@ namespace Mellenia.Tests
 				Assert.Equal (1, button.QueryValue (TestEndPoints.Set));
 				Mouse (control (button), "OnMouseUp", 5, 5);
 				((CheckBox)control (check)).Checked = true;
-				Assert.True (check.OffsetX);
-				toggle.OffsetX = true;
+				Assert.True (check.State);
+				toggle.State = true;
 				((TrackBar)control (slider)).Value = 250;
 				Assert.Equal (0.25, slider.Height, 3);
 				control (text).Text = "1.5";
