@@ -883,7 +883,7 @@ namespace AboutDialogs
 			{
 				if (!this.router.owner.populating)
 				{
-					this.router.trackNode.Height = CanvasForm.ScaleToRange(this.router.trackNode.OffsetX, this.router.trackNode.OffsetY, this.trackBar.Value);
+					this.router.trackNode.Position = CanvasForm.ScaleToRange(this.router.trackNode.Minimum, this.router.trackNode.Maximum, this.trackBar.Value);
 				}
 			}
 		}
@@ -1407,7 +1407,7 @@ namespace AboutDialogs
 		{
 			this.UpdateControlBounds(node, trackBar);
 			Orientation orientation = node.Horizontal ? Orientation.Horizontal : Orientation.Vertical;
-			int value = RangeToScale(node.OffsetX, node.OffsetY, node.Height);
+			int value = RangeToScale(node.Minimum, node.Maximum, node.Position);
 			if (trackBar.Orientation != orientation || trackBar.Value != value)
 			{
 				this.populating = true;

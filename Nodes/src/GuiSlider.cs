@@ -6,19 +6,19 @@ namespace Nodes
 	public partial class GuiSlider : global::Nodes.SizedNodeBase
 	{
 		private bool horizontal;
-		private double offsetX;
-		private double offsetY;
-		private double height;
+		private double minimum;
+		private double maximum;
+		private double position;
 		private double currentValue;
 
-		private static double GetOffsetY (GuiSlider z)
+		private static double GetMaximum (GuiSlider z)
 		{
-			return z.OffsetY;
+			return z.Maximum;
 		}
 		
-		private static void SetOffsetY (GuiSlider z, double value)
+		private static void SetMaximum (GuiSlider z, double value)
 		{
-			z.OffsetY = value;
+			z.Maximum = value;
 		}
 		
 		private static double GetValue (GuiSlider z)
@@ -47,15 +47,15 @@ namespace Nodes
 		public GuiSlider (bool horizontal)
 		{
 			this.Horizontal = horizontal;
-			this.OffsetY = 1;
+			this.Maximum = 1;
 		}
 		
 		public override void Reset ()
 		{
 			base.Reset ();
-			// Runs after base.Reset so that Height picks up Value as it stands once the base reset
+			// Runs after base.Reset so that Position picks up Value as it stands once the base reset
 			// has finished.
-			Height = this.Value;
+			Position = this.Value;
 		}
 		
 		// The orientation comes from the menu entry's constructor argument, so it is saved with the
@@ -76,7 +76,7 @@ namespace Nodes
 		{
 			if (endPoint == global::Mellenia.PluginApi.TestEndPoints.Value) {
 				// The Value endpoint reports the live position, which Reset starts at Value.
-				return this.Height;
+				return this.Position;
 			}
 			return base.QueryValue (endPoint);
 		}
@@ -116,30 +116,30 @@ namespace Nodes
 			}
 		}
 
-		public double OffsetX {
+		public double Minimum {
 			get {
-				return this.offsetX;
+				return this.minimum;
 			}
 			set {
-				this.offsetX = value;
+				this.minimum = value;
 			}
 		}
 
-		public double OffsetY {
+		public double Maximum {
 			get {
-				return offsetY;
+				return maximum;
 			}
 			set {
-				offsetY = value;
+				maximum = value;
 			}
 		}
 
-		public double Height {
+		public double Position {
 			get {
-				return height;
+				return position;
 			}
 			set {
-				height = value;
+				position = value;
 			}
 		}
 		

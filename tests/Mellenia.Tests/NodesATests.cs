@@ -196,7 +196,7 @@ namespace Mellenia.Tests
 			var slider = new GuiSlider (true) { Value = 0.3 };
 			slider.Reset ();
 			Assert.Equal (0.3, slider.QueryValue (TestEndPoints.Value));
-			slider.Height = 0.6;
+			slider.Position = 0.6;
 			Assert.Equal (0.6, slider.QueryValue (TestEndPoints.Value));
 			var reloaded = new GuiSlider ();
 			reloaded.Deserialize (Save (slider));

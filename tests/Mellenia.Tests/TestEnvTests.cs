@@ -268,7 +268,7 @@ namespace Mellenia.Tests
 				Assert.True (check.State);
 				toggle.State = true;
 				((TrackBar)control (slider)).Value = 250;
-				Assert.Equal (0.25, slider.Height, 3);
+				Assert.Equal (0.25, slider.Position, 3);
 				control (text).Text = "1.5";
 				Assert.Equal (1.5, text.QueryValue (TestEndPoints.Value));
 				label.ProvideValue (TestEndPoints.Text, 2);
