@@ -49,7 +49,7 @@ namespace Nodes
         /// <summary>
         /// The value this node produces is exposed on the Result endpoint.
         /// </summary>
-        protected override TestEndPoint InputEndPoint
+        protected override TestEndPoint OutputEndPoint
         {
             get
             {

@@ -44,7 +44,7 @@ namespace Nodes
 			gui.History.RecordSet (this, (double)vals [0], d => d.Value, (d, f) => d.Value = f);
 		}
 
-		protected override TestEndPoint InputEndPoint {
+		protected override TestEndPoint OutputEndPoint {
 			get {
 				return TestEndPoints.Result;
 			}

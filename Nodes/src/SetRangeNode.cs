@@ -16,7 +16,7 @@ namespace Nodes
 			InputMin = -1.0;
 			InputMax = 1.0;
 			// Defaults map -1..1 onto -1..1, so a fresh node passes its signal through unchanged.
-			InputEndPoint = -1;
+			OutputMin = -1;
 			OutputMax = 1;
 		}
 		protected override double Transform(double memberValue)
@@ -30,23 +30,23 @@ namespace Nodes
 				val2 = (val - InputMin) / (InputMax - InputMin);
 			else
 				val2 = 0;
-			// Maps the clamped fraction linearly onto InputEndPoint..OutputMax. Example: input
+			// Maps the clamped fraction linearly onto OutputMin..OutputMax. Example: input
 			// range -1..1 and output 0..10, a value of 0 gives fraction 0.5 and returns 5.
-			return InputEndPoint + val2 * (OutputMax - InputEndPoint);
+			return OutputMin + val2 * (OutputMax - OutputMin);
 		}
 		public override void Deserialize(XElement element)
 		{
 			// Attribute names must match Serialize; a missing attribute throws on the double cast.
 			InputMin = (double)element.Attribute("signal_minimum");
 			InputMax = (double)element.Attribute("signal_maximum");
-			InputEndPoint = (double)element.Attribute("specified_minimum");
+			OutputMin = (double)element.Attribute("specified_minimum");
 			OutputMax = (double)element.Attribute("specified_maximum");
 		}
 		public override void Serialize(XElement element)
 		{
 			element.SetAttributeValue("signal_minimum", InputMin);
 			element.SetAttributeValue("signal_maximum", InputMax);
-			element.SetAttributeValue("specified_minimum", InputEndPoint);
+			element.SetAttributeValue("specified_minimum", OutputMin);
 			element.SetAttributeValue("specified_maximum", OutputMax);
 		}
 		public override void ShowOptions(IConfigGui gui)
@@ -57,7 +57,7 @@ namespace Nodes
 				new OptionsQuery("Scale and Offset",
 					ToggleButtonNode.MakeNumericField(new TextBoxField("Signal Minimum", InputMin), 419, 419),
 					ToggleButtonNode.MakeNumericField(new TextBoxField("Signal Maximum", InputMax), 743, 743),
-					ToggleButtonNode.MakeNumericField(new TextBoxField("Specified Minimum", InputEndPoint), 262, 262),
+					ToggleButtonNode.MakeNumericField(new TextBoxField("Specified Minimum", OutputMin), 262, 262),
 					ToggleButtonNode.MakeNumericField(new TextBoxField("Specified Maximum", OutputMax), 588, 588)
 				));
 
@@ -67,7 +67,7 @@ namespace Nodes
 				// result means the dialog was cancelled and nothing changes.
 				gui.History.RecordSet(this, (double)v[0], node => node.InputMin, (node, value) => node.InputMin = value);
 				gui.History.RecordSet(this, (double)v[1], node => node.InputMax, (node, value) => node.InputMax = value);
-				gui.History.RecordSet(this, (double)v[2], node => node.InputEndPoint, (node, value) => node.InputEndPoint = value);
+				gui.History.RecordSet(this, (double)v[2], node => node.OutputMin, (node, value) => node.OutputMin = value);
 				gui.History.RecordSet(this, (double)v[3], node => node.OutputMax, (node, value) => node.OutputMax = value);
 			}
 		}
@@ -77,7 +77,7 @@ namespace Nodes
 			{
 				yield return "Math";
 				yield return String.Format("Set Range From: {0} to {1}", InputMin, InputMax);
-				yield return String.Format("Set Range To: {0} to {1}", InputEndPoint, OutputMax);
+				yield return String.Format("Set Range To: {0} to {1}", OutputMin, OutputMax);
 			}
 		}
 		public double InputMin
@@ -90,7 +90,7 @@ namespace Nodes
 			get;
 			set;
 		}
-		public double InputEndPoint
+		public double OutputMin
 		{
 			get;
 			set;

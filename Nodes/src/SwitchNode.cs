@@ -126,7 +126,7 @@ namespace Nodes
 			}
 		}
 
-		protected override TestEndPoint InputEndPoint
+		protected override TestEndPoint OutputEndPoint
 		{
 			get { return TestEndPoints.Output; }
 		}

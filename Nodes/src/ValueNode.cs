@@ -6,17 +6,17 @@ namespace Nodes
     /// </summary>
     public abstract class ValueNode : TestNode
     {
-        protected abstract TestEndPoint InputEndPoint
+        protected abstract TestEndPoint OutputEndPoint
         {
             get;
         }
         public abstract double ComputeValue();
         /// <summary>
-        /// Any endpoint other than InputEndPoint yields 0.0 rather than an error.
+        /// Any endpoint other than OutputEndPoint yields 0.0 rather than an error.
         /// </summary>
         public sealed override double QueryValue(TestEndPoint endPoint)
         {
-            if (endPoint == InputEndPoint) {
+            if (endPoint == OutputEndPoint) {
                 return ComputeValue();
             }
             return 0.0;
@@ -25,7 +25,7 @@ namespace Nodes
         {
             get
             {
-                yield return InputEndPoint;
+                yield return OutputEndPoint;
             }
         }
     }

@@ -26,7 +26,7 @@ namespace Nodes {
       return Transform(currentValue);
     }
         
-    protected override TestEndPoint InputEndPoint { 
+    protected override TestEndPoint OutputEndPoint { 
       get { return TestEndPoints.Result; }
     }
 

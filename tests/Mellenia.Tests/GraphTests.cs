@@ -37,7 +37,7 @@ namespace Mellenia.Tests
 			var a = Add (graph, new ConstantNode { Value = 0.8 });
 			var b = Add (graph, new ConstantNode { Value = 0.3 });
 			var xor = Add (graph, new XorOperatorNode ());
-			var range = Add (graph, new SetRangeNode { OutputMax = 10, InputEndPoint = 0 });
+			var range = Add (graph, new SetRangeNode { OutputMax = 10, OutputMin = 0 });
 			var sw = Add (graph, new SwitchNode ());
 			var sum = Add (graph, new AddNode ());
 			var toggle = Add (graph, new ToggleButtonNode { Invert = true });
