@@ -7,7 +7,7 @@ namespace Nodes
 	[TestNode("Sine")]
 	public class SineNode : WaveformBase
 	{
-		protected override double Triangle(double ph)
+		protected override double Shape(double ph)
 		{
 			// Phase is in cycles, so 0.25 reaches the peak of 1 and 1.0 completes one full period.
 			return Math.Sin(ph * 6.283185307179586);

@@ -18,10 +18,9 @@ namespace Nodes
 
         double _mult = 50;
         /// <summary>
-        /// The new modifier hides the base Integral, which ShowOptions labels as amplitude; this
-        /// one is the duty cycle in percent, defaulting to 50.
+        /// The duty cycle in percent, defaulting to 50.
         /// </summary>
-        public new double Integral
+        public double DutyCycle
         {
             get { return _mult; }
             set { _mult = value; }
@@ -44,7 +43,7 @@ namespace Nodes
 	    {
 	        if (_lastOut != null)
 	            return _lastOut.Value;
-	        return Integral;
+	        return DutyCycle;
 	    }
 
 	    public override void ProvideValue(TestEndPoint outputName, double Value)
@@ -58,7 +57,7 @@ namespace Nodes
         /// The value is scaled by 100 to compare with the percentage: with duty 50, 0.3 gives 30
         /// &lt; 50, so 1, and 0.7 gives -1.
         /// </summary>
-        protected override double Triangle(double value)
+        protected override double Shape(double value)
 	    {
             return ((value * 100 < GetArg()) ? 1 : -1);
 		}
@@ -72,7 +71,7 @@ namespace Nodes
                 // The duty label is shown only while the stored setting is the one in effect,
                 // meaning no input is wired.
                 if (!HasInputWired(TestEndPoints.DutyCycle))
-                    yield return "Duty cycle: " + Integral.ToString("0.##") + " %";
+                    yield return "Duty cycle: " + DutyCycle.ToString("0.##") + " %";
             }
         }
 
@@ -94,20 +93,18 @@ namespace Nodes
             object[] res =
                 config.ShowOptions(
                     new OptionsQuery("Enter oscillator parameters",
-                        ToggleButtonNode.MakeNumericField(new TextBoxField("Amplitude", base.Integral), 144, 144),
+                        ToggleButtonNode.MakeNumericField(new TextBoxField("Amplitude", Amplitude), 144, 144),
                         ToggleButtonNode.MakeNumericField(new TextBoxField("Frequency", Frequency), 383, 383),
                         ToggleButtonNode.MakeNumericField(new TextBoxField("Phase", Phase), 697, 697),
-                        ToggleButtonNode.MakeNumericField(new TextBoxField("DutyCycle", Integral), 82, 82)
+                        ToggleButtonNode.MakeNumericField(new TextBoxField("DutyCycle", DutyCycle), 82, 82)
                                )
                 );
             // A null result means the dialog was cancelled, so no undo entries are recorded.
             if (res == null)
                 return;
-            // The cast reaches the hidden base Integral rather than this class's duty-cycle
-            // property.
             config
                 .History
-                .RecordSet(this, (double)res[0], it => ((WaveformBase)it).Integral, (it, v) => ((WaveformBase)it).Integral = v);
+                .RecordSet(this, (double)res[0], it => it.Amplitude, (it, v) => it.Amplitude = v);
             config
                 .History
                 .RecordSet(this, (double)res[1], it => it.Frequency, (it, v) => it.Frequency = v);
@@ -116,20 +113,20 @@ namespace Nodes
                 .RecordSet(this, (double)res[2], it => it.Phase, (it, v) => it.Phase = v);
             config
                 .History
-                .RecordSet(this, (double)res[3], it => it.Integral, (it, v) => it.Integral = v);
+                .RecordSet(this, (double)res[3], it => it.DutyCycle, (it, v) => it.DutyCycle = v);
         }
 
 	    public override void Serialize(XElement element)
         {
             base.Serialize(element);
-            element.SetAttributeValue("m", Integral);
+            element.SetAttributeValue("m", DutyCycle);
         }
 
         public override void Deserialize(XElement element)
         {
             base.Deserialize(element);
             // A missing attribute falls back to the same 50 % default as the field.
-            Integral = (double?)element.Attribute("m") ?? 50.0;
+            DutyCycle = (double?)element.Attribute("m") ?? 50.0;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Nodes
         /// </summary>
         /// <param name="x">The x.</param>
         /// <returns></returns>
-        protected override double Triangle(double x)
+        protected override double Shape(double x)
         {
             // Shift by a quarter cycle so that x = 0 gives 0 and a rising slope.
             x = x + 0.25;

@@ -42,9 +42,7 @@ namespace Nodes
         /// </summary>
         public WaveformBase()
         {
-            // This is the hiding Integral property below, which stores the amplitude, not the base
-            // class integral.
-            Integral = 1.0;
+            Amplitude = 1.0;
             Frequency = 1.0;
             Phase = 0.0;
         }
@@ -58,7 +56,7 @@ namespace Nodes
             // Reset clears it.
             if (inputAmplitude == null)
             {
-                return Integral;
+                return Amplitude;
             }
 
             return inputAmplitude.GetValueOrDefault();
@@ -163,7 +161,6 @@ namespace Nodes
 
             if (endPoint == TestEndPoints.Value)
             {
-                // base.Integral is the base class value, not the amplitude property hiding it.
                 // Phase is in degrees, so 90 adds a quarter cycle: base 1.1 with phase 90 gives
                 // position 0.35.
                 position = this.ApplyStep(base.Integral + (this.GetPhase() / 360));
@@ -174,7 +171,7 @@ namespace Nodes
             }
 
             // Amplitude scales the [-1, 1] waveform. A negative amplitude inverts it.
-            return GetAmplitude() * Triangle(position);
+            return GetAmplitude() * Shape(position);
         }
 
         /// <summary>
@@ -185,7 +182,7 @@ namespace Nodes
         {
             // An explicit cast of a missing attribute throws, so all three attributes must be
             // present. The names must match Serialize.
-            this.Integral = (double)element.Attribute("Amplitude");
+            this.Amplitude = (double)element.Attribute("Amplitude");
 
             Frequency = (double)element.Attribute("Frequency");
             Phase = (double)element.Attribute("Phase");
@@ -197,9 +194,7 @@ namespace Nodes
         /// <param name="element">The element.</param>
         public override void Serialize(XElement element)
         {
-            // The amplitude is written from the hiding property under the name "Amplitude", as
-            // Deserialize reads it.
-            element.SetAttributeValue("Amplitude", this.Integral);
+            element.SetAttributeValue("Amplitude", this.Amplitude);
 
             element.SetAttributeValue("Frequency", Frequency);
             element.SetAttributeValue("Phase", Phase);
@@ -215,7 +210,7 @@ namespace Nodes
             var values = gui.ShowOptions(new OptionsQuery("Set " + DisplayName + " source level",
                                                    new IField[]
                                                     {
-                                                        ToggleButtonNode.MakeNumericField(new TextBoxField("Amplitude", this.Integral), 227, 227),
+                                                        ToggleButtonNode.MakeNumericField(new TextBoxField("Amplitude", this.Amplitude), 227, 227),
                                                         ToggleButtonNode.MakeNumericField(new TextBoxField("Frequency", Frequency), 790, 790),
                                                         ToggleButtonNode.MakeNumericField(new TextBoxField("Phase", Phase), 266, 266),
                                                     }));
@@ -227,7 +222,7 @@ namespace Nodes
             }
 
             //Amplitude
-            gui.History.RecordSet(this, (double)((object[])values)[0], (WaveformBase node) => node.Integral, (WaveformBase node, double value) => node.Integral = value);
+            gui.History.RecordSet(this, (double)((object[])values)[0], (WaveformBase node) => node.Amplitude, (WaveformBase node, double value) => node.Amplitude = value);
             //Frequency
             gui.History.RecordSet(this, (double)((object[])values)[1], (WaveformBase node) => node.Frequency, (WaveformBase node, double value) => node.Frequency = value);
             //Phase
@@ -283,7 +278,7 @@ namespace Nodes
                 // Wired settings are hidden because a live input replaces them at query time.
                 if (!this.HasInputWired(TestEndPoints.Amplitude))
                 {
-                    yield return "Amplitude: " + this.Integral.ToString("f2");
+                    yield return "Amplitude: " + this.Amplitude.ToString("f2");
                 }
 
                 if (!this.HasInputWired(TestEndPoints.Frequency))
@@ -306,7 +301,7 @@ namespace Nodes
         /// <value>
         /// The amplitude.
         /// </value>
-        public new double Integral
+        public double Amplitude
         {
             get { return amplitude; }
             set { amplitude = value; }
@@ -339,7 +334,7 @@ namespace Nodes
         /// <summary>
         /// The wave shape in [-1, 1] at a position in [0, 1) of one period.
         /// </summary>
-        protected abstract double Triangle(double position);
+        protected abstract double Shape(double position);
 
         /// <summary>
         /// The generator's name, shown in the header and the options title.

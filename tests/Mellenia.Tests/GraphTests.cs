@@ -102,7 +102,7 @@ namespace Mellenia.Tests
 			AddinLoader.LoadAddins ();
 			var env = new SerialTestEnvironment ();
 			var graph = new NodeGraph (env);
-			var square = Add (graph, new SquareNode { Frequency = 3, Phase = 45, Integral = 20 });
+			var square = Add (graph, new SquareNode { Frequency = 3, Phase = 45, DutyCycle = 20 });
 			var sw = Add (graph, new SwitchNode { Threshold = 0.2, ResetLevel = 0.9 });
 			var box = Add (graph, new TextBoxNode { Text = "abc", X = 10, Y = 20 });
 			var toggle = Add (graph, new ToggleButtonNode { Invert = true, Width = 120 });
