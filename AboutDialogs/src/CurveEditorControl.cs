@@ -616,7 +616,7 @@ namespace AboutDialogs
 
 		private static IList<CurveSegment> CopySegments(IList<CurveSegment> segments)
 		{
-			return segments.Select(segment => new CurveSegment(segment.Degree, segment.ControlPoints) { Reversed = segment.Reversed, Mirrored = segment.Mirrored }).ToList();
+			return segments.Select(segment => new CurveSegment(segment.Start, segment.ControlPoints) { Reversed = segment.Reversed, Mirrored = segment.Mirrored }).ToList();
 		}
 
 		private static void SetSegments(CalibrationTable source, IList<CurveSegment> segments)

@@ -26,11 +26,11 @@ namespace Nodes {
         }
 
         /// <summary>
-        /// Degree holds the segment's first table index. Segments are expected in ascending order
+        /// Start is the segment's first table index. Segments are expected in ascending order
         /// of that index.
         /// </summary>
         public static int GetOffset(System.Collections.Generic.IList<CurveSegment> segments, int index) {
-            return segments[index].Degree;
+            return segments[index].Start;
         }
 
         public int GetOffsetAt(int index) {
@@ -75,7 +75,7 @@ namespace Nodes {
         public CurveSegment Resample(int index, int count) {
             var segment = this.Segments[index];
             if (segment.ControlPoints.Length != count) {
-                var created = new CurveSegment(segment.Degree, new double[count]) {Reversed = segment.Reversed, Mirrored = segment.Mirrored};
+                var created = new CurveSegment(segment.Start, new double[count]) {Reversed = segment.Reversed, Mirrored = segment.Mirrored};
                 var result = created;
 
                 for (var point = 0; point < result.ControlPoints.Length; point++) {
@@ -266,7 +266,7 @@ namespace Nodes {
 
                 int next;
                 if (index != segments.Count) {
-                    next = segments[index].Degree;
+                    next = segments[index].Start;
                 } else {
                     next = 128;
                 }
@@ -293,7 +293,7 @@ namespace Nodes {
 
                 int end;
                 if (index != segments.Count) {
-                    end = segments[index].Degree;
+                    end = segments[index].Start;
                 } else {
                     end = 256;
                 }

@@ -16,7 +16,7 @@ namespace Nodes
 
 		public bool Mirrored;
 
-		public int Degree;
+		public int Start;
 
 		public double [] ControlPoints;
 
@@ -24,9 +24,9 @@ namespace Nodes
 		{
 		}
 
-		public CurveSegment (int degree, params double [] controlPoints)
+		public CurveSegment (int start, params double [] controlPoints)
 		{
-			this.Degree = degree;
+			this.Start = start;
 			// Copies the points so later changes by the caller do not alter the segment.
 			this.ControlPoints = (double [])SerialPortNode.CloneArray (controlPoints, 177, 154);
 		}
@@ -87,14 +87,14 @@ namespace Nodes
 		}
 
 		/// <summary>
-		/// Degree serves as the segment start here, and positions Degree..end-1 map to 0..1. For
-		/// example, Degree 2, end 6 and position 4 give (4-2)/3 ≈ 0.667. A zero or negative span
+		/// Positions Start..end-1 map to 0..1. For example, Start 2, end 6 and position 4 give
+		/// (4-2)/3 ≈ 0.667. A zero or negative span
 		/// evaluates at 0.
 		/// </summary>
 		public double EvaluateNormalized (double position, int end)
 		{
-			double offset = position - this.Degree;
-			double span = end - this.Degree - 1;
+			double offset = position - this.Start;
+			double span = end - this.Start - 1;
 			double parameter;
 			if (span > 0.0)
 			{
@@ -109,8 +109,8 @@ namespace Nodes
 
 		public CurveSegment [] Subdivide (int split, int end)
 		{
-			// Returns null unless Degree < split < end.
-			if (split > this.Degree)
+			// Returns null unless Start < split < end.
+			if (split > this.Start)
 			{
 				if (split < end)
 				{
@@ -119,7 +119,7 @@ namespace Nodes
 					{
 						case 1 :
 						{
-							CurveSegment result = new CurveSegment (this.Degree, new double [1]
+							CurveSegment result = new CurveSegment (this.Start, new double [1]
 							{
 								splitValue
 							});
@@ -139,7 +139,7 @@ namespace Nodes
 						}
 						case 2 :
 						{
-							CurveSegment result3 = new CurveSegment (this.Degree, new double [2]
+							CurveSegment result3 = new CurveSegment (this.Start, new double [2]
 							{
 								this.ControlPoints [0],
 								splitValue
@@ -164,11 +164,11 @@ namespace Nodes
 							// The new inner cubic points are curve values sampled at the thirds of
 							// each half. Both halves therefore pass through the original curve at
 							// those samples.
-							double leftThird = this.EvaluateNormalized (this.Degree + (split - this.Degree) * 1.0 / 3.0, end);
-							double leftTwoThirds = this.EvaluateNormalized (this.Degree + (split - this.Degree) * 2.0 / 3.0, end);
+							double leftThird = this.EvaluateNormalized (this.Start + (split - this.Start) * 1.0 / 3.0, end);
+							double leftTwoThirds = this.EvaluateNormalized (this.Start + (split - this.Start) * 2.0 / 3.0, end);
 							double rightThird = this.EvaluateNormalized (split + (end - split) * 1.0 / 3.0, end);
 							double rightTwoThirds = this.EvaluateNormalized (split + (end - split) * 2.0 / 3.0, end);
-							CurveSegment result5 = new CurveSegment (this.Degree, new double [4]
+							CurveSegment result5 = new CurveSegment (this.Start, new double [4]
 							{
 								this.ControlPoints [0],
 								leftThird,
@@ -205,7 +205,7 @@ namespace Nodes
 		public static CurveSegment Parse (string text)
 		{
 			CurveSegment segment = new CurveSegment ();
-			// Text is split on ':' into at most three parts: flags, degree and comma-separated
+			// Text is split on ':' into at most three parts: flags, start and comma-separated
 			// points. Input with fewer parts fails when the missing part is indexed.
 			string [] parts = BindingContext.SplitText (text, new char [1]
 			{
@@ -220,7 +220,7 @@ namespace Nodes
 			{
 				segment.Mirrored = true;
 			}
-			segment.Degree = TriangleWaveform.ParseInt (parts [1], 620, 607);
+			segment.Start = TriangleWaveform.ParseInt (parts [1], 620, 607);
 			segment.ControlPoints = Enumerable.ToArray <double> (Enumerable.Select <string, double> (LimitNode.SplitText (parts [2], new char [1]
 			{
 				','
@@ -234,7 +234,7 @@ namespace Nodes
 			array [0] = (this.Reversed ? IntegratorNode2.DecodeFirstTable (711273382) : PortUtilities.DecodeStringA (109460599));
 			array [1] = (this.Mirrored ? PortUtilities.DecodeStringA (109460592) : IntegratorNode2.DecodeSecondTable (1991270619));
 			array [2] = PortUtilities.DecodeStringB (1081917134);
-			array [3] = this.Degree.ToString ();
+			array [3] = this.Start.ToString ();
 			array [4] = PortUtilities.DecodeStringA (109460593);
 			// The invariant culture keeps the decimal separator fixed regardless of machine
 			// settings.

@@ -270,7 +270,7 @@ namespace Mellenia.Tests
 				Thread.CurrentThread.CurrentCulture = new CultureInfo ("de-DE");
 				var segment = CurveSegment.Parse ("LM:10:0.5,1");
 				Assert.True (segment.Reversed && segment.Mirrored);
-				Assert.Equal (10, segment.Degree);
+				Assert.Equal (10, segment.Start);
 				Assert.Equal (new[] { 0.5, 1 }, segment.ControlPoints);
 			} finally {
 				Thread.CurrentThread.CurrentCulture = culture;
@@ -278,7 +278,7 @@ namespace Mellenia.Tests
 			var line = new CurveSegment (10, 0, 1);
 			Assert.Null (line.Subdivide (5, 20));
 			var halves = line.Subdivide (15, 20);
-			Assert.Equal (new[] { 10, 15 }, halves.Select (s => s.Degree));
+			Assert.Equal (new[] { 10, 15 }, halves.Select (s => s.Start));
 			Assert.Equal (halves [0].ControlPoints [1], halves [1].ControlPoints [0]);
 			Assert.Equal (1, new CurveSegment (0, 3).Evaluate (0.5));
 			Assert.Throws<NotSupportedException> (() => new CurveSegment (0, 1, 2, 3).Evaluate (0.5));
@@ -295,14 +295,14 @@ namespace Mellenia.Tests
 			Assert.Equal (-0.5, table.ComputeSamples () [63], 9);
 			Assert.Equal (1, table.FindSegmentAt (64));
 			var rebalanced = Table (CalibrationTable.RebalanceSegments (table.Segments, true));
-			Assert.Equal (new[] { 0, 64, 128, 192 }, rebalanced.Segments.Select (s => s.Degree));
+			Assert.Equal (new[] { 0, 64, 128, 192 }, rebalanced.Segments.Select (s => s.Start));
 			Assert.Equal (1, rebalanced.ComputeSamples () [255], 9);
 			var expanded = Table (CalibrationTable.ExpandSegments (table.Segments, false));
 			Assert.Equal (expanded.ComputeSamples () [255], expanded.ComputeSamples () [0], 9);
 
 			double[] line = Enumerable.Range (0, 256).Select (i => (i - 127.5) / 127.5).ToArray ();
 			var fitted = CalibrationTable.BuildCurve (line, 0.99);
-			Assert.Equal (new[] { 0, 128 }, fitted.Select (s => s.Degree));
+			Assert.Equal (new[] { 0, 128 }, fitted.Select (s => s.Start));
 			Assert.All (fitted, s => Assert.Equal (2, s.ControlPoints.Length));
 			Assert.Equal (line [3], Table (fitted).ComputeSamples () [3], 6);
 
