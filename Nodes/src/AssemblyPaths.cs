@@ -7,7 +7,7 @@ namespace Nodes
 	/// </summary>
 	static class AssemblyPaths
 	{
-		internal static string C(Assembly assembly, int key1, int key2)
+		internal static string GetLocation(Assembly assembly, int key1, int key2)
 		{
 			// The two integer arguments are ignored.
 			return assembly.Location;

@@ -20,7 +20,7 @@ namespace Nodes
         #endregion
 
         #region Node Members
-        protected override double Integrate(double value, double time, double timeStep)
+        protected override double Integrate(double value, double outValue, double timeStep)
         {
             double d;
             // The first sample after construction or Reset has nothing to difference against, so

@@ -46,16 +46,16 @@ namespace Nodes
 			}
 		}
 
-		protected override double Integrate (double dt, double value, double output)
+		protected override double Integrate (double inValue, double outValue, double deltaT)
 		{
 			// While the reset pin is true, each step returns Result unchanged, so the output holds
 			// at the configured initial value.
 			if (resetting) {
 				return Result;
 			}
-			// Clamps the step into [LowerLimit, UpperLimit]; with limits -10 and 10, value 9.5, dt
-			// 0.1 and output 10 gives 10.5, so 10 is returned.
-			return System.Math.Max (LowerLimit, System.Math.Min (UpperLimit, value + dt * output));
+			// Clamps the step into [LowerLimit, UpperLimit]; with limits -10 and 10, outValue 9.5,
+			// inValue 0.1 and deltaT 10 gives 10.5, so 10 is returned.
+			return System.Math.Max (LowerLimit, System.Math.Min (UpperLimit, outValue + inValue * deltaT));
 		}
 
 		public override void Deserialize (XElement Element)

@@ -36,7 +36,7 @@ namespace Nodes
 		{
 			ThrowIfNull (PortUtilities.DecodeStringB (1081917153), assembly);
 			// The assembly is checked first so a null never reaches the path lookup.
-			SaveCommandEntry (parentKey, value, AssemblyPaths.C (assembly, 338, 346));
+			SaveCommandEntry (parentKey, value, AssemblyPaths.GetLocation (assembly, 338, 346));
 		}
 		
 		public static void SaveCommandEntry (string parentKey, string value, string path)

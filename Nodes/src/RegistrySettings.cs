@@ -55,7 +55,7 @@ namespace Nodes
 			return value is T ? (T)value : defaultValue;
 		}
 		
-		protected void PointerUtility(String name, Boolean value)
+		protected void SetBool(String name, Boolean value)
 		{
 			SetInt(name, value ? 1 : 0);
 		}
@@ -121,7 +121,7 @@ namespace Nodes
 			{
 				enabled = value;
 				// The in-memory value is updated even when the registry write fails.
-				this.PointerUtility(PortUtilities.DecodeStringA(109460595), value);
+				this.SetBool(PortUtilities.DecodeStringA(109460595), value);
 			}
 		}
 		
