@@ -15,7 +15,7 @@ namespace Nodes
         /// These hold the latest inputs, which are kept until another value arrives or Reset clears
         /// them.
         /// </summary>
-        double onbuf, offbuf;
+        double become0Input, become1Input;
         bool last;
 
         public OnOffNode()
@@ -27,7 +27,7 @@ namespace Nodes
         public override void Reset()
         {
             base.Reset();
-            onbuf = offbuf = 0;
+            become0Input = become1Input = 0;
             last = false;
         }
 
@@ -38,11 +38,11 @@ namespace Nodes
             base.Compute();
 
             // Reaching OffThreshold on the Become0 input drives the output to 0.
-            if (onbuf >= OffThreshold)
+            if (become0Input >= OffThreshold)
                 last = false;
             // The state is unchanged while neither input reaches its threshold, which gives the
             // node its hysteresis.
-            if (offbuf >= OnThreshold)
+            if (become1Input >= OnThreshold)
                 last = true;
         }
 
@@ -62,9 +62,9 @@ namespace Nodes
         {
             base.ProvideValue(device, val);
             if (device == TestEndPoints.Become0)
-                onbuf = val;
+                become0Input = val;
             else if (device == TestEndPoints.Become1)
-                offbuf = val;
+                become1Input = val;
         }
 
         public override void Deserialize(XElement element)
@@ -81,17 +81,17 @@ namespace Nodes
             element.SetAttributeValue("OffThreshold", OffThreshold);
         }
 
-        public override void ShowOptions(IConfigGui foo)
+        public override void ShowOptions(IConfigGui gui)
         {
-            object[] res = foo.ShowOptions(new OptionsQuery("Edit On/Off Properties",
+            object[] res = gui.ShowOptions(new OptionsQuery("Edit On/Off Properties",
                 new IField[] { ToggleButtonNode.MakeNumericField(new TextBoxField("Output: 0 -> 1 Threshold", OnThreshold), 361, 361), ToggleButtonNode.MakeNumericField(new TextBoxField("Output: 1 -> 0 Threshold", OffThreshold), 187, 187) }));
             // A null result means the dialog was cancelled, so nothing is recorded.
             if (res == null) return;
 
             // The result order matches the field order. res[0] is the 0 -> 1 field, which maps to
             // OnThreshold.
-            foo.History.RecordSet<OnOffNode, double>(this, (double)res[0], m => m.OnThreshold, (m, n) => m.OnThreshold = n);
-            foo.History.RecordSet<OnOffNode, double>(this, (double)res[1], m => m.OffThreshold, (m, n) => m.OffThreshold = n);
+            gui.History.RecordSet<OnOffNode, double>(this, (double)res[0], m => m.OnThreshold, (m, n) => m.OnThreshold = n);
+            gui.History.RecordSet<OnOffNode, double>(this, (double)res[1], m => m.OffThreshold, (m, n) => m.OffThreshold = n);
         }
 
         public override IEnumerable<TestEndPoint> AvailableInput
