@@ -207,7 +207,7 @@ namespace Nodes
 			CurveSegment segment = new CurveSegment ();
 			// Text is split on ':' into at most three parts: flags, start and comma-separated
 			// points. Input with fewer parts fails when the missing part is indexed.
-			string [] parts = BindingContext.SplitText (text, new char [1]
+			string [] parts = TextSplitter.SplitText (text, new char [1]
 			{
 				':'
 			}, 3, 877, 808);

@@ -169,7 +169,7 @@ namespace Nodes
 		{
 			string line = TextJoiner.JoinTransformed (values) + MelleniaNative.LookupText (1613392247);
 
-			byte[] data = SerialInputNode.GetEncoding (260, 382).GetBytes (line);
+			byte[] data = EncodingAndLockHelper.GetEncoding (260, 382).GetBytes (line);
 
 			try {
 				// Only one write is tracked at a time; WaitLog should run before the next call so

@@ -43,7 +43,7 @@ namespace Nodes {
 							}
 							// Several ports are probed by separate calls that share this list, so
 							// every add happens under its lock.
-							SerialInputNode.Lock(results, 991, 1016);
+							EncodingAndLockHelper.Lock(results, 991, 1016);
 							try {
 								PortScanner.PortInfo info = default(PortScanner.PortInfo);
 								info.Name = portName;
@@ -79,7 +79,7 @@ namespace Nodes {
 			// ToArray forces the projection so that every port is probed before the wait starts.
 			results = System.Linq.Enumerable.ToArray<object>(System.Linq.Enumerable.Select<string, object>(names, new Func<string, object>(context.ProcessName)));
 			List<PortScanner.PortInfo> collected = context.collected;
-			SerialInputNode.Lock(collected, 632, 607);
+			EncodingAndLockHelper.Lock(collected, 632, 607);
 			try {
 				// Waits under the lock until every port has reported; if there are no ports, the
 				// loop never runs.
@@ -121,7 +121,7 @@ namespace Nodes {
 			public object ProcessName(string portName) {
 				PortScanner.ProbePort(this.collected, portName);
 				List<PortScanner.PortInfo> list = this.collected;
-				SerialInputNode.Lock(list, 743, 704);
+				EncodingAndLockHelper.Lock(list, 743, 704);
 				try {
 					// The count goes up and the waiter is signalled under the same lock, so a
 					// wakeup cannot be missed between its check and its wait.

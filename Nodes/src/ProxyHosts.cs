@@ -19,7 +19,7 @@ namespace Nodes
 		Info
 	}
 
-	internal static class BindingContext
+	internal static class TextSplitter
 	{
 		internal static string[] SplitText(string text, char[] separators, int count, int key1, int key2)
 		{
@@ -28,7 +28,7 @@ namespace Nodes
 		}
 	}
 
-	internal static class SerialInputNode
+	internal static class EncodingAndLockHelper
 	{
 		internal static Encoding GetEncoding(int key1, int key2)
 		{
