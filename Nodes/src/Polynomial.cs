@@ -70,9 +70,9 @@ namespace Nodes
 		/// </summary>
 		public static void ComputeCubicCoefficients(Double p0, Double p1, Double p2, Double p3, out Double a0, out Double a1, out Double a2, out Double a3)
 		{
-			Double co, c1, c2, c3;
+			Double c0, c1, c2, c3;
 			
-			co = p0;
+			c0 = p0;
 			c1 = p3 - p0;
 			// The factor 27 is 1/(1/3)^3, which scales the offsets of the third-points to the unit
 			// interval.
@@ -81,7 +81,7 @@ namespace Nodes
 			
 			// Example: p0=0, p1=1, p2=2, p3=3 gives a0=0, a1=3, a2=0, a3=0, so the curve is the
 			// line 3x.
-			a0 = co;
+			a0 = c0;
 			a1 = c1 + c2 / 3.0 - c3 / 6.0;
 			a2 = -c1 * 9.0 / 2.0 - c2 * 5.0 / 6.0 + c3 * 2.0 / 3.0;
 			a3 = c1 * 9.0 / 2.0 + c2 / 2.0 - c3 / 2.0;

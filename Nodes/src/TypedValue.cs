@@ -14,7 +14,7 @@ namespace Nodes
         /// <summary>
         /// Any name containing one of these characters gets wrapped in '@' quotes.
         /// </summary>
-        private static char[] invalidsubs = @"-+/\*=?~".ToCharArray();
+        private static char[] operatorChars = @"-+/\*=?~".ToCharArray();
 
         public static string JoinTransformed(string[] names)
         {
@@ -27,7 +27,7 @@ namespace Nodes
         {
             // Inner '@' characters are doubled so that the wrapping pair stays distinguishable.
             // For example, "x@-y" becomes "@x@@-y@".
-            if (name.IndexOfAny(invalidsubs) >= 0)
+            if (name.IndexOfAny(operatorChars) >= 0)
                 return "@" + name.Replace("@", "@@") + "@";
             return name;
         }
