@@ -9,7 +9,6 @@ namespace Nodes
         /// it.
         /// </summary>
         public CheckBoxNode()
-            : base()
         {
             Text = IntegratorNode2.DecodeSixthTable(1796000963);
         }

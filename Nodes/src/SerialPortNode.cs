@@ -110,26 +110,20 @@ namespace Nodes
         {
             // A missing PortInfo element or PortName attribute throws a NullReferenceException
             // here.
-            XElement xelement = element.Element("PortInfo");
-            SerialPortInfo serialPortInfo = new SerialPortInfo
+            XElement portElement = element.Element("PortInfo");
+            SerialPortInfo info = new SerialPortInfo
             {
-                PortName = xelement.Attribute("PortName").Value
+                PortName = portElement.Attribute("PortName").Value
             };
-            SerialPortInfo serialPortInfo2 = serialPortInfo;
-            int? num = (int?)xelement.Attribute("BaudRate");
             // A missing BaudRate becomes 0, not the 9600 default.
-            serialPortInfo2.BaudRate = ((num != null) ? num.GetValueOrDefault() : 0);
+            info.BaudRate = (int?)portElement.Attribute("BaudRate") ?? 0;
             // A missing Address keeps the default, 128.
-            serialPortInfo.Address = (int?)xelement.Attribute("Address") ?? serialPortInfo.Address;
-            SerialPortInfo serialPortInfo3 = serialPortInfo;
-            bool? flag = (bool?)xelement.Attribute("PacketSerial");
+            info.Address = (int?)portElement.Attribute("Address") ?? info.Address;
             // A missing attribute keeps the packet serial default (true).
-            serialPortInfo3.PacketSerial = !((flag != null) && !flag.GetValueOrDefault());
-            SerialPortInfo serialPortInfo4 = serialPortInfo;
-            bool? flag2 = (bool?)xelement.Attribute("DisableEmergencyStop");
+            info.PacketSerial = (bool?)portElement.Attribute("PacketSerial") ?? true;
             // A missing DisableEmergencyStop attribute gives false.
-            serialPortInfo4.DisableEmergencyStop = ((flag2 != null) && flag2.GetValueOrDefault());
-            this.PortInfo = serialPortInfo;
+            info.DisableEmergencyStop = (bool?)portElement.Attribute("DisableEmergencyStop") ?? false;
+            this.PortInfo = info;
         }
 
         public override IEnumerable<string> Description
