@@ -35,16 +35,16 @@ namespace Nodes
 			}
 		}
 
-		public void AddNode (ITestNode t)
+		public void AddNode (ITestNode node)
 		{
-			nodes.Add (t);
-			t.Graph = this;
-			t.Environment = environment;
+			nodes.Add (node);
+			node.Graph = this;
+			node.Environment = environment;
 		}
 
-		public void RemoveNode (ITestNode t)
+		public void RemoveNode (ITestNode node)
 		{
-			nodes.Remove (t);
+			nodes.Remove (node);
 		}
 
 		public IEnumerable<EndPointBinding> Inputs  {
@@ -88,9 +88,9 @@ namespace Nodes
 			return inputs.Any (c => c.Second == node && c.SecondUsed == endPoint);
 		}
 
-		private static string GetType (Type t)
+		private static string GetNodeName (Type type)
 		{
-			string nodeName = t.GetNodeName ();
+			string nodeName = type.GetNodeName ();
 			if (nodeName == null) {
 				// A type without a node name cannot be written to the file, so saving fails with
 				// an IOException.
@@ -99,15 +99,15 @@ namespace Nodes
 			return nodeName;
 		}
 
-		private static Type GetType (string s)
+		private static Type GetNodeType (string name)
 		{
-			Type t = TestNodeLoader.GetTypeFromName (s);
-			if (t == null) {
+			Type type = TestNodeLoader.GetTypeFromName (name);
+			if (type == null) {
 				// An unknown type name in a saved file aborts loading with an IOException rather
 				// than skipping the node.
 				throw new IOException ();
 			}
-			return t;
+			return type;
 		}
 
 		public static NodeGraph Load (SerialTestEnvironment environment, string file)
@@ -132,7 +132,7 @@ namespace Nodes
 		{
 			var graph = new NodeGraph (environment);
 			foreach (XElement element in document.Root.Elements ("Node")) {
-				var node = (ITestNode)Activator.CreateInstance (GetType ((string)element.Attribute ("Type") ?? ""));
+				var node = (ITestNode)Activator.CreateInstance (GetNodeType ((string)element.Attribute ("Type") ?? ""));
 				node.X = (double)element.Attribute ("X");
 				node.Y = (double)element.Attribute ("Y");
 				graph.AddNode (node);
@@ -153,7 +153,7 @@ namespace Nodes
 		{
 			var root = new XElement ("Graph");
 			foreach (ITestNode node in nodes) {
-				var element = new XElement ("Node", new XAttribute ("Type", GetType (node.GetType ())),
+				var element = new XElement ("Node", new XAttribute ("Type", GetNodeName (node.GetType ())),
 					new XAttribute ("X", node.X), new XAttribute ("Y", node.Y));
 				node.Serialize (element);
 				root.Add (element);

@@ -4,16 +4,16 @@ namespace Nodes
 {
 	public static class PortUtilities
 	{
-		public static int IndexOf<T>(this IEnumerable<T> m, T Y)
+		public static int IndexOf<T>(this IEnumerable<T> items, T value)
 		{
-			int num = 0;
-			foreach (T item in m)
+			int index = 0;
+			foreach (T item in items)
 			{
-				if (EqualityComparer<T>.Default.Equals(item, Y))
+				if (EqualityComparer<T>.Default.Equals(item, value))
 				{
-					return num;
+					return index;
 				}
-				num++;
+				index++;
 			}
 			return -1;
 		}
