@@ -120,7 +120,7 @@ namespace AboutDialogs
 		{
 			InitializeComponent();
 			ScaleSettingsPanel.RefreshHost(108, 102);
-			for (int index = 0; index < PageTable.Count; index++)
+			for (int index = 0; index < JoystickTable.Count; index++)
 			{
 				string name = ProgressForm.UiDispatcher.GetPageName(index, 164, 198);
 				if (name != null)

@@ -154,7 +154,7 @@ namespace Mellenia.Core
 			// The two integer arguments are ignored.
 			internal static string GetPageName(int index, int key1, int key2)
 			{
-				return Nodes.PageTable.GetName(index);
+				return Nodes.JoystickTable.GetName(index);
 			}
 
 			// The two integer arguments are ignored.

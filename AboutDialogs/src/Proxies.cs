@@ -53,7 +53,7 @@ namespace Mellenia.Core
 		// The two integer arguments are ignored.
 		internal static void RefreshHost(int key1, int key2)
 		{
-			PageTable.Refresh();
+			JoystickTable.Refresh();
 		}
 
 		// The two integer arguments are ignored.

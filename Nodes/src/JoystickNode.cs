@@ -179,18 +179,18 @@ namespace Nodes
 		public override void Prepare ()
 		{
 			base.Prepare ();
-			PageTable.Refresh ();
-			xAxis = PageTable.ReadSample (Position, 0);
-			yAxis = PageTable.ReadSample (Position, 1);
-			zAxis = PageTable.ReadSample (Position, 2);
-			wAxis = PageTable.ReadSample (Position, 3);
-			hat1X = PageTable.GetSampleSign (Position, 0);
-			hat1Y = PageTable.GetSampleTrend (Position, 0);
-			hat2X = PageTable.GetSampleSign (Position, 1);
-			hat2Y = PageTable.GetSampleTrend (Position, 1);
+			JoystickTable.Refresh ();
+			xAxis = JoystickTable.ReadAxis (Position, 0);
+			yAxis = JoystickTable.ReadAxis (Position, 1);
+			zAxis = JoystickTable.ReadAxis (Position, 2);
+			wAxis = JoystickTable.ReadAxis (Position, 3);
+			hat1X = JoystickTable.GetHatX (Position, 0);
+			hat1Y = JoystickTable.GetHatY (Position, 0);
+			hat2X = JoystickTable.GetHatX (Position, 1);
+			hat2Y = JoystickTable.GetHatY (Position, 1);
 			for (int i = 0; i < buttons.Length; i++)
 			{
-				buttons [i] = PageTable.HasSample (Position, i) ? 1 : 0;
+				buttons [i] = JoystickTable.IsButtonPressed (Position, i) ? 1 : 0;
 			}
 		}
 
@@ -296,7 +296,7 @@ namespace Nodes
 					return false;
 				}
 				state = -1;
-				this.current = PageTable.GetName (Owner.Position);
+				this.current = JoystickTable.GetName (Owner.Position);
 				return this.current != null;
 			}
 

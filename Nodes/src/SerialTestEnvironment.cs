@@ -138,14 +138,14 @@ namespace Nodes {
 			elapsed = 0;
 			foreach (ITestNode node in graph.TestNodes) node.Reset();
 
-			PageTable.Reload();
+			JoystickTable.Reload();
 			testNodeList = GetRawInstructions();
 			// Each pass runs the same instruction list, built once per run, until StopRun sets
 			// abortFlag.
 			while (!abortFlag) {
 				ProcessInstructions(testNodeList);
 			}
-			PageTable.Reload();
+			JoystickTable.Reload();
 			// No port is in use once the run ends, so StopRun's CleanUp closes them all.
 			foreach (PortEntry entry in portTable.Values) entry.IsActive = false;
 			abortFlag = false;

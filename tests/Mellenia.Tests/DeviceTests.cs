@@ -360,8 +360,8 @@ namespace Mellenia.Tests
 			string sticks = Temp ("sticks.txt");
 			File.WriteAllText (sticks, "Test stick | -32768 32767 0 16384 | 1 0 1 0 0 0 0 0 0 0 0 1 | 8 5\n");
 			System.Environment.SetEnvironmentVariable ("MELLENIA_JOYSTICK_FILE", sticks);
-			PageTable.Reload ();
-			Assert.Equal (1, PageTable.Count);
+			JoystickTable.Reload ();
+			Assert.Equal (1, JoystickTable.Count);
 			var node = new JoystickNode ();
 			node.Prepare ();
 			Assert.Equal ("Test stick", node.Description.Single ());

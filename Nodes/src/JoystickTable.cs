@@ -7,11 +7,11 @@ namespace Nodes
 	/// Keeps one entry per connected joystick, rebuilt by Reload; every query returns 0, false or
 	/// null for an index outside the table or an unopened handle.
 	/// </summary>
-	public static class PageTable
+	public static class JoystickTable
 	{
-		static PageTable()
+		static JoystickTable()
 		{
-			entries = new PageEntry[0];
+			entries = new JoystickEntry[0];
 			// When SDL reports no initialization, Reload and Refresh return at once and the table
 			// stays empty.
 			initialized = SdlNative.IsInitialized;
@@ -24,39 +24,39 @@ namespace Nodes
 			}
 		}
 
-		public static double ReadSample(Int32 index, Int32 element)
+		public static double ReadAxis(Int32 index, Int32 element)
 		{
 			// Negative axis values are divided by 32768 and positive ones by 32767, so the full
 			// raw range maps to exactly -1..1.
 			const double float32MaxValue = 32767d;
 			const double float32MinValue = 32768d;
-			if (element < GetWidth(index))
+			if (element < GetAxisCount(index))
 			{
 				var d = SdlNative.JoystickGetAxis(entries[index].Handle, element);
 				return d / (d >= 0 ? float32MaxValue : float32MinValue);
 			}
 			return 0;
 		}
-		public static Int32 GetWidth(Int32 index)
+		public static Int32 GetAxisCount(Int32 index)
 		{
-			return IsHandleValid(index) ? entries[index].Width : 0;
+			return IsHandleValid(index) ? entries[index].AxisCount : 0;
 		}
-		public static Boolean HasSample(Int32 index, Int32 element)
+		public static Boolean IsButtonPressed(Int32 index, Int32 element)
 		{
 			// Indexes past the button count read as released instead of reaching SDL.
-			return element >= GetLength(index) ? false : SdlNative.JoystickGetButton(entries[index].Handle, element) != 0;
+			return element >= GetButtonCount(index) ? false : SdlNative.JoystickGetButton(entries[index].Handle, element) != 0;
 		}
-		public static Int32 GetLength(Int32 index)
+		public static Int32 GetButtonCount(Int32 index)
 		{
-			return IsHandleValid(index) ? entries[index].Length : 0;
+			return IsHandleValid(index) ? entries[index].ButtonCount : 0;
 		}
 		/// <summary>
 		/// Horizontal hat direction: bit 8 gives -1, bit 2 gives +1, and bit 8 wins when both are
 		/// set.
 		/// </summary>
-		public static double GetSampleSign(Int32 index, Int32 element)
+		public static double GetHatX(Int32 index, Int32 element)
 		{
-			if (element >= GetOffset(index))
+			if (element >= GetHatCount(index))
 				return 0;
 			byte bits = SdlNative.JoystickGetHat(entries[index].Handle, element);
 			if ((bits & 8) != 0)
@@ -67,18 +67,18 @@ namespace Nodes
 		/// Vertical hat direction: bit 4 gives -1, bit 1 gives +1, and bit 4 wins when both are
 		/// set.
 		/// </summary>
-		public static double GetSampleTrend(Int32 index, Int32 element)
+		public static double GetHatY(Int32 index, Int32 element)
 		{
-			if (element >= GetOffset(index))
+			if (element >= GetHatCount(index))
 				return 0;
 			byte bits = SdlNative.JoystickGetHat(entries[index].Handle, element);
 			if ((bits & 4) != 0)
 				return -1;
 			return (bits & 1) != 0 ? 1 : 0;
 		}
-		public static Int32 GetOffset(Int32 index)
+		public static Int32 GetHatCount(Int32 index)
 		{
-			return IsHandleValid(index) ? entries[index].Offset : 0;
+			return IsHandleValid(index) ? entries[index].HatCount : 0;
 		}
 		public static String GetName(Int32 index)
 		{
@@ -110,11 +110,11 @@ namespace Nodes
 			var current = entries;
 			for (var i = 0; i < current.Length; i++)
 			{
-				PageEntry entry = current[i];
+				JoystickEntry entry = current[i];
 				entry.Close();
 			}
 			SdlNative.JoystickUpdate();
-			entries = new PageEntry[SdlNative.NumJoysticks()];
+			entries = new JoystickEntry[SdlNative.NumJoysticks()];
 			LoadEntries();
 		}
 		public static void Refresh()
@@ -143,8 +143,8 @@ namespace Nodes
 
 		static Boolean initialized;
 
-		static PageEntry[] entries;
-		struct PageEntry
+		static JoystickEntry[] entries;
+		struct JoystickEntry
 		{
 			/// <summary>
 			/// An entry that is already open is left unchanged, which makes repeated loads cheap.
@@ -156,9 +156,9 @@ namespace Nodes
 				Handle = SdlNative.JoystickOpen(index);
 				if (SettingsStorage.HandlesEqual(Handle, IntPtr.Zero, 853, 849))
 					return;
-				Width = SdlNative.JoystickNumAxes(Handle);
-				Length = SdlNative.JoystickNumButtons(Handle);
-				Offset = SdlNative.JoystickNumHats(Handle);
+				AxisCount = SdlNative.JoystickNumAxes(Handle);
+				ButtonCount = SdlNative.JoystickNumButtons(Handle);
+				HatCount = SdlNative.JoystickNumHats(Handle);
 				var namePtr = SdlNative.JoystickName(index);
 				Name = PortUtilities.IsDifferentHandle(namePtr, IntPtr.Zero, 862, 879) ? ByteBuffer.ReadAnsiString(namePtr, 391, 489) : IntegratorNode2.DecodeFirstTable(711273383);
 				// An empty name is replaced as well, so callers never receive an empty string.
@@ -173,14 +173,14 @@ namespace Nodes
 					Handle = IntPtr.Zero;
 				}
 				Name = null;
-				// Offset is not reset here; it gets overwritten only on the next successful load.
-				Width = Length = 0;
+				// HatCount is not reset here; it gets overwritten only on the next successful load.
+				AxisCount = ButtonCount = 0;
 			}
 			public IntPtr Handle;
 			public String Name;
-			public Int32 Width;
-			public Int32 Length;
-			public Int32 Offset;
+			public Int32 AxisCount;
+			public Int32 ButtonCount;
+			public Int32 HatCount;
 		}
 	}
 }
