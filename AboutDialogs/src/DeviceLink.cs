@@ -45,7 +45,7 @@ namespace AboutDialogs
 				profile = ConverterRegistry.FindConverter(pair);
 				if (profile == null)
 					throw new System.IO.IOException(string.Format("The device's format ({0}, {1}) is not known.", pair.Low, pair.High));
-				block = new ByteBuffer(profile.GetCommandId(pair));
+				block = new ByteBuffer(profile.GetBlockSize(pair));
 				for (int register = 0; register < block.Length; register++)
 					block.SetByte(register, SerialPacketIo.QueryByte(port, info.Address, register));
 				lastNode = new NodeRef();

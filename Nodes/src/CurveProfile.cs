@@ -46,7 +46,7 @@ namespace Nodes
 			AddParameter(ParameterCatalog.Reference, 0, 288, 1, yo, 0.0);
 		}
 
-		public override int GetCommandId(BytePair m)
+		public override int GetBlockSize(BytePair m)
 		{
 			return 289;
 		}

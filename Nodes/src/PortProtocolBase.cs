@@ -14,9 +14,9 @@ namespace Nodes
 				0, 289, 1, null, 0.0, 2);
 		}
 		
-		public override int  GetCommandId(BytePair pair)
+		public override int  GetBlockSize(BytePair pair)
 		{
-			// A high byte of 2 selects command 290; every other value, including zero, falls back
+			// A high byte of 2 selects a 290-byte block; every other value, including zero, falls back
 			// to 289.
 			switch (pair.High)
 			{

@@ -35,7 +35,7 @@ namespace Nodes {
    // half. Both read the mode from slot Default 0.
    for(int index= 0; index<2; index++)
     AddBinding(ParameterCatalog.Unknown, index, new ConditionalBinding(0, index!=0, true, selector, new Slot(ParameterCatalog.Default, 0)));}
-  public override int GetCommandId(BytePair pair)
+  public override int GetBlockSize(BytePair pair)
   {return 290;}
   public override byte FormatVersion {get {return 5;}}
   public override string Title {get {

@@ -27,7 +27,7 @@ namespace Nodes
 		/// <summary>
 		/// The size of the settings block of the identified device.
 		/// </summary>
-		public abstract int GetCommandId(BytePair pair);
+		public abstract int GetBlockSize(BytePair pair);
 
 		/// <summary>
 		/// The type of each parameter value, and how many values a parameter holds.

@@ -330,7 +330,7 @@ namespace Mellenia.Tests
 			Assert.Equal (40, Mapping (ParameterCatalog.Reference).Inverse (2.5));
 
 			var pair = new BytePair (1, 0);
-			var buffer = new ByteBuffer (profile.GetCommandId (pair));
+			var buffer = new ByteBuffer (profile.GetBlockSize (pair));
 			var defaults = profile.CreateDefaults ();
 			profile.Write (pair, buffer, defaults);
 			Assert.Equal (1000, buffer.GetByte (263) + 256 * buffer.GetByte (264));
