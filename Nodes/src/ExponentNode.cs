@@ -40,14 +40,14 @@ namespace Nodes
 			value.SetAttributeValue (IntegratorNode2.DecodeSeventhTable (1833298782), Base);
 		}
 		
-		public override void ShowOptions (IConfigGui veiwer)
+		public override void ShowOptions (IConfigGui gui)
 		{
-			object[] result = veiwer.ShowOptions (new OptionsQuery (
+			object[] result = gui.ShowOptions (new OptionsQuery (
 				PortUtilities.DecodeStringA (109460583), 
 				ToggleButtonNode.MakeNumericField (new TextBoxField (IntegratorNode2.DecodeFourthTable (1205728962), Base), 45, 45)));
 			if (result == null)
 				return;
-			var history = veiwer.History;
+			var history = gui.History;
 			var target = this;
 			var newValue = (double)result[0];
 			// Recorded through the history so the edit can be undone; the property clamp still

@@ -48,15 +48,15 @@ namespace Nodes
 			value.SetAttributeValue (IntegratorNode2.DecodeSeventhTable (1833298782), LogBase);
 		}
 		
-		public override void ShowOptions (IConfigGui veiwer)
+		public override void ShowOptions (IConfigGui gui)
 		{
-			object[] result = veiwer.ShowOptions (new OptionsQuery (
+			object[] result = gui.ShowOptions (new OptionsQuery (
 				PortUtilities.DecodeStringA (109460583), 
 				ToggleButtonNode.MakeNumericField (new TextBoxField (IntegratorNode2.DecodeFourthTable (1205728962), LogBase), 562, 562)));
 			// Null means the dialog was dismissed, and the base is left unchanged.
 			if (result == null)
 				return;
-			var history = veiwer.History;
+			var history = gui.History;
 			var target = this;
 			var newValue = (double)result[0];
 			// Setting through RecordSet makes the change undoable; the setter lambda reapplies the
