@@ -14,16 +14,16 @@ namespace Nodes
         /// Holds the latest duty-cycle value received on the input; null until one arrives, and
         /// then the stored setting is used instead.
         /// </summary>
-        double? _lastOut = null;
+        double? _receivedDutyCycle = null;
 
-        double _mult = 50;
+        double _dutyCycle = 50;
         /// <summary>
         /// The duty cycle in percent, defaulting to 50.
         /// </summary>
         public double DutyCycle
         {
-            get { return _mult; }
-            set { _mult = value; }
+            get { return _dutyCycle; }
+            set { _dutyCycle = value; }
         }
 
 	    public override void Reset()
@@ -31,7 +31,7 @@ namespace Nodes
 	        base.Reset();
 	        // Clearing the received value makes the stored duty setting apply again until the
 	        // input provides a new one.
-	        _lastOut = null;
+	        _receivedDutyCycle = null;
 	    }
 
 	    protected override string DisplayName
@@ -39,10 +39,10 @@ namespace Nodes
             get { return "A*sign(sin(A*A*pi + P*A))"; }
         }
 
-	    double GetArg()
+	    double GetDutyCycleInEffect()
 	    {
-	        if (_lastOut != null)
-	            return _lastOut.Value;
+	        if (_receivedDutyCycle != null)
+	            return _receivedDutyCycle.Value;
 	        return DutyCycle;
 	    }
 
@@ -50,7 +50,7 @@ namespace Nodes
 	    {
 	        base.ProvideValue(outputName, Value);
 	        if (outputName == TestEndPoints.DutyCycle)
-	            _lastOut = Value;
+	            _receivedDutyCycle = Value;
 	    }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace Nodes
         /// </summary>
         protected override double Shape(double value)
 	    {
-            return ((value * 100 < GetArg()) ? 1 : -1);
+            return ((value * 100 < GetDutyCycleInEffect()) ? 1 : -1);
 		}
 
 		public override IEnumerable<string> Description
