@@ -7,7 +7,7 @@ namespace Nodes {
   [TestAddMenuItem("Control\0Timer")]
   [TestNode("Timer")]
   public class TimerNode: TestNode {
-    bool state, level, outFlag;
+    bool edge, level, resetRequested;
     private bool enabled = true;
     double accum = 0;
     double? period = null;
@@ -15,7 +15,7 @@ namespace Nodes {
 
     public TimerNode() { duration = 1.0; }
     
-    private double Duration { 
+    private double EffectiveDuration { 
       get {
         // A wired period value overrides the stored duration. It stays in force until Reset clears
         // it.
@@ -23,14 +23,14 @@ namespace Nodes {
       }
     }
 
-    public double Amplitude {
+    public double Duration {
       get { return duration; }
       set { duration = value; }
     }
     
     public override void Reset () {
       base.Reset ();
-      outFlag = level = state = false;
+      resetRequested = level = edge = false;
       accum = 0;
       enabled = true;
       // Reset restores the stored duration as the period and re-enables counting.
@@ -42,23 +42,23 @@ namespace Nodes {
       double dt = (double) Environment.DeltaT;
       // A reset request seen on the previous step clears the held level and the count before this
       // step's timing runs, so the reset takes effect one step late.
-      if (outFlag) {
+      if (resetRequested) {
         level = false;
         accum = 0;
       }
       // The edge output is true for exactly one step per period. It is cleared even when disabled,
       // but the level stays held.
-      state = false;
+      edge = false;
       if (! enabled)
         return;
         
       accum += dt;
       // When the count reaches the period it restarts from zero and any overshoot is dropped.
       // Example: period 1.0 with dt 0.3 fires after four steps (1.2), not at 1.0.
-      if (accum >= Duration)
+      if (accum >= EffectiveDuration)
       {
         accum = 0; 
-        state = level = true;
+        edge = level = true;
       }
     }
 
@@ -67,7 +67,7 @@ namespace Nodes {
       if (ep == TestEndPoints.Enable)
           enabled = Graph.IsValueTrue(value);
       else if (ep == TestEndPoints.Reset) 
-          outFlag = Graph.IsValueTrue(value); 
+          resetRequested = Graph.IsValueTrue(value); 
       else if (ep == TestEndPoints.Period) 
           period = value;
 	}
@@ -79,11 +79,11 @@ namespace Nodes {
       // This is clamped at zero, so it never goes negative when the period is shortened below the
       // current count.
       if (ep == TestEndPoints.CountDown)
-        return Math.Max(0.0, Duration - accum);
+        return Math.Max(0.0, EffectiveDuration - accum);
       if (ep == TestEndPoints.Level)
         return level ? 1 : 0;
       if (ep == TestEndPoints.Edge)
-        return state ? 1 : 0;
+        return edge ? 1 : 0;
       return base.QueryValue (ep); 
     }
 

@@ -44,7 +44,7 @@ namespace Mellenia.Tests
 			var onOff = Add (graph, new OnOffNode ());
 			var box = Add (graph, new TextBoxNode { Text = "0.75" });
 			var binary = Add (graph, new ConvertToBinaryNode ());
-			var timer = Add (graph, new TimerNode { Amplitude = 1000 });
+			var timer = Add (graph, new TimerNode { Duration = 1000 });
 			var sine = Add (graph, new SineNode ());
 			var pid = Add (graph, new PidNode { Ki = 0.5 });
 			var serial = Add (graph, new SimplifiedSerialNode ());
