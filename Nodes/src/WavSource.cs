@@ -38,12 +38,12 @@ namespace Nodes
 				float [] right;
 				int rate;
 				float [] samples;
-				Waveform = null;
+				SamplesR = null;
 				if (string.IsNullOrEmpty (value))
 					SamplesL = null;
 				else if (TryReadWav (value, out samples, out right, out rate)) {
 					SamplesL = samples;
-					Waveform = right;
+					SamplesR = right;
 					SampleRate = rate;
 				} else if (TryLoadSamples (value, out samples))
 					SamplesL = samples;
@@ -55,7 +55,7 @@ namespace Nodes
 		public override void Compute ()
 		{
 			base.Compute ();
-			Position = Math.Max (0, Math.Min (SampleCount, Period - 1));
+			Position = Math.Max (0, Math.Min (SampleIndex, SampleCount - 1));
 		}
 
 		/// <summary>
@@ -64,10 +64,10 @@ namespace Nodes
 		/// </summary>
 		public override double QueryValue (TestEndPoint endPoint)
 		{
-			if (Period > 0 && endPoint == TestEndPoints.L)
+			if (SampleCount > 0 && endPoint == TestEndPoints.L)
 				return SamplesL [Position];
-			if (Period > 0 && endPoint == TestEndPoints.R)
-				return (Waveform ?? SamplesL) [Position];
+			if (SampleCount > 0 && endPoint == TestEndPoints.R)
+				return (SamplesR ?? SamplesL) [Position];
 			return base.QueryValue (endPoint);
 		}
 
@@ -346,14 +346,14 @@ namespace Nodes
 		public int Position { get; set; }
 
 		public float [] SamplesL { get; set; }
-		public float [] Waveform { get; set; }
+		public float [] SamplesR { get; set; }
 
 		public int SampleRate { get; set; }
 
 		/// <summary>
 		/// The number of samples in the loaded file.
 		/// </summary>
-		public int Period {
+		public int SampleCount {
 			get { return SamplesL == null ? 0 : SamplesL.Length; }
 		}
 
@@ -362,11 +362,11 @@ namespace Nodes
 		/// </summary>
 		protected override double Rate ()
 		{
-			return Period == 0 ? 0 : (double)SampleRate / Period;
+			return SampleCount == 0 ? 0 : (double)SampleRate / SampleCount;
 		}
 
-		public int SampleCount {
-			get { return (int)Math.Floor (base.Integral * Period); }
+		public int SampleIndex {
+			get { return (int)Math.Floor (base.Integral * SampleCount); }
 		}
 	}
 }
