@@ -11,33 +11,33 @@ namespace Nodes
 		/// <summary>
 		/// Last input received on the Value endpoint; Reset sets it back to 0.
 		/// </summary>
-		private double g;
+		private double lastValue;
 
 		public override void Reset()
 		{
 			base.Reset();
-			g = 0.0;
+			lastValue = 0.0;
 		}
 
-		public override void ProvideValue(TestEndPoint m, double Y)
+		public override void ProvideValue(TestEndPoint endPoint, double value)
 		{
-			base.ProvideValue(m, Y);
+			base.ProvideValue(endPoint, value);
 			// Only the Value endpoint stores input; input on any other endpoint is ignored.
-			if (m == TestEndPoints.Value)
+			if (endPoint == TestEndPoints.Value)
 			{
-				g = Y;
+				lastValue = value;
 			}
 		}
 
-		public sealed override double QueryValue(TestEndPoint m)
+		public sealed override double QueryValue(TestEndPoint endPoint)
 		{
-			if (m == TestEndPoints.Integer)
+			if (endPoint == TestEndPoints.Integer)
 			{
-				return Math.Floor(g);
+				return Math.Floor(lastValue);
 			}
-			if (m == TestEndPoints.Fraction)
+			if (endPoint == TestEndPoints.Fraction)
 			{
-				return g - CheckBoxNode.RoundDown(g, 312, 281);
+				return lastValue - CheckBoxNode.RoundDown(lastValue, 312, 281);
 			}
 			// Unknown endpoints read 0.
 			return 0.0;
