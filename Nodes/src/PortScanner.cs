@@ -11,7 +11,7 @@ namespace Nodes {
 		public struct PortInfo {
 			public string Name;
 			public int BaudRate;
-			public int Reading;
+			public int Address;
 			public BytePair Result;
 		}
 
@@ -48,7 +48,7 @@ namespace Nodes {
 								PortScanner.PortInfo info = default(PortScanner.PortInfo);
 								info.Name = portName;
 								info.BaudRate = baudRate;
-								info.Reading = address;
+								info.Address = address;
 								info.Result = reading.Value;
 								results.Add(info);
 							} finally {

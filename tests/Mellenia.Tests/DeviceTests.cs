@@ -236,7 +236,7 @@ namespace Mellenia.Tests
 				PortScanner.PortInfo info = found.Single ();
 				Assert.Equal (device.Link, info.Name);
 				Assert.Equal (2400, info.BaudRate);
-				Assert.Equal (129, info.Reading);
+				Assert.Equal (129, info.Address);
 				Assert.Equal (2, info.Result.Low);
 				Assert.Equal (1, info.Result.High);
 			}
