@@ -22,9 +22,9 @@ namespace Nodes
 			Func<double, double> func = new Func<double, double>(RawToPercent);
 			Func<double, double> func2 = new Func<double, double>(PercentToRaw);
 			FunctionMapper n = new FunctionMapper(num, num2, func, func2);
-			FunctionMapper yo = new FunctionMapper(0.0, 10.0, new Func<double, double>(RawToUnits), new Func<double, double>(UnitsToRaw));
+			FunctionMapper unitsMapper = new FunctionMapper(0.0, 10.0, new Func<double, double>(RawToUnits), new Func<double, double>(UnitsToRaw));
 			LinearMapper p = new LinearMapper(0.0, 28.32, 0.0, 580.0);
-			LinearMapper yY = new LinearMapper(0.0, 5.0, 0.0, 1024.0);
+			LinearMapper tenBitMapper = new LinearMapper(0.0, 5.0, 0.0, 1024.0);
 			AddBinding(ParameterCatalog.Unknown, 0, new SampleBinding(0));
 			AddParameter(ParameterCatalog.Gain, 0, 256, 1, d, 1.0);
 			AddParameter(ParameterCatalog.Offset, 0, 257, 1, f, 0.0);
@@ -38,12 +38,12 @@ namespace Nodes
 			AddParameter(ParameterCatalog.Threshold, 265, 2, null, ResizeToValueCount(new double[] { 2000.0, 2000.0 }));
 			AddParameter(ParameterCatalog.Timeout, 269, 2, null, ResizeToValueCount(new double[] { 1500.0, 1500.0 }));
 			AddParameter(ParameterCatalog.Speed, 0, 273, 1, null, 0.0);
-			AddParameter(ParameterCatalog.Delay, 274, 2, yY, ResizeToValueCount(new double[] { 0.0, 0.0 }));
-			AddParameter(ParameterCatalog.Ceiling, 278, 2, yY, ResizeToValueCount(new double[] { 5.0, 5.0 }));
-			AddParameter(ParameterCatalog.Floor, 282, 2, yY, ResizeToValueCount(new double[] { 2.5, 2.5 }));
+			AddParameter(ParameterCatalog.Delay, 274, 2, tenBitMapper, ResizeToValueCount(new double[] { 0.0, 0.0 }));
+			AddParameter(ParameterCatalog.Ceiling, 278, 2, tenBitMapper, ResizeToValueCount(new double[] { 5.0, 5.0 }));
+			AddParameter(ParameterCatalog.Floor, 282, 2, tenBitMapper, ResizeToValueCount(new double[] { 2.5, 2.5 }));
 			AddParameter(ParameterCatalog.Minimum, 0, 286, 1, null, 0.0);
 			AddParameter(ParameterCatalog.Step, 0, 287, 1, null, 0.0);
-			AddParameter(ParameterCatalog.Reference, 0, 288, 1, yo, 0.0);
+			AddParameter(ParameterCatalog.Reference, 0, 288, 1, unitsMapper, 0.0);
 		}
 
 		public override int GetBlockSize(BytePair m)
