@@ -42,7 +42,7 @@ namespace Nodes {
         /// size.
         /// </summary>
         public static int GetSegmentEnd(System.Collections.Generic.IList<CurveSegment> segments, int index) {
-            return index + 1 >= segments.Count ? 256 : GetOffset(segments, index + 1);
+            return index + 1 >= segments.Count ? TableSize : GetOffset(segments, index + 1);
         }
 
         public int GetSegmentEndAt(int index) {
@@ -101,7 +101,7 @@ namespace Nodes {
         /// 0, stay 0.
         /// </summary>
         public double[] ComputeSamples() {
-            var samples = new double[256];
+            var samples = new double[TableSize];
 
             for (var index = 0; index < this.Segments.Count; index++) {
                 var begin = this.GetOffsetAt(index);
@@ -273,7 +273,7 @@ namespace Nodes {
 
                 var end = next;
 
-                list.Add(new CurveSegment(256 - end, segment.GetTransformedPoints(true, invert)));
+                list.Add(new CurveSegment(TableSize - end, segment.GetTransformedPoints(true, invert)));
                 index--;
             }
 
@@ -295,10 +295,10 @@ namespace Nodes {
                 if (index != segments.Count) {
                     end = segments[index].Start;
                 } else {
-                    end = 256;
+                    end = TableSize;
                 }
 
-                list.Add(new CurveSegment(256 - end, segment.GetTransformedPoints(true, invert)));
+                list.Add(new CurveSegment(TableSize - end, segment.GetTransformedPoints(true, invert)));
                 index--;
             }
 

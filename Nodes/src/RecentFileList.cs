@@ -21,7 +21,7 @@ namespace Nodes
         {
             get
             {
-                return (byte)21;
+                return 21;
             }
         }
 
