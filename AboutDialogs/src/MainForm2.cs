@@ -39,7 +39,7 @@ namespace AboutDialogs
       private ToolStripMenuItem saveMenuItem;
       private ToolStripMenuItem saveAsMenuItem;
       private ToolStripSeparator fileSeparator2;
-      private ComboBox viewComboBox;
+      private ComboBox profileComboBox;
       private ProgressPanel statusPanel;
       private Button writeDeviceButton;
       private ToolStripMenuItem editMenuItem;
@@ -94,7 +94,7 @@ namespace AboutDialogs
          // The view combo lists the profiles a document can take, in the registry's order.
          foreach( SettingsProfile converter in ConverterRegistry.Converters )
          {
-            viewComboBox.Items.Add( converter.Title );
+            profileComboBox.Items.Add( converter.Title );
          }
          SetAppInfo( CreateDocument() );
          tabControl_SelectedIndexChanged( this, EventArgs.Empty );
@@ -235,9 +235,9 @@ namespace AboutDialogs
       /// Picking a profile gives the document that profile, as one undoable step: the values the
       /// new profile also has are kept, the others take its defaults.
       /// </summary>
-      private void viewComboBox_SelectedIndexChanged( object sender, EventArgs e )
+      private void profileComboBox_SelectedIndexChanged( object sender, EventArgs e )
       {
-         SettingsProfile profile = ConverterRegistry.Converters[viewComboBox.SelectedIndex];
+         SettingsProfile profile = ConverterRegistry.Converters[profileComboBox.SelectedIndex];
          if( profile == appInfo.Profile )
          {
             return;
@@ -543,7 +543,7 @@ namespace AboutDialogs
          this.toolbarPanel = new FlowLayoutPanel();
          this.readDeviceButton = new Button();
          this.writeDeviceButton = new Button();
-         this.viewComboBox = new ComboBox();
+         this.profileComboBox = new ComboBox();
          this.undoButton = new Button();
          this.redoButton = new Button();
          this.statusPanel = new ProgressPanel();
@@ -605,7 +605,7 @@ namespace AboutDialogs
          this.toolbarPanel.AutoSize = true;
          this.toolbarPanel.Controls.Add( this.readDeviceButton );
          this.toolbarPanel.Controls.Add( this.writeDeviceButton );
-         this.toolbarPanel.Controls.Add( this.viewComboBox );
+         this.toolbarPanel.Controls.Add( this.profileComboBox );
          this.toolbarPanel.Controls.Add( this.undoButton );
          this.toolbarPanel.Controls.Add( this.redoButton );
          this.toolbarPanel.Dock = DockStyle.Top;
@@ -634,17 +634,17 @@ namespace AboutDialogs
          this.writeDeviceButton.UseVisualStyleBackColor = true;
          this.writeDeviceButton.Click += new EventHandler( this.writeDeviceButton_Click );
          // 
-         // viewComboBox
+         // profileComboBox
          // 
-         this.viewComboBox.Dock = DockStyle.Fill;
-         this.viewComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
-         this.viewComboBox.FormattingEnabled = true;
-         this.viewComboBox.Location = new Point( 265, 5 );
-         this.viewComboBox.Margin = new Padding( 3, 5, 3, 3 );
-         this.viewComboBox.Name = ItemPickerForm.DecodeCachedStringJ( 2075528038 );
-         this.viewComboBox.Size = new Size( 144, 21 );
-         this.viewComboBox.TabIndex = 3;
-         this.viewComboBox.SelectedIndexChanged += new EventHandler( this.viewComboBox_SelectedIndexChanged );
+         this.profileComboBox.Dock = DockStyle.Fill;
+         this.profileComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+         this.profileComboBox.FormattingEnabled = true;
+         this.profileComboBox.Location = new Point( 265, 5 );
+         this.profileComboBox.Margin = new Padding( 3, 5, 3, 3 );
+         this.profileComboBox.Name = ItemPickerForm.DecodeCachedStringJ( 2075528038 );
+         this.profileComboBox.Size = new Size( 144, 21 );
+         this.profileComboBox.TabIndex = 3;
+         this.profileComboBox.SelectedIndexChanged += new EventHandler( this.profileComboBox_SelectedIndexChanged );
          // 
          // undoButton
          // 
@@ -894,7 +894,7 @@ namespace AboutDialogs
       private void SetAppInfo( AppInfo info )
       {
          appInfo = info;
-         viewComboBox.SelectedIndex = ConverterRegistry.Converters.IndexOf( info.Profile );
+         profileComboBox.SelectedIndex = ConverterRegistry.Converters.IndexOf( info.Profile );
          RefreshTitle();
          RefreshMenus();
          RefreshBindableControls();

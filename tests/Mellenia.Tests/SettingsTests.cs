@@ -25,7 +25,7 @@ namespace Mellenia.Tests
 		{
 			var form = new MainForm2 ();
 			form.Show ();
-			Get<ComboBox> (form, "viewComboBox").SelectedIndex = ConverterRegistry.Converters.IndexOf (ConverterRegistry.Converters.First (c => c.GetType () == profile));
+			Get<ComboBox> (form, "profileComboBox").SelectedIndex = ConverterRegistry.Converters.IndexOf (ConverterRegistry.Converters.First (c => c.GetType () == profile));
 			HistoryManager.Instance.Reset ();
 			return form;
 		}
@@ -79,20 +79,20 @@ namespace Mellenia.Tests
 				Call (form, "SaveAs", path);
 				Assert.Equal ("doc.xml", form.Text);
 
-				Get<ComboBox> (form, "viewComboBox").SelectedIndex = 0; // one undoable step
+				Get<ComboBox> (form, "profileComboBox").SelectedIndex = 0; // one undoable step
 				Call (form, "newMenuItem_Click", form, EventArgs.Empty);
 				Assert.Same (ConverterRegistry.Converters [0], form.AppInfo.Profile);
 				NoHistory (form);
-				Get<ComboBox> (form, "viewComboBox").SelectedIndex = 1;
+				Get<ComboBox> (form, "profileComboBox").SelectedIndex = 1;
 				Call (form, "LoadFile", path);
 				Assert.IsType<Sampler> (form.AppInfo.Profile);
 				Assert.Equal (saved, form.AppInfo.Values.ToDictionary (e => e.Key, e => e.Value));
-				Assert.Equal (form.AppInfo.Profile.Title, Get<ComboBox> (form, "viewComboBox").Text);
+				Assert.Equal (form.AppInfo.Profile.Title, Get<ComboBox> (form, "profileComboBox").Text);
 				NoHistory (form);
 
 				// An unknown format raises its error, shown in a box; the open document stays, and
 				// so does its history.
-				Get<ComboBox> (form, "viewComboBox").SelectedIndex = 0;
+				Get<ComboBox> (form, "profileComboBox").SelectedIndex = 0;
 				Assert.Equal (1, Boxes (() => Call (form, "LoadFile", bad)));
 				Assert.True (Get<ToolStripMenuItem> (form, "undoMenuItem").Enabled);
 				Call (form, "undoMenuItem_Click", form, EventArgs.Empty);
@@ -136,7 +136,7 @@ namespace Mellenia.Tests
 				Assert.Equal (1000d, Value (form, ParameterCatalog.Ratio, 0));
 
 				// The profile choice is undoable too; a profile without the value hides its controls.
-				Get<ComboBox> (form, "viewComboBox").SelectedIndex = ConverterRegistry.Converters.IndexOf (ConverterRegistry.Converters.OfType<ProtocolTypeA> ().First ());
+				Get<ComboBox> (form, "profileComboBox").SelectedIndex = ConverterRegistry.Converters.IndexOf (ConverterRegistry.Converters.OfType<ProtocolTypeA> ().First ());
 				Assert.False (Get<TextBox> (rc, "row1SecondTextBox").Enabled);
 				Assert.False (mode.Enabled);
 				Assert.Null (Value (form, ParameterCatalog.Ratio, 1));
