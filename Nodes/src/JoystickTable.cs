@@ -28,12 +28,12 @@ namespace Nodes
 		{
 			// Negative axis values are divided by 32768 and positive ones by 32767, so the full
 			// raw range maps to exactly -1..1.
-			const double float32MaxValue = 32767d;
-			const double float32MinValue = 32768d;
+			const double positiveDivisor = 32767d;
+			const double negativeDivisor = 32768d;
 			if (element < GetAxisCount(index))
 			{
 				var d = SdlNative.JoystickGetAxis(entries[index].Handle, element);
-				return d / (d >= 0 ? float32MaxValue : float32MinValue);
+				return d / (d >= 0 ? positiveDivisor : negativeDivisor);
 			}
 			return 0;
 		}
