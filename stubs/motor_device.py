@@ -1,13 +1,13 @@
 #!/usr/bin/env python3
 """Stand-in for the serial motor controller: plays the device on the far end of a pseudo-terminal.
 
-Written from what the project's code sends and parses (004 SerialPorts: PacketSerialSender,
-PacketSerialReceiver, PacketSerialHelper.Checksum; 002: SerialPacketIo, PortScanner, the collectors,
+Written from what the project's code sends and parses (Mellenia.PluginApi SerialPorts: PacketSerialSender,
+PacketSerialReceiver, PacketSerialHelper.Checksum; Nodes: SerialPacketIo, PortScanner, the collectors,
 the motor and simplified-serial nodes). Frames it understands (mode "packet", the default):
-  short  [address, command, data, checksum]     command 126 (Level2.Maximum): identify -> 2 bytes (--id)
+  short  [address, command, data, checksum]     command 126 (ShortPacketCommand.Maximum): identify -> 2 bytes (--id)
   long   [address, 127, count after address, command, payload..., checksum]
-         command 0 (Phase2.Start): write register (payload reg>>7, reg&127, value>>7, value&127)
-         command 1 (Phase2.Middle): read register (payload reg>>7, reg&127)      -> 1 byte
+         command 0 (LongPacketCommand.Start): write register (payload reg>>7, reg&127, value>>7, value&127)
+         command 1 (LongPacketCommand.Middle): read register (payload reg>>7, reg&127)      -> 1 byte
          (the payload may come as it is or split again into 0/1 + 7-bit pairs, as GetLongPacketBytes does)
   other short commands are motor commands: logged.
 Answers go out as PacketSerialReceiver parses them: [address, n, (high bit, low 7 bits) x n, checksum],
