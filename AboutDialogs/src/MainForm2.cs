@@ -407,7 +407,7 @@ namespace AboutDialogs
          }
       }
 
-      private void exportMenuItem_Click( object sender, EventArgs e )
+      private void addinManagerMenuItem_Click( object sender, EventArgs e )
       {
          // The add-in manager and the reload both run under the application's sync root, so no
          // other holder of that lock sees add-ins while they change.
@@ -800,7 +800,7 @@ namespace AboutDialogs
          this.addinManagerMenuItem.Name = ItemPickerForm.DecodeCachedStringJ( 2075528043 );
          this.addinManagerMenuItem.Size = new Size( 230, 22 );
          this.addinManagerMenuItem.Text = ItemPickerForm.DecodeCachedStringU( 1309960118 );
-         this.addinManagerMenuItem.Click += new EventHandler( this.exportMenuItem_Click );
+         this.addinManagerMenuItem.Click += new EventHandler( this.addinManagerMenuItem_Click );
          // 
          // helpMenuItem
          // 

@@ -77,12 +77,12 @@ namespace AboutDialogs
 			OptionsForm2.SetLocation(this.layoutPanel, new System.Drawing.Point(0, 0), 940, 1017);
 			OptionsForm.SetName(this.layoutPanel, ItemPickerForm.DecodeCachedStringC(318208062), 127, 29);
 			ControlHelpers.SetRowCount(this.layoutPanel, 3, 251, 179);
-			GraphView.AddRowStyle(ItemPickerForm2.GetRowStyles(this.layoutPanel, 732, 711), new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute,
+			RowStyleHelper.AddRowStyle(ItemPickerForm2.GetRowStyles(this.layoutPanel, 732, 711), new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute,
 				3f), 43, 84);
-			GraphView.AddRowStyle(ItemPickerForm2.GetRowStyles(this.layoutPanel, 962, 985), new System.Windows.Forms.RowStyle(), 863, 800);
-			GraphView.AddRowStyle(ItemPickerForm2.GetRowStyles(this.layoutPanel, 117, 110), new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent
+			RowStyleHelper.AddRowStyle(ItemPickerForm2.GetRowStyles(this.layoutPanel, 962, 985), new System.Windows.Forms.RowStyle(), 863, 800);
+			RowStyleHelper.AddRowStyle(ItemPickerForm2.GetRowStyles(this.layoutPanel, 117, 110), new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent
 				, 100f), 256, 383);
-			GraphView.SetSize(this.layoutPanel, new System.Drawing.Size(360
+			RowStyleHelper.SetSize(this.layoutPanel, new System.Drawing.Size(360
 				, 36), 178, 251);
 			StringResources.SetTabIndex(this.layoutPanel, 0, 737, 660);
 			AboutForm.SetAutoSize(this.headerPanel, true, 247, 239);
@@ -99,14 +99,14 @@ namespace AboutDialogs
 			ProgressForm.SetMargin(this.headerPanel, new System.Windows.Forms.Padding(0, 0, 3, 3), 619, 537);
 			OptionsForm.SetName(this.headerPanel, ItemPickerForm.DecodeCachedStringC(318208061), 453, 423);
 			ControlHelpers.SetRowCount(this.headerPanel, 1, 345, 273);
-			GraphView.AddRowStyle(ItemPickerForm2.GetRowStyles(this.headerPanel, 917, 910), new System.Windows.Forms.RowStyle(), 237, 146);
-			GraphView.SetSize(this.headerPanel, new System.Drawing.Size(357, 29), 735, 662);
+			RowStyleHelper.AddRowStyle(ItemPickerForm2.GetRowStyles(this.headerPanel, 917, 910), new System.Windows.Forms.RowStyle(), 237, 146);
+			RowStyleHelper.SetSize(this.headerPanel, new System.Drawing.Size(357, 29), 735, 662);
 			StringResources.SetTabIndex(this.headerPanel, 0, 95, 42);
 			SettingsForm.SetControlEnabled(this.closeButton, false, 311, 365);
 			OptionsForm2.SetLocation(this.closeButton, new System.Drawing.Point(293, 0), 99, 54);
 			ProgressForm.SetMargin(this.closeButton, new System.Windows.Forms.Padding(3, 0, 0, 0), 433, 451);
 			OptionsForm.SetName(this.closeButton, ItemPickerForm.DecodeCachedStringJ(2075527959), 561, 595);
-			GraphView.SetSize(this.closeButton, new System.Drawing.Size(64, 29), 540, 597);
+			RowStyleHelper.SetSize(this.closeButton, new System.Drawing.Size(64, 29), 540, 597);
 			StringResources.SetTabIndex(this.closeButton, 2, 69, 48);
 			AddinManagerForm.SetControlText(this.closeButton, ScaleSettingsPanel.DecodeSecondString(555609113), 59, 62);
 			SettingsForm.SetUseVisualStyleBackColor(this.closeButton, true, 359, 286);

@@ -469,18 +469,6 @@ namespace Mellenia.Core
 	public partial class GraphView
 	{
 		// The two integer arguments are ignored.
-		internal static int AddRowStyle(TableLayoutRowStyleCollection styles, RowStyle style, int key1, int key2)
-		{
-			return styles.Add(style);
-		}
-
-		// The two integer arguments are ignored.
-		internal static void SetSize(Control control, Size size, int key1, int key2)
-		{
-			control.Size = size;
-		}
-
-		// The two integer arguments are ignored.
 		internal static void UpdateAllRepositories(RepositoryRegistry registry, IProgressStatus status, int key1, int key2)
 		{
 			registry.UpdateAllRepositories(status);
