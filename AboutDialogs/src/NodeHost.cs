@@ -347,6 +347,19 @@ namespace Mellenia.Core
 			timer.Dispose();
 		}
 
+		/// <summary>
+		/// A run also stops when the window goes away without FormClosed: at Application.Exit under
+		/// Mono, and when it is disposed without being closed.
+		/// </summary>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && timer.Enabled)
+			{
+				Stop();
+			}
+			base.Dispose(disposing);
+		}
+
 		// The two integer arguments are ignored.
 		internal static bool IsEmptySize(ref Size size, int key1, int key2)
 		{

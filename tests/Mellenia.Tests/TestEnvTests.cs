@@ -236,6 +236,11 @@ namespace Mellenia.Tests
 				Assert.Equal (-1, row);
 				host.Stop ();
 				Assert.Equal (TestMode.Editing, host.Environment.Mode);
+				// The window going away without FormClosed (Exit under Mono, a bare Dispose) stops a run too.
+				host.Run (false);
+				host.Dispose ();
+				Assert.Equal (TestMode.Editing, host.Environment.Mode);
+				Assert.Null (Get<Thread> (host.Environment, "testingThread"));
 			}
 		}
 
@@ -259,7 +264,9 @@ namespace Mellenia.Tests
 				Assert.Equal (new Rectangle (20, 20, 80, 25), control (button).Bounds);
 
 				host.Run (false);
-				Pump (300);
+				// The run's first pass resets every node; the second's Elapsed is past it.
+				for (int t = 0; t < 5000 && host.Environment.Elapsed == 0; t += 10)
+					Pump (10);
 				Assert.True (canvas.Running);
 				Mouse (control (button), "OnMouseDown", 5, 5);
 				Assert.Equal (1, button.QueryValue (TestEndPoints.Set));
