@@ -264,8 +264,9 @@ namespace Mellenia.Tests
 				Assert.Equal (new Rectangle (20, 20, 80, 25), control (button).Bounds);
 
 				host.Run (false);
-				// The run's first pass resets every node; the second's Elapsed is past it.
-				for (int t = 0; t < 5000 && host.Environment.Elapsed == 0; t += 10)
+				// Waits for the run's first pass, which resets every node (Elapsed grows from the
+				// second), and for the panel's first refresh in the run.
+				for (int t = 0; t < 5000 && (host.Environment.Elapsed == 0 || !canvas.Running); t += 10)
 					Pump (10);
 				Assert.True (canvas.Running);
 				Mouse (control (button), "OnMouseDown", 5, 5);
