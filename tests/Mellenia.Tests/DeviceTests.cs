@@ -296,8 +296,15 @@ namespace Mellenia.Tests
 			var logger = Add (env.Port, new DataLoggerNode { FileName = file, FlushInterval = 0 });
 			Wire (env.Port, 0.5, logger, TestEndPoints.Logs [1]);
 			env.BeginRun (false);
-			Thread.Sleep (200);
-			env.StopRun ();
+			try {
+				// Elapsed grows as each pass begins: once it grows past a value read in the second
+				// pass or later, a third has begun and two steps are logged.
+				Until (() => env.Elapsed > 0, "the second pass", 5);
+				double second = env.Elapsed;
+				Until (() => env.Elapsed > second, "the third pass", 5);
+			} finally {
+				env.StopRun ();
+			}
 			string text;
 			using (var reader = new StreamReader (new FileStream (file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
 				text = reader.ReadToEnd ();

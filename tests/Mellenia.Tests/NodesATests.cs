@@ -229,7 +229,9 @@ namespace Mellenia.Tests
 			Wire (and, "Result", not, "Value");
 			Wire (high, "Result", integral, "Input");
 			env.BeginRun (false);
-			Thread.Sleep (100);
+			// Elapsed grows from the second pass on, once the first has carried the values.
+			for (int i = 0; i < 300 && env.Elapsed == 0; i++)
+				Thread.Sleep (10);
 			env.StopRun ();
 			Assert.Equal (0.7, not.QueryValue (TestEndPoints.Result), 9);
 			Assert.True (env.Elapsed > 0);

@@ -226,7 +226,9 @@ namespace Mellenia.Tests
 				host.Connect (mouse, TestEndPoints.X, label, TestEndPoints.Text);
 				Cursor.Position = new Point (0, 0);
 				host.Run (true);
-				Pump (400);
+				// Waits for a pass after the run's timer has read the cursor.
+				for (int t = 0; t < 5000 && (label.DisplayText != (-1.0).ToString ("0.000") || motor.Error == null); t += 10)
+					Pump (10);
 				Assert.Equal (TestMode.Testing, host.Environment.Mode);
 				Assert.Equal (-1, MouseInputNode.CursorX, 3);
 				Assert.Equal ((-1.0).ToString ("0.000"), label.DisplayText);
@@ -280,7 +282,9 @@ namespace Mellenia.Tests
 				control (text).Text = "1.5";
 				Assert.Equal (1.5, text.QueryValue (TestEndPoints.Value));
 				label.ProvideValue (TestEndPoints.Text, 2);
-				Pump (200);
+				// Waits for the panel's refresh to show the toggle and the label.
+				for (int t = 0; t < 5000 && (!((CheckBox)control (toggle)).Checked || control (label).Text != "2.000"); t += 10)
+					Pump (10);
 				Assert.True (((CheckBox)control (toggle)).Checked);
 				Assert.Equal ("2.000", control (label).Text);
 				host.Stop ();
